@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty class with no members; nothing in these files uses it.
+/// </summary>
+public class GeneralSharingIOSBridge
+{
+}

@@ -1,0 +1,11 @@
+namespace GoogleMobileAds.Api
+{
+    /// <summary>
+    /// NotReady is 0, so an unset adapter state reads as not ready.
+    /// </summary>
+    public enum AdapterState
+    {
+        NotReady,
+        Ready
+    }
+}

@@ -1,0 +1,54 @@
+using Legacy;
+
+namespace Legacy.TeamsAndContenders
+{
+    /// <summary>
+    /// Serving states are also ready for play, so IsGameReadyForPlay holds whenever IsGameServing
+    /// or IsGamePlaying does.
+    /// </summary>
+    public static class GameStateExtension
+    {
+        /// <summary>
+        /// WaitingPlayers, WaitingReady and Playing return true; every other state, including ones
+        /// added later, returns false.
+        /// </summary>
+        public static bool IsGameReadyForPlay(this GameState state)
+        {
+            switch (state)
+            {
+                case GameState.WaitingPlayers:
+                case GameState.WaitingReady:
+                case GameState.Playing:
+                    return true;
+
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsGameServing(this GameState state)
+        {
+            switch (state)
+            {
+                case GameState.WaitingPlayers:
+                case GameState.WaitingReady:
+                    return true;
+
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsGamePlaying(this GameState state)
+        {
+            switch (state)
+            {
+                case GameState.Playing:
+                    return true;
+
+                default:
+                    return false;
+            }
+        }
+    }
+}

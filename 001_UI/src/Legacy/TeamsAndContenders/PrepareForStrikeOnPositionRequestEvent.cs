@@ -1,0 +1,25 @@
+using Core.InternalCommunication;
+using ZENMEZO.Core.Metatypes.Extensions;
+using MatchControllerLogic.Gameplay;
+using Spine.Unity;
+using UnityEngine;
+using VolleyballChampionshipsMultiCommonTypes;
+
+namespace Legacy.TeamsAndContenders
+{
+    /// <summary>
+    /// A received prepare-to-strike request; MyRequest tells the handler whether it came from this
+    /// client.
+    /// </summary>
+    public class PrepareForStrikeOnPositionRequestEvent : CoreGameEvent
+    {
+        public bool MyRequest { get; }
+        public PrepareForStrikeOnPositionRequest Request { get; }
+
+        public PrepareForStrikeOnPositionRequestEvent( bool myRequest, PrepareForStrikeOnPositionRequest request)
+        {
+            MyRequest = myRequest;
+            Request = request;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Legacy.TeamsAndContenders
+{
+    /// <summary>
+    /// DRAG is 0, so an unset touch type reads as a drag.
+    /// </summary>
+    public enum TouchType
+    {
+        DRAG,
+        TOUCH_ITEM
+    }
+}

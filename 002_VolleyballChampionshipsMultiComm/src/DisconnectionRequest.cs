@@ -1,0 +1,14 @@
+using UnityEngine;
+using ZeroFormatter;
+
+namespace VolleyballChampionshipsMultiCommonTypes
+{
+    [ZeroFormattable]
+    public struct DisconnectionRequest
+    {
+        /// <summary>
+        /// Identifier 3 goes in the envelope Id and must be unique across requests.
+        /// </summary>
+        public const byte REQUEST_IDENTIFIER = 3;
+    }
+}

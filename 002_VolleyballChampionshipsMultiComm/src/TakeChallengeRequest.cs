@@ -1,0 +1,14 @@
+using UnityEngine;
+using ZeroFormatter;
+
+namespace VolleyballChampionshipsMultiCommonTypes
+{
+    [ZeroFormattable]
+    public struct TakeChallengeRequest
+    {
+        /// <summary>
+        /// Identifier 40 goes in the envelope Id and must be unique across requests.
+        /// </summary>
+        public const byte REQUEST_IDENTIFIER = 40;
+    }
+}

@@ -1,0 +1,12 @@
+namespace VolleyballChampionshipsMultiWebServiceProvider.Requests
+{
+    public class ClientAuthorizationRequest
+    {
+        public string AuthorizationToken { get; set; }
+
+        public ClientAuthorizationRequest(string authorizationToken)
+        {
+            AuthorizationToken = authorizationToken;
+        }
+    }
+}

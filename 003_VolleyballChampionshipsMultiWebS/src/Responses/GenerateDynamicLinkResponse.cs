@@ -1,0 +1,12 @@
+namespace VolleyballChampionshipsMultiWebServiceProvider.Responses
+{
+    public struct GenerateDynamicLinkResponse
+    {
+        public string ShareableUrl { get; }
+
+        public GenerateDynamicLinkResponse(string shareableUrl)
+        {
+            ShareableUrl = shareableUrl;
+        }
+    }
+}

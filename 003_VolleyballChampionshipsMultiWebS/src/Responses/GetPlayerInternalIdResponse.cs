@@ -1,0 +1,7 @@
+namespace VolleyballChampionshipsMultiWebServiceProvider.Responses
+{
+    public class GetPlayerInternalIdResponse
+    {
+        public int Id { get; set; }
+    }
+}

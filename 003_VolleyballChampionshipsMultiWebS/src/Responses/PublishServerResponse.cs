@@ -1,0 +1,9 @@
+namespace VolleyballChampionshipsMultiWebServiceProvider.Responses
+{
+    public class PublishServerResponse
+    {
+        public PublishServerResponse()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace VolleyballChampionshipsMultiWebServiceProvider.Types
+{
+    public enum ItemCategory
+    {
+        stadium,
+        team,
+        ball,
+        effect
+    }
+}

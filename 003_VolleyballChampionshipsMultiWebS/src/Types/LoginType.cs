@@ -1,0 +1,10 @@
+namespace VolleyballChampionshipsMultiWebServiceProvider.Types
+{
+    public enum LoginType
+    {
+        G,
+        I,
+        F,
+        C
+    }
+}

@@ -1,0 +1,11 @@
+namespace VolleyballFirebaseDBProvider
+{
+    /// <summary>
+    /// PL comes first, so it is the default value of this enum.
+    /// </summary>
+    public enum HowToKey
+    {
+        PL,
+        EN
+    }
+}
