@@ -106,7 +106,7 @@ public class AchievementsManager : MonoBehaviour
     private void LoadSavedData()
     {
         XmlSerializer vrlSerializer = new XmlSerializer(typeof(AchievementsRoot));
-        TextAsset vrlTxtAsset = (TextAsset)Resources.Load("XML/Achievements", typeof(TextAsset));
+        TextAsset vrlTxtAsset = (TextAsset)UnityEngine.Resources.Load("XML/Achievements", typeof(TextAsset));
         StreamReader vrlReader = new StreamReader(SaveDataXml<AchievementsRoot>.GenerateStreamFromString(vrlTxtAsset.text));
         Pr_Achievements = (AchievementsRoot)vrlSerializer.Deserialize(vrlReader);
 

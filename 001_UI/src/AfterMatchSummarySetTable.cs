@@ -63,8 +63,8 @@ public class AfterMatchSummarySetTable : MonoBehaviour
 	{		
 		GameSaveTeamInfo vrlTeamFirst  = Pr_TeamFirst; 
 		GameSaveTeamInfo vrlTeamSecond = Pr_TeamSecond;
-		Sprite vrlSpriteA = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamFirst.Pr_Team.Pr_FlagFileName));
-		Sprite vrlSpriteB = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamSecond.Pr_Team.Pr_FlagFileName));
+		Sprite vrlSpriteA = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamFirst.Pr_Team.Pr_FlagFileName));
+		Sprite vrlSpriteB = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamSecond.Pr_Team.Pr_FlagFileName));
 		
 		TeamAFlag.sprite = vrlSpriteA;
 		TeamBFlag.sprite = vrlSpriteB;

@@ -45,7 +45,7 @@ public class BallGridItem : MonoBehaviour
         BallName.text = vrlTextManager.Get(vrpBall.Pr_NameTag);
         BallName.color = !vrpBall.Pr_IsLock ? UnlockColorText : LockColorText;
 
-        BallImage.sprite = Resources.Load<Sprite>(Constants.GetBallChangeSmallImagePath(vrpBall.Pr_Id));
+        BallImage.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetBallChangeSmallImagePath(vrpBall.Pr_Id));
         PriceObj.SetActive(vrpBall.Pr_IsLock);
         BallBarSprite.sprite = !vrpIsCurrent ? DefaultBallBarSprite : CurrentBallBarSprite;
         
@@ -79,7 +79,7 @@ public class BallGridItem : MonoBehaviour
         BallName.text = vrlTextManager.Get(vrpBall.Pr_NameTag);
         BallName.color = LockColorText;
 
-        BallImage.sprite = Resources.Load<Sprite>(Constants.GetBallChangeComingSoonSmallImagePath());
+        BallImage.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetBallChangeComingSoonSmallImagePath());
         PriceObj.SetActive(false);
         BallBarSprite.sprite = DefaultBallBarSprite;
         BallBackground.color = vrpBall.Pr_Id % 2 != 0 ? BallDefaultFirstColorBkg : BallDefaultSecondColorBg;

@@ -24,6 +24,6 @@ public class BallMaterial : EventsBase
     private void SetBallTexture(int vrpBallId)
     {
         // Accessing .material makes an instance copy, so only this renderer changes.
-        vrcBallRenderer.material.SetTexture("_MainTex", Resources.Load<Texture>(Constants.GetBallTexturePath(vrpBallId)));
+        vrcBallRenderer.material.SetTexture("_MainTex", UnityEngine.Resources.Load<Texture>(Constants.GetBallTexturePath(vrpBallId)));
     }
 }

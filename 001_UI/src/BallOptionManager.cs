@@ -48,7 +48,7 @@ public class BallOptionManager : MonoBehaviour
 		ChangeText.text = vrlTextManager.Get("MATCH_SUMMARY_CHANGE");
 		NewText.text = vrlTextManager.Get("NEW");
 
-		BallImg.sprite =  Resources.Load<Sprite>(Constants.GetBallSummarySmallImagePath(vrlBallId));
+		BallImg.sprite =  UnityEngine.Resources.Load<Sprite>(Constants.GetBallSummarySmallImagePath(vrlBallId));
 	}
 	
 	

@@ -230,7 +230,7 @@ public class CoachTimeManager : EventsBase, I_BaseUI {
 
     private void LoadTrainerTimeData() {
         XmlSerializer serializer = new XmlSerializer(typeof(CoachTimeRoot));
-        TextAsset _xml = (TextAsset)Resources.Load("XML/CoachTime", typeof(TextAsset));
+        TextAsset _xml = (TextAsset)UnityEngine.Resources.Load("XML/CoachTime", typeof(TextAsset));
         // Throws if the CoachTime XML resource is missing, since its text is read without a check.
         StreamReader reader = new StreamReader(SaveDataXml<CoachTimeRoot>.GenerateStreamFromString(_xml.text));
         Pr_TrainerTimeData = (CoachTimeRoot)serializer.Deserialize(reader);
@@ -289,7 +289,7 @@ public class CoachTimeManager : EventsBase, I_BaseUI {
 
     private void iniTeam() {
         TeamInfoScript vrcCurrentTeam = Pr_Team.Pr_TeamInfo.Pr_Team;
-        PlayerTeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrcCurrentTeam.Pr_FlagFileName));
+        PlayerTeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrcCurrentTeam.Pr_FlagFileName));
         PlayerTeamName.text = vrcCurrentTeam.GetTeamNameForCurrentLanguage().ToUpper();
     }
 

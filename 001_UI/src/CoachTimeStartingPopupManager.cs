@@ -119,7 +119,7 @@ public class CoachTimeStartingPopupManager : EventsBase {
 
         TextManager vrlTextManager = (TextManager)SceneLoader.GetParams("keyTextManager");
 
-        TeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamInfo.Pr_FlagFileName));
+        TeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamInfo.Pr_FlagFileName));
         PopupText.text = vrlTeamInfo.GetTeamNameForCurrentLanguage().ToUpper();
         TitleBar.text = vrlTextManager.Get("COACH_TIME_STARTING_DIALOG_TITLE").ToUpper();
 

@@ -60,7 +60,7 @@ public class EffectGridItem : MonoBehaviour {
             // Lock state drives the name colour, and below it the preview and price badges; an
             // unlocked effect shows neither.
             EffectName.color = vrpEffect.Pr_IsLock ? LockColorText : UnlockColorText; ;
-            EffectNameImage.sprite = Resources.Load<Sprite>(Constants.GetEffectChangeSmallImagePath(vrpEffect.Pr_Id));
+            EffectNameImage.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetEffectChangeSmallImagePath(vrpEffect.Pr_Id));
             PreviewObj.SetActive(vrpEffect.Pr_IsLock);
             PriceObj.SetActive(vrpEffect.Pr_IsLock);
             // The current effect gets its own bar sprite and background so it stands out from the
@@ -98,7 +98,7 @@ public class EffectGridItem : MonoBehaviour {
 
         EffectName.text = vrlTextManager.Get(vrpEffect.Pr_NameTag);
         EffectName.color = vrpEffect.Pr_IsLock ? LockColorText : UnlockColorText;
-        EffectNameImage.sprite = Resources.Load<Sprite>(Constants.GetEffectChangeSmallImagePath(vrpEffect.Pr_Id));
+        EffectNameImage.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetEffectChangeSmallImagePath(vrpEffect.Pr_Id));
         PriceObj.SetActive(false);
         PreviewObj.SetActive(false);
         UnlockObj.SetActive(false);
@@ -127,7 +127,7 @@ public class EffectGridItem : MonoBehaviour {
         EffectName.text = vrlTextManager.Get(vrpEffect.Pr_NameTag);
         EffectName.color = LockColorText;
         // A shared placeholder image is used instead of the effect's own picture.
-        EffectNameImage.sprite = Resources.Load<Sprite>(Constants.GetEffectChangeComingSoonSmallImagePath());
+        EffectNameImage.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetEffectChangeComingSoonSmallImagePath());
         PriceObj.SetActive(false);
         EffectNameBarSprite.sprite = DefaultEffectNameBarSprite;
         EffectNameBackground.color = ((vrpEffect.Pr_Id + 1) % 2 != 0) ? EffectDefaultFirstColorBkg : EffectDefaultSecondColorBkg;

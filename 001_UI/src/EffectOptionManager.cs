@@ -42,7 +42,7 @@ public class EffectOptionManager : MonoBehaviour {
         ChangeText.text = txtMgr.Get("MATCH_SUMMARY_CHANGE");
         NewText.text = txtMgr.Get("NEW");
         CurrentEffect.text = txtMgr.Get(effect.Pr_NameTag);
-        StadiumImg.sprite = Resources.Load<Sprite>(Constants.GetEffectSummarySmallImagePath(currEffectId));
+        StadiumImg.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetEffectSummarySmallImagePath(currEffectId));
     }
 
     public void OnEffectBtnClick() {

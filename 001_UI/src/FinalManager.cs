@@ -80,8 +80,8 @@ public class FinalManager : MonoBehaviour
         }
         BarTitle.text = vrlTitle.ToUpper();
 
-        TeamFirstFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamFirst.Pr_FlagFileName));
-        TeamSecondFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamSecond.Pr_FlagFileName));
+        TeamFirstFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamFirst.Pr_FlagFileName));
+        TeamSecondFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamSecond.Pr_FlagFileName));
 
         TeamFirstName.text = vrlTeamFirst.GetTeamNameForCurrentLanguage().ToUpper();
         TeamSecondName.text = vrlTeamSecond.GetTeamNameForCurrentLanguage().ToUpper();
@@ -106,7 +106,7 @@ public class FinalManager : MonoBehaviour
         bool vrlIsThirdPlace = vrcTournamentManager.IsThirdPlaceMatch(vrcCurrentMatch.Pr_MatchId);
         En_TeamCompetitionType vrlCompetitionType = vrcTournamentManager.Pr_CompetitionInfo.Pr_CompetitionType;
         string vrlImgPath = !vrlIsThirdPlace ? vrlCompetitionType.GetFinalSceneFinalIndicatorImagePath() : vrlCompetitionType.GetFinalSceneThirdPlaceIndicatorImagePath();
-        IndicatorImage.sprite = Resources.Load<Sprite>(vrlImgPath);
+        IndicatorImage.sprite = UnityEngine.Resources.Load<Sprite>(vrlImgPath);
         // Resizes the image to the loaded sprite's pixel size, since final and third-place
         // indicators can differ.
         IndicatorImage.SetNativeSize();

@@ -77,7 +77,7 @@ public class IndividualStatsWithChangeManager : EventsBase
         ResetIdPlayersToChange();
 
         this.vrcIsChangeAvailable = vrpIsPlayerTeam;
-        TeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrcTeamData.Pr_Team.Pr_FlagFileName));
+        TeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrcTeamData.Pr_Team.Pr_FlagFileName));
 
         this.vrcChangePlayerManager = vrcGameRules.GetTeamViaId(vrcTeamData.Pr_TeamId).Pr_Change;
 

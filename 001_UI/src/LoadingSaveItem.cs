@@ -105,7 +105,7 @@ public class LoadingSaveItem : MonoBehaviour
             {
                 string tsDispTeamName = ts.GetTeamNameForCurrentLanguage();
                 TeamName.text = tsDispTeamName.ToUpper();
-                TeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(ts.Pr_FlagFileName));
+                TeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(ts.Pr_FlagFileName));
                 TeamFlag.gameObject.SetActive(true);
                 TeamName.gameObject.SetActive(true);
             }

@@ -19,7 +19,7 @@ public class MatchDataLoader
 	public static List<TournamentMatch> LoadMatchDataFromXML(List<Team> vrpTeamList)
 	{
 		List<TournamentMatch> tmpList = new List<TournamentMatch> (64);
-		TextAsset textAsset = (TextAsset)Resources.Load("XML/MatchesData");
+		TextAsset textAsset = (TextAsset)UnityEngine.Resources.Load("XML/MatchesData");
 
 		XmlDocument xmlDoc = new XmlDocument ();
 

@@ -70,8 +70,8 @@ public class MatchListItem : MonoBehaviour
 
         TextManager tmSharedRef = (TextManager)SceneLoader.GetParams("keyTextManager");
 
-        TeamFirstFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamHome.Pr_FlagFileName));
-        TeamSecondFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamWayHome.Pr_FlagFileName));
+        TeamFirstFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamHome.Pr_FlagFileName));
+        TeamSecondFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamWayHome.Pr_FlagFileName));
         TeamFirstName.text = vrlTeamHome.GetTeamNameForCurrentLanguage().ToUpper();
         TeamSecondName.text = vrlTeamWayHome.GetTeamNameForCurrentLanguage().ToUpper();
         // Polish uses the "pl" culture for weekday and date, all other languages "en-US".

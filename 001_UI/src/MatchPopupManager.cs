@@ -87,8 +87,8 @@ public class MatchPopupManager : EventsBase
         // GetSetText and GetScoreText reorder the numbers to match this.
         TeamInfoScript vrlTeamUp = vrcGameRulesPoints.Pr_GameRules.Pr_SavedGame.Pr_Result.GetTeamFirstInfo().Pr_Team;
         TeamInfoScript vrlTeamDown = vrcGameRulesPoints.Pr_GameRules.Pr_SavedGame.Pr_Result.GetTeamSecondInfo().Pr_Team;
-        FlagTeamA.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamUp.Pr_FlagFileName));
-        FlagTeamB.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamDown.Pr_FlagFileName));
+        FlagTeamA.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamUp.Pr_FlagFileName));
+        FlagTeamB.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamDown.Pr_FlagFileName));
         NameTeamA.text = vrlTeamUp.GetTeamNameForCurrentLanguage();
         NameTeamB.text = vrlTeamDown.GetTeamNameForCurrentLanguage();
 

@@ -55,7 +55,7 @@ public class MatchSummaryIndividualStatsManager : MonoBehaviour {
     public void SetTeam(TeamStateData vrpTeamData, Team vrpTeam) {
         vrcTeamData = vrpTeamData;
 
-        TeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeam.Pr_FlagName));
+        TeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeam.Pr_FlagName));
 
         //Initialzie scene in position all sets
         SetValuesAllSets();

@@ -132,10 +132,10 @@ public class MatchSummarySceneManager : MonoBehaviour {
         // Both flags load by name through Resources; an unknown flag name leaves the image with no
         // sprite.
         Sprite teamAFlag 
-            = Resources.Load<Sprite>(Constants.GetFlagPath(vrcMatchData.Pr_Match.Pr_TeamA.Pr_FlagName));
+            = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrcMatchData.Pr_Match.Pr_TeamA.Pr_FlagName));
 
         Sprite teamBFlag
-            = Resources.Load<Sprite>(Constants.GetFlagPath(vrcMatchData.Pr_Match.Pr_TeamB.Pr_FlagName));
+            = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrcMatchData.Pr_Match.Pr_TeamB.Pr_FlagName));
 
         TeamAFlag.sprite = teamAFlag;
         TeamBFlag.sprite = teamBFlag;

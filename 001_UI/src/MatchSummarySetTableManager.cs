@@ -28,10 +28,10 @@ public class MatchSummarySetTableManager : MonoBehaviour {
         Team teamB = vrcMatchData.Pr_Match.Pr_TeamB;
 
         Sprite teamAFlag 
-            = Resources.Load<Sprite>(Constants.GetFlagPath(teamA.Pr_FlagName));
+            = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(teamA.Pr_FlagName));
 
         Sprite teamBFlag
-            = Resources.Load<Sprite>(Constants.GetFlagPath(teamB.Pr_FlagName));
+            = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(teamB.Pr_FlagName));
 
         TeamAFlag.sprite = teamAFlag;
         TeamBFlag.sprite = teamBFlag;

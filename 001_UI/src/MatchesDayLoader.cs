@@ -37,7 +37,7 @@ public class MatchesDayLoader
 	public static List<MatchDay> LoadMatchesDayFromXML()
 	{
 		List<MatchDay> tmpList = new List<MatchDay> (64);
-		TextAsset textAsset = (TextAsset)Resources.Load("XML/MatchesDayData");
+		TextAsset textAsset = (TextAsset)UnityEngine.Resources.Load("XML/MatchesDayData");
 		XmlDocument xmlDoc = new XmlDocument();
 
 		try

@@ -59,8 +59,8 @@ public class PauseTableController : EventsBase {
  	}
 
 	void InitFlag() {
-		this.TeamFirstFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(this.Pr_TeamFirst.Pr_Team.Pr_FlagFileName));
-		this.TeamSecondFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(this.Pr_TeamSecond.Pr_Team.Pr_FlagFileName));
+		this.TeamFirstFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(this.Pr_TeamFirst.Pr_Team.Pr_FlagFileName));
+		this.TeamSecondFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(this.Pr_TeamSecond.Pr_Team.Pr_FlagFileName));
 	}
 
 	void InitTable() {

@@ -65,7 +65,7 @@ public class PlayerChangesScript : MonoBehaviour, I_BaseUI {
   /// </summary>
   private void SetPlayerTeamData() {
     TeamInfoScript vrlTeam = this.Pr_Team.Pr_TeamInfo.Pr_Team;
-    PlayerTeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeam.Pr_FlagFileName));
+    PlayerTeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeam.Pr_FlagFileName));
     PlayerTeamName.text = vrlTeam.GetTeamNameForCurrentLanguage().ToUpper();
   }
 

@@ -120,7 +120,7 @@ public class PlayerFinalVictorySceneManager : MonoBehaviour
         // Winner name and flag always come from the player's team, so this screen assumes the
         // player won the final.
         string vrlWinnerName = vrlPlayerTeamScript.GetTeamNameForCurrentLanguage().ToUpper();
-        Sprite vrlPlayerFlag = Resources.Load<Sprite>(Constants.GetFlagPath(vrlPlayerTeamScript.Pr_FlagFileName));
+        Sprite vrlPlayerFlag = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlPlayerTeamScript.Pr_FlagFileName));
 
         //== Set SceneObjects
         foreach (Text txt in WinnerTeamName)

@@ -137,7 +137,7 @@ public class PointPopupManager : EventsBase
         TeamInfoScript lTeamScript = vrlGameRules.GetTeamViaId(vrpLastScoredTeamId).Pr_TeamInfo.Pr_Team;
         string lTeamName = string.Empty;
 
-        ScoreTeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(lTeamScript.Pr_FlagFileName));
+        ScoreTeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(lTeamScript.Pr_FlagFileName));
         lTeamName = lTeamScript.GetTeamNameForCurrentLanguage().ToUpper();
 
         // For German the word comes before the team name; every other language puts it after.

@@ -15,7 +15,7 @@ public class PromotionPlayoffsTeam : MonoBehaviour
     public void SetData(TeamInfoScript vrpTeam, bool vrpIsPlayerTeam)
     {
         TeamName.text = vrpTeam.GetTeamNameForCurrentLanguage().ToUpper();
-        TeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeam.Pr_FlagFileName));
+        TeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeam.Pr_FlagFileName));
         TeamName.color = !vrpIsPlayerTeam ? OtherTeamColor : PlayerTeamColor;
     }
 }

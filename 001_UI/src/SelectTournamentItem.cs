@@ -52,7 +52,7 @@ public class SelectTournamentItem : MonoBehaviour
         TournamentTitle.text = tmSharedRef.Get(vrcTournamentType.GetCompetitionDisplayTag());
         // The sprite path comes from the competition type; a missing resource leaves the image
         // with a null sprite.
-        TournamentImage.sprite = Resources.Load<Sprite>(vrcTournamentType.GetCompetitionImagePath());
+        TournamentImage.sprite = UnityEngine.Resources.Load<Sprite>(vrcTournamentType.GetCompetitionImagePath());
 
     }
     /// <summary>

@@ -59,8 +59,8 @@ public class SemiFinalTableRow : MonoBehaviour
         TeamInfoScript vrlSecondTeam = vrcManager.Pr_TournamentManager.Pr_Teams.GetTeamViaId(vrlSecondTeamId);
         TournamentMatchDay vrlMatch = vrcManager.Pr_TournamentManager.Pr_TournamentData.GetMatchById(vrcMatchSaved.Pr_MatchId);
 
-        TeamFirstFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlFirstTeam.Pr_FlagFileName));
-        TeamSecondFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlSecondTeam.Pr_FlagFileName));
+        TeamFirstFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlFirstTeam.Pr_FlagFileName));
+        TeamSecondFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlSecondTeam.Pr_FlagFileName));
 
         TeamFirstName.text = vrlFirstTeam.GetTeamNameForCurrentLanguage().ToUpper();
         TeamSecondName.text = vrlSecondTeam.GetTeamNameForCurrentLanguage().ToUpper();

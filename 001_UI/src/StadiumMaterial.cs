@@ -28,6 +28,6 @@ public class StadiumMaterial : EventsBase
     private void SetStadiumTexture(int vrpStadiumMaterialId)
     {
         // Accessing .material creates a per-renderer instance, so only this renderer changes.
-        vrcStadiumRenderer.material.SetTexture("_MainTex", Resources.Load<Texture>(Constants.GetStadiumBigImagePath(vrpStadiumMaterialId)));
+        vrcStadiumRenderer.material.SetTexture("_MainTex", UnityEngine.Resources.Load<Texture>(Constants.GetStadiumBigImagePath(vrpStadiumMaterialId)));
     }
 }

@@ -36,7 +36,7 @@ public class StadiumOptionManager : MonoBehaviour {
         ChangeText.text = txtMgr.Get("MATCH_SUMMARY_CHANGE");
         NewText.text = txtMgr.Get("NEW");
         CurrentStadium.text = txtMgr.Get(stadium.Pr_NameTag);
-        StadiumImg.sprite = Resources.Load<Sprite>(Constants.GetStadiumSummarySmallImagePath(currStadiumId));
+        StadiumImg.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetStadiumSummarySmallImagePath(currStadiumId));
 	}
 
     public void OnStadiumBtnClick() {

@@ -82,7 +82,7 @@ public class StadiumPreviewSceneManager : MonoBehaviour
         // and the lines below dereference the result.
         vrcStadiumProduct = availableStadiums.Find(x => x.Pr_Id == selectedItemId);
 
-        StadiumImage.sprite = Resources.Load<Sprite>(Constants.GetStadiumBigImagePath(vrcStadiumProduct.Pr_Id));
+        StadiumImage.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetStadiumBigImagePath(vrcStadiumProduct.Pr_Id));
         StadiumPrice.text = vrcStadiumProduct.Pr_Price.ToString();
         TopBar.SetTitleTranslationLabel(vrcStadiumProduct.Pr_NameTag);
     }

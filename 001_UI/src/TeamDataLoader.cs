@@ -28,7 +28,7 @@ public class TeamDataLoader
 	public static List<Team> LoadTeamsDataFromXML()
 	{
 		List<Team> tmpList = new List<Team> (64);
-		TextAsset textAsset = (TextAsset)Resources.Load("XML/TeamsData");
+		TextAsset textAsset = (TextAsset)UnityEngine.Resources.Load("XML/TeamsData");
 
 		XmlDocument xmlDoc = new XmlDocument ();
 

@@ -20,7 +20,7 @@ public class TeamListXml {
     {
         TeamListXml list = null;
         XmlSerializer vrcSerializer = new XmlSerializer(typeof(TeamListXml));
-        TextAsset vrcTextAsset = (TextAsset)Resources.Load("XML/TeamsList", typeof(TextAsset));
+        TextAsset vrcTextAsset = (TextAsset)UnityEngine.Resources.Load("XML/TeamsList", typeof(TextAsset));
         StreamReader vrcReader = new StreamReader(SaveDataXml<TeamListXml>.GenerateStreamFromString(vrcTextAsset.text));
         list = (TeamListXml)vrcSerializer.Deserialize(vrcReader);
 
@@ -45,7 +45,7 @@ public class TeamListXml {
     {
         TeamInfoScript team = null;
         XmlSerializer vrcSerializer = new XmlSerializer(typeof(TeamInfoScript));
-        TextAsset vrcTextAsset = (TextAsset)Resources.Load("XML/Teams/"+vrpFileName, typeof(TextAsset));        
+        TextAsset vrcTextAsset = (TextAsset)UnityEngine.Resources.Load("XML/Teams/"+vrpFileName, typeof(TextAsset));        
 		StreamReader vrcReader = new StreamReader(SaveDataXml<TeamInfoScript>.GenerateStreamFromString(vrcTextAsset.text));
         team = (TeamInfoScript)vrcSerializer.Deserialize(vrcReader);
 

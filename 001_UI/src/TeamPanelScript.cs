@@ -79,7 +79,7 @@ public class TeamPanelScript : MonoBehaviour {
         } else {
             TeamName.color = TeamNameColorBot;
         }
-        TeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(Pr_FlagFileName));
+        TeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(Pr_FlagFileName));
         
         // Base levels come from the team itself, while the saved strength only feeds the bonus.
         int defence = Pr_Team.Pr_Strength.Pr_Defence;

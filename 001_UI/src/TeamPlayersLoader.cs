@@ -141,7 +141,7 @@ public class TeamPlayersLoader
     public static void RestorePlayerNames(ref Team vrpTeam)
     {
         TextAsset vrlData;
-        vrlData = Resources.Load("XML/TeamPlayers") as TextAsset;
+        vrlData = UnityEngine.Resources.Load("XML/TeamPlayers") as TextAsset;
 
         XmlDocument vrlXMLDoc = new XmlDocument();
         try
@@ -286,7 +286,7 @@ public class TeamPlayersLoader
         }
         
         TextAsset vrlData;
-        vrlData = Resources.Load(vrpXmlName) as TextAsset;
+        vrlData = UnityEngine.Resources.Load(vrpXmlName) as TextAsset;
 
         XmlDocument vrlXMLDoc = new XmlDocument();
         try

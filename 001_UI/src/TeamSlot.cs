@@ -43,7 +43,7 @@ public class TeamSlot : MonoBehaviour {
 
 	public void Init(string vrpTeamName, string vrpFlagName, bool vrpUnlock) {
 		teamName.text = vrpTeamName;
-		teamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrpFlagName));
+		teamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrpFlagName));
 
 		// Some slots have no padlock.
 		if (Padlock != null) {
@@ -54,7 +54,7 @@ public class TeamSlot : MonoBehaviour {
     public void InitForTeam(TeamInfoScript vrpTeam, bool vrpUnlock) {
         Pr_Team = vrpTeam;
         teamName.text = vrpTeam.GetTeamNameForCurrentLanguage();
-        teamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeam.Pr_FlagFileName));
+        teamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeam.Pr_FlagFileName));
 
         if (Padlock != null) {
             Padlock.enabled = !vrpUnlock;

@@ -52,10 +52,10 @@ public class TimeTableMatchRowManager : MonoBehaviour {
         long vrlPlayerTeamId = vrcManager.Pr_TournamentManager.Pr_CompetitionInfo.Pr_PlayerTeamId;
 
         MatchTeamFirstName.text = vrlTeamFirst.GetTeamNameForCurrentLanguage();
-        MatchTeamFirstFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamFirst.Pr_FlagFileName));
+        MatchTeamFirstFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamFirst.Pr_FlagFileName));
 
         MatchTeamSecondName.text = vrlTeamSecond.GetTeamNameForCurrentLanguage();
-        MatchTeamSecondFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamSecond.Pr_FlagFileName));
+        MatchTeamSecondFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamSecond.Pr_FlagFileName));
     }
 
     private void SetScoreData() {

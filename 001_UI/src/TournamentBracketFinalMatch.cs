@@ -34,8 +34,8 @@ public class TournamentBracketFinalMatch : TournamentBracketMatch
     {
         GoTweenFlow flow = new GoTweenFlow();
         float duration = 0.2f;
-        var flag1 = vrpTeamFirst == null ? null : Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeamFirst.Pr_FlagFileName));
-        var flag2 = vrpTeamSecond == null ? null : Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeamSecond.Pr_FlagFileName));
+        var flag1 = vrpTeamFirst == null ? null : UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeamFirst.Pr_FlagFileName));
+        var flag2 = vrpTeamSecond == null ? null : UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeamSecond.Pr_FlagFileName));
         AnimateTeamsFlag(flow, flag1, flag2, duration);
 
         // The player's own team is tinted with PlayerTeamNameColor; any other team gets

@@ -130,8 +130,8 @@ public class TournamentBracketMatch : MonoBehaviour
                 Color vlSecondTeamColor = !vlSecondAvailable ? Color.clear : vlPlayerTeamId != vlTeamSecond.Pr_Id ? DefaultTeamNameColor : PlayerTeamNameColor;
                 string vlFirstTeamName = !vlFirstAvailable ? string.Empty : vlTeamFirst.GetTeamNameForCurrentLanguage();
                 string vlSecondTeamName = !vlSecondAvailable ? string.Empty : vlTeamSecond.GetTeamNameForCurrentLanguage();
-                Sprite vlFirstTeamFlag = !vlFirstAvailable ? null : Resources.Load<Sprite>(Constants.GetFlagPath(vlTeamFirst.Pr_FlagFileName));
-                Sprite vlSecondTeamFlag = !vlSecondAvailable ? null : Resources.Load<Sprite>(Constants.GetFlagPath(vlTeamSecond.Pr_FlagFileName));
+                Sprite vlFirstTeamFlag = !vlFirstAvailable ? null : UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vlTeamFirst.Pr_FlagFileName));
+                Sprite vlSecondTeamFlag = !vlSecondAvailable ? null : UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vlTeamSecond.Pr_FlagFileName));
 
                 TeamFirstName.text = vlFirstTeamName.ToUpper();
                 TeamSecondName.text = vlSecondTeamName.ToUpper();
@@ -176,8 +176,8 @@ public class TournamentBracketMatch : MonoBehaviour
         TeamFirstFlag.enabled = true;
         TeamSecondFlag.enabled = true;
 
-        TeamFirstFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vlTeamFirst.Pr_FlagFileName));
-        TeamSecondFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vlTeamSecond.Pr_FlagFileName));
+        TeamFirstFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vlTeamFirst.Pr_FlagFileName));
+        TeamSecondFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vlTeamSecond.Pr_FlagFileName));
 
         TeamFirstName.text = vlTeamFirst.GetTeamNameForCurrentLanguage().ToUpper();
         TeamSecondName.text = vlTeamSecond.GetTeamNameForCurrentLanguage().ToUpper();
@@ -446,8 +446,8 @@ public class TournamentBracketMatch : MonoBehaviour
 
         // Flags are loaded only for teams that are known; a null sprite makes AnimateTeamsFlag
         // skip that side.
-        Sprite vlFirstTeamFlag = vrpTeamFirst == null ? null : Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeamFirst.Pr_FlagFileName));
-        Sprite vlSecondTeamFlag = vrpTeamSecond == null ? null : Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeamSecond.Pr_FlagFileName));
+        Sprite vlFirstTeamFlag = vrpTeamFirst == null ? null : UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeamFirst.Pr_FlagFileName));
+        Sprite vlSecondTeamFlag = vrpTeamSecond == null ? null : UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrpTeamSecond.Pr_FlagFileName));
         AnimateTeamsFlag(vlFlow, vlFirstTeamFlag, vlSecondTeamFlag, vlTransitionSpeed);
 
         Color vlFirstTeamColor = vrpTeamFirst == null ? Color.clear : vrpPlayerTeamId != vrpTeamFirst.Pr_Id ? DefaultTeamNameColor : PlayerTeamNameColor;

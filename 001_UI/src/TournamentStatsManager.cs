@@ -72,7 +72,7 @@ public class TournamentStatsManager : MonoBehaviour
         // too.
         vrlTSStatistics.Pr_TournamentPlayersStatistics.Sort(delegate (TournamentPlayerStatistics vrlPlayer1, TournamentPlayerStatistics vrlPlayer2) { return GameSavePlayersInfo.GetStartingPositionIndexForComparer(vrlPlayer1.Pr_PlayerStartingPositon).CompareTo(GameSavePlayersInfo.GetStartingPositionIndexForComparer(vrlPlayer2.Pr_PlayerStartingPositon)); });
 
-        TeamFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTSStatistics.Pr_FlagFileName));
+        TeamFlag.sprite = UnityEngine.Resources.Load<Sprite>(Constants.GetFlagPath(vrlTSStatistics.Pr_FlagFileName));
 
         for (int i = 0; i < vrcRows.Count; i++)
         {

@@ -35,7 +35,7 @@ namespace Saveable
 		{
 			// The team list and each team file are bundled resources under XML/, named without an
 			// extension.
-			var record = (TeamList)new GameSaver.SaveRecord<TeamList>((TextAsset)Resources.Load("XML/TeamsList", typeof(TextAsset)));
+			var record = (TeamList)new GameSaver.SaveRecord<TeamList>((TextAsset)UnityEngine.Resources.Load("XML/TeamsList", typeof(TextAsset)));
 			record.Assert();
 			foreach (var fileName in record.TeamsFileNames)
 			{
@@ -50,7 +50,7 @@ namespace Saveable
 
 		static TeamInfo LoadTeam(string fileName)
 		{
-			return (TeamInfo)(new GameSaver.SaveRecord<TeamInfo>((TextAsset)Resources.Load("XML/Teams/"+fileName, typeof(TextAsset)))).Init();
+			return (TeamInfo)(new GameSaver.SaveRecord<TeamInfo>((TextAsset)UnityEngine.Resources.Load("XML/Teams/"+fileName, typeof(TextAsset)))).Init();
 		}
 		
 		/// <summary>

@@ -116,7 +116,7 @@ namespace Tournament {
         private TournamentData LoadTournamentInternal(string fileName) 
         {
             // The layout is read as a TextAsset from the Resources folder under XML/Tournaments.
-            var record = new GameSaver.SaveRecord<TournamentData>(Resources.Load("XML/Tournaments/" + fileName, typeof(TextAsset)) as TextAsset);
+            var record = new GameSaver.SaveRecord<TournamentData>(UnityEngine.Resources.Load("XML/Tournaments/" + fileName, typeof(TextAsset)) as TextAsset);
             
             var tournament = (TournamentData)record;
             

@@ -34,7 +34,7 @@ namespace UI
 		{
 			base.OnAwake();
 			// Runs before Start, so simulation never applies outside debug builds.
-			_simulateOver2Ratio = _simulateOver2Ratio && Debug.isDebugBuild;
+			_simulateOver2Ratio = _simulateOver2Ratio && UnityEngine.Debug.isDebugBuild;
 		}
 
 		private void Start()
@@ -65,7 +65,7 @@ namespace UI
 
 		private void OnGUI()
 		{
-			if(!_debugGui || !Debug.isDebugBuild) return;
+			if(!_debugGui || !UnityEngine.Debug.isDebugBuild) return;
 
 			GUIStyle style = new GUIStyle {fontSize = 40};
 			GUI.Label(

@@ -3,6 +3,7 @@
 // scene loading and the player loop. EngineHost is its public control surface.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -31,6 +32,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, MethodInfo> s_Messages = new Dictionary<string, MethodInfo>();
 		internal static readonly List<Action> s_FrameStartActions = new List<Action>();
+		internal static readonly ConcurrentQueue<Action> s_FromOtherThreads = new ConcurrentQueue<Action>();
 
 		internal static void Reset()
 		{
@@ -46,6 +48,9 @@ namespace UnityEngine
 			s_Coroutines.Clear();
 			s_PendingDestroy.Clear();
 			s_FrameStartActions.Clear();
+			while (s_FromOtherThreads.TryDequeue(out Action l_dropped))
+			{
+			}
 		}
 
 		// Scenes --------------------------------------------------------------------------------------------------------
@@ -628,7 +633,8 @@ namespace UnityEngine
 			return l_go;
 		}
 
-		// Copies what the engine would serialize: public fields and [SerializeField] fields, not [NonSerialized] ones.
+		// Copies what the engine would serialize: public fields and [SerializeField] fields, not [NonSerialized] ones (all
+		// state of the engine's own components). Events get no listeners.
 		// References to objects inside the cloned hierarchy are pointed at their copies.
 		static void CopyFields(Object source, Object target, Dictionary<Object, Object> map)
 		{
@@ -636,9 +642,10 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo l_f in l_t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (l_f.IsInitOnly || l_f.IsNotSerialized)
+					if (l_f.IsInitOnly || l_f.IsNotSerialized || l_t == typeof(Component) || l_t == typeof(MonoBehaviour))
 						continue;
-					if (!l_f.IsPublic && !l_f.IsDefined(typeof(SerializeField), true))
+					bool l_engineState = l_t.Assembly == typeof(Engine).Assembly;
+					if (!l_engineState && !l_f.IsPublic && !l_f.IsDefined(typeof(SerializeField), true))
 						continue;
 					l_f.SetValue(target, Remap(l_f.GetValue(source), map));
 				}
@@ -647,6 +654,8 @@ namespace UnityEngine
 
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
+			if (value is Events.UnityEventBase)
+				return Activator.CreateInstance(value.GetType(), true);
 			if (value is Object l_o)
 				return map.TryGetValue(l_o, out Object l_copy) ? l_copy : l_o;
 			if (value is Array l_array)
@@ -670,6 +679,9 @@ namespace UnityEngine
 		internal static void Step(float deltaTime)
 		{
 			Time.Advance(deltaTime);
+			Input.BeginFrame();
+			while (s_FromOtherThreads.TryDequeue(out Action l_done))
+				l_done();
 			foreach (Action l_action in s_FrameStartActions.ToArray())
 			{
 				s_FrameStartActions.Remove(l_action);

@@ -21,6 +21,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -59,6 +60,10 @@ namespace UnityEngine
 		public static bool IsDebugBuild;
 		public static bool LogToConsole = true;
 
+		public static int ScreenWidth = 1080;
+		public static int ScreenHeight = 1920;
+		public static readonly string[] LayerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
+
 		public static bool QuitRequested;
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static readonly List<string> Errors = new List<string>();
@@ -91,6 +96,42 @@ namespace UnityEngine
 			return predicate();
 		}
 
+		// Input: a key or mouse button pressed or released, starting with the next frame.
+		public static void KeyDown(KeyCode key) { Input.Feed(key, true); }
+		public static void KeyUp(KeyCode key) { Input.Feed(key, false); }
+		public static void MouseButtonDown(int button) { Input.Feed(KeyCode.Mouse0 + button, true); }
+		public static void MouseButtonUp(int button) { Input.Feed(KeyCode.Mouse0 + button, false); }
+		public static Vector3 MousePosition { get { return Input.s_MousePosition; } set { Input.s_MousePosition = value; } }
+
+		// The touches Input reports during the next frame only.
+		public static void SetTouches(params Touch[] touches) { Input.FeedTouches(touches); }
+
+		// A left click on the object, as the event system sends it: pointer enter, down, up, click, exit, to every
+		// handler on the object. Nothing happens if the object is not active.
+		public static void Click(GameObject target)
+		{
+			if (target == null || !target.activeInHierarchy)
+				return;
+			PointerEventData l_data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = Input.s_MousePosition, pressPosition = Input.s_MousePosition, clickCount = 1, pointerPress = target };
+			foreach (IPointerEnterHandler l_h in target.GetComponents<IPointerEnterHandler>())
+				l_h.OnPointerEnter(l_data);
+			foreach (IPointerDownHandler l_h in target.GetComponents<IPointerDownHandler>())
+				l_h.OnPointerDown(l_data);
+			foreach (IPointerUpHandler l_h in target.GetComponents<IPointerUpHandler>())
+				l_h.OnPointerUp(l_data);
+			foreach (IPointerClickHandler l_h in target.GetComponents<IPointerClickHandler>())
+				l_h.OnPointerClick(l_data);
+			foreach (IPointerExitHandler l_h in target.GetComponents<IPointerExitHandler>())
+				l_h.OnPointerExit(l_data);
+		}
+
+		// Only for tests: the store counts the product as paid and hands the purchase to the game's listener.
+		// Returns false when the store was not initialized or does not know the product.
+		public static bool CompletePurchaseForTest(string productId)
+		{
+			return UnityEngine.Purchasing.UnityPurchasing.s_Store != null && UnityEngine.Purchasing.UnityPurchasing.s_Store.CompletePurchase(productId);
+		}
+
 		public static void Reset()
 		{
 			Engine.Reset();
@@ -101,6 +142,8 @@ namespace UnityEngine
 			QuitRequested = false;
 			OpenedUrls.Clear();
 			Errors.Clear();
+			Input.Reset();
+			UnityEngine.Purchasing.UnityPurchasing.s_Store = null;
 		}
 	}
 }

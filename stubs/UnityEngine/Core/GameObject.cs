@@ -153,6 +153,24 @@ namespace UnityEngine
 			return l_list.ToArray();
 		}
 
+		// A cube, sphere, ... with a mesh filter, a renderer and the fitting collider.
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			GameObject l_go = new GameObject(type.ToString());
+			l_go.AddComponent<MeshFilter>();
+			l_go.AddComponent<MeshRenderer>();
+			switch (type)
+			{
+				case PrimitiveType.Sphere: l_go.AddComponent<SphereCollider>(); break;
+				case PrimitiveType.Capsule:
+				case PrimitiveType.Cylinder: l_go.AddComponent<CapsuleCollider>(); break;
+				case PrimitiveType.Plane: l_go.AddComponent<BoxCollider>().size = new Vector3(10f, 0f, 10f); break;
+				case PrimitiveType.Quad: l_go.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0f); break;
+				default: l_go.AddComponent<BoxCollider>(); break;
+			}
+			return l_go;
+		}
+
 		// Find ------------------------------------------------------------------------------------------------------
 		// Finds an active object by name, or by a path "a/b/c" from a root object.
 		public static GameObject Find(string name)

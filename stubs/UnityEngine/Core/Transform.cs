@@ -1,5 +1,6 @@
 // Stands in for the Unity engine (UnityEngine.CoreModule): Transform, the parent/child hierarchy with local and
 // world position, rotation and scale.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -7,6 +8,7 @@ namespace UnityEngine
 {
 	public class Transform : Component, IEnumerable
 	{
+		[NonSerialized]
 		internal Transform m_Parent;
 		internal readonly List<Transform> m_Children = new List<Transform>();
 

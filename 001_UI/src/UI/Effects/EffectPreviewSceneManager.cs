@@ -43,7 +43,7 @@ namespace UI.Effects
 		[SerializeField]
 		private Light _lightSource;
 
-		[Preserve]
+		[UnityEngine.Scripting.Preserve]
 		private TrailShadowManager _effect;
 
 		private EffectProduct _effectProduct;
