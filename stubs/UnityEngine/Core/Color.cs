@@ -21,10 +21,8 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color grey { get { return gray; } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public float this[int index]
@@ -139,7 +137,7 @@ namespace UnityEngine
 					case "white": color = Color.white; return true;
 					case "black": color = Color.black; return true;
 					case "yellow": color = new Color(1f, 1f, 0f, 1f); return true;
-					case "cyan": color = Color.cyan; return true;
+					case "cyan": color = new Color(0f, 1f, 1f, 1f); return true;
 					case "magenta": color = Color.magenta; return true;
 					case "gray":
 					case "grey": color = new Color(0.5019608f, 0.5019608f, 0.5019608f, 1f); return true;
@@ -163,18 +161,6 @@ namespace UnityEngine
 				l_value = (l_value << 8) | 0xFF;
 			color = new Color32((byte)(l_value >> 24), (byte)(l_value >> 16), (byte)(l_value >> 8), (byte)l_value);
 			return true;
-		}
-
-		public static string ToHtmlStringRGB(Color color)
-		{
-			Color32 l_c = color;
-			return string.Format(CultureInfo.InvariantCulture, "{0:X2}{1:X2}{2:X2}", l_c.r, l_c.g, l_c.b);
-		}
-
-		public static string ToHtmlStringRGBA(Color color)
-		{
-			Color32 l_c = color;
-			return string.Format(CultureInfo.InvariantCulture, "{0:X2}{1:X2}{2:X2}{3:X2}", l_c.r, l_c.g, l_c.b, l_c.a);
 		}
 	}
 }

@@ -132,12 +132,6 @@ namespace UnityEngine
 			return l_list;
 		}
 
-		internal static int RootIndex(Transform t)
-		{
-			SceneData l_scene = t.gameObject.m_Scene;
-			return l_scene != null ? l_scene.roots.IndexOf(t.gameObject) : 0;
-		}
-
 		// Objects and components --------------------------------------------------------------------------------------
 		internal static void InitGameObject(GameObject go, SceneData scene)
 		{

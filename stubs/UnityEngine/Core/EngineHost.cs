@@ -14,10 +14,16 @@
 //                            (checked before each frame); returns whether it became true.
 //   Reset()                  destroys every object and scene and clears time, scenes, events, input and records.
 //   Input feeding            KeyDown/KeyUp(KeyCode), MouseButtonDown/MouseButtonUp(button), MousePosition,
-//                            SetTouches(params Touch[]), InputString; a press lasts one frame for GetKeyDown/Up.
+//                            SetTouches(params Touch[]); fed input takes effect at the start of the next frame, a
+//                            press or release shows in GetKeyDown/GetKeyUp for that one frame, touches last one frame.
+//   Click(gameObject)        a left click on the object: pointer enter, down, up, click, exit to its handlers
+//                            (Button.onClick, Toggle, the game's IPointerClickHandler ...).
 //   Records                  QuitRequested (Application.Quit), OpenedUrls (Application.OpenURL), Errors (LogError,
-//                            LogException and failed asserts), LogToConsole (default true).
-//   Settings                 Version, SystemLanguage, InternetReachability, IsDebugBuild, ScreenWidth/ScreenHeight.
+//                            LogException, failed asserts, exceptions thrown by messages and coroutines),
+//                            LogToConsole (default true).
+//   Settings                 Version, SystemLanguage, InternetReachability, IsDebugBuild, ScreenWidth/ScreenHeight
+//                            (1080 x 1920), LayerNames (the 32 layer names LayerMask uses).
+//   CompletePurchaseForTest  only for a test's own call: the IAP store counts the product as paid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,7 +118,7 @@ namespace UnityEngine
 		{
 			if (target == null || !target.activeInHierarchy)
 				return;
-			PointerEventData l_data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = Input.s_MousePosition, pressPosition = Input.s_MousePosition, clickCount = 1, pointerPress = target };
+			PointerEventData l_data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = Input.s_MousePosition };
 			foreach (IPointerEnterHandler l_h in target.GetComponents<IPointerEnterHandler>())
 				l_h.OnPointerEnter(l_data);
 			foreach (IPointerDownHandler l_h in target.GetComponents<IPointerDownHandler>())

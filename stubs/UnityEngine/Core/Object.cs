@@ -20,8 +20,6 @@ namespace UnityEngine
 			set { m_Name = value ?? ""; }
 		}
 
-		public int GetInstanceID() { return m_InstanceID; }
-
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object other) { return other is Object l_o ? this == l_o : other == null && !IsAlive(this); }
 		public override int GetHashCode() { return m_InstanceID; }

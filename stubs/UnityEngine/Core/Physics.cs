@@ -91,7 +91,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = -5;
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 		public static bool autoSimulation { get; set; } = true;
@@ -191,7 +190,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void MovePosition(Vector3 position) { this.position = position; }
 		public void MoveRotation(Quaternion rot) { rotation = rot; }
 		public void ResetInertiaTensor() { inertiaTensor = Vector3.one; inertiaTensorRotation = Quaternion.identity; }
@@ -201,7 +199,6 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -234,14 +231,13 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		public int direction { get; set; } = 1;
 
 		public override Bounds bounds
 		{
 			get
 			{
 				Vector3 l_size = Vector3.one * radius * 2f;
-				l_size[direction] = Math.Max(height, radius * 2f);
+				l_size[1] = Math.Max(height, radius * 2f);
 				return WorldBounds(center, l_size);
 			}
 		}
@@ -258,8 +254,6 @@ namespace UnityEngine
 		public Collider collider { get; set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public Vector3 relativeVelocity { get; set; }
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 	}
 }

@@ -148,38 +148,11 @@ namespace UnityEngine
 			return new Quaternion(l_c.x, l_c.y, l_c.z, 1f + l_d).normalized;
 		}
 
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
 		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
 		{
 			if (Dot(a, b) < 0f)
 				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			float l_d = Dot(a, b);
-			if (l_d < 0f)
-			{
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				l_d = -l_d;
-			}
-			if (l_d > 0.9995f)
-				return LerpUnclamped(a, b, t);
-			double l_theta = Math.Acos(l_d);
-			double l_sin = Math.Sin(l_theta);
-			float l_wa = (float)(Math.Sin((1 - t) * l_theta) / l_sin);
-			float l_wb = (float)(Math.Sin(t * l_theta) / l_sin);
-			return new Quaternion(a.x * l_wa + b.x * l_wb, a.y * l_wa + b.y * l_wb, a.z * l_wa + b.z * l_wb, a.w * l_wa + b.w * l_wb);
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float l_angle = Angle(from, to);
-			return l_angle == 0f ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / l_angle));
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

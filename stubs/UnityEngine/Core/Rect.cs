@@ -38,11 +38,6 @@ namespace UnityEngine
 
 		public bool Contains(Vector3 point) { return Contains((Vector2)point); }
 
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
-
 		public static bool operator ==(Rect lhs, Rect rhs) { return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height; }
 		public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
 
@@ -72,19 +67,11 @@ namespace UnityEngine
 			m_Center = min + m_Extents;
 		}
 
-		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-		public void Encapsulate(Bounds bounds) { Encapsulate(bounds.center - bounds.extents); Encapsulate(bounds.center + bounds.extents); }
 
 		public bool Contains(Vector3 point)
 		{
 			Vector3 l_min = min, l_max = max;
 			return point.x >= l_min.x && point.x <= l_max.x && point.y >= l_min.y && point.y <= l_max.y && point.z >= l_min.z && point.z <= l_max.z;
-		}
-
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 l_min = min, l_max = max, l_omin = bounds.min, l_omax = bounds.max;
-			return l_min.x <= l_omax.x && l_max.x >= l_omin.x && l_min.y <= l_omax.y && l_max.y >= l_omin.y && l_min.z <= l_omax.z && l_max.z >= l_omin.z;
 		}
 
 		public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }

@@ -27,10 +27,6 @@ namespace UnityEngine
 		float m_OrthographicSize = 5f;
 		[SerializeField]
 		float m_NearClipPlane = 0.3f;
-		[SerializeField]
-		float m_FarClipPlane = 1000f;
-		[SerializeField]
-		Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		// The first enabled camera tagged "MainCamera".
 		public static Camera main
@@ -47,13 +43,9 @@ namespace UnityEngine
 			}
 		}
 
-		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
-		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
-		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		static float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		// Half extents of the view at distance 1 (perspective) or at any distance (orthographic).
 		Vector2 HalfExtents(float depth)
@@ -114,13 +106,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 
-		public Material[] materials
-		{
-			get { return m_Materials.ToArray(); }
-			set { m_Materials = new List<Material>(value); }
-		}
 	}
 
 	public class MeshRenderer : Renderer
@@ -135,8 +121,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
 	public sealed class TrailRenderer : Renderer
@@ -147,7 +131,6 @@ namespace UnityEngine
 		public float startWidth { get; set; } = 1f;
 		public float endWidth { get; set; } = 1f;
 		public float minVertexDistance { get; set; } = 0.1f;
-		public bool emitting { get; set; } = true;
 
 		public void Clear() { }
 	}
@@ -169,7 +152,6 @@ namespace UnityEngine
 		}
 
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
 
 		public void SetPositions(Vector3[] positions)
 		{
@@ -208,66 +190,47 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		public void SetColor(string name, Color value) { m_Colors[name] = value; }
 		public Color GetColor(string name) { return m_Colors.TryGetValue(name, out Color l_c) ? l_c : Color.white; }
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public float GetFloat(string name) { return m_Floats.TryGetValue(name, out float l_f) ? l_f : 0f; }
 		public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
 		public Texture GetTexture(string name) { return m_Textures.TryGetValue(name, out Texture l_t) ? l_t : null; }
 	}
 
-	public enum LightType
-	{
-		Spot = 0,
-		Directional = 1,
-		Point = 2,
-	}
-
 	public sealed class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
-		public float spotAngle { get; set; } = 30f;
 	}
 
 	public sealed class Animator : Behaviour
 	{
 		readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-		readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 		readonly HashSet<string> m_Triggers = new HashSet<string>();
 
-		public float speed { get; set; } = 1f;
 
 		public void SetTrigger(string name) { m_Triggers.Add(name); }
-		public void ResetTrigger(string name) { m_Triggers.Remove(name); }
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public float GetFloat(string name) { return m_Floats.TryGetValue(name, out float l_v) ? l_v : 0f; }
-		public void SetInteger(string name, int value) { m_Ints[name] = value; }
-		public int GetInteger(string name) { return m_Ints.TryGetValue(name, out int l_v) ? l_v : 0; }
-		public void SetBool(string name, bool value) { m_Bools[name] = value; }
-		public bool GetBool(string name) { return m_Bools.TryGetValue(name, out bool l_v) && l_v; }
-		public void Play(string stateName) { }
 	}
 
 	[Serializable]
 	public struct Keyframe
 	{
-		public Keyframe(float time, float value)
+		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			this.time = time;
 			this.value = value;
+			this.inTangent = inTangent;
+			this.outTangent = outTangent;
 		}
 
 		public float time { get; set; }
 		public float value { get; set; }
+		public float inTangent { get; set; }
+		public float outTangent { get; set; }
 	}
 
-	// A curve through its keys; values between keys are interpolated linearly, outside them held.
+	// A curve through its keys, Hermite-interpolated with the keys' tangents; before the first key and after the
+	// last one it holds their values.
 	[Serializable]
 	public class AnimationCurve
 	{
@@ -280,17 +243,15 @@ namespace UnityEngine
 			m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
 		}
 
-		public Keyframe[] keys { get { return m_Keys.ToArray(); } }
-		public int length { get { return m_Keys.Count; } }
-
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+			float l_slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, l_slope), new Keyframe(timeEnd, valueEnd, l_slope, 0f));
 		}
 
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
-			return Linear(timeStart, valueStart, timeEnd, valueEnd);
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 
 		public float Evaluate(float time)
@@ -302,8 +263,15 @@ namespace UnityEngine
 			for (int l_i = 1; l_i < m_Keys.Count; l_i++)
 			{
 				Keyframe l_a = m_Keys[l_i - 1], l_b = m_Keys[l_i];
-				if (time <= l_b.time)
-					return l_b.time == l_a.time ? l_b.value : Mathf.Lerp(l_a.value, l_b.value, (time - l_a.time) / (l_b.time - l_a.time));
+				if (time > l_b.time)
+					continue;
+				float l_dt = l_b.time - l_a.time;
+				if (l_dt <= 0f)
+					return l_b.value;
+				float l_t = (time - l_a.time) / l_dt;
+				float l_t2 = l_t * l_t, l_t3 = l_t2 * l_t;
+				return (2f * l_t3 - 3f * l_t2 + 1f) * l_a.value + (l_t3 - 2f * l_t2 + l_t) * l_dt * l_a.outTangent
+					+ (-2f * l_t3 + 3f * l_t2) * l_b.value + (l_t3 - l_t2) * l_dt * l_b.inTangent;
 			}
 			return m_Keys[m_Keys.Count - 1].value;
 		}
@@ -315,10 +283,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 
 		// Nothing is heard; a source "plays" from Play until Stop or Pause.
@@ -327,7 +291,6 @@ namespace UnityEngine
 		public void Play() { m_Playing = true; }
 		public void Stop() { m_Playing = false; time = 0f; }
 		public void Pause() { m_Playing = false; }
-		public void UnPause() { m_Playing = true; }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
@@ -360,7 +323,6 @@ namespace UnityEngine
 
 			public MinMaxGradient startColor { get { return m_System.m_StartColor; } set { m_System.m_StartColor = value; } }
 			public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = value; } }
-			public bool loop { get { return m_System.m_Loop; } set { m_System.m_Loop = value; } }
 			public MinMaxCurve startSpeed { get { return m_System.m_StartSpeed; } set { m_System.m_StartSpeed = value; } }
 			public MinMaxCurve startSize { get { return m_System.m_StartSize; } set { m_System.m_StartSize = value; } }
 		}
@@ -387,7 +349,6 @@ namespace UnityEngine
 
 		MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
 		float m_Duration = 5f;
-		bool m_Loop = true;
 		bool m_EmissionEnabled = true;
 		bool m_ShapeEnabled = true;
 		MinMaxCurve m_StartSpeed = 5f;
@@ -401,7 +362,6 @@ namespace UnityEngine
 		public ShapeModule shape { get { return new ShapeModule(this); } }
 		public bool isPlaying { get { return m_Playing; } }
 		public bool isStopped { get { return !m_Playing; } }
-		public int particleCount { get { return 0; } }
 
 		public void Play() { m_Playing = true; }
 		public void Stop() { m_Playing = false; }

@@ -17,7 +17,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class SleepTimeout
@@ -33,13 +32,12 @@ namespace UnityEngine
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 	}
 
 	public static class SystemInfo
 	{
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string deviceModel { get { return Environment.OSVersion.VersionString; } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
 	}
 }

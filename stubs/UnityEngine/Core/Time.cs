@@ -1,7 +1,7 @@
 // Stands in for the Unity engine (UnityEngine.CoreModule): Time, advanced by the player loop (EngineHost.Step).
 namespace UnityEngine
 {
-	public static class Time
+	public class Time
 	{
 		internal static float s_Time;
 		internal static float s_UnscaledTime;

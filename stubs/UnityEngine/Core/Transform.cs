@@ -64,13 +64,9 @@ namespace UnityEngine
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		public void Translate(Vector3 translation) { position += rotation * translation; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 worldPosition)
 		{
@@ -123,33 +119,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_Children[index]; }
 
-		public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Engine.RootIndex(this); }
-
-		public void SetSiblingIndex(int index)
-		{
-			List<Transform> l_list = m_Parent != null ? m_Parent.m_Children : null;
-			if (l_list == null)
-				return;
-			l_list.Remove(this);
-			l_list.Insert(Mathf.Clamp(index, 0, l_list.Count), this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform l_t = this; l_t != null; l_t = l_t.m_Parent)
-				if (l_t == parent)
-					return true;
-			return false;
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform l_child in new List<Transform>(m_Children))
-				l_child.SetParent(null, true);
-		}
 
 		// Finds a child by name, or a descendant by a path "a/b/c"; inactive children are found too.
 		public Transform Find(string n)

@@ -49,9 +49,6 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public bool used { get; private set; }
-
-		public void Use() { used = true; }
 	}
 
 	public class PointerEventData : BaseEventData
@@ -66,13 +63,7 @@ namespace UnityEngine.EventSystems
 		public PointerEventData(EventSystem eventSystem) { }
 
 		public Vector2 position { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public Vector2 delta { get; set; }
 		public InputButton button { get; set; }
-		public int clickCount { get; set; }
-		public int pointerId { get; set; }
-		public bool dragging { get; set; }
-		public GameObject pointerPress { get; set; }
 	}
 
 	public class EventSystem : UIBehaviour

@@ -96,7 +96,6 @@ namespace UnityEngine.Networking
 	{
 		static readonly HttpClient s_Client = new HttpClient();
 
-		readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 		HttpContent m_Content;
 		UnityWebRequestAsyncOperation m_Operation;
 
@@ -115,7 +114,6 @@ namespace UnityEngine.Networking
 		public bool isNetworkError { get; private set; }
 		public bool isHttpError { get { return responseCode >= 400; } }
 		public bool isError { get { return isNetworkError || isHttpError; } }
-		public int timeout { get; set; }
 
 		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET"); }
 
@@ -123,8 +121,6 @@ namespace UnityEngine.Networking
 		{
 			return new UnityWebRequest(uri, "POST") { m_Content = formData.ToContent() };
 		}
-
-		public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
 
 		public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
 
@@ -134,9 +130,6 @@ namespace UnityEngine.Networking
 				return m_Operation;
 			m_Operation = new UnityWebRequestAsyncOperation { webRequest = this };
 			HttpRequestMessage l_message = new HttpRequestMessage(new HttpMethod(method), url) { Content = m_Content };
-			foreach (KeyValuePair<string, string> l_header in m_Headers)
-				if (!l_message.Headers.TryAddWithoutValidation(l_header.Key, l_header.Value))
-					l_message.Content?.Headers.TryAddWithoutValidation(l_header.Key, l_header.Value);
 			Task.Run(async () =>
 			{
 				long l_code = 0;
@@ -145,8 +138,7 @@ namespace UnityEngine.Networking
 				bool l_networkError = false;
 				try
 				{
-					using (System.Threading.CancellationTokenSource l_cancel = new System.Threading.CancellationTokenSource(timeout > 0 ? TimeSpan.FromSeconds(timeout) : System.Threading.Timeout.InfiniteTimeSpan))
-					using (HttpResponseMessage l_response = await s_Client.SendAsync(l_message, l_cancel.Token))
+					using (HttpResponseMessage l_response = await s_Client.SendAsync(l_message))
 					{
 						l_code = (long)l_response.StatusCode;
 						l_body = await l_response.Content.ReadAsByteArrayAsync();
@@ -157,7 +149,7 @@ namespace UnityEngine.Networking
 				catch (Exception l_e)
 				{
 					l_networkError = true;
-					l_error = l_e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
+					l_error = "Cannot connect to destination host";
 				}
 				Engine.s_FromOtherThreads.Enqueue(() =>
 				{
@@ -171,8 +163,6 @@ namespace UnityEngine.Networking
 			});
 			return m_Operation;
 		}
-
-		public void Abort() { }
 
 		public void Dispose() { }
 	}

@@ -14,17 +14,15 @@ namespace UnityEngine.Advertisements
 	public class ShowOptions
 	{
 		public Action<ShowResult> resultCallback { get; set; }
-		public string gamerSid { get; set; }
 	}
 
 	public static class Advertisement
 	{
 		public static bool isSupported { get { return false; } }
-		public static bool isInitialized { get; private set; }
 		public static bool isShowing { get { return false; } }
 		public static bool debugMode { get; set; }
 
-		public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
+		public static void Initialize(string gameId, bool testMode) { }
 
 		public static bool IsReady(string placementId) { return false; }
 

@@ -56,9 +56,6 @@ namespace UnityEngine.Purchasing
 	{
 		public string localizedPriceString { get; internal set; } = "";
 		public string localizedTitle { get; internal set; } = "";
-		public string localizedDescription { get; internal set; } = "";
-		public string isoCurrencyCode { get; internal set; } = "";
-		public decimal localizedPrice { get; internal set; }
 	}
 
 	public class Product
@@ -73,7 +70,6 @@ namespace UnityEngine.Purchasing
 		public ProductMetadata metadata { get; private set; }
 		public bool availableToPurchase { get { return true; } }
 		public bool hasReceipt { get; internal set; }
-		public string receipt { get; internal set; }
 		public string transactionID { get; internal set; }
 	}
 

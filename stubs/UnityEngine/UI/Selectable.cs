@@ -1,7 +1,6 @@
 // Stands in for the Unity engine (UnityEngine.UI package): Selectable, Button, Toggle, ToggleGroup, Slider and
 // InputField. They keep their state and raise their events when a value changes or a pointer event arrives.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -26,17 +25,9 @@ namespace UnityEngine.UI
 		{
 			if (!m_Interactable)
 				return false;
-			for (Transform l_t = transform; l_t != null; l_t = l_t.parent)
-			{
-				CanvasGroup l_group = l_t.GetComponent<CanvasGroup>();
-				if (l_group != null && l_group.enabled)
-				{
-					if (!l_group.interactable)
-						return false;
-					if (l_group.ignoreParentGroups)
-						break;
-				}
-			}
+			foreach (CanvasGroup l_group in GetComponentsInParent<CanvasGroup>())
+				if (l_group.enabled && !l_group.interactable)
+					return false;
 			return true;
 		}
 
@@ -79,55 +70,19 @@ namespace UnityEngine.UI
 
 		[SerializeField]
 		bool m_IsOn;
-		[SerializeField]
-		ToggleGroup m_Group;
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
-
-		public ToggleGroup group
-		{
-			get { return m_Group; }
-			set
-			{
-				m_Group?.UnregisterToggle(this);
-				m_Group = value;
-				m_Group?.RegisterToggle(this);
-				if (m_IsOn && m_Group != null)
-					m_Group.NotifyToggleOn(this);
-			}
-		}
 
 		public bool isOn
 		{
 			get { return m_IsOn; }
-			set { Set(value, true); }
-		}
-
-		public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
-
-		void Set(bool value, bool notify)
-		{
-			if (m_IsOn == value)
-				return;
-			if (!value && m_Group != null && !m_Group.allowSwitchOff && m_Group.IsOnlyOn(this))
-				return;
-			m_IsOn = value;
-			if (m_IsOn && m_Group != null)
-				m_Group.NotifyToggleOn(this, notify);
-			if (notify)
+			set
+			{
+				if (m_IsOn == value)
+					return;
+				m_IsOn = value;
 				onValueChanged.Invoke(m_IsOn);
-		}
-
-		protected override void OnEnable()
-		{
-			base.OnEnable();
-			m_Group?.RegisterToggle(this);
-		}
-
-		protected override void OnDisable()
-		{
-			m_Group?.UnregisterToggle(this);
-			base.OnDisable();
+			}
 		}
 
 		public virtual void OnPointerClick(PointerEventData eventData)
@@ -138,58 +93,9 @@ namespace UnityEngine.UI
 		}
 	}
 
+	// Only required beside the game's accordion; no scene assigns toggles to it.
 	public class ToggleGroup : UIBehaviour
 	{
-		[SerializeField]
-		bool m_AllowSwitchOff;
-
-		readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-		public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
-
-		public void RegisterToggle(Toggle toggle)
-		{
-			if (!m_Toggles.Contains(toggle))
-				m_Toggles.Add(toggle);
-		}
-
-		public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
-
-		public void NotifyToggleOn(Toggle toggle) { NotifyToggleOn(toggle, true); }
-
-		public void NotifyToggleOn(Toggle toggle, bool sendCallback)
-		{
-			foreach (Toggle l_other in m_Toggles.ToArray())
-			{
-				if (l_other == toggle)
-					continue;
-				if (sendCallback)
-					l_other.isOn = false;
-				else
-					l_other.SetIsOnWithoutNotify(false);
-			}
-		}
-
-		internal bool IsOnlyOn(Toggle toggle)
-		{
-			foreach (Toggle l_t in m_Toggles)
-				if (l_t != toggle && l_t.isOn)
-					return false;
-			return m_Toggles.Contains(toggle);
-		}
-
-		public bool AnyTogglesOn() { return m_Toggles.Exists(t => t.isOn); }
-
-		public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.FindAll(t => t.isOn); }
-
-		public void SetAllTogglesOff()
-		{
-			bool l_old = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			foreach (Toggle l_t in m_Toggles.ToArray())
-				l_t.isOn = false;
-			m_AllowSwitchOff = l_old;
-		}
 	}
 
 	public class Slider : Selectable
@@ -200,45 +106,22 @@ namespace UnityEngine.UI
 		}
 
 		[SerializeField]
-		float m_MinValue;
-		[SerializeField]
-		float m_MaxValue = 1f;
-		[SerializeField]
-		bool m_WholeNumbers;
-		[SerializeField]
 		float m_Value;
-		[SerializeField]
-		SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
+		public SliderEvent onValueChanged = new SliderEvent();
 
+		// Between 0 and 1, the default range.
 		public virtual float value
 		{
-			get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
-			set { Set(value, true); }
-		}
-
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-		}
-
-		public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
-
-		void Set(float input, bool sendCallback)
-		{
-			float l_new = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-			if (m_WholeNumbers)
-				l_new = Mathf.Round(l_new);
-			if (m_Value == l_new)
-				return;
-			m_Value = l_new;
-			if (sendCallback)
-				m_OnValueChanged.Invoke(l_new);
+			get { return m_Value; }
+			set
+			{
+				float l_new = Mathf.Clamp01(value);
+				if (m_Value == l_new)
+					return;
+				m_Value = l_new;
+				onValueChanged.Invoke(l_new);
+			}
 		}
 	}
 
@@ -257,12 +140,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		string m_Text = "";
 		[SerializeField]
-		int m_CharacterLimit;
-		[SerializeField]
-		Text m_TextComponent;
-		[SerializeField]
-		Graphic m_Placeholder;
-		[SerializeField]
 		SubmitEvent m_OnEndEdit = new SubmitEvent();
 		[SerializeField]
 		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
@@ -271,36 +148,23 @@ namespace UnityEngine.UI
 
 		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
 		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = value; } }
-		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
-		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
 		public bool isFocused { get { return m_Focused; } }
 
 		public string text
 		{
 			get { return m_Text; }
-			set { SetText(value, true); }
-		}
-
-		public void SetTextWithoutNotify(string input) { SetText(input, false); }
-
-		void SetText(string value, bool sendCallback)
-		{
-			string l_new = value ?? "";
-			if (m_CharacterLimit > 0 && l_new.Length > m_CharacterLimit)
-				l_new = l_new.Substring(0, m_CharacterLimit);
-			if (m_Text == l_new)
-				return;
-			m_Text = l_new;
-			if (m_TextComponent != null)
-				m_TextComponent.text = l_new;
-			if (sendCallback)
+			set
+			{
+				string l_new = value ?? "";
+				if (m_Text == l_new)
+					return;
+				m_Text = l_new;
 				m_OnValueChanged.Invoke(l_new);
+			}
 		}
 
-		public override void Select() { ActivateInputField(); }
-
-		public void ActivateInputField() { m_Focused = true; }
+		// Selecting the field starts editing.
+		public override void Select() { m_Focused = true; }
 
 		// Ends editing: the field loses focus and onEndEdit receives the text.
 		public void DeactivateInputField()
