@@ -35,8 +35,8 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return Folder("PersistentData"); } }
 		public static string temporaryCachePath { get { return Folder("Cache"); } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar); } }
+		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static string version { get { return EngineHost.Version; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static SystemLanguage systemLanguage { get { return EngineHost.SystemLanguage; } }

@@ -60,6 +60,14 @@ namespace UnityEngine
 			return Placeholder(type, l_name);
 		}
 
+		// The asset is dropped; a later Load gives a new one.
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			foreach (KeyValuePair<string, Object> l_entry in new List<KeyValuePair<string, Object>>(s_Loaded))
+				if (l_entry.Value == assetToUnload)
+					s_Loaded.Remove(l_entry.Key);
+		}
+
 		internal static Object Placeholder(Type type, string name)
 		{
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))

@@ -33,7 +33,7 @@ namespace UnityEngine.Events
 	}
 
 	[Serializable]
-	public abstract class UnityEvent<T0> : UnityEventBase
+	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
 		public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
