@@ -1,6 +1,6 @@
 // Part of the GoKit stand-in: one value a tween moves. It reads the start from the target when the tween begins and
 // writes start + (end - start) * eased fraction on every step, through the property or field of that name (public or
-// not), or the material colour, or a point of a spline.
+// not), or a point of a spline.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -64,8 +64,6 @@ internal struct GoValue
 
 internal sealed class GoTweenProperty
 {
-	internal const string MATERIAL_COLOR = "<material color>";
-
 	private static readonly Dictionary<KeyValuePair<Type, string>, MemberInfo> s_members = new Dictionary<KeyValuePair<Type, string>, MemberInfo>();
 
 	private readonly string m_name;
@@ -137,32 +135,17 @@ internal sealed class GoTweenProperty
 
 	private object Get(object target)
 	{
-		if (m_name == MATERIAL_COLOR)
-			return Material(target).color;
 		var l_member = Member(target.GetType(), m_name);
 		return l_member is PropertyInfo l_property ? l_property.GetValue(target) : ((FieldInfo)l_member).GetValue(target);
 	}
 
 	private void Set(object target, GoValue value)
 	{
-		if (m_name == MATERIAL_COLOR)
-		{
-			Material(target).color = (Color)value.ToObject(typeof(Color));
-			return;
-		}
 		var l_member = Member(target.GetType(), m_name);
 		if (l_member is PropertyInfo l_property)
 			l_property.SetValue(target, value.ToObject(l_property.PropertyType));
 		else
 			((FieldInfo)l_member).SetValue(target, value.ToObject(((FieldInfo)l_member).FieldType));
-	}
-
-	private static Material Material(object target)
-	{
-		if (target is Material l_material)
-			return l_material;
-		var l_renderer = target is Component l_component ? l_component.GetComponent<Renderer>() : ((GameObject)target).GetComponent<Renderer>();
-		return l_renderer.material;
 	}
 
 	private static MemberInfo Member(Type type, string name)

@@ -95,12 +95,12 @@ namespace Spine.Unity
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
-	public class SpineAnimation : PropertyAttribute
+	public class SpineAnimation : Attribute
 	{
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
-	public class SpineSlot : PropertyAttribute
+	public class SpineSlot : Attribute
 	{
 	}
 }
