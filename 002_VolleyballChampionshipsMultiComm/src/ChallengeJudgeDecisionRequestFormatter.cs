@@ -44,7 +44,7 @@ namespace VolleyballChampionshipsMultiCommonTypes
             // value passes through unchanged.
             __JudgeDecisionPointType__ = (VolleyballChampionships_Common.ChallengeJudgeDecisionPointType)this.formatter1.Deserialize(ref bytes, offset, tracker, out __JudgeDecisionPointType__Size); offset += __JudgeDecisionPointType__Size; byteSize += __JudgeDecisionPointType__Size;
 
-            return new VolleyballChampionshipsMultiCommonTypes.ChallengeJudgeDecisionRequest(__LastScoredTeamPointId__, __JudgeDecisionPointType__);
+            return new VolleyballChampionshipsMultiCommonTypes.ChallengeJudgeDecisionRequest(__LastScoredTeamPointId__, (int)__JudgeDecisionPointType__);
         }
     }
 
