@@ -6,6 +6,8 @@ namespace VolleyballFirebaseDBProvider
     public enum HowToKey
     {
         PL,
-        EN
+        EN,
+        RedeemEnglish,
+        RedeemGerman
     }
 }

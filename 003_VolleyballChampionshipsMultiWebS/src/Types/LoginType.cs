@@ -5,6 +5,7 @@ namespace VolleyballChampionshipsMultiWebServiceProvider.Types
         G,
         I,
         F,
-        C
+        C,
+        Firebase
     }
 }

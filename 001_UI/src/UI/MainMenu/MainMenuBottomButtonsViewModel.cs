@@ -154,14 +154,14 @@ namespace UI.MainMenu
         }
 
         /// <summary>
-        /// Picks PL for Polish and ENG for any other language. With forceHowTo false, the how-to
+        /// Picks PL for Polish and EN for any other language. With forceHowTo false, the how-to
         /// text is fetched only when none has been loaded yet.
         /// </summary>
         private void RetrieveNewsAndFirebaseInfo(bool forceHowTo = false)
         {
             HowToKey languageKey = LanguagesManager.CurrentLanguage == GameLanguage.PL
                 ? HowToKey.PL
-                : HowToKey.ENG;
+                : HowToKey.EN;
             
             NewsHolder.Retrieve(languageKey.ToString());
 

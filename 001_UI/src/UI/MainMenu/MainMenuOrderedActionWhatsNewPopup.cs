@@ -57,11 +57,11 @@ namespace UI.MainMenu
                 WebServiceResponse<WhatsNewResponse> webResponse =
                     await _webServiceProvider.GetsNews(GetRequest()).ConfigureAwait(true);
 
-                // A failed response, or a status other than Newer, ends the step without calling
+                // A failed response, or a status other than AvailableNews, ends the step without calling
                 // OnFinalize. Only the exception path and the pop-up do.
                 if (webResponse.IsSuccessful)
                 {
-                    if (webResponse.Value.Status == WhatsNewStatus.Newer)
+                    if (webResponse.Value.Status == WhatsNewStatus.AvailableNews)
                     {
                         // The version is saved before the pop-up is shown, so this news counts as
                         // seen even if the pop-up is never closed.

@@ -72,12 +72,12 @@ namespace UI.MainMenu
         }
 
         /// <summary>
-        /// Polish uses the pl key; every other language falls back to en. The how-to text is
+        /// Polish uses the PL key; every other language falls back to EN. The how-to text is
         /// fetched only when forced or not held yet.
         /// </summary>
         private void RetrieveNewsAndFirebaseInfo(bool forceHowTo = false)
         {
-            var languageKey = LanguagesManager.CurrentLanguage == SystemLanguage.Polish ? HowToKey.pl : HowToKey.en;
+            var languageKey = LanguagesManager.CurrentLanguage == SystemLanguage.Polish ? HowToKey.PL : HowToKey.EN;
             NewsHolder.Retrieve(languageKey.ToString());
             if (forceHowTo || string.IsNullOrEmpty(HowToTextHolder.HowToText))
             {
