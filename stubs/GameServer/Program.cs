@@ -1,10 +1,29 @@
-// Stand-in for the game's web service and match server (see README, "Stand-ins"). Filled in by the libraries' work.
+// Stand-in for the game's web service and match server (see README, "Stand-ins"): starts the
+// web-service stand-in on 127.0.0.1 and runs until Enter is pressed or the input closes.
+// Port: the first argument, else GAME_SERVER_PORT, else 5080.
+using System;
+using System.Threading;
+
 namespace GameServer
 {
 	public static class Program
 	{
+		public const string PORT_VARIABLE = "GAME_SERVER_PORT";
+
 		public static void Main(string[] args)
 		{
+			string l_port = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable(PORT_VARIABLE);
+			var l_server = new Server();
+			l_server.Start(string.IsNullOrEmpty(l_port) ? 5080 : int.Parse(l_port));
+			Console.WriteLine("Game server stand-in listening on " + l_server.BaseUrl);
+			Console.WriteLine("  VOLLEYBALL_GAME_SERVER_URL=" + l_server.BaseUrl);
+			Console.WriteLine("  VOLLEYBALL_FIREBASE_URL=" + l_server.FirebaseUrl);
+			if (Console.In.ReadLine() == null)
+			{
+				// No console input (started in the background): run until the process is ended.
+				Thread.Sleep(Timeout.Infinite);
+			}
+			l_server.Stop();
 		}
 	}
 }

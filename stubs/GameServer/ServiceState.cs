@@ -1,0 +1,268 @@
+// Stand-in for the game's web service: the in-memory state behind the endpoints that
+// WebServiceProvider calls (players, shop catalogue, daily rewards, news, published match
+// servers) and the records that FirebaseProvider reads. Every change goes through this class,
+// under one lock.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using VolleyballChampionshipsMultiWebServiceProvider.Lobby;
+using VolleyballChampionshipsMultiWebServiceProvider.Requests;
+using VolleyballChampionshipsMultiWebServiceProvider.Responses;
+using VolleyballChampionshipsMultiWebServiceProvider.Types;
+using VolleyballFirebaseDBProvider;
+
+namespace GameServer
+{
+    public class Player
+    {
+        public int Id;
+        public string Name;
+        public int Stars;
+        public List<Item> Items = new List<Item>();
+        public DateTime LastLoginDay = DateTime.MinValue;
+        public int LoggedInRow;
+        /// <summary>Reward token -> reward day, for the days the player may still grab.</summary>
+        public Dictionary<string, int> RewardTokens = new Dictionary<string, int>();
+    }
+
+    public class ServiceState
+    {
+        public const int STARTING_STARS = 300;
+        public const int REWARD_DAYS = 5;
+
+        private readonly object _lock = new object();
+        private readonly RSA _rsa = RSA.Create(2048);
+        private int _nextPlayerId = 1;
+
+        /// <summary>Players by their (decrypted) authorization token.</summary>
+        public Dictionary<string, Player> Players { get; } = new Dictionary<string, Player>();
+        public List<Item> Catalogue { get; } = new List<Item>();
+        public List<DailyReward> DailyRewards { get; } = new List<DailyReward>();
+        public List<ServerInfo> Servers { get; } = new List<ServerInfo>();
+        /// <summary>The latest news: its version and its text per language (none: no news).</summary>
+        public int NewsVersion { get; set; }
+        public Dictionary<Language, string> NewsText { get; } = new Dictionary<Language, string>();
+        /// <summary>The Firebase "how_to" records, by HowToKey name.</summary>
+        public Dictionary<string, string> HowToTexts { get; } = new Dictionary<string, string>();
+        /// <summary>Bonus keys and the stars each gives; the database holds the keys encrypted.</summary>
+        public Dictionary<string, int> BonusKeys { get; } = new Dictionary<string, int>();
+        /// <summary>The day the server counts logins by (UTC date unless a test sets it).</summary>
+        public Func<DateTime> Today { get; set; } = () => DateTime.UtcNow.Date;
+
+        public ServiceState()
+        {
+            int id = 1;
+            foreach (var entry in new[] { (ItemCategory.stadium, 6, 1500), (ItemCategory.team, 1, 250), (ItemCategory.team, 2, 280), (ItemCategory.ball, 2, 100), (ItemCategory.ball, 3, 150), (ItemCategory.effect, 1, 1000) })
+            {
+                Catalogue.Add(new Item(id++, entry.Item2, entry.Item1 + entry.Item2.ToString(), new Currency { Quantity = entry.Item3 }, entry.Item1, 1));
+            }
+            for (int day = 1; day <= REWARD_DAYS; day++)
+            {
+                DailyRewards.Add(new DailyReward { RewardDay = day, Currency = new Currency { Quantity = day * 20 } });
+            }
+            HowToTexts[HowToKey.PL.ToString()] = "Zbieraj gwiazdki, wygrywając mecze.";
+            HowToTexts[HowToKey.EN.ToString()] = "Win matches to collect stars.";
+            HowToTexts[HowToKey.RedeemEnglish.ToString()] = "Enter a bonus key to receive stars.";
+            HowToTexts[HowToKey.RedeemGerman.ToString()] = "Gib einen Bonuscode ein, um Sterne zu erhalten.";
+        }
+
+        public string PublicKeyXml => _rsa.ToXmlString(false);
+
+        /// <summary>The plain text of what a client encrypted with the public key, or null.</summary>
+        public string Decrypt(string encrypted)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(_rsa.Decrypt(Convert.FromBase64String(encrypted), RSAEncryptionPadding.OaepSHA1));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private Player FindPlayer(string encryptedToken)
+        {
+            string token = encryptedToken == null ? null : Decrypt(encryptedToken);
+            return token != null && Players.TryGetValue(token, out Player player) ? player : null;
+        }
+
+        private static Currency Stars(int quantity) => new Currency { Quantity = quantity };
+
+        private UserInfo ToUserInfo(Player player) => new UserInfo(player.Id, player.Name, player.Items.ToList(), new List<Currency> { Stars(player.Stars) });
+
+        /// <summary>
+        /// Logs in (a new token makes a new player). The first login of a day continues the
+        /// daily streak when the last one was yesterday (after day 5 it starts again at 1), else
+        /// starts it at 1, and gives a token for that day's reward.
+        /// </summary>
+        public LoginResponse Login(LoginRequest request)
+        {
+            string token = request?.AuthorizationToken == null ? null : Decrypt(request.AuthorizationToken);
+            if (string.IsNullOrEmpty(token))
+            {
+                return null;
+            }
+            lock (_lock)
+            {
+                if (!Players.TryGetValue(token, out Player player))
+                {
+                    player = new Player { Id = _nextPlayerId++, Stars = STARTING_STARS };
+                    player.Name = "Player" + player.Id;
+                    Players[token] = player;
+                }
+                DateTime today = Today();
+                bool firstLoginToday = player.LastLoginDay != today;
+                if (firstLoginToday)
+                {
+                    player.LoggedInRow = player.LastLoginDay == today.AddDays(-1) ? player.LoggedInRow % REWARD_DAYS + 1 : 1;
+                    player.LastLoginDay = today;
+                    player.RewardTokens[Guid.NewGuid().ToString("N")] = player.LoggedInRow;
+                }
+                var rewards = player.RewardTokens.Select(t => new DailyReward(t.Value, RewardOfDay(t.Value).Currency, t.Key)).ToList();
+                return new LoginResponse(firstLoginToday, player.LoggedInRow, ToUserInfo(player), rewards);
+            }
+        }
+
+        private DailyReward RewardOfDay(int day) => DailyRewards.First(r => r.RewardDay == day);
+
+        public GetPlayerInternalIdResponse GetPlayerId(ClientAuthorizationRequest request)
+        {
+            lock (_lock)
+            {
+                Player player = FindPlayer(request?.AuthorizationToken);
+                return player == null ? null : new GetPlayerInternalIdResponse { Id = player.Id };
+            }
+        }
+
+        public GameItemsAndCurrencyResponse GetItemsAndCurrencies()
+        {
+            lock (_lock)
+            {
+                return new GameItemsAndCurrencyResponse(Catalogue.ToList(), new List<Currency> { Stars(STARTING_STARS) });
+            }
+        }
+
+        public List<DailyReward> GetDailyRewards()
+        {
+            lock (_lock)
+            {
+                return DailyRewards.Select(r => new DailyReward { RewardDay = r.RewardDay, Currency = Stars(r.Currency.Quantity) }).ToList();
+            }
+        }
+
+        /// <summary>Gives the reward a token stands for, once; null for an unknown player or token.</summary>
+        public DailyReward GrabDailyReward(GrabDailyRewardRequest request)
+        {
+            lock (_lock)
+            {
+                Player player = FindPlayer(request?.AuthorizationToken);
+                if (player == null || request.RewardToken == null || !player.RewardTokens.TryGetValue(request.RewardToken, out int day))
+                {
+                    return null;
+                }
+                player.RewardTokens.Remove(request.RewardToken);
+                DailyReward reward = RewardOfDay(day);
+                player.Stars += reward.Currency.Quantity;
+                return new DailyReward(day, reward.Currency, request.RewardToken);
+            }
+        }
+
+        /// <summary>
+        /// Buys a catalogue item for its cost in stars: false when the player has too few stars or
+        /// owns it already, null for an unknown player or item.
+        /// </summary>
+        public bool? BuyItem(BuyItemRequest request)
+        {
+            lock (_lock)
+            {
+                Player player = FindPlayer(request?.AuthorizationToken);
+                Item item = Catalogue.FirstOrDefault(i => i.Id == request?.ItemId);
+                if (player == null || item == null)
+                {
+                    return null;
+                }
+                if (player.Items.Any(i => i.Id == item.Id) || player.Stars < item.Cost.Quantity)
+                {
+                    return false;
+                }
+                player.Stars -= item.Cost.Quantity;
+                player.Items.Add(item);
+                return true;
+            }
+        }
+
+        public string GenerateShareLink(ClientAuthorizationRequest request, string baseUrl, bool forNewVersion)
+        {
+            string user = request?.AuthorizationToken == null ? null : Decrypt(request.AuthorizationToken);
+            if (string.IsNullOrEmpty(user))
+            {
+                return null;
+            }
+            return baseUrl + (forNewVersion ? "share/new/" : "share/") + Uri.EscapeDataString(user);
+        }
+
+        /// <summary>An available published match server, or null.</summary>
+        public ServerInfo GetServer()
+        {
+            lock (_lock)
+            {
+                return Servers.FirstOrDefault(s => s.Available);
+            }
+        }
+
+        /// <summary>Adds, updates or (on Close) removes the match server at the given address.</summary>
+        public bool PublishServer(PublishServerStateRequest request)
+        {
+            if (string.IsNullOrEmpty(request.ServerAuthorizationToken))
+            {
+                return false;
+            }
+            lock (_lock)
+            {
+                Servers.RemoveAll(s => s.Address == request.PublicIpAddress && s.Port == request.Port);
+                if (request.State != ServerState.Close)
+                {
+                    Servers.Add(new ServerInfo { Address = request.PublicIpAddress, PrivateAddress = request.LocalIpAddress, Port = request.Port, Available = request.State == ServerState.Available });
+                }
+                return true;
+            }
+        }
+
+        /// <summary>The latest news when the client has seen an older version.</summary>
+        public WhatsNewResponse GetNews(GetWhatsNewRequest request)
+        {
+            lock (_lock)
+            {
+                if (NewsVersion == 0 || request.ClientVersion >= NewsVersion)
+                {
+                    return new WhatsNewResponse(WhatsNewStatus.None, null, NewsVersion);
+                }
+                if (!NewsText.TryGetValue(request.Language, out string text))
+                {
+                    return new WhatsNewResponse(WhatsNewStatus.NotForGivenVersion, null, NewsVersion);
+                }
+                return new WhatsNewResponse(WhatsNewStatus.AvailableNews, text, NewsVersion);
+            }
+        }
+
+        public Record GetHowToRecord(string key)
+        {
+            lock (_lock)
+            {
+                return HowToTexts.TryGetValue(key, out string text) ? new Record { Key = key, Value = text } : null;
+            }
+        }
+
+        /// <summary>The bonus key records: each key encrypted with the server's public key, and its stars.</summary>
+        public List<Record> GetBonusKeyRecords()
+        {
+            lock (_lock)
+            {
+                return BonusKeys.Select(k => new Record { Key = Convert.ToBase64String(_rsa.Encrypt(Encoding.UTF8.GetBytes(k.Key), RSAEncryptionPadding.OaepSHA1)), Value = k.Value.ToString() }).ToList();
+            }
+        }
+    }
+}
