@@ -1,0 +1,114 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Threading;
+using Core.Attributes;
+using Development.Logging;
+using UnityEngine;
+
+namespace Core
+{
+	/// <summary>
+	/// Runs work on the player loop: actions and coroutines enqueued from any thread are started,
+	/// in the order they came, on the next frame's Update of a hidden object that survives scene
+	/// loads. The thread that creates the queue (the start, through God.Create) is taken as the
+	/// main thread.
+	/// </summary>
+	[CoreRegister]
+	public class CoreMainThreadActionsQueue
+	{
+		private readonly ConcurrentQueue<Action> _actions = new ConcurrentQueue<Action>();
+		private readonly int _mainThreadId;
+		private readonly Runner _runner;
+
+		/// <summary>
+		/// The queue of the running game; null until the container has created it.
+		/// </summary>
+		internal static CoreMainThreadActionsQueue Instance { get; private set; }
+
+		/// <summary>
+		/// True on the main thread, and on any thread while there is no queue to hand work to.
+		/// </summary>
+		internal static bool IsMainThread
+		{
+			get
+			{
+				var l_instance = Instance;
+				return l_instance == null || Thread.CurrentThread.ManagedThreadId == l_instance._mainThreadId;
+			}
+		}
+
+		public CoreMainThreadActionsQueue()
+		{
+			_mainThreadId = Thread.CurrentThread.ManagedThreadId;
+			var l_gameObject = new GameObject(nameof(CoreMainThreadActionsQueue));
+			UnityEngine.Object.DontDestroyOnLoad(l_gameObject);
+			_runner = l_gameObject.AddComponent<Runner>();
+			_runner.Queue = this;
+			Instance = this;
+		}
+
+		public void Enqueue(Action action)
+		{
+			_actions.Enqueue(action);
+		}
+
+		public void Enqueue(IEnumerator coroutine)
+		{
+			_actions.Enqueue(() => _runner.StartCoroutine(coroutine));
+		}
+
+		/// <summary>
+		/// Starts the coroutine once <paramref name="delay"/> seconds of game time have passed.
+		/// </summary>
+		public void EnqueueWithDelay(IEnumerator coroutine, float delay)
+		{
+			Enqueue(Delayed(new WaitForSeconds(delay), coroutine));
+		}
+
+		/// <summary>
+		/// Starts the coroutine one frame later than <see cref="Enqueue(IEnumerator)"/> would.
+		/// </summary>
+		public void EnqueueWithFrameDelay(IEnumerator coroutine)
+		{
+			Enqueue(Delayed(null, coroutine));
+		}
+
+		private static IEnumerator Delayed(object wait, IEnumerator coroutine)
+		{
+			yield return wait;
+			while (coroutine.MoveNext())
+			{
+				yield return coroutine.Current;
+			}
+		}
+
+		/// <summary>
+		/// Runs what is queued now; work enqueued meanwhile waits for the next frame.
+		/// </summary>
+		private void RunQueued()
+		{
+			for (int l_count = _actions.Count; l_count > 0 && _actions.TryDequeue(out var l_action); l_count--)
+			{
+				try
+				{
+					l_action();
+				}
+				catch (Exception l_exception)
+				{
+					CoreLogger.Log(this, "Queued action failed: " + l_exception, LogLevel.Error);
+				}
+			}
+		}
+
+		private class Runner : MonoBehaviour
+		{
+			public CoreMainThreadActionsQueue Queue;
+
+			private void Update()
+			{
+				Queue?.RunQueued();
+			}
+		}
+	}
+}
