@@ -12,7 +12,7 @@ namespace Localization
         protected override string ConcretePath { get { return "LanguageDictionary"; } }
 
         /// <summary>
-        /// POL reads the Polish column, and every other language reads English.
+        /// PL reads the Polish column, and every other language reads English.
         /// </summary>
         public Dictionary<string, string> GetDictionary(GameLanguage language)
         {
@@ -20,7 +20,7 @@ namespace Localization
             {
                 // Sized to the record count up front, since every record adds exactly one entry.
                 Dictionary<string, string> vrpDictionary = new Dictionary<string, string>(Entities.Length);
-                if (language == GameLanguage.POL)
+                if (language == GameLanguage.PL)
                 {
                     for (int i = 0; i < Entities.Length; i++)
                     {

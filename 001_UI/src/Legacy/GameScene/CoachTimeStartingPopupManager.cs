@@ -125,7 +125,7 @@ namespace Legacy.GameScene
             SetDefault();
             _popupObject.SetActive(true);
             LoadTeamFlag(teamInfo.FlagFileName);
-            _content.text = (Localization.LanguagesManager.CurrentLanguage == Localization.GameLanguage.POL)
+            _content.text = (Localization.LanguagesManager.CurrentLanguage == Localization.GameLanguage.PL)
                 ? teamInfo.PolishName.ToUpper()
                 : teamInfo.EnglishName.ToUpper();
 

@@ -65,7 +65,7 @@ namespace UI.Controls
             _enableDefaultBackButtonAction = enableDefaultBackButtonAction;
         }
 
-        private void OnGreenButtonClick()
+        internal void OnGreenButtonClick()
         {
             _greenButtonAction?.Invoke();
         }
@@ -74,7 +74,7 @@ namespace UI.Controls
         /// Only the on-screen button publishes the click event; the hardware back path calls OnBack
         /// directly without it.
         /// </summary>
-        private void OnBackClick()
+        internal void OnBackClick()
         {
             CoreGameEventsManager.Publish(this, new ButtonClickEvent(true));
             OnBack();
@@ -100,7 +100,7 @@ namespace UI.Controls
             }
         }
 
-        private void OnInstructionClick()
+        internal void OnInstructionClick()
         {
             InstructionView.Show(TypeOfInstruction);
         }

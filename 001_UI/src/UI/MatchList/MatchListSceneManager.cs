@@ -98,7 +98,7 @@ namespace UI.MatchList
                 _tournamentManager.CompetitionInfo.GameOverPopupHasBeenShown = true;
 
                 Publish(new ShowPopupEvent(PopupOptions.PositiveNegative, 
-                    messageTextId: "YOUR_TEAM_LOOSE_TOURNAMENT_WANT_TO_CONTINUE_AND_SEE_RESULT", callback:
+                    messageKey: "YOUR_TEAM_LOOSE_TOURNAMENT_WANT_TO_CONTINUE_AND_SEE_RESULT", buttonPressCallBack:
                     result =>
                     {
                         // Declining deletes the saved game; accepting just stays on this screen to

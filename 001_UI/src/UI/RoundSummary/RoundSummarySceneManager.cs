@@ -74,9 +74,9 @@ namespace UI.RoundSummary
 
             this.Publish(new ShowPopupEvent(
               PopupOptions.PositiveNegative,
-              title: null,
-              description: "YOUR_TEAM_LOOSE_TOURNAMENT_WANT_TO_CONTINUE_AND_SEE_RESULT",
-              onResult: (PopupResult result) =>
+              titleKey: null,
+              messageKey: "YOUR_TEAM_LOOSE_TOURNAMENT_WANT_TO_CONTINUE_AND_SEE_RESULT",
+              buttonPressCallBack: (PopupResult result) =>
               {
                   if (result.ResultType == PopupResultType.Negative)
                   {
@@ -86,8 +86,8 @@ namespace UI.RoundSummary
                       this.Publish(new SceneChangeEvent(SceneName.MainMenu));
                   }
               },
-              isSkippable: false,
-              popupSize: PopupSize.W800H600));
+              closeClickCloseDialog: false,
+              size: PopupSize.W800H600));
         }
 
         private void OnPlayButtonClick()

@@ -1,0 +1,10 @@
+namespace UI.Experience
+{
+	/// <summary>
+	/// The store SmartIAP sells through.
+	/// </summary>
+	public enum SmartIAPStoreSelection
+	{
+		GooglePlayStore
+	}
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UI
+{
+	/// <summary>
+	/// Fades of canvas groups and small helpers for graphics and button labels. The Internal* fades are coroutines for
+	/// the caller to run; Show and Hide run them on the canvas group's own game object. Fades use unscaled time, so they
+	/// also run while the game is paused.
+	/// </summary>
+	public static class GraphicHelper
+	{
+		/// <summary>
+		/// Fades the group in to full alpha over time seconds.
+		/// </summary>
+		public static void Show(CanvasGroup canvasGroup, float time)
+		{
+			canvasGroup.GetComponent<MonoBehaviour>().StartCoroutine(InternalShow(canvasGroup, time));
+		}
+
+		/// <summary>
+		/// Fades the group out over time seconds; onComplete runs at the end. The group keeps taking input meanwhile.
+		/// </summary>
+		public static void Hide(CanvasGroup canvasGroup, float time, Action onComplete = null)
+		{
+			canvasGroup.GetComponent<MonoBehaviour>().StartCoroutine(InternalHide(canvasGroup, time, onComplete));
+		}
+
+		public static IEnumerator InternalShow(CanvasGroup canvasGroup, float time)
+		{
+			yield return Fade(canvasGroup, 1f, time);
+		}
+
+		public static IEnumerator InternalHide(CanvasGroup canvasGroup, float time, Action onComplete = null)
+		{
+			yield return Fade(canvasGroup, 0f, time);
+			onComplete?.Invoke();
+		}
+
+		private static IEnumerator Fade(CanvasGroup canvasGroup, float targetAlpha, float time)
+		{
+			float l_startAlpha = canvasGroup.alpha;
+			float l_elapsed = 0f;
+			while (l_elapsed < time)
+			{
+				l_elapsed += Time.unscaledDeltaTime;
+				canvasGroup.alpha = Mathf.Lerp(l_startAlpha, targetAlpha, l_elapsed / time);
+				yield return null;
+			}
+			canvasGroup.alpha = targetAlpha;
+		}
+
+		public static void SetAlpha(Graphic graphic, float alpha)
+		{
+			Color l_color = graphic.color;
+			l_color.a = alpha;
+			graphic.color = l_color;
+		}
+
+		public static void SetAlpha(Graphic[] graphics, float alpha)
+		{
+			foreach (Graphic l_graphic in graphics)
+			{
+				SetAlpha(l_graphic, alpha);
+			}
+		}
+
+		/// <summary>
+		/// Writes the text of the button's label (the Text among its children).
+		/// </summary>
+		public static void SetText(Button button, string text)
+		{
+			button.GetComponentInChildren<Text>().text = text;
+		}
+	}
+}
