@@ -2,26 +2,35 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using CameraUtils;
+using Core;
+using Core.Attributes;
+using Core.DI;
+using Core.InternalCommunication;
+using Legacy.GameScene;
+using Legacy.TeamsAndContenders;
+using Rules;
+using Saveable;
 using UnityEngine;
+using static Match.InGameEvents;
 
+namespace Coach
+{
 /// <summary>
 /// Handles coach timeouts: the player's own requests, the computer opponent's chance to call one
 /// during a scoring run, moving both teams to the bench, and applying motivation boosts afterwards.
 /// </summary>
-public class GameRulesCoachTimeController : EventsBase, I_GameRules
+public class GameRulesCoachTimeController : IGameRules, IDisposable
 {
-    #region Editor inspector variables
-    public CoachTimeManager CoachTimePopupManager = null;
-    #endregion //Editor inspector variables
-
     #region Properties
-    #region Properties I_GameRules
-    public GameRulesCoachTimeInfo Pr_CoachTimeInfo { get; set; }
+    #region Properties IGameRules
+    public GameRulesCoachTimeInfo CoachTimeInfo { get; set; }
     public GameRules Pr_GameRules { get; internal set; }
-    #endregion //Properties inherited from I_GameRules
-
-    public CameraOperatorScript Pr_CameraOperatorScript { get; internal set; }
+    public bool IsMultiplayer { get; private set; }
+    #endregion //Properties inherited from IGameRules
     #endregion //Properties
+
+    private readonly CoreMainThreadActionsQueue _coreMainThreadActionsQueue;
 
     #region Variables
     private int vrcPlayersTeamUpGotToTargetPoint = 0;
@@ -32,17 +41,44 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     #endregion //Varibales
 
 
+    /// <summary>
+    /// The default info object here is replaced by the saved one once Init sets it. Handlers are
+    /// wired here, before Init; they read Pr_GameRules, so Init must run before any of these events
+    /// is published.
+    /// </summary>
+    public GameRulesCoachTimeController(CoreMainThreadActionsQueue coreMainThreadActionsQueue)
+    {
+        _coreMainThreadActionsQueue = coreMainThreadActionsQueue;
+
+        if (CoachTimeInfo == null)
+        {
+            CoachTimeInfo = new GameRulesCoachTimeInfo();
+        }
+
+        RuntimeDependencyProvider.SubscribeMyEventHandlers(this);
+    }
+
     #region Public methods
     /// <summary>
     /// Must run before the first timeout. Thresholds depend on the points rules at this moment, so
     /// they are not recomputed if the set later turns into a tie-break.
     /// </summary>
-    public void OnInit(GameRules vrpGameRules)
+    public void Init(GameRules vrpGameRules, bool vrpIsMultiplayer)
     {
+        IsMultiplayer = vrpIsMultiplayer;
         Pr_GameRules = vrpGameRules;
-        Pr_CoachTimeInfo = Pr_GameRules.Pr_SavedGame.Pr_Result.Pr_TrainerTimeInfo;
+        CoachTimeInfo = Pr_GameRules.SavedGame.Value.CoachTimeInfo;
 
         InitInternal();
+    }
+
+    /// <summary>
+    /// The player's (TeamDown's) time-outs left and the maximum, with the given separator between
+    /// them, e.g. "2 / 2".
+    /// </summary>
+    public string TimeLeftText(string textColor)
+    {
+        return CoachTimeInfo.TeamDownCoachTimesLeft + " " + textColor + " " + CoachTimeInfo.MaxTrainerTimesPerTeam;
     }
     #endregion
 
@@ -53,33 +89,6 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
         vrcLastTrainerTimePointThresohold = CalculateLastTrainerTimeChanceThresoholdPoint();
     }
 
-    #region MonoBehaviour methods
-    /// <summary>
-    /// Awake runs before OnInit, so the default info object here is replaced by the saved one once
-    /// OnInit sets it.
-    /// </summary>
-    private void Awake()
-    {
-        Pr_CameraOperatorScript = FindObjectOfType<CameraOperatorScript>();
-
-        if (Pr_CoachTimeInfo == null)
-        {
-            Pr_CoachTimeInfo = new GameRulesCoachTimeInfo();
-        }
-    }
-
-    private void Start()
-    {
-        Pr_EventsManager.Ev_GameRequestTrainerTime += OnPlayerRequestTrainerTime;
-        Pr_EventsManager.Ev_TeamReadyForNextPlayAfterMotivationTalk += OnTeamReadyForNextPlayAfterMotivationTalk;
-        Pr_EventsManager.Ev_GameIsResumed += OnGameIsResumed;
-        Pr_EventsManager.Ev_TeamMotivationDialogWillShow += OnTeamMotivationDialogWillShow;
-        Pr_EventsManager.Ev_TeamWonMatch += OnTeamWonMatch;
-        Pr_EventsManager.Ev_TeamScoredSet += OnTeamScoredSet;
-        Pr_EventsManager.Ev_TeamScoredPointUpdated += OnTeamScoredPointUpdated;
-        Pr_EventsManager.Ev_TeamTrainerTimeFinished += OnTeamTrainerTimeFinished;
-    }
-    #endregion //MonoBehaviour methods
 
     /// <summary>
     /// The team that talks is Up when Up is waiting and Down otherwise. If neither flag is set,
@@ -87,15 +96,15 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// </summary>
     private void OnTrainerTimeStarted()
     {
-        Pr_GameRules.Pr_GameState = En_GameState.TrainerTime;
-        Vector3 vrlTargetPosition = BullpenHelper.GetBullpenPosition();
+        Pr_GameRules.GameState = GameState.TrainerTime;
+        Vector3 vrlTargetPosition = BullpenHelper.BullpenPosition;
 
-        Pr_CameraOperatorScript.ZoomTarget(vrlTargetPosition, 1.0f, 4.0f);
+        CoreGameEventsManager.Publish(this, new ZoomTargetEvent(vrlTargetPosition, 1.0f, 4.0f));
 
         // IsWaitingTeamUp has to be read here, before the arrival handlers clear both waiting
         // flags.
-        TeamScript vrlTeamToTalk = Pr_CoachTimeInfo.IsWaitingTeamUp == false ? Pr_GameRules.Pr_TeamDown : Pr_GameRules.Pr_TeamUp;
-        Pr_EventsManager.InvokeEvent(En_EventsNames.TeamTrainerTimeStarted, null, vrlTeamToTalk);
+        TeamScript vrlTeamToTalk = CoachTimeInfo.IsWaitingTeamUp == false ? Pr_GameRules.TeamDown : Pr_GameRules.TeamUp;
+        CoreGameEventsManager.Publish(this, new TeamTrainerTimeStartedEvent(vrlTeamToTalk));
 
         MoveTeamsToBullpen();
     }
@@ -107,14 +116,14 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     }
     private void MoveTeamUpToBullpen()
     {
-        List<Vector3> vrlListPositions = BullpenHelper.GetRandomPlayersPositionOnBullpen(true, Pr_GameRules.Pr_TeamUp.Pr_CurrentlyPlayingPlayers.Length);
+        List<Vector3> vrlListPositions = BullpenHelper.GetRandomPlayersPositionOnBullpen(true, Pr_GameRules.TeamUp.CurrentlyPlayingPlayers.Length);
         for (int i = 0; i < vrlListPositions.Count; i++)
         {
-            PlayerScript vrlPlayer = Pr_GameRules.Pr_TeamUp.Pr_CurrentlyPlayingPlayers[i];
+            ContenderScript vrlPlayer = Pr_GameRules.TeamUp.CurrentlyPlayingPlayers[i];
             Vector3 vrlPosition = vrlListPositions[i];
 
-            vrlPlayer.Pr_Movement.Ev_OnPlayerGotToPosition += OnPlayerFromTeamUpGotToPosition;
-            vrlPlayer.Pr_Movement.MovePlayerToPosition(vrlPosition, En_PlayerMovementType.NORMAL, false, false);
+            vrlPlayer.Movement.OnPlayerGotToPosition += OnPlayerFromTeamUpGotToPosition;
+            vrlPlayer.Movement.MoveContenderToPosition(vrlPosition, ContenderMovementType.Normal, false, false);
         }
     }
 
@@ -122,14 +131,14 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     {
         // The count comes from TeamUp, so the loop assumes both teams field the same number of
         // players; otherwise indexing TeamDown can go out of range.
-        List<Vector3> vrlListPositions = BullpenHelper.GetRandomPlayersPositionOnBullpen(false, Pr_GameRules.Pr_TeamUp.Pr_CurrentlyPlayingPlayers.Length);
+        List<Vector3> vrlListPositions = BullpenHelper.GetRandomPlayersPositionOnBullpen(false, Pr_GameRules.TeamUp.CurrentlyPlayingPlayers.Length);
         for (int i = 0; i < vrlListPositions.Count; i++)
         {
-            PlayerScript vrlPlayer = Pr_GameRules.Pr_TeamDown.Pr_CurrentlyPlayingPlayers[i];
+            ContenderScript vrlPlayer = Pr_GameRules.TeamDown.CurrentlyPlayingPlayers[i];
             Vector3 vrlPosition = vrlListPositions[i];
 
-            vrlPlayer.Pr_Movement.Ev_OnPlayerGotToPosition += OnPlayerFromTeamDownGotToPosition;
-            vrlPlayer.Pr_Movement.MovePlayerToPosition(vrlPosition, En_PlayerMovementType.NORMAL, false, false);
+            vrlPlayer.Movement.OnPlayerGotToPosition += OnPlayerFromTeamDownGotToPosition;
+            vrlPlayer.Movement.MoveContenderToPosition(vrlPosition, ContenderMovementType.Normal, false, false);
         }
     }
 
@@ -138,20 +147,20 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// popup opens only once every player of both teams has arrived. The canceled flag is ignored,
     /// so a canceled move still counts as arrived.
     /// </summary>
-    private void OnPlayerFromTeamUpGotToPosition(PlayerScript vrpPlayer, Vector3 vrpPosition, bool vrpCanceled)
+    private void OnPlayerFromTeamUpGotToPosition(ContenderScript vrpPlayer, Vector3 vrpPosition, bool vrpCanceled)
     {
-        vrpPlayer.Pr_Movement.Ev_OnPlayerGotToPosition -= OnPlayerFromTeamUpGotToPosition;
+        vrpPlayer.Movement.OnPlayerGotToPosition -= OnPlayerFromTeamUpGotToPosition;
         vrcPlayersTeamUpGotToTargetPoint++;
 
-        if (vrcPlayersTeamUpGotToTargetPoint == Pr_GameRules.Pr_TeamUp.Pr_CurrentlyPlayingPlayers.Length &&
-            vrcPlayersTeamDownGotToTargetPoint == Pr_GameRules.Pr_TeamDown.Pr_CurrentlyPlayingPlayers.Length)
+        if (vrcPlayersTeamUpGotToTargetPoint == Pr_GameRules.TeamUp.CurrentlyPlayingPlayers.Length &&
+            vrcPlayersTeamDownGotToTargetPoint == Pr_GameRules.TeamDown.CurrentlyPlayingPlayers.Length)
         {
             // The count is used up on arrival, not on request, and this must happen before the
             // waiting flags are cleared, because the flags choose which team loses one.
             UpdateTrainerTimeLeft();
 
-            Pr_CoachTimeInfo.IsWaitingTeamUp = false;
-            Pr_CoachTimeInfo.IsWaitingTeamDown = false;
+            CoachTimeInfo.IsWaitingTeamUp = false;
+            CoachTimeInfo.IsWaitingTeamDown = false;
 
             // Counters are reset so the next timeout starts counting arrivals from zero.
             vrcPlayersTeamUpGotToTargetPoint = 0;
@@ -165,18 +174,18 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// Mirror of the TeamUp handler; whichever team's last player arrives second triggers the
     /// popup.
     /// </summary>
-    private void OnPlayerFromTeamDownGotToPosition(PlayerScript vrpPlayer, Vector3 vrpPosition, bool vrpCanceled)
+    private void OnPlayerFromTeamDownGotToPosition(ContenderScript vrpPlayer, Vector3 vrpPosition, bool vrpCanceled)
     {
-        vrpPlayer.Pr_Movement.Ev_OnPlayerGotToPosition -= OnPlayerFromTeamDownGotToPosition;
+        vrpPlayer.Movement.OnPlayerGotToPosition -= OnPlayerFromTeamDownGotToPosition;
         vrcPlayersTeamDownGotToTargetPoint++;
 
-        if (vrcPlayersTeamUpGotToTargetPoint == Pr_GameRules.Pr_TeamUp.Pr_CurrentlyPlayingPlayers.Length &&
-            vrcPlayersTeamDownGotToTargetPoint == Pr_GameRules.Pr_TeamDown.Pr_CurrentlyPlayingPlayers.Length)
+        if (vrcPlayersTeamUpGotToTargetPoint == Pr_GameRules.TeamUp.CurrentlyPlayingPlayers.Length &&
+            vrcPlayersTeamDownGotToTargetPoint == Pr_GameRules.TeamDown.CurrentlyPlayingPlayers.Length)
         {
             UpdateTrainerTimeLeft();
 
-            Pr_CoachTimeInfo.IsWaitingTeamUp = false;
-            Pr_CoachTimeInfo.IsWaitingTeamDown = false;
+            CoachTimeInfo.IsWaitingTeamUp = false;
+            CoachTimeInfo.IsWaitingTeamDown = false;
 
             vrcPlayersTeamUpGotToTargetPoint = 0;
             vrcPlayersTeamDownGotToTargetPoint = 0;
@@ -194,30 +203,30 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
 
     public void MovePlayersToStadium()
     {
-        Pr_CameraOperatorScript.Pr_CameraState = En_CameraState.FOLLOW_BALL;
-        InvokeEvent(En_EventsNames.TeamReadyForNextPlay, null, Pr_GameRules.Pr_TeamUp);
+        CoreGameEventsManager.Publish(this, new SetCameraStateEvent(CameraState.FollowBall));
+        CoreGameEventsManager.Publish(this, new TeamReadyForNextPlayEvent(Pr_GameRules.TeamUp));
     }
 
     private void ShowTrainerTimePopup(float vrpDelay)
     {
 
-        StartCoroutine(ShowTrainerTimePopupDelay(vrpDelay));
+        _coreMainThreadActionsQueue.Enqueue(ShowTrainerTimePopupDelay(vrpDelay));
     }
 
     private IEnumerator ShowTrainerTimePopupDelay(float vrpDelay)
     {
         yield return new WaitForSeconds(vrpDelay);
 
-        CoachTimePopupManager.Show();
+        CoreGameEventsManager.Publish(this, new CoachTimeManager.ShowEvent());
     }
 
     private void ResetTrainerTime()
     {
-        Pr_CoachTimeInfo.IsWaitingTeamUp = false;
-        Pr_CoachTimeInfo.IsWaitingTeamDown = false;
-        Pr_CoachTimeInfo.ResetScoredPointsSequence();
+        CoachTimeInfo.IsWaitingTeamUp = false;
+        CoachTimeInfo.IsWaitingTeamDown = false;
+        CoachTimeInfo.ResetScoredPointsSequence();
 
-        Pr_CoachTimeInfo.ResetTrainerTimes();
+        CoachTimeInfo.ResetTrainerTimes();
     }
 
     /// <summary>
@@ -226,14 +235,14 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// </summary>
     private bool CheckStartingTrainerTimeFromResume()
     {
-        long vrlPlayerTeamId = Pr_GameRules.Pr_SavedGame.Pr_Result.Pr_PlayerTeamId;
-        bool vrlIsPlayerTeamUp = Pr_GameRules.GetTeamViaId(vrlPlayerTeamId).IsTeamUp;
+        int vrlPlayerTeamId = Pr_GameRules.SavedGame.Value.PlayerTeamId;
+        bool vrlIsPlayerTeamUp = Pr_GameRules.GetTeam(vrlPlayerTeamId).IsTeamUp;
 
-        bool vrlIsServingState = Pr_GameRules.Pr_GameState == (vrlIsPlayerTeamUp == false ? En_GameState.Serving_TeamDown : En_GameState.Serving_TeamUp);
-        bool vrlIsWaitingForTrainerTime = vrlIsPlayerTeamUp == false ? Pr_CoachTimeInfo.IsWaitingTeamDown : Pr_CoachTimeInfo.IsWaitingTeamUp;
-        bool vrlIsServeDone = vrlIsPlayerTeamUp == false ? Pr_GameRules.Pr_TeamDown.GamePlayController.Serve.IsWorkingAndInProgress() == false : Pr_GameRules.Pr_TeamUp.GamePlayController.Serve.IsWorkingAndInProgress() == false;
+        bool vrlIsServingState = Pr_GameRules.GameState == (vrlIsPlayerTeamUp == false ? GameState.Serving_TeamDown : GameState.Serving_TeamUp);
+        bool vrlIsWaitingForTrainerTime = vrlIsPlayerTeamUp == false ? CoachTimeInfo.IsWaitingTeamDown : CoachTimeInfo.IsWaitingTeamUp;
+        bool vrlIsServeDone = vrlIsPlayerTeamUp == false ? Pr_GameRules.TeamDown.GamePlayController.Serve.IsWorkingAndInProgress == false : Pr_GameRules.TeamUp.GamePlayController.Serve.IsWorkingAndInProgress == false;
         
-        bool vrlPlayerOnServingPositions = vrlIsPlayerTeamUp == false ? Pr_GameRules.Pr_TeamDown.Pr_ServePositions.Pr_IsTeamOnServingPositions : Pr_GameRules.Pr_TeamUp.Pr_ServePositions.Pr_IsTeamOnServingPositions;
+        bool vrlPlayerOnServingPositions = vrlIsPlayerTeamUp == false ? Pr_GameRules.TeamDown.ServePositions.IsTeamOnServingPositions : Pr_GameRules.TeamUp.ServePositions.IsTeamOnServingPositions;
 
         if (vrlIsServingState == false || vrlIsWaitingForTrainerTime == false || vrlIsServeDone == false || vrlPlayerOnServingPositions == false)
             return false;
@@ -246,13 +255,13 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// </summary>
     private void UpdateTrainerTimeLeft()
     {
-        if (Pr_CoachTimeInfo.IsWaitingTeamDown)
+        if (CoachTimeInfo.IsWaitingTeamDown)
         {
-            Pr_CoachTimeInfo.TeamDownCoachTimesLeft = Mathf.Max(Pr_CoachTimeInfo.TeamDownCoachTimesLeft - 1, 0);
+            CoachTimeInfo.TeamDownCoachTimesLeft = Mathf.Max(CoachTimeInfo.TeamDownCoachTimesLeft - 1, 0);
         }
-        if (Pr_CoachTimeInfo.IsWaitingTeamUp)
+        if (CoachTimeInfo.IsWaitingTeamUp)
         {
-            Pr_CoachTimeInfo.TeamUpCoachTimesLeft = Mathf.Max(Pr_CoachTimeInfo.TeamUpCoachTimesLeft - 1, 0);
+            CoachTimeInfo.TeamUpCoachTimesLeft = Mathf.Max(CoachTimeInfo.TeamUpCoachTimesLeft - 1, 0);
         }
     }
     /// <summary>
@@ -261,24 +270,24 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// </summary>
     public void MotivatePlayers(List<PlayerCoachTimeInfo> vrpTrainerTimeMotivationInfoList)
     {
-        PlayerScript[] vrlCurrentlyPlayingPlayers = Pr_GameRules.Pr_TeamDown.Pr_CurrentlyPlayingPlayers;
+        ContenderScript[] vrlCurrentlyPlayingPlayers = Pr_GameRules.TeamDown.CurrentlyPlayingPlayers;
 
         for (int i = 0; i < vrpTrainerTimeMotivationInfoList.Count; i++)
         {
             PlayerCoachTimeInfo vrlInfo = vrpTrainerTimeMotivationInfoList[i];
 
-            PlayerScript vrlPlayerScript = vrlCurrentlyPlayingPlayers.FirstOrDefault(x => x.Pr_PlayerInfo.Pr_PlayerId == vrlInfo.Pr_PlayerId);
+            ContenderScript vrlPlayerScript = vrlCurrentlyPlayingPlayers.FirstOrDefault(x => x.ContenderInfo.Id == vrlInfo.ContenderId);
 
             if (vrlPlayerScript != null)
             {
-                int vrlBoostLength = GetBoostLengthByPercent(vrlInfo.Pr_Percent);
+                int vrlBoostLength = GetBoostLengthByPercent(vrlInfo.Percent);
 
                 if (vrlBoostLength != 0)
                 {
-                    vrlPlayerScript.Pr_Strength.SetBoostLength(vrlBoostLength);
-                    vrlPlayerScript.Pr_Strength.Pr_IsMotivated = true;
+                    vrlPlayerScript.Strength.BoostLength = vrlBoostLength;
+                    vrlPlayerScript.Strength.IsMotivated = true;
                     // A timeout taken between sets marks the boost to survive the set change.
-                    vrlPlayerScript.Pr_Strength.Pr_DontResetAfterSetChanged = vrcSetFinished;
+                    vrlPlayerScript.Strength.DontResetAfterSetChanged = vrcSetFinished;
                 }
             }
         }
@@ -292,9 +301,9 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     {
         float vrlPercent = 0.0f;
         int vrlMaxBoostForSet = 0;
-        int vrlPointsInSet = Pr_GameRules.Pr_PointsRules.Pr_PointsInfo.Pr_MaxPointsInSet;
+        int vrlPointsInSet = Pr_GameRules.PointRules.PointsInfo.MaxPointsInSet;
 
-        bool vrlIsIsTieBreak = Pr_GameRules.Pr_PointsRules.IsTieBreak();
+        bool vrlIsIsTieBreak = Pr_GameRules.PointRules.IsTieBreak();
 
         switch (vrlPointsInSet)
         {
@@ -329,8 +338,8 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     {
         int vrlBoostLength = 0;
         int vrlMaxBoostForSet = 0;
-        int vrlPointsInSet = Pr_GameRules.Pr_PointsRules.Pr_PointsInfo.Pr_MaxPointsInSet;
-        bool vrlIsIsTieBreak = Pr_GameRules.Pr_PointsRules.IsTieBreak();
+        int vrlPointsInSet = Pr_GameRules.PointRules.PointsInfo.MaxPointsInSet;
+        bool vrlIsIsTieBreak = Pr_GameRules.PointRules.IsTieBreak();
 
         switch (vrlPointsInSet)
         {
@@ -359,9 +368,10 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// Boosts must be applied while vrcSetFinished still describes the break just taken; the flag
     /// is cleared afterwards.
     /// </summary>
-    private void OnTeamTrainerTimeFinished(List<PlayerCoachTimeInfo> vrpTrainerTimeMotivationInfoList)
+    [CoreRegisterEventHandler(typeof(TeamTrainerTimeFinishedEvent), false)]
+    private void OnTeamTrainerTimeFinished(object sender, EventArgs arg)
     {
-        MotivatePlayers(vrpTrainerTimeMotivationInfoList);
+        MotivatePlayers((arg as TeamTrainerTimeFinishedEvent).TrainerTimeMotivationInfoList);
         vrcSetFinished = false;
         MovePlayersToStadium();
     }
@@ -370,30 +380,31 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// A request is ignored while the other side already has a timeout pending or when the player's
     /// team has none left. It is only queued here and starts when the motivation-talk flow ends.
     /// </summary>
-    private void OnPlayerRequestTrainerTime()
+    [CoreRegisterEventHandler(typeof(PlayerRequestTrainerTimeEvent), false)]
+    private void OnPlayerRequestTrainerTime(object sender, EventArgs arg)
     {
-        long vrlPlayerTeamId = Pr_GameRules.Pr_SavedGame.Pr_Result.Pr_PlayerTeamId;
-        bool vrlIsPlayerTeamUp = Pr_GameRules.GetTeamViaId(vrlPlayerTeamId).IsTeamUp;
+        int vrlPlayerTeamId = Pr_GameRules.SavedGame.Value.PlayerTeamId;
+        bool vrlIsPlayerTeamUp = Pr_GameRules.GetTeam(vrlPlayerTeamId).IsTeamUp;
 
         if (vrlIsPlayerTeamUp)
         {
-            if (Pr_CoachTimeInfo.IsWaitingTeamDown)
+            if (CoachTimeInfo.IsWaitingTeamDown)
                 return;
 
-            if (Pr_CoachTimeInfo.TeamUpCoachTimesLeft == 0)
+            if (CoachTimeInfo.TeamUpCoachTimesLeft == 0)
                 return;
 
-            Pr_CoachTimeInfo.IsWaitingTeamUp = true;
+            CoachTimeInfo.IsWaitingTeamUp = true;
         }
         else
         {
-            if (Pr_CoachTimeInfo.IsWaitingTeamUp)
+            if (CoachTimeInfo.IsWaitingTeamUp)
                 return;
 
-            if (Pr_CoachTimeInfo.TeamDownCoachTimesLeft == 0)
+            if (CoachTimeInfo.TeamDownCoachTimesLeft == 0)
                 return;
 
-            Pr_CoachTimeInfo.IsWaitingTeamDown = true;
+            CoachTimeInfo.IsWaitingTeamDown = true;
         }
     }
 
@@ -401,50 +412,55 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// Before the timeout starts on resume, the pending serve and both teams' aiming arrows are
     /// cleared.
     /// </summary>
-    private void OnGameIsResumed()
+    [CoreRegisterEventHandler(typeof(GameResumedEvent), false)]
+    private void OnGameIsResumed(object sender, EventArgs arg)
     {
         if (CheckStartingTrainerTimeFromResume() == true)
         {
-            Pr_GameRules.Pr_TeamDown.GamePlayController.Serve.Reset();
+            Pr_GameRules.TeamDown.GamePlayController.Serve.Reset();
 
-            foreach (PlayerScript vrlPlayer in Pr_GameRules.Pr_TeamDown.Pr_CurrentlyPlayingPlayers)
+            foreach (ContenderScript vrlPlayer in Pr_GameRules.TeamDown.CurrentlyPlayingPlayers)
             {
-                vrlPlayer.Pr_ArrowDrawer.DestroyArrow();
+                vrlPlayer.ContenderArrowDrawer.DestroyArrow();
             }
-            foreach (PlayerScript vrlPlayer in Pr_GameRules.Pr_TeamUp.Pr_CurrentlyPlayingPlayers)
+            foreach (ContenderScript vrlPlayer in Pr_GameRules.TeamUp.CurrentlyPlayingPlayers)
             {
-                vrlPlayer.Pr_ArrowDrawer.DestroyArrow();
+                vrlPlayer.ContenderArrowDrawer.DestroyArrow();
             }
 
             OnTrainerTimeStarted();
         }
     }
 
-    private void OnTeamReadyForNextPlayAfterMotivationTalk(TeamScript vrpSender)
+    [CoreRegisterEventHandler(typeof(TeamReadyForNextPlayAfterMotivationTalkEvent), false)]
+    private void OnTeamReadyForNextPlayAfterMotivationTalk(object sender, EventArgs arg)
     {
-        if (Pr_CoachTimeInfo.IsWaitingTeamUp == true || Pr_CoachTimeInfo.IsWaitingTeamDown == true)
+        TeamScript vrpSender = (arg as TeamReadyForNextPlayAfterMotivationTalkEvent).Team;
+        if (CoachTimeInfo.IsWaitingTeamUp == true || CoachTimeInfo.IsWaitingTeamDown == true)
         {
             OnTrainerTimeStarted();
             return;
         }
 
-        InvokeEvent(En_EventsNames.TeamReadyForNextPlay, null, vrpSender);
+        CoreGameEventsManager.Publish(this, new TeamReadyForNextPlayEvent(vrpSender));
     }
 
     /// <summary>
     /// Timeouts are restored at each set end. The flag is set only when the match continues, so
     /// boosts given during this break carry into the next set.
     /// </summary>
-    private void OnTeamScoredSet(GameRulesPoints vrpPoints)
+    [CoreRegisterEventHandler(typeof(TeamScoredSetEvent), false)]
+    private void OnTeamScoredSet(object sender, EventArgs arg)
     {
         ResetTrainerTime();
 
-        if (Pr_GameRules.Pr_PointsRules.CheckMatchShouldEnd() == false)
+        if (Pr_GameRules.PointRules.CheckMatchShouldEnd() == false)
         {
             vrcSetFinished = true;
         }
     }
-    private void OnTeamWonMatch(GameRulesPoints vrpGameRulesPoints)
+    [CoreRegisterEventHandler(typeof(TeamWonMatchEvent), false)]
+    private void OnTeamWonMatch(object sender, EventArgs arg)
     {
         ResetTrainerTime();
     }
@@ -453,12 +469,13 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// The motivation dialog takes the place of any pending timeout and breaks the current scoring
     /// runs.
     /// </summary>
-    private void OnTeamMotivationDialogWillShow()
+    [CoreRegisterEventHandler(typeof(TeamMotivationDialogWillShowEvent), false)]
+    private void OnTeamMotivationDialogWillShow(object sender, EventArgs arg)
     {
-        Pr_CoachTimeInfo.IsWaitingTeamUp = false;
-        Pr_CoachTimeInfo.IsWaitingTeamDown = false;
+        CoachTimeInfo.IsWaitingTeamUp = false;
+        CoachTimeInfo.IsWaitingTeamDown = false;
 
-        Pr_CoachTimeInfo.ResetScoredPointsSequence();
+        CoachTimeInfo.ResetScoredPointsSequence();
     }
 
     /// <summary>
@@ -466,14 +483,16 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// rolls only when it has no timeout pending. On a hit, its side's flag is set and the player's
     /// pending flag is cleared.
     /// </summary>
-    private void OnTeamScoredPointUpdated(GameRulesPoints vrpPoints)
+    [CoreRegisterEventHandler(typeof(TeamScoredPointUpdateEvent), false)]
+    private void OnTeamScoredPointUpdated(object sender, EventArgs arg)
     {
+        GameRulesPoints vrpPoints = (arg as TeamScoredPointUpdateEvent).Points;
         CheckScoredPointSequence(vrpPoints);
         float vrlAIChance = CalculateAITeamTrainerTimeChance(vrpPoints);
 
-        long vrlPlayerTeamId = Pr_GameRules.Pr_SavedGame.Pr_Result.Pr_PlayerTeamId;
-        bool vrlIsOppenentTeamUp = Pr_GameRules.GetOtherTeamViaId(vrlPlayerTeamId).IsTeamUp;
-        bool vrlIsWaitingForTrainerTime = vrlIsOppenentTeamUp == false ? Pr_CoachTimeInfo.IsWaitingTeamUp : Pr_CoachTimeInfo.IsWaitingTeamDown;
+        int vrlPlayerTeamId = Pr_GameRules.SavedGame.Value.PlayerTeamId;
+        bool vrlIsOppenentTeamUp = Pr_GameRules.GetOtherTeam(vrlPlayerTeamId).IsTeamUp;
+        bool vrlIsWaitingForTrainerTime = vrlIsOppenentTeamUp == false ? CoachTimeInfo.IsWaitingTeamUp : CoachTimeInfo.IsWaitingTeamDown;
 
 
         if (vrlAIChance != 0 && vrlIsWaitingForTrainerTime == false)
@@ -482,8 +501,8 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
 
             if (vrlRandomValue <= vrlAIChance)
             {
-                Pr_CoachTimeInfo.IsWaitingTeamUp = (vrlIsOppenentTeamUp == true ? true : false);
-                Pr_CoachTimeInfo.IsWaitingTeamDown = (vrlIsOppenentTeamUp == false ? true : false);
+                CoachTimeInfo.IsWaitingTeamUp = (vrlIsOppenentTeamUp == true ? true : false);
+                CoachTimeInfo.IsWaitingTeamDown = (vrlIsOppenentTeamUp == false ? true : false);
             }
         }
     }
@@ -494,19 +513,19 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// </summary>
     private void CheckScoredPointSequence(GameRulesPoints vrpPoints)
     {
-        long vrlPreviousTeamId = vrpPoints.Pr_PointsInfo.Pr_TeamScoredPointBeforeCurrent;
-        long vrlTeamIdScoredLastPoint = vrpPoints.Pr_PointsInfo.Pr_TeamIdLastScoredPoint;
+        int vrlPreviousTeamId = vrpPoints.PointsInfo.TeamScoredPointBeforeCurrent;
+        int vrlTeamIdScoredLastPoint = vrpPoints.PointsInfo.LastScoredPointTeamId;
 
         if (vrlPreviousTeamId == vrlTeamIdScoredLastPoint)
         {
-            TeamScript vrlTeamScoredLast = Pr_GameRules.GetTeamViaId(vrlPreviousTeamId);
+            TeamScript vrlTeamScoredLast = Pr_GameRules.GetTeam(vrlPreviousTeamId);
 
-            Pr_CoachTimeInfo.TeamDownScoredPointSequence += (vrlTeamScoredLast.IsTeamUp == false ? 1 : 0);
-            Pr_CoachTimeInfo.TeamUpScoredPointSequence += (vrlTeamScoredLast.IsTeamUp == true ? 1 : 0);
+            CoachTimeInfo.TeamDownScoredPointSequence += (vrlTeamScoredLast.IsTeamUp == false ? 1 : 0);
+            CoachTimeInfo.TeamUpScoredPointSequence += (vrlTeamScoredLast.IsTeamUp == true ? 1 : 0);
         }
         else
         {
-            Pr_CoachTimeInfo.ResetScoredPointsSequence();
+            CoachTimeInfo.ResetScoredPointsSequence();
         }
     }
 
@@ -519,20 +538,20 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     private float CalculateAITeamTrainerTimeChance(GameRulesPoints vrpPoints)
     {
         float vrlResult = 0.0f;
-        long vrlPlayerTeamId = Pr_GameRules.Pr_SavedGame.Pr_Result.Pr_PlayerTeamId;
-        bool vrlIsOppenentTeamUp = Pr_GameRules.GetOtherTeamViaId(vrlPlayerTeamId).IsTeamUp;
-        int vrlCoachTimesLeftForTeam = vrlIsOppenentTeamUp == false ? Pr_CoachTimeInfo.TeamDownCoachTimesLeft : Pr_CoachTimeInfo.TeamUpCoachTimesLeft;
+        int vrlPlayerTeamId = Pr_GameRules.SavedGame.Value.PlayerTeamId;
+        bool vrlIsOppenentTeamUp = Pr_GameRules.GetOtherTeam(vrlPlayerTeamId).IsTeamUp;
+        int vrlCoachTimesLeftForTeam = vrlIsOppenentTeamUp == false ? CoachTimeInfo.TeamDownCoachTimesLeft : CoachTimeInfo.TeamUpCoachTimesLeft;
         
         if (vrlCoachTimesLeftForTeam == 0)
         {
             return vrlResult;
         }
 
-        int vrlOpponentTeamTrainerTimeSequence = vrlIsOppenentTeamUp == false ? Pr_CoachTimeInfo.TeamUpScoredPointSequence : Pr_CoachTimeInfo.TeamDownScoredPointSequence;
+        int vrlOpponentTeamTrainerTimeSequence = vrlIsOppenentTeamUp == false ? CoachTimeInfo.TeamUpScoredPointSequence : CoachTimeInfo.TeamDownScoredPointSequence;
 
-        int vrlPointTeamDown = vrpPoints.Pr_PointsInfo.Pr_PointsTeamDown;
-        int vrlPointTeamUp = vrpPoints.Pr_PointsInfo.Pr_PointsTeamUp;
-        int vrlMaxPoints = Pr_GameRules.Pr_PointsRules.IsTieBreak() == false ? vrpPoints.Pr_PointsInfo.Pr_MaxPointsInSet : vrpPoints.Pr_PointsInfo.Pr_MaxPointsInTieBreak;
+        int vrlPointTeamDown = vrpPoints.PointsInfo.TeamDownPoints;
+        int vrlPointTeamUp = vrpPoints.PointsInfo.TeamUpPoints;
+        int vrlMaxPoints = Pr_GameRules.PointRules.IsTieBreak() == false ? vrpPoints.PointsInfo.MaxPointsInSet : vrpPoints.PointsInfo.MaxPointsInTieBreak;
 
         int vrlBiggestPoint = Math.Max(vrlPointTeamDown, vrlPointTeamUp);
 
@@ -542,13 +561,13 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
             vrlResult = Mathf.Max(vrlResult, 0);
         }
 
-        List<MotivationTalkPointInfo> vrlRandomPointsInfo = Pr_GameRules.Pr_MotivationTalk.Pr_MotivationTalkInfo.Pr_AvailableBreakOnPoints;
+        List<MotivationTalkPointInfo> vrlRandomPointsInfo = Pr_GameRules.MotivationTalk.MotivationTalkInfo.AvailableBreakOnPoints;
 
         if (vrlRandomPointsInfo.Count > 0)
         {
             // The second break point is used when there are two or more; otherwise the only one is
             // used.
-            int vrlRandomPoint = vrlRandomPointsInfo.Count <= 1 ? vrlRandomPointsInfo[0].Pr_Point : vrlRandomPointsInfo[1].Pr_Point;
+            int vrlRandomPoint = vrlRandomPointsInfo.Count <= 1 ? vrlRandomPointsInfo[0].Point : vrlRandomPointsInfo[1].Point;
 
             if (vrlBiggestPoint > vrlRandomPoint)
             {
@@ -558,7 +577,7 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
 
             // Integer division binds first, so this is max minus half the first break point. For
             // example, 25 - 8/2 gives 21.
-            if (vrlBiggestPoint > vrlMaxPoints - vrlRandomPointsInfo[0].Pr_Point / 2)
+            if (vrlBiggestPoint > vrlMaxPoints - vrlRandomPointsInfo[0].Point / 2)
             {
                 vrlResult = Mathf.Min(((vrlOpponentTeamTrainerTimeSequence) * 0.15f * vrlCoachTimesLeftForTeam), 1);
                 vrlResult = Mathf.Max(vrlResult, 0);
@@ -574,12 +593,12 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// </summary>
     private int CalculateExtraChanceThresholdPoint()
     {
-        int vrlMaxPoints = Pr_GameRules.Pr_PointsRules.Pr_PointsInfo.Pr_MaxPointsInSet;
-        bool vrlIsTieBreak = Pr_GameRules.Pr_PointsRules.IsTieBreak();
+        int vrlMaxPoints = Pr_GameRules.PointRules.PointsInfo.MaxPointsInSet;
+        bool vrlIsTieBreak = Pr_GameRules.PointRules.IsTieBreak();
 
         if (vrlIsTieBreak == true)
         {
-            vrlMaxPoints = Pr_GameRules.Pr_PointsRules.Pr_PointsInfo.Pr_MaxPointsInTieBreak;
+            vrlMaxPoints = Pr_GameRules.PointRules.PointsInfo.MaxPointsInTieBreak;
         }
 
         return vrlMaxPoints - (int)Mathf.Ceil(vrlMaxPoints * 0.2f);
@@ -591,8 +610,8 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
     /// </summary>
     private int CalculateLastTrainerTimeChanceThresoholdPoint()
     {
-        int vrlMaxPoints = Pr_GameRules.Pr_PointsRules.Pr_PointsInfo.Pr_MaxPointsInSet;
-        bool vrlIsTieBreak = Pr_GameRules.Pr_PointsRules.IsTieBreak();
+        int vrlMaxPoints = Pr_GameRules.PointRules.PointsInfo.MaxPointsInSet;
+        bool vrlIsTieBreak = Pr_GameRules.PointRules.IsTieBreak();
         int vrlLastAvailablePoint = 2;
 
         switch (vrlMaxPoints)
@@ -620,4 +639,20 @@ public class GameRulesCoachTimeController : EventsBase, I_GameRules
         return vrlLastAvailablePoint;
     }
     #endregion //Private methods
+
+    #region dispose
+    /// <summary>
+    /// The finalizer unsubscribes handlers if Dispose was never called.
+    /// </summary>
+    ~GameRulesCoachTimeController()
+    {
+        this.Dispose();
+    }
+
+    public void Dispose()
+    {
+        RuntimeDependencyProvider.UnSubscribeMyEventHandlers(this);
+    }
+    #endregion
+}
 }

@@ -1,6 +1,9 @@
 using System.IO;
 using UnityEngine;
 using Polenter.Serialization;
+using Match;
+using States;
+using Tournament;
 
 /// <summary>
 /// State manager. Currently this manager is used only for
@@ -23,14 +26,14 @@ public class GameStateManager
     /// Returns null for any game type other than quick match or tournament, and also when neither
     /// the main file nor its backup exists.
     /// </summary>
-    public static MatchStateData LoadMatchState(I_Tournament vrpTournament)
+    public MatchStateData LoadMatchState(ITournament vrpTournament)
     {
-        switch (vrpTournament.GetGameType())
+        switch (vrpTournament.MatchType)
         {
-            case En_GameType.QUICK_MATCH:
+            case MatchType.QuickMatch:
                 return LoadQuickMatchState();
 
-            case En_GameType.TOURNAMENT:
+            case MatchType.Tournament:
                 return LoadTournamentMatchState();
         }
 
@@ -40,15 +43,15 @@ public class GameStateManager
     /// <summary>
     /// Game types other than quick match and tournament are silently not saved.
     /// </summary>
-    public static void SaveMatchState(I_Tournament vrpTournament, MatchStateData vrpMatchStateData)
+    public void SaveMatchState(ITournament vrpTournament, MatchStateData vrpMatchStateData)
     {
-        switch (vrpTournament.GetGameType())
+        switch (vrpTournament.MatchType)
         {
-            case En_GameType.QUICK_MATCH:
+            case MatchType.QuickMatch:
                 SaveQuickMatchState(vrpMatchStateData);
                 break;
 
-            case En_GameType.TOURNAMENT:
+            case MatchType.Tournament:
                 SaveTournamentMatchState(vrpMatchStateData);
                 break;
         }
@@ -56,12 +59,12 @@ public class GameStateManager
 
     #region -QUICK MATCH MANAGER-
 
-    public static MatchStateData LoadQuickMatchState()
+    public MatchStateData LoadQuickMatchState()
     {
         return LoadMatchStateInternal("QuickMatchData.bin");
     }
 
-    private static void SaveQuickMatchState(MatchStateData vrpMatchStateData)
+    private void SaveQuickMatchState(MatchStateData vrpMatchStateData)
     {
         SaveMatchStateInternal("QuickMatchData.bin", vrpMatchStateData);
     }
@@ -70,12 +73,12 @@ public class GameStateManager
 
     #region -TOURNAMENT MATCH MANAGER-
 
-    public static MatchStateData LoadTournamentMatchState()
+    public MatchStateData LoadTournamentMatchState()
     {
         return LoadMatchStateInternal("TournamentMatchData.bin");
     }
 
-    private static void SaveTournamentMatchState(MatchStateData vrpMatchStateData)
+    private void SaveTournamentMatchState(MatchStateData vrpMatchStateData)
     {
         SaveMatchStateInternal("TournamentMatchData.bin", vrpMatchStateData);
     }
@@ -88,7 +91,7 @@ public class GameStateManager
     /// Save game state
     /// </summary>
     /// <param name="vrpData"> game state data to save </param>
-    public static void SaveGameState(GameStateData vrpData, En_GameType vrpGameType)
+    public void SaveGameState(TournamentState vrpData, MatchType vrpGameType)
     {
         // The true argument selects SharpSerializer's binary mode, so the file holds binary data,
         // and every load must also pass true to read it.
@@ -100,11 +103,11 @@ public class GameStateManager
 
         switch (vrpGameType)
         {
-            case En_GameType.QUICK_MATCH:
+            case MatchType.QuickMatch:
                 lrpFileName = "QuickMatchGameData.bin";
                 break;
 
-            case En_GameType.TOURNAMENT:
+            case MatchType.Tournament:
                 lrpFileName = "TournamentGameData.bin";
                 break;
         }
@@ -126,18 +129,18 @@ public class GameStateManager
     /// <summary>
     /// Load game state
     /// </summary>
-    /// <returns> game state data </returns>
-    public static GameStateData LoadGameState(En_GameType vrpGameType)
+    /// <returns> true with the game state data in vrpState, false when neither file exists </returns>
+    public bool LoadGameState(MatchType vrpGameType, out TournamentState vrpState)
     {
         string lrpFileName = string.Empty;
 
         switch (vrpGameType)
         {
-            case En_GameType.QUICK_MATCH:
+            case MatchType.QuickMatch:
                 lrpFileName = "QuickMatchGameData.bin";
                 break;
 
-            case En_GameType.TOURNAMENT:
+            case MatchType.Tournament:
                 lrpFileName = "TournamentGameData.bin";
                 break;
         }
@@ -148,20 +151,21 @@ public class GameStateManager
         {
             SharpSerializer binaryFormatter = new SharpSerializer(true);
             FileStream lrpFileStream = File.Open(GetFilePath(lrpFileName), FileMode.Open);
-            GameStateData gameData = (GameStateData)binaryFormatter.Deserialize(lrpFileStream);
+            vrpState = (TournamentState)binaryFormatter.Deserialize(lrpFileStream);
             lrpFileStream.Close();
-            return gameData;
+            return true;
         }
         else if (CheckIfFileExist(lrpFileName + BACKUP_SUFFIX))
         {
             SharpSerializer binaryFormatter = new SharpSerializer(true);
             FileStream lrpFileStream = File.Open(GetFilePath(lrpFileName + BACKUP_SUFFIX), FileMode.Open);
-            GameStateData gameData = (GameStateData)binaryFormatter.Deserialize(lrpFileStream);
+            vrpState = (TournamentState)binaryFormatter.Deserialize(lrpFileStream);
             lrpFileStream.Close();
-            return gameData;
+            return true;
         }
 
-        return null;
+        vrpState = null;
+        return false;
     }
 
     #endregion
@@ -172,7 +176,7 @@ public class GameStateManager
     /// Resolved once and then cached. A DataPath set before the first call is kept, which lets a
     /// caller point all saves at another folder.
     /// </summary>
-    public static void InitDataPath()
+    public void InitDataPath()
     {
         if (DataPath == null)
         {
@@ -185,7 +189,7 @@ public class GameStateManager
     /// </summary>
     /// <param name="vrpFullPath"> should we use full file path or relative </param>
     /// <param name="vrpFileName"> file name </param>
-    private static void BackupFile(bool vrpFullPath, string vrpFileName)
+    private void BackupFile(bool vrpFullPath, string vrpFileName)
     {
         // With vrpFullPath false, the name is used as given, which means it is resolved against
         // the process working directory instead of DataPath.
@@ -216,7 +220,7 @@ public class GameStateManager
     /// </summary>
     /// <param name="vrpFileName"> file to save </param>
     /// <param name="vrpMatchStateData"> data to save </param>
-    private static MatchStateData SaveMatchStateInternal(string vrpFileName, MatchStateData vrpMatchStateData)
+    private MatchStateData SaveMatchStateInternal(string vrpFileName, MatchStateData vrpMatchStateData)
     {
         InitDataPath();
 
@@ -235,7 +239,7 @@ public class GameStateManager
     /// Load match state
     /// </summary>
     /// <param name="vrpFileName"> file name </param>
-    private static MatchStateData LoadMatchStateInternal(string vrpFileName)
+    private MatchStateData LoadMatchStateInternal(string vrpFileName)
     {
         // The main file and the backup are checked in the same order as in LoadGameState.
         // CheckIfFileExist initialises DataPath itself, so it is already set before the
@@ -272,17 +276,17 @@ public class GameStateManager
     /// Delete game state data
     /// </summary>
     /// <param name="vrpGameType"> selects the game </param>
-    public static void DeleteSavedGameState(En_GameType vrpGameType)
+    public void DeleteSavedGameState(MatchType vrpGameType)
     {
         string lrpFileName = string.Empty;
 
         switch (vrpGameType)
         {
-            case En_GameType.QUICK_MATCH:
+            case MatchType.QuickMatch:
                 lrpFileName = "QuickMatchGameData.bin";
                 break;
 
-            case En_GameType.TOURNAMENT:
+            case MatchType.Tournament:
                 lrpFileName = "TournamentGameData.bin";
                 break;
         }
@@ -300,20 +304,20 @@ public class GameStateManager
         }
     }
 
-    public static void DeleteMatchState(I_Tournament vrpTournament)
+    public void DeleteMatchState(ITournament vrpTournament)
     {
-        DeleteMatchState(vrpTournament.GetGameType());
+        DeleteMatchState(vrpTournament.MatchType);
     }
 
-    public static void DeleteMatchState(En_GameType vrpType)
+    public void DeleteMatchState(MatchType vrpType)
     {
         switch (vrpType)
         {
-            case En_GameType.QUICK_MATCH:
+            case MatchType.QuickMatch:
                 DeleteQuickMatchState();
                 break;
 
-            case En_GameType.TOURNAMENT:
+            case MatchType.Tournament:
                 DeleteTournamentMatchState();
                 break;
         }
@@ -322,7 +326,7 @@ public class GameStateManager
     /// <summary>
     /// Delete Tournament match state
     /// </summary>
-    public static void DeleteTournamentMatchState()
+    public void DeleteTournamentMatchState()
     {
         if (CheckIfFileExist("TournamentMatchData.bin"))
         {
@@ -338,7 +342,7 @@ public class GameStateManager
     /// <summary>
     /// Delete Quick match state
     /// </summary>
-    public static void DeleteQuickMatchState()
+    public void DeleteQuickMatchState()
     {
         if (CheckIfFileExist("QuickMatchData.bin"))
         {
@@ -354,7 +358,7 @@ public class GameStateManager
     /// <summary>
     /// Checks if the file exists
     /// </summary>
-    public static bool CheckIfFileExist(string vrpFileName)
+    public bool CheckIfFileExist(string vrpFileName)
     {
         InitDataPath();
         return File.Exists(GameStateManager.DataPath + "/" + vrpFileName);
@@ -364,7 +368,7 @@ public class GameStateManager
     /// Return file path
     /// </summary>
     /// <param name="vrpFileName"> file name </param>
-    public static string GetFilePath(string vrpFileName)
+    public string GetFilePath(string vrpFileName)
     {
         InitDataPath();
         return (GameStateManager.DataPath + "/" + vrpFileName);
@@ -373,17 +377,17 @@ public class GameStateManager
     /// <summary>
     /// A backup alone counts as saved, which matches LoadGameState falling back to it.
     /// </summary>
-    public static bool IsGameStateSaved(En_GameType vrpGameType)
+    public bool IsGameStateSaved(MatchType vrpGameType)
     {
         string lrpFileName = string.Empty;
 
         switch (vrpGameType)
         {
-            case En_GameType.QUICK_MATCH:
+            case MatchType.QuickMatch:
                 lrpFileName = "QuickMatchGameData.bin";
                 break;
 
-            case En_GameType.TOURNAMENT:
+            case MatchType.Tournament:
                 lrpFileName = "TournamentGameData.bin";
                 break;
         }
@@ -391,12 +395,12 @@ public class GameStateManager
         return CheckIfFileExist(lrpFileName) || CheckIfFileExist(lrpFileName + BACKUP_SUFFIX);
     }
 
-    public static bool IsQuickMatchSaved()
+    public bool IsQuickMatchSaved()
     {
         return (CheckIfFileExist("QuickMatchData.bin") || CheckIfFileExist("QuickMatchData.binBACKUP"));
     }
 
-    public static bool IsTournamentMatchSaved()
+    public bool IsTournamentMatchSaved()
     {
         return (CheckIfFileExist("TournamentMatchData.bin") || CheckIfFileExist("TournamentMatchData.binBACKUP"));
     }
