@@ -1,10 +1,13 @@
 using System.Collections.Generic;
+using Core.InternalCommunication;
 using UnityEngine;
 
+namespace Legacy.TeamsAndContenders
+{
 /// <summary>
 /// Object used to send data within event about trajectory change
 /// </summary>
-public class BallTrajectoryChangedEvent
+public class BallTrajectoryChangedEvent : CoreGameEvent
 {
     #region Constructor
 
@@ -12,48 +15,52 @@ public class BallTrajectoryChangedEvent
     /// Holds references to the list and info objects passed in; the list is stored as given and is
     /// not copied.
     /// </summary>
-    public BallTrajectoryChangedEvent(List<BallTrajectoryInfo> vrpTrajectories, PlayerTouchedBallInfo vrpTouchedBall,
-        En_BallTrajectoryInvokeReason vrpInvokeReason, BallTrajectoryInfo vrpTarget, Vector3 vrpBallPosition,
+    public BallTrajectoryChangedEvent(List<Ball.BallTrajectoryInfo> vrpTrajectories, ContenderTouchedBallInfo vrpTouchedBall,
+        BallTrajectoryInvokeReason vrpInvokeReason, Ball.BallTrajectoryInfo vrpTarget, Vector3 vrpBallPosition,
         float vrpBallColliderRadiuss)
     {
-        Pr_Trajectories = vrpTrajectories;
-        Pr_TouchedBallInfo = vrpTouchedBall;
-        Pr_InvokeReasong = vrpInvokeReason;
-        Pr_Target = vrpTarget;
-        Pr_BallPosition = vrpBallPosition;
-        Pr_BallColliderRadius = vrpBallColliderRadiuss;
+        Trajectories = vrpTrajectories;
+        TouchedBallInfo = vrpTouchedBall;
+        InvokeReason = vrpInvokeReason;
+        Target = vrpTarget;
+        BallPosition = vrpBallPosition;
+        BallColliderRadius = vrpBallColliderRadiuss;
     }
 
     #endregion
 
     #region Properties
     // [List<BallTrajectoryInfo>] Ball trajectories
-    public List<BallTrajectoryInfo> Pr_Trajectories { get; set; }
+    public List<Ball.BallTrajectoryInfo> Trajectories { get; set; }
 
-    // [PlayerTouchedBallInfo] Player touch ball info if there was any
-    public PlayerTouchedBallInfo Pr_TouchedBallInfo { get; set; }
+    // [ContenderTouchedBallInfo] Player touch ball info if there was any
+    public ContenderTouchedBallInfo TouchedBallInfo { get; set; }
 
     // [BallTrajectoryInfo] Target
-    public BallTrajectoryInfo Pr_Target { get; set; }
+    public Ball.BallTrajectoryInfo Target { get; set; }
 
-    // [En_BallTrajectoryInvokeReason] Reason why ball has changed its trajectory
-    public En_BallTrajectoryInvokeReason Pr_InvokeReasong { get; set; }
+    // [BallTrajectoryInvokeReason] Reason why ball has changed its trajectory
+    public BallTrajectoryInvokeReason InvokeReason { get; set; }
 
     // [Vector3] Ball position
-    public Vector3 Pr_BallPosition { get; set; }
+    public Vector3 BallPosition { get; set; }
 
     // [float] Ball collider radius
-    public float Pr_BallColliderRadius { get; set; }
+    public float BallColliderRadius { get; set; }
 
     #endregion
 
     #region Public methods
 
-    public bool CanUseTouchBallInfo()
+    public bool CanUseTouchBallInfo
     {
-        // Touch info is only meaningful when a player action changed the trajectory; for other
-        // reasons it may be absent.
-        return Pr_InvokeReasong == En_BallTrajectoryInvokeReason.PLAYER_ACTION;
+        get
+        {
+            // Touch info is only meaningful when a player action changed the trajectory; for other
+            // reasons it may be absent.
+            return InvokeReason == BallTrajectoryInvokeReason.PlayerAction;
+        }
     }
     #endregion
+}
 }

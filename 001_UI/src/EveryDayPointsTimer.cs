@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Saveable;
 
 public class EveryDayPointsTimer : MonoBehaviour
 {
@@ -12,7 +13,7 @@ public class EveryDayPointsTimer : MonoBehaviour
 
     public Text TimeText = null;
 
-    private EveryDayPointsManager vrcPointsManager;
+    private EveryDayPointsManagerLegacy vrcPointsManager;
     private EveryDayItemDate vrcDay;
     private DateTime vrcNextDayDateTime;
 
@@ -22,7 +23,7 @@ public class EveryDayPointsTimer : MonoBehaviour
         ShowDebug = ShowDebug && Debug.isDebugBuild;
     }
 
-    public void Init(EveryDayPointsManager vrpManager)
+    public void Init(EveryDayPointsManagerLegacy vrpManager)
     {
         vrcPointsManager = vrpManager;
 
@@ -66,12 +67,12 @@ public class EveryDayPointsTimer : MonoBehaviour
 
         if (vrcDay != null)
         {
-            vrcNextDayDateTime = new DateTime(vrcDay.Pr_LocalTime);
-            if(EveryDayPointsManager.DEBUG_MODE == true)
+            vrcNextDayDateTime = new DateTime(vrcDay.LocalTime);
+            if(EveryDayPointsManagerLegacy.DEBUG_MODE == true)
             {
                 // Debug mode shortens the wait to a fixed number of minutes after the last date
                 // instead of the day boundary.
-                vrcNextDayDateTime = vrcNextDayDateTime.AddMinutes(EveryDayPointsManager.DEBUG_MINUTES);
+                vrcNextDayDateTime = vrcNextDayDateTime.AddMinutes(EveryDayPointsManagerLegacy.DEBUG_MINUTES);
             }
             else
             {

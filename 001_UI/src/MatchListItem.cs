@@ -3,6 +3,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Globalization;
+using Localization;
+using Resources;
+using Resources.ResourcesManagement;
+using Rules;
+using Saveable;
+using UI;
+using UI.Playoffs;
 
 /// <summary>
 /// One schedule row: the two teams, date, optional stadium and score, refreshed when the manager
@@ -28,25 +35,37 @@ public class MatchListItem : MonoBehaviour
 
     private PromotionManager vrcManager;
 
+    private GameTranslator vrcGameTranslator;
+
+    private AssetBundleManager vrcAssetBundleManager;
+
+    /// <summary>
+    /// Both loaded flags are kept here so they are held while the row exists.
+    /// </summary>
+    private List<SmartAsset<Sprite>> vrcFlagsHolder = new List<SmartAsset<Sprite>>(2);
+
     #endregion
 
-    public void Init(TournamentMatchDaySaved vrpMatch, PromotionManager vrpManager)
+    public void Init(TournamentMatchDaySaved vrpMatch, PromotionManager vrpManager, GameTranslator vrpGameTranslator,
+        AssetBundleManager vrpAssetBundleManager)
     {
         vrcMatchSaved = vrpMatch;
         vrcManager = vrpManager;
+        vrcGameTranslator = vrpGameTranslator;
+        vrcAssetBundleManager = vrpAssetBundleManager;
 
         SetInitData();
         SetScoreData();
 
         // The row subscribes to the manager and never unsubscribes, so the manager holds a
         // reference to every created row.
-        vrcManager.Ev_MatchesReload += OnMatchesReload;
+        vrcManager.MatchesReload += OnMatchesReload;
     }
 
     private void OnMatchesReload(List<TournamentMatchDaySaved> vrpMatchesToReload)
     {
         // Only rows whose match id is in the reloaded list redraw their score.
-        TournamentMatchDaySaved tsMatch = vrpMatchesToReload.Find((vrlM) => vrlM.Pr_MatchId == vrcMatchSaved.Pr_MatchId);
+        TournamentMatchDaySaved tsMatch = vrpMatchesToReload.Find((vrlM) => vrlM.MatchId == vrcMatchSaved.MatchId);
 
         if (tsMatch != null)
         {
@@ -57,29 +76,31 @@ public class MatchListItem : MonoBehaviour
 
     private void SetInitData()
     {
-        long tsPlayerTeamId = vrcManager.Pr_TournamentManager.Pr_CompetitionInfo.Pr_PlayerTeamId;
+        int tsPlayerTeamId = vrcManager.TournamentManager.CompetitionInfo.PlayerTeamId;
 
-        En_TeamCompetitionType vrlTct = vrcManager.Pr_TournamentManager.Pr_CompetitionInfo.Pr_CompetitionType;
+        CompetitionType vrlTct = vrcManager.TournamentManager.CompetitionInfo.CompetitionType;
 
-        long vrlCurrentDayTeamIdHome = vrcMatchSaved.Pr_TeamFirstId;
-        long vrlCurrentDayTeamIdWayHome = vrcMatchSaved.Pr_TeamSecondId;
-        TeamInfoScript vrlTeamHome = vrcManager.Pr_TournamentManager.Pr_Teams.GetTeamViaId(vrlCurrentDayTeamIdHome);
-        TeamInfoScript vrlTeamWayHome = vrcManager.Pr_TournamentManager.Pr_Teams.GetTeamViaId(vrlCurrentDayTeamIdWayHome);
+        int vrlCurrentDayTeamIdHome = vrcMatchSaved.FirstTeamId;
+        int vrlCurrentDayTeamIdWayHome = vrcMatchSaved.SecondTeamId;
+        TeamInfo vrlTeamHome = vrcManager.TournamentManager.TeamsDataManager.GetTeam(vrlCurrentDayTeamIdHome);
+        TeamInfo vrlTeamWayHome = vrcManager.TournamentManager.TeamsDataManager.GetTeam(vrlCurrentDayTeamIdWayHome);
 
-        TournamentMatchDay vrlMatchData = vrcManager.Pr_TournamentManager.Pr_TournamentData.GetMatchById(vrcMatchSaved.Pr_MatchId);
+        TournamentMatchDay vrlMatchData = vrcManager.TournamentManager.TournamentData.GetMatchById(vrcMatchSaved.MatchId);
 
-        TextManager tmSharedRef = (TextManager)SceneLoader.GetParams("keyTextManager");
-
-        TeamFirstFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamHome.Pr_FlagFileName));
-        TeamSecondFlag.sprite = Resources.Load<Sprite>(Constants.GetFlagPath(vrlTeamWayHome.Pr_FlagFileName));
-        TeamFirstName.text = vrlTeamHome.GetTeamNameForCurrentLanguage().ToUpper();
-        TeamSecondName.text = vrlTeamWayHome.GetTeamNameForCurrentLanguage().ToUpper();
+        SmartAsset<Sprite> vrlFlagHome = vrcAssetBundleManager.GetAssetFromBundle<Sprite>("flags", vrlTeamHome.FlagFileName);
+        SmartAsset<Sprite> vrlFlagWayHome = vrcAssetBundleManager.GetAssetFromBundle<Sprite>("flags", vrlTeamWayHome.FlagFileName);
+        vrcFlagsHolder.Add(vrlFlagHome);
+        vrcFlagsHolder.Add(vrlFlagWayHome);
+        TeamFirstFlag.sprite = vrlFlagHome.Value;
+        TeamSecondFlag.sprite = vrlFlagWayHome.Value;
+        TeamFirstName.text = vrlTeamHome.TeamTranslatedName().ToUpper();
+        TeamSecondName.text = vrlTeamWayHome.TeamTranslatedName().ToUpper();
         // Polish uses the "pl" culture for weekday and date, all other languages "en-US".
-        String dateLanguage = GameHelper.GetGameLanguage() == En_GameLanguage.POLISH ? "pl" : "en-US";
+        String dateLanguage = LanguagesManager.CurrentLanguage == GameLanguage.PL ? "pl" : "en-US";
 
 
 
-        string stadiumTag = tmSharedRef.Get(vrlMatchData.Pr_StadiumTag);
+        string stadiumTag = vrcGameTranslator.Translate(vrlMatchData.StadiumTag);
 
         bool vrlCanDisplayStadium = vrlTct.CanDisplayStadiumName();
 
@@ -88,11 +109,11 @@ public class MatchListItem : MonoBehaviour
         if (vrlCanDisplayStadium)
         {
             vrpTitle = stadiumTag + " | " +
-                vrlMatchData.Pr_DateTime.ToString("dddd dd.MM.yyyy HH:mm", CultureInfo.CreateSpecificCulture(dateLanguage));
+                vrlMatchData.DateTime.ToString("dddd dd.MM.yyyy HH:mm", CultureInfo.CreateSpecificCulture(dateLanguage));
         }
         else
         {
-            vrpTitle = vrlMatchData.Pr_DateTime.ToString("dddd dd.MM.yyyy HH:mm", CultureInfo.CreateSpecificCulture(dateLanguage));
+            vrpTitle = vrlMatchData.DateTime.ToString("dddd dd.MM.yyyy HH:mm", CultureInfo.CreateSpecificCulture(dateLanguage));
         }
         BarTitle.text = vrpTitle.ToUpper();
 
