@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using System;
 using Polenter.Serialization;
+using VolleyballChampionshipsMultiWebServiceProvider.Types;
 
 [Serializable()]
 public class VirtualShopState
@@ -35,6 +36,81 @@ public class VirtualShopState
         InitTeams();
         InitBalls();
         InitEffects();
+    }
+
+    /// <summary>
+    /// Builds the catalogue with InitShopItems and then applies the server's item list: a server
+    /// item of a known kind and id takes its price from the server, one the catalogue lacks is
+    /// added locked, and every item the player owns is unlocked. Returns this state, so the caller
+    /// can save it.
+    /// </summary>
+    public VirtualShopState InitShopItems(List<Item> vrpAllGameItems, List<Item> vrpPlayerItems)
+    {
+        InitShopItems();
+
+        foreach (Item vrlItem in vrpAllGameItems ?? new List<Item>())
+        {
+            switch (vrlItem.Category)
+            {
+                case ItemCategory.stadium:
+                    StadiumProduct vrlStadium = Pr_Stadiums.FirstOrDefault(x => x.Pr_Id == vrlItem.Id);
+                    if (vrlStadium == null)
+                    {
+                        vrlStadium = new StadiumProduct { Pr_Id = vrlItem.Id, Pr_IsLock = true, Pr_NameTag = vrlItem.Name };
+                        Pr_Stadiums.Add(vrlStadium);
+                    }
+                    vrlStadium.Pr_Price = vrlItem.Cost != null ? vrlItem.Cost.Quantity : vrlStadium.Pr_Price;
+                    break;
+                case ItemCategory.team:
+                    TeamProduct vrlTeam = Pr_Teams.FirstOrDefault(x => x.Pr_Id == vrlItem.Id);
+                    if (vrlTeam == null)
+                    {
+                        vrlTeam = new TeamProduct { Pr_Id = vrlItem.Id, Pr_IsLock = true };
+                        Pr_Teams.Add(vrlTeam);
+                    }
+                    vrlTeam.Pr_Price = vrlItem.Cost != null ? vrlItem.Cost.Quantity : vrlTeam.Pr_Price;
+                    break;
+                case ItemCategory.ball:
+                    BallProduct vrlBall = Pr_Balls.FirstOrDefault(x => x.Pr_Id == vrlItem.Id);
+                    if (vrlBall == null)
+                    {
+                        vrlBall = new BallProduct { Pr_Id = vrlItem.Id, Pr_IsLock = true, Pr_NameTag = vrlItem.Name };
+                        Pr_Balls.Add(vrlBall);
+                    }
+                    vrlBall.Pr_Price = vrlItem.Cost != null ? vrlItem.Cost.Quantity : vrlBall.Pr_Price;
+                    break;
+                case ItemCategory.effect:
+                    EffectProduct vrlEffect = Pr_Effects.FirstOrDefault(x => x.Pr_Id == vrlItem.Id);
+                    if (vrlEffect == null)
+                    {
+                        vrlEffect = new EffectProduct { Pr_Id = vrlItem.Id, Pr_IsLock = true, Pr_NameTag = vrlItem.Name };
+                        Pr_Effects.Add(vrlEffect);
+                    }
+                    vrlEffect.Pr_Price = vrlItem.Cost != null ? vrlItem.Cost.Quantity : vrlEffect.Pr_Price;
+                    break;
+            }
+        }
+
+        foreach (Item vrlItem in vrpPlayerItems ?? new List<Item>())
+        {
+            switch (vrlItem.Category)
+            {
+                case ItemCategory.stadium:
+                    Pr_Stadiums.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false);
+                    break;
+                case ItemCategory.team:
+                    Pr_Teams.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false);
+                    break;
+                case ItemCategory.ball:
+                    Pr_Balls.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false);
+                    break;
+                case ItemCategory.effect:
+                    Pr_Effects.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false);
+                    break;
+            }
+        }
+
+        return this;
     }
 
     /// <summary>
@@ -224,31 +300,31 @@ public class VirtualShopState
     /// <summary>
     /// Dispatches on the product kind. A kind not in the switch is ignored without an error.
     /// </summary>
-    public void Unlock(I_VirtualProduct vrpProduct)
+    public void Unlock(IVirtualProduct vrpProduct)
     {
-        switch (vrpProduct.GetType())
+        switch (vrpProduct.ProductType)
         {
-            case En_VirtualProduct.BALL:
+            case VirtualProduct.Ball:
                 UnlockBall(vrpProduct);
                 break;
-            case En_VirtualProduct.STADIUM:
+            case VirtualProduct.Stadium:
                 UnlockStadium(vrpProduct);
                 break;
-            case En_VirtualProduct.TEAM:
+            case VirtualProduct.Team:
                 UnlockTeam(vrpProduct);
                 break;
-            case En_VirtualProduct.EFFECT:
+            case VirtualProduct.Effect:
                 UnlockEffect(vrpProduct);
                 break;
         }
     }
 
-    private void UnlockStadium(I_VirtualProduct vrpProduct)
+    private void UnlockStadium(IVirtualProduct vrpProduct)
     {
         // The match is on Pr_ProductId, not Pr_Id. An unknown product throws rather than being
         // ignored, so a purchase is never recorded silently against nothing. Unlocking an item
         // that is already unlocked has no further effect.
-        StadiumProduct stad = Pr_Stadiums.FirstOrDefault(x => x.Pr_ProductId == vrpProduct.GetProductId());
+        StadiumProduct stad = Pr_Stadiums.FirstOrDefault(x => x.Pr_ProductId == vrpProduct.ProductId);
 
         if(stad == null)
             throw new Exception("Próba odblokowania nieznanego stadionu");
@@ -256,9 +332,9 @@ public class VirtualShopState
         stad.Pr_IsLock = false;
     }
 
-    private void UnlockTeam(I_VirtualProduct vrpProduct)
+    private void UnlockTeam(IVirtualProduct vrpProduct)
     {
-        TeamProduct team =  Pr_Teams.FirstOrDefault(x => x.Pr_ProductId == vrpProduct.GetProductId());
+        TeamProduct team =  Pr_Teams.FirstOrDefault(x => x.Pr_ProductId == vrpProduct.ProductId);
 
         if(team == null)
             throw new Exception("Próba odblokowania nieznanego teamu");
@@ -266,9 +342,9 @@ public class VirtualShopState
         team.Pr_IsLock = false;
     }
 
-    private void UnlockBall(I_VirtualProduct vrpProduct)
+    private void UnlockBall(IVirtualProduct vrpProduct)
     {
-        BallProduct ball =  Pr_Balls.FirstOrDefault(x => x.Pr_ProductId == vrpProduct.GetProductId());
+        BallProduct ball =  Pr_Balls.FirstOrDefault(x => x.Pr_ProductId == vrpProduct.ProductId);
 
         if(ball == null)
             throw new Exception("Próba odblokowania nieznanej pilki");
@@ -276,9 +352,9 @@ public class VirtualShopState
         ball.Pr_IsLock = false;
     }
 
-    private void UnlockEffect(I_VirtualProduct vrpProduct)
+    private void UnlockEffect(IVirtualProduct vrpProduct)
     {
-        EffectProduct effect =  Pr_Effects.FirstOrDefault(x => x.Pr_ProductId == vrpProduct.GetProductId());
+        EffectProduct effect =  Pr_Effects.FirstOrDefault(x => x.Pr_ProductId == vrpProduct.ProductId);
 
         if(effect == null)
             throw new Exception("Próba odblokowania nieznanego efektu");
