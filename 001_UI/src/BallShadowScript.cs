@@ -1,10 +1,15 @@
+using System;
 using System.Collections.Generic;
+using Core;
+using Core.Attributes;
+using Legacy.TeamsAndContenders;
 using UnityEngine;
+using static Match.InGameEvents;
 
 /// <summary>
 /// Responsible for drawing ball shadow on the ground
 /// </summary>
-public class BallShadowScript : EventsBase
+public class BallShadowScript : CoreBehaviour
 {
     #region Events
     /// <summary>
@@ -60,7 +65,7 @@ public class BallShadowScript : EventsBase
 
     #region Life cicle
 
-    private void Awake()
+    protected override void OnAwake()
     {
         // Shadows are allowed again after every serve reset; ShowShadowExactlyForJudgeCheck turns
         // them off until then.
@@ -68,10 +73,7 @@ public class BallShadowScript : EventsBase
         vrcShadows = new HashSet<CrosshairRendererBase>();
 
         // Arena and stadium landings are handled the same way, so either one records the first
-        // touch position.
-        Pr_EventsManager.Ev_BallTouchedArena += OnEventBallTouchedGroundArena;
-        Pr_EventsManager.Ev_BallTouchedStadium += OnEventBallTouchedGroundStadium;
-        Pr_EventsManager.Ev_GameServingPreparePositions += OnEventPrepareServePositions;
+        // touch position (the handlers below are registered through their attributes).
     }
 
     private void Start()
@@ -89,7 +91,8 @@ public class BallShadowScript : EventsBase
             Ev_FirstTouchGround(Pr_FirstTouchGroundPosition);
     }
 
-    private void OnEventPrepareServePositions(int vrpTeamIdServing, GameRules vrpGameRules)
+    [CoreRegisterEventHandler(typeof(GameServingPreparePositionsEvent))]
+    private void OnEventPrepareServePositions(object sender, EventArgs arg)
     {
         vrcCanShowShadows = true;
         // This runs before KillAllShadowsNow, which sets the position to null again; both resets
@@ -98,14 +101,16 @@ public class BallShadowScript : EventsBase
         KillAllShadowsNow();
     }
 
-    private void OnEventBallTouchedGroundArena(Vector3 vrpPosition)
+    [CoreRegisterEventHandler(typeof(BallTouchedArenaEvent))]
+    private void OnEventBallTouchedGroundArena(object sender, EventArgs arg)
     {
-        OnBallTouchedGround(vrpPosition);
+        OnBallTouchedGround((arg as BallTouchedArenaEvent).CollidedPosition);
     }
 
-    private void OnEventBallTouchedGroundStadium(Vector3 vrpPosition)
+    [CoreRegisterEventHandler(typeof(BallTouchedStadiumEvent))]
+    private void OnEventBallTouchedGroundStadium(object sender, EventArgs arg)
     {
-        OnBallTouchedGround(vrpPosition);
+        OnBallTouchedGround((arg as BallTouchedStadiumEvent).CollidedPosition);
     }
 
     /// <summary>
@@ -134,12 +139,12 @@ public class BallShadowScript : EventsBase
         vrcShadows.Add(shadowRendererScript);
 
         // Init crosshair
-        float ballSize = Pr_Ball.Pr_Collider.radius * 2;
+        float ballSize = Pr_Ball.ColliderRadius * 2;
         // The crosshair is sized to the ball diameter, for example a radius of 0.11 gives 0.22 on
         // both axes.
         CrosshairAccuracyInitData crosshairData = new CrosshairAccuracyInitData(ballSize, ballSize, 1f, false, false);
-        crosshairWrapper.Start(crosshairData);
-        shadowRendererScript.Ev_Destroyed += OnCrosshairRenderControllerDestroyed;
+        crosshairWrapper.Start(crosshairData, null, false);
+        shadowRendererScript.OnDestroyed += OnCrosshairRenderControllerDestroyed;
     }
 
     /// <summary>
@@ -169,7 +174,7 @@ public class BallShadowScript : EventsBase
         {
             // Cuts the previous shadow's remaining life to half a second so older marks fade
             // sooner than new ones.
-            vrcLastShadow.Pr_MaxLifeTime = 0.5f;
+            vrcLastShadow.MaxLifeTime = 0.5f;
             vrcLastShadow = null;
         }
 
@@ -177,12 +182,12 @@ public class BallShadowScript : EventsBase
         vrcShadows.Add(shadowRendererScript);
 
         // Init crosshair
-        float ballSize = Pr_Ball.Pr_Collider.radius * 2;
+        float ballSize = Pr_Ball.ColliderRadius * 2;
         CrosshairAccuracyInitData crosshairData = new CrosshairAccuracyInitData(ballSize, ballSize, 1f, false, false);
-        crosshairWrapper.Start(crosshairData);
+        crosshairWrapper.Start(crosshairData, null, false);
 
         // Listen for events
-        shadowRendererScript.Ev_Destroyed += OnCrosshairRenderControllerDestroyed;
+        shadowRendererScript.OnDestroyed += OnCrosshairRenderControllerDestroyed;
     }
 
     #endregion
@@ -197,7 +202,7 @@ public class BallShadowScript : EventsBase
         if (vrcShadows.Contains(vrpScript))
             vrcShadows.Remove(vrpScript);
 
-        vrpScript.Ev_Destroyed -= OnCrosshairRenderControllerDestroyed;
+        vrpScript.OnDestroyed -= OnCrosshairRenderControllerDestroyed;
 
         if (vrcLastShadow == vrpScript)
             vrcLastShadow = null;
@@ -213,7 +218,7 @@ public class BallShadowScript : EventsBase
 
         // Unsubscribes before DestroyNow so the destroy callback cannot remove items from
         // vrcShadows while KillAllShadowsNow is enumerating it.
-        vrpScript.Ev_Destroyed -= OnCrosshairRenderControllerDestroyed;
+        vrpScript.OnDestroyed -= OnCrosshairRenderControllerDestroyed;
         vrpScript.DestroyNow();
     }
 
