@@ -1,5 +1,12 @@
 using UnityEngine;
+using System;
 using System.Collections.Generic;
+using Core;
+using Core.Attributes;
+using Legacy.TeamsAndContenders;
+using Match;
+using VolleyballChampionshipsMultiCommonTypes;
+using static Match.InGameEvents;
 
 [System.Serializable]
 public class TrailShadowEffect
@@ -8,6 +15,8 @@ public class TrailShadowEffect
     public bool IsActive;
 }
 
+namespace Legacy.TeamsAndContenders
+{
 /// <summary>
 /// Owns the ball's physics, trajectory prediction, net crossing events and trail effects.
 /// </summary>
@@ -16,18 +25,26 @@ public class TrailShadowEffect
 /// <summary>
 /// Script that manages ball. IF update order is wrong different bugs can happen, good example is sometimes when ball get to far from Z=0 in ball script it scores a point but that happens only if <seealso cref="BallScript"/> run before <seealso cref="Rigidbody"/> system
 /// </summary>
-public class BallScript : EventsBase
+public class BallScript : CoreBehaviour
 {
-    public Vector3 Pr_CurrentTargetPos { get; internal set; }
+    /// <summary>
+    /// The ball of the loaded match scene; set when it wakes up.
+    /// </summary>
+    public static BallScript Instance { get; private set; }
+
+    public Vector3 CurrentTargetPosition { get; internal set; }
     public Vector3 Pr_BallLastPosition { get; internal set; }
-    public List<BallTrajectoryInfo> Pr_BallTrajectory { get; internal set; }
-    public List<BallTrajectoryInfo> Pr_RealBallTrajectory { get; internal set; }
+    public List<Ball.BallTrajectoryInfo> BallTrajectory { get; internal set; }
+    public List<Ball.BallTrajectoryInfo> Pr_RealBallTrajectory { get; internal set; }
     public List<TrailShadowEffect> TrailShadowEffects;
     public Rigidbody Pr_Rigidbody { get; internal set; }
     public SphereCollider Pr_Collider { get; internal set; }
-    public PlayerScript Pr_LastPlayerTouchedBall { get; internal set; }
-    public PlayerTouchedBallInfo Pr_BeforeLastPlayerTouchInfoDistinct { get; set; }
-    public PlayerTouchedBallInfo Pr_LastPlayerTouchInfo
+    public float ColliderRadius => Pr_Collider.radius;
+    public Vector3 RigidbodyVelocity => Pr_Rigidbody.velocity;
+    public SerializableVector3 SerializablePosition => transform.position;
+    public ContenderScript LastContenderTouchedBall { get; internal set; }
+    public ContenderTouchedBallInfo BeforeLastContenderTouchInfoDistinct { get; set; }
+    public ContenderTouchedBallInfo LastContenderTouchInfo
     {
         get
         {
@@ -37,22 +54,31 @@ public class BallScript : EventsBase
         {
             // Before overwriting, the old touch becomes the "before last distinct" touch only if
             // the judge sees them as distinct.
-            if (PlayerTouchedBallInfo.IsDistinctForJudge(Pr_BeforeLastPlayerTouchInfoDistinct, vrcLastPlayerTouchInfo))
+            if (ContenderTouchedBallInfo.IsDistinctForJudge(BeforeLastContenderTouchInfoDistinct, vrcLastPlayerTouchInfo))
             {
-                Pr_BeforeLastPlayerTouchInfoDistinct = vrcLastPlayerTouchInfo;
+                BeforeLastContenderTouchInfoDistinct = vrcLastPlayerTouchInfo;
             }
             vrcLastPlayerTouchInfo = value;
         }
     }
     public float Pr_TimeBallWillGetToTargetPosProbably { get; internal set; }
 
-    public bool Pr_BallAddedForce { get; set; }
-    private En_UpdateBallTrajectory Pr_UpdateBallTrajectory { get; set; }
-    private En_BallTrajectoryInvokeReason Pr_InvokeReason { get; set; }
+    public bool BallAddedForce { get; set; }
+    /// <summary>
+    /// Set by a multiplayer action while its force request waits for the server; AddForce clears
+    /// it when the force is applied.
+    /// </summary>
+    public bool MultiplayerBallAddedForce { get; set; }
+    private UpdateBallTrajectory Pr_UpdateBallTrajectory { get; set; }
+    private BallTrajectoryInvokeReason Pr_InvokeReason { get; set; }
 
+    [CoreInject]
     public BallRegister BallRegister;
 
-    private PlayerTouchedBallInfo vrcLastPlayerTouchInfo;
+    [CoreInject]
+    private EffectsManager vrcEffectsManager;
+
+    private ContenderTouchedBallInfo vrcLastPlayerTouchInfo;
 
     private bool vrcCanMove;
     private float vrcTimeLastBlock;
@@ -71,8 +97,9 @@ public class BallScript : EventsBase
         }
     }
 
-    private void Awake()
+    protected override void OnAwake()
     {
+        Instance = this;
         Pr_Rigidbody = GetComponent<Rigidbody>();
         Pr_Collider = GetComponent<SphereCollider>();
         // Awake applies the default vrcCanMove (false), so the ball starts kinematic.
@@ -86,8 +113,6 @@ public class BallScript : EventsBase
 
     private void Start()
     {
-        Pr_EventsManager.Ev_PlayerTouchedBallPrevious += OnEventPlayerTouchedBall;
-        Pr_EventsManager.Ev_BallTouchedNetPrevious += OnEventBallTouchedNet;
         // After match effects are chosen, the old trail is switched off and the new one switched
         // on.
         EffectsStoreFromMatchHelper.AddFinalCallback("BallScript", CallbackProcedure);
@@ -109,7 +134,7 @@ public class BallScript : EventsBase
 
             // Effect ids are 1-based and 0 means none; id n maps to TrailShadowEffects[n-1], so an
             // id larger than the list size throws.
-            var vrlLastEffectId = EffectsManager.GetLastEffectId();
+            var vrlLastEffectId = vrcEffectsManager.GetLastEffectId();
 
             if (vrlLastEffectId != 0)
             {
@@ -118,7 +143,7 @@ public class BallScript : EventsBase
                 {
                     // Immediate enable syncs the trail with the rally state when it is swapped in
                     // mid-game.
-                    TrailShadowEffects[vrlLastEffectId - 1].TrailShadowManager.SetGameStarted(this.BallRegister.Pr_GameHasBeenStarted);
+                    TrailShadowEffects[vrlLastEffectId - 1].TrailShadowManager.SetGameStarted(this.BallRegister.GameHasBeenStarted);
                 }
             }
         }
@@ -172,26 +197,32 @@ public class BallScript : EventsBase
     /// <summary>
     /// Reports false only when all three velocity axes are about zero.
     /// </summary>
-    public bool HasVelocity()
+    public bool HasVelocity
     {
-        if (Mathf.Approximately(Pr_Rigidbody.velocity.z, 0))
+        get
         {
-            if (Mathf.Approximately(Pr_Rigidbody.velocity.x, 0))
+            if (Mathf.Approximately(Pr_Rigidbody.velocity.z, 0))
             {
-                if (Mathf.Approximately(Pr_Rigidbody.velocity.y, 0))
+                if (Mathf.Approximately(Pr_Rigidbody.velocity.x, 0))
                 {
-                    return false;
+                    if (Mathf.Approximately(Pr_Rigidbody.velocity.y, 0))
+                    {
+                        return false;
+                    }
                 }
             }
+            return true;
         }
-        return true;
     }
 
-    private void OnEventPlayerTouchedBall(PlayerTouchedBallInfo vrpAdditionalInfo, PlayerScript vrpPlayer)
+    [CoreRegisterEventHandler(typeof(ContenderTouchBallPreviousEvent))]
+    private void OnEventPlayerTouchedBall(object sender, EventArgs arg)
     {
-        Pr_LastPlayerTouchedBall = vrpPlayer;
-        Pr_LastPlayerTouchInfo = vrpAdditionalInfo;
-        if (vrpAdditionalInfo.Pr_TouchType == En_PlayerTouchType.Block)
+        ContenderTouchedBallInfo vrpAdditionalInfo = (arg as ContenderTouchBallPreviousEvent).TouchBallInfo;
+        ContenderScript vrpPlayer = (arg as ContenderTouchBallPreviousEvent).Contender;
+        LastContenderTouchedBall = vrpPlayer;
+        LastContenderTouchInfo = vrpAdditionalInfo;
+        if (vrpAdditionalInfo.TouchType == Touches.TouchType.Block)
         {
             //Prevent from jumping over net, if block two times right after each other
             if (Time.time - vrcTimeLastBlock < 0.5f)
@@ -207,19 +238,20 @@ public class BallScript : EventsBase
             }
 
             // Prediction waits one physics step so the block's new velocity is in place first.
-            Pr_UpdateBallTrajectory = En_UpdateBallTrajectory.SKIP_THIS;
-            Pr_InvokeReason = En_BallTrajectoryInvokeReason.BLOCK;
+            Pr_UpdateBallTrajectory = UpdateBallTrajectory.SkipThis;
+            Pr_InvokeReason = BallTrajectoryInvokeReason.Block;
         }
     }
 
-    private void OnEventBallTouchedNet()
+    [CoreRegisterEventHandler(typeof(BallTouchedNetPreviousEvent))]
+    private void OnEventBallTouchedNet(object sender, EventArgs arg)
     {
         // VelocityChange of -0.6 times the velocity leaves 40% of the speed in the reverse
         // direction, e.g. z=+10 becomes -4.
         Vector3 vrlForce = Pr_Rigidbody.velocity * -0.6f;
         Pr_Rigidbody.AddForce(vrlForce, ForceMode.VelocityChange);
-        Pr_UpdateBallTrajectory = En_UpdateBallTrajectory.SKIP_THIS;
-        Pr_InvokeReason = En_BallTrajectoryInvokeReason.NET;
+        Pr_UpdateBallTrajectory = UpdateBallTrajectory.SkipThis;
+        Pr_InvokeReason = BallTrajectoryInvokeReason.Net;
     }
 
     /// <summary>
@@ -230,21 +262,21 @@ public class BallScript : EventsBase
     {
         // Only a request from the idle state counts; pending SKIP_THIS or DO_UPDATE states are not
         // overwritten.
-        if (Pr_UpdateBallTrajectory == En_UpdateBallTrajectory.DONT)
+        if (Pr_UpdateBallTrajectory == UpdateBallTrajectory.Dont)
         {
-            Pr_UpdateBallTrajectory = En_UpdateBallTrajectory.ASKED_FOR_UPDATE;
+            Pr_UpdateBallTrajectory = UpdateBallTrajectory.AskedForUpdate;
         }
     }
 
     private void SetTargetAfterNetOrBlock()
     {
-        if (Pr_BallTrajectory != null && Pr_BallTrajectory.Count > 0)
+        if (BallTrajectory != null && BallTrajectory.Count > 0)
         {
-            BallTrajectoryInfo vrlTrajectoryValue = Pr_BallTrajectory[Pr_BallTrajectory.Count - 1];
+            Ball.BallTrajectoryInfo vrlTrajectoryValue = BallTrajectory[BallTrajectory.Count - 1];
             if (vrlTrajectoryValue != null)
             {
-                Pr_CurrentTargetPos = vrlTrajectoryValue.Pr_Position;
-                Pr_TimeBallWillGetToTargetPosProbably = vrlTrajectoryValue.Pr_Time;
+                CurrentTargetPosition = vrlTrajectoryValue.Position;
+                Pr_TimeBallWillGetToTargetPosProbably = vrlTrajectoryValue.Time;
             }
         }
     }
@@ -266,41 +298,40 @@ public class BallScript : EventsBase
             {
                 if (Pr_BallLastPosition.y > -10f)// most probably ball just respawned
                 {
-                    InvokeEvent(En_EventsNames.BallPassedNet, transform.position, this);
+                    Publish(new BallPassedNetEvent(transform.position, this));
                 }
             }
         }
         Pr_BallLastPosition = transform.position;
 
-        if (Pr_BallAddedForce)
+        if (BallAddedForce)
         {
-            Pr_BallAddedForce = false;
+            BallAddedForce = false;
         }
 
         //Do the skip this thing, that is because of fixedUpdateCycle that it is not yet updated with position, and would give same values as before
-        if (Pr_UpdateBallTrajectory == En_UpdateBallTrajectory.SKIP_THIS)
+        if (Pr_UpdateBallTrajectory == UpdateBallTrajectory.SkipThis)
         {
-            Pr_UpdateBallTrajectory = En_UpdateBallTrajectory.DO_UPDATE;
+            Pr_UpdateBallTrajectory = UpdateBallTrajectory.DoUpdate;
         }
         //Now do the actual update
-        else if (Pr_UpdateBallTrajectory == En_UpdateBallTrajectory.DO_UPDATE || Pr_UpdateBallTrajectory == En_UpdateBallTrajectory.ASKED_FOR_UPDATE)
+        else if (Pr_UpdateBallTrajectory == UpdateBallTrajectory.DoUpdate || Pr_UpdateBallTrajectory == UpdateBallTrajectory.AskedForUpdate)
         {
-            bool vrlIsAskedForUpdate = Pr_UpdateBallTrajectory == En_UpdateBallTrajectory.ASKED_FOR_UPDATE;
-            Pr_UpdateBallTrajectory = En_UpdateBallTrajectory.DONT; // we cant call the variable right now, because it is going to update rigidbody velocity values with some actual information
+            bool vrlIsAskedForUpdate = Pr_UpdateBallTrajectory == UpdateBallTrajectory.AskedForUpdate;
+            Pr_UpdateBallTrajectory = UpdateBallTrajectory.Dont; // we cant call the variable right now, because it is going to update rigidbody velocity values with some actual information
 
             var vrlChangedEvent = UpdateTargetPos(null);
             if (vrlIsAskedForUpdate)
             {
-                // Field name is misspelled in BallTrajectoryChangedEvent; it replaces the stored
-                // reason with ASKED_FOR_UPDATE.
-                vrlChangedEvent.Pr_InvokeReasong = En_BallTrajectoryInvokeReason.ASKED_FOR_UPDATE;
+                // Replaces the stored reason with AskedForUpdate.
+                vrlChangedEvent.InvokeReason = BallTrajectoryInvokeReason.AskedForUpdate;
             }
 
-            InvokeEvent(En_EventsNames.BallTrajectoryUpdated, vrlChangedEvent);
+            Publish(vrlChangedEvent);
         }
         if (StoreRealTrajectoryValues && Pr_RealBallTrajectory != null)
         {
-            var vrlNewTrajectoryData = new BallTrajectoryInfo(Time.time - vrcRealBallStartTime, transform.position);
+            var vrlNewTrajectoryData = new Ball.BallTrajectoryInfo(Time.time - vrcRealBallStartTime, transform.position);
             Pr_RealBallTrajectory.Add(vrlNewTrajectoryData);
         }
     }
@@ -404,14 +435,15 @@ public class BallScript : EventsBase
         Pr_TimeBallWillGetToTargetPosProbably = vrpTimeToGetToPos;
         // VelocityChange sets the launch velocity directly, ignoring mass.
         Pr_Rigidbody.AddForce(vrpVector, ForceMode.VelocityChange);
-        Pr_UpdateBallTrajectory = En_UpdateBallTrajectory.SKIP_THIS;
-        Pr_InvokeReason = En_BallTrajectoryInvokeReason.PLAYER_ACTION;
+        Pr_UpdateBallTrajectory = UpdateBallTrajectory.SkipThis;
+        Pr_InvokeReason = BallTrajectoryInvokeReason.PlayerAction;
 
-        Pr_BallAddedForce = true;
+        BallAddedForce = true;
+        MultiplayerBallAddedForce = false;
         if (StoreRealTrajectoryValues)
         {
             // Real positions are logged from this throw onward for CompareRealStoredValues.
-            Pr_RealBallTrajectory = new List<BallTrajectoryInfo>(400);
+            Pr_RealBallTrajectory = new List<Ball.BallTrajectoryInfo>(400);
             vrcRealBallStartTime = Time.time;
         }
 
@@ -430,16 +462,16 @@ public class BallScript : EventsBase
         {
             return;
         }
-        // Compares only the overlapping steps; with no earlier prediction Pr_BallTrajectory is
+        // Compares only the overlapping steps; with no earlier prediction BallTrajectory is
         // null and this throws.
-        var vrlCountLessOne = Mathf.Min(Pr_BallTrajectory.Count, Pr_RealBallTrajectory.Count); // Min because probably the last computed one. is already behind the ground..
+        var vrlCountLessOne = Mathf.Min(BallTrajectory.Count, Pr_RealBallTrajectory.Count); // Min because probably the last computed one. is already behind the ground..
 
         string vrlMessage = string.Empty;
         for (int vrlLoop = 0; vrlLoop < vrlCountLessOne; vrlLoop++)
         {
-            BallTrajectoryInfo vrlRealInfo = Pr_RealBallTrajectory[vrlLoop];
-            BallTrajectoryInfo vrlComputedInfo = Pr_BallTrajectory[vrlLoop];
-            vrlMessage += "REAL POS = " + vrlRealInfo.Pr_Position + " @Time " + vrlRealInfo.Pr_Time + " SimPos = " + vrlComputedInfo.Pr_Position + " @Time " + vrlComputedInfo.Pr_Time + "\n";
+            Ball.BallTrajectoryInfo vrlRealInfo = Pr_RealBallTrajectory[vrlLoop];
+            Ball.BallTrajectoryInfo vrlComputedInfo = BallTrajectory[vrlLoop];
+            vrlMessage += "REAL POS = " + vrlRealInfo.Position + " @Time " + vrlRealInfo.Time + " SimPos = " + vrlComputedInfo.Position + " @Time " + vrlComputedInfo.Time + "\n";
         }
     }
 
@@ -466,7 +498,16 @@ public class BallScript : EventsBase
 
     public void RestTargetToCurrentPos()
     {
-        Pr_CurrentTargetPos = transform.position;
+        CurrentTargetPosition = transform.position;
+    }
+
+    /// <summary>
+    /// Puts the ball where a force request from the other side of the network was made, before
+    /// its force is applied.
+    /// </summary>
+    public void SetPosition(Vector3 vrpPosition)
+    {
+        transform.position = vrpPosition;
     }
 
     public const bool UseNewUpdateSystem = true;
@@ -488,16 +529,16 @@ public class BallScript : EventsBase
     public BallTrajectoryChangedEvent UpdateTargetPos(Vector3? vrpVelocity)
     {
         // Null means use the current Rigidbody velocity.
-        Pr_BallTrajectory = FindTrajectoryForBall(vrpVelocity == null ? Pr_Rigidbody.velocity : vrpVelocity.Value);
-        var vrlGroundTrajectory = BallTrajectoryInfo.FindTrajectoryGround(Pr_BallTrajectory);
-        Pr_CurrentTargetPos = vrlGroundTrajectory.Pr_Position;
+        BallTrajectory = FindTrajectoryForBall(vrpVelocity == null ? Pr_Rigidbody.velocity : vrpVelocity.Value);
+        var vrlGroundTrajectory = Ball.BallTrajectoryInfo.FindTrajectoryGround(BallTrajectory);
+        CurrentTargetPosition = vrlGroundTrajectory.Position;
         Pr_TimeBallWillGetToTargetPosProbably = vrlGroundTrajectory.GetLeftTimeToPosition();
-        return new BallTrajectoryChangedEvent(Pr_BallTrajectory, Pr_LastPlayerTouchInfo, Pr_InvokeReason, vrlGroundTrajectory, transform.position, Pr_Collider.radius);
+        return new BallTrajectoryChangedEvent(BallTrajectory, LastContenderTouchInfo, Pr_InvokeReason, vrlGroundTrajectory, transform.position, Pr_Collider.radius);
     }
 
-    public List<BallTrajectoryInfo> FindTrajectoryForBall(Vector3 vrpVelocity)
+    public List<Ball.BallTrajectoryInfo> FindTrajectoryForBall(Vector3 vrpVelocity)
     {
-        List<BallTrajectoryInfo> vrlResult = new List<BallTrajectoryInfo>(400);
+        List<Ball.BallTrajectoryInfo> vrlResult = new List<Ball.BallTrajectoryInfo>(400);
         float vrlDeltaTime = Time.fixedDeltaTime;
 
 
@@ -517,20 +558,21 @@ public class BallScript : EventsBase
                 vrlIsOnOtherSideOfNet = true;
             }
 
-            var vrlNewEntry = new BallTrajectoryInfo(t, p0);
-            vrlNewEntry.Pr_IsBallOnOppositeSideOfNet = vrlIsOnOtherSideOfNet;
-            vrlNewEntry.Pr_TimeCalculated = Time.time;
+            // Ball.BallTrajectoryInfo keeps no net-side flag, so vrlIsOnOtherSideOfNet is not stored.
+            var vrlNewEntry = new Ball.BallTrajectoryInfo(t, p0);
+            vrlNewEntry.TimeCalculated = Time.time;
 
             vrlResult.Add(vrlNewEntry);
             // The first sample at or below the radius is kept and marked as ground; if none is
             // reached within 7 s, no sample is marked.
             if (p0.y <= Pr_Collider.radius)
             {
-                vrlNewEntry.Pr_IsOnGround = true;
+                vrlNewEntry.IsGrounded = true;
                 break; // no more calculations needed - this value is what we need
             }
         }
 
         return vrlResult;
     }
+}
 }
