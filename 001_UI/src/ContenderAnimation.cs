@@ -758,7 +758,7 @@ public class ContenderAnimation : CoreBehaviour
     [CoreRegisterEventHandler(typeof(ContenderTouchBallEvent), false)]
     private void PlayerTouchBall(object sender, EventArgs arg)
     {
-        if (((ContenderTouchBallEvent) arg).TouchBallInfo.TouchType != TouchBallInfo.TYPE.Serve)
+        if (((ContenderTouchBallEvent) arg).TouchBallInfo.TouchType != Touches.TouchType.Serve)
         {
             return;
         }

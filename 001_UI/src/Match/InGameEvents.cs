@@ -8,7 +8,7 @@ namespace Match
     /// Payloads are set once in the constructor, without null checks, and exposed through get-only
     /// properties. References passed in stay shared with the sender.
     /// </summary>
-    public static class InGameEvents
+    namespace InGameEvents
     {
         /// <summary>
         /// Carries no data; subscribers learn everything they need from the event type itself.

@@ -392,7 +392,7 @@ namespace Rules
                 if (IsMultiplayer)
                 {
                     CoreGameEventsManager.Subscribe<BothPlayersInitiatedRequestEvent>(OnBothPlayersInitiatedRequestEvent, false);
-                    _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)PacketType.ContendersInitiated, ZeroFormatterSerializer.Serialize(new ContendersInitiatedRequest())));
+                    _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.ContendersInitiated, ZeroFormatterSerializer.Serialize(new ContendersInitiatedRequest())));
                 }
                 else
                     LoadGameStateAfterTeamInitiated();

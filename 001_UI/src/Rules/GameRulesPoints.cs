@@ -192,7 +192,7 @@ namespace Rules
                 // through OnTeamScoredSetRequestEvent.
                 if (ClientCache.AmIDown)
                 {
-                    _gameRules.EnqueueTcp(new NetworkRequest((byte)RequestsId.TeamScoredSet, ZeroFormatterSerializer.Serialize(default(TeamScoredSetRequest))));
+                    _gameRules.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.TeamScoredSet, ZeroFormatterSerializer.Serialize(default(TeamScoredSetRequest))));
                 }
             }
             else

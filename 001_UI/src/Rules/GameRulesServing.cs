@@ -143,7 +143,7 @@ namespace Rules
             }
             ContenderTouchBallEvent contenderTouchBallEvent = arg as ContenderTouchBallEvent;
             if (contenderTouchBallEvent.Contender == _contenderScript &&
-                contenderTouchBallEvent.TouchBallInfo.TouchType == TouchBallType.Serve)
+                contenderTouchBallEvent.TouchBallInfo.TouchType == Touches.TouchType.Serve)
             {
                 CoreGameEventsManager.Unsubscribe<ContenderTouchBallEvent>(OnContenderTouchBallEvent);
 

@@ -106,7 +106,7 @@ namespace Rules
             CoreLogger.Log(this, "SetServeTeamMulti", LogLevel.EditorInfo);
 
             int servingTeamId = GetServingTeamId(UnityEngine.Random.Range(0, 1f));
-            _gameRules.EnqueueTcp(new NetworkRequest((byte) SharedCommand.SetServeTeam,
+            _gameRules.EnqueueTcp(new NetworkRequest((byte) NetworkRequestId.SetServeTeam,
                 ZeroFormatterSerializer.Serialize(new SetServeTeamRequest(servingTeamId))));
         }
 

@@ -107,7 +107,7 @@ namespace Touches
                             // The handler runs locally at once and the same request is sent over
                             // TCP, so both sides apply the click.
                             OnMouseInputEvent(this, new MouseInputEvent(GetMouseTouchRequest((byte)TouchState.NonDraggingMouseUp), true, true));
-                            _outgoingNetworkRequestsQueue.EnqueueTcp(new NetworkRequest((byte)CoreGameEventType.Touch, ZeroFormatterSerializer.Serialize(GetMouseTouchRequest((byte)TouchState.NonDraggingMouseUp))));
+                            _outgoingNetworkRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.MouseTouch, ZeroFormatterSerializer.Serialize(GetMouseTouchRequest((byte)TouchState.NonDraggingMouseUp))));
                         }
                     }
                     else
@@ -177,7 +177,7 @@ namespace Touches
                 if (touches.Count > 0)
                 {
                     OnMouseInputEvent(this, new MouseInputEvent(GetMouseTouchRequest((byte)TouchState.OnMouseDown), true, true));
-                    _outgoingNetworkRequestsQueue.EnqueueTcp(new NetworkRequest((byte)CoreGameEventType.Touch, ZeroFormatterSerializer.Serialize(GetMouseTouchRequest((byte)TouchState.OnMouseDown))));
+                    _outgoingNetworkRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.MouseTouch, ZeroFormatterSerializer.Serialize(GetMouseTouchRequest((byte)TouchState.OnMouseDown))));
                 }
                 else
                 {
@@ -237,7 +237,7 @@ namespace Touches
                 OnMouseInputEvent(this, new MouseInputEvent(GetMouseTouchRequest((byte)TouchState.OnMouseUp), true, true));
                 // Mouse up goes over UDP while down and click go over TCP, so this message may be
                 // lost.
-                _outgoingNetworkRequestsQueue.EnqueueUdp(new NetworkRequest((byte)CoreGameEventType.Touch, ZeroFormatterSerializer.Serialize(GetMouseTouchRequest((byte)TouchState.OnMouseUp))));
+                _outgoingNetworkRequestsQueue.EnqueueUdp(new NetworkRequest((byte)NetworkRequestId.MouseTouch, ZeroFormatterSerializer.Serialize(GetMouseTouchRequest((byte)TouchState.OnMouseUp))));
             }
             else
             {

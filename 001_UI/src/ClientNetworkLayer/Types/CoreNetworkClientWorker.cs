@@ -188,7 +188,7 @@ namespace ClientNetworkLayer.Types
 				// the socket is still disposed.
 				_client?.SendThroughTcp(ZeroFormatterSerializer.SerializeArray(new[]
 				                                                               {
-					                                                               new NetworkRequest((byte)DefaultRequestIdentifiers.Disconnection,
+					                                                               new NetworkRequest((byte)NetworkRequestId.Disconnection,
 					                                                                                  ZeroFormatterSerializer
 						                                                                                  .Serialize(
 							                                                                                  new DisconnectionRequest()))

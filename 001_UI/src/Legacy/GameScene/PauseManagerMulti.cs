@@ -131,7 +131,7 @@ namespace Legacy.GameScene
 			// Cleared before sending so the next Update frame does not enqueue a second
 			// confirmation.
 			_pauseRequestHolder.PauseRequested = false;
-			NetworkRequest networkRequest = new NetworkRequest((byte) NetworkRequestType.PAUSE_START_CONFIRMATION,
+			NetworkRequest networkRequest = new NetworkRequest((byte) NetworkRequestId.PauseReadyConfirmation,
 				ZeroFormatterSerializer.Serialize(new PauseReadyConfirmationRequest(_pauseRequestHolder.PauseId)));
 			_outgoingClientRequestsQueue.EnqueueTcp(networkRequest);
 		}
@@ -266,7 +266,7 @@ namespace Legacy.GameScene
 		{
 			Publish(new ButtonClickEvent(true));
 			_pauseButton.interactable = false;
-			NetworkRequest networkRequest = new NetworkRequest((byte) NetworkRequestType.PAUSE_REQUEST,
+			NetworkRequest networkRequest = new NetworkRequest((byte) NetworkRequestId.Pause,
 				ZeroFormatterSerializer.Serialize(new PauseRequest(true, 0, -1)));
 			_outgoingClientRequestsQueue.EnqueueTcp(networkRequest);
 		}
@@ -323,7 +323,7 @@ namespace Legacy.GameScene
 
 		public void ContinueButtonClick()
 		{
-			NetworkRequest networkRequest = new NetworkRequest((byte) NetworkRequestType.PAUSE_REQUEST,
+			NetworkRequest networkRequest = new NetworkRequest((byte) NetworkRequestId.Pause,
 				ZeroFormatterSerializer.Serialize(new PauseRequest(false, 0, _pauseRequestHolder.PauseId)));
 			_outgoingClientRequestsQueue.EnqueueTcp(networkRequest);
 		}

@@ -115,7 +115,7 @@ namespace Legacy.TeamsAndContenders
             if (_gameRules.IsMultiplayer == true)
             {
                 _outgoingClientRequestsQueue.EnqueueTcp(new VolleyballChampionshipsMultiCommonTypes.NetworkRequest(
-                    (byte)VolleyballChampionshipsMultiCommonTypes.NetworkRequestType.TakeChallenge,
+                    (byte)VolleyballChampionshipsMultiCommonTypes.NetworkRequestId.TakeChallenge,
                     VolleyballChampionshipsMultiCommonTypes.ZeroFormatterSerializer.Serialize(default(VolleyballChampionshipsMultiCommonTypes.TakeChallengeRequest)))); 
             }
         }

@@ -66,7 +66,7 @@ namespace Legacy.TeamsAndContenders
                 BallScript.Instance.MultiplayerBallAddedForce = true;
                 // Only the local player's contender sends the request, so a pass is sent once.
                 if (Contender.IsOurContender) {
-                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestType.ActionPassForce,
+                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.ActionPassForce,
                         ZeroFormatterSerializer.Serialize(new ActionPassForceRequest(
                             bestThrowSpeed,
                             BallScript.Instance.SerializablePosition,

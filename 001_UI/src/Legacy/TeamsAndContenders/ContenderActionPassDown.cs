@@ -74,7 +74,7 @@ namespace Legacy.TeamsAndContenders
                 // Only the owning client sends the request, so each pass is sent once.
                 if (Contender.IsOurContender)
                 {
-                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest(TeamContenderSyncCommonPackIds.ActionPassDownForceRequest, ZeroFormatterSerializer.Serialize(new ActionPassDownForceRequest(passForce, BallScript.Instance.SerializablePosition, timeToTarget, touchInfo, Contender.GetTeamClientIds))));
+                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.ActionPassDownForce, ZeroFormatterSerializer.Serialize(new ActionPassDownForceRequest(passForce, BallScript.Instance.SerializablePosition, timeToTarget, touchInfo, Contender.GetTeamClientIds))));
                 }
             }
             else

@@ -142,7 +142,7 @@ namespace Legacy.TeamsAndContenders
                 if (_contender.IsOurContender)
                 {
                     //request to set lerp
-                    _outgoingClientRequestsQueue.EnqueueUdp(new NetworkRequest(TeamContenderSyncCommonPackIds.ContenderPositionLerpRequest,
+                    _outgoingClientRequestsQueue.EnqueueUdp(new NetworkRequest((byte)NetworkRequestId.ContenderPositionLerp,
                         ZeroFormatterSerializer.Serialize(new ContenderPositionLerpRequest(_contender.TeamId, _contender.ContenderInfo.Id, v))));
                     OnContenderPositionLerpInternal(v);
                 }
@@ -281,7 +281,7 @@ namespace Legacy.TeamsAndContenders
                 if (_contender.IsOurContender)
                 {
                     BallScript.Instance.MultiplayerBallAddedForce = true;
-                    _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest(TeamContenderSyncCommonPackIds.ServeForceRequest, ZeroFormatterSerializer.Serialize(new ServeForceRequest(totalForce,BallScript.Instance.SerializablePosition, _timeToTarget, touchInfo, _contender.GetTeamClientIds))));
+                    _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.ServeForce, ZeroFormatterSerializer.Serialize(new ServeForceRequest(totalForce,BallScript.Instance.SerializablePosition, _timeToTarget, touchInfo, _contender.GetTeamClientIds))));
                 }
             }
             else

@@ -196,7 +196,7 @@ namespace Legacy.TeamsAndContenders
             bool imitate = false, bool swipe = false)
         {
             // The 0 passed as the first request argument is kept as it stands.
-            OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) RequestType.PrepareForStrikeOnPosition,
+            OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) NetworkRequestId.PrepareForStrikeOnPosition,
                 ZeroFormatterSerializer.Serialize(new PrepareForStrikeOnPositionRequest(0,
                     Contender.GetTeamClientIds, target.ToSerializable(), timeToTarget,
                     imitate,
@@ -218,7 +218,7 @@ namespace Legacy.TeamsAndContenders
             Swipe = swipe;
 
             if (Mathf.Abs(target.z) > 4.5f || Contender.ContenderInfo.Info.Position ==
-                ContenderPosition.Libero)
+                global::TeamsAndContenders.Single.ContenderPositionName.LIBERO)
             {
                 Contender.Movement.StopMovement();
                 Contender.Movement.MoveContenderToPosition(target, ContenderMovementType.Normal,
@@ -500,7 +500,7 @@ namespace Legacy.TeamsAndContenders
                 BallScript.Instance.BallAddedForce = true;
                 BallScript.Instance.MultiplayerBallAddedForce = true;
                 if (Contender.IsOurContender)
-                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) RequestType.ActionStrikeForce,
+                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) NetworkRequestId.ActionStrikeForce,
                         ZeroFormatterSerializer.Serialize(new ActionStrikeForceRequest(
                             throwSpeed,
                             BallScript.Instance.SerializablePosition,

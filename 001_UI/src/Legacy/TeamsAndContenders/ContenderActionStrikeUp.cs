@@ -148,7 +148,7 @@ namespace Legacy.TeamsAndContenders
                 BallScript.Instance.BallAddedForce = true;
                 BallScript.Instance.MultiplayerBallAddedForce = true;
                 if (Contender.IsOurContender)
-                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) RequestType.ActionStrikeUpForce,
+                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) NetworkRequestId.ActionStrikeUpForce,
                         ZeroFormatterSerializer.Serialize(new ActionStrikeUpForceRequest(
                             throwSpeed,
                             BallScript.Instance.SerializablePosition, timeToTarget, touchBallInfo,

@@ -204,7 +204,7 @@ namespace Legacy.TeamsAndContenders
             // events.
             if (!_contenderScript.IsOurContender)
                 return;
-            _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) RequestId.CONTENDER_MOVE_TO,
+            _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) NetworkRequestId.MoveContenderToPosition,
                 ZeroFormatterSerializer.Serialize(new MoveContenderToPositionRequest(newPosition.ToSerializable(),
                     (byte) movementType, forceResetAnimation, lookAtNet,
                     (byte) _contenderScript.TeamId, (byte) _contenderScript.ContenderInfo.Id))));

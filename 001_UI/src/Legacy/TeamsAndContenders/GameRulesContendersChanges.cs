@@ -245,7 +245,7 @@ namespace Legacy.TeamsAndContenders
             // it for the same point.
             if (_gameRules.PointRules.IsMyPointLastScored)
             {
-                _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) ClientNetworkLayer.RequestType.DoChangesRequest,
+                _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) NetworkRequestId.DoChanges,
                         ZeroFormatterSerializer.Serialize(new DoChangesRequest())));
             }
         }

@@ -28,7 +28,7 @@ namespace Legacy.TeamsAndContenders
             {
                 var contender = team.CurrentlyPlayingPlayers[i];
                 contendersOnField[i] = contender;
-                if (contender.ContenderInfo.Info.Position == Position.Libero)
+                if (contender.ContenderInfo.Info.Position == global::TeamsAndContenders.Single.ContenderPositionName.LIBERO)
                     LiberoOnField = contender;
             }
 
@@ -44,7 +44,7 @@ namespace Legacy.TeamsAndContenders
 
                 // A libero coming in takes precedence over the fallback scan below. If several
                 // come in, the last one wins.
-                if (contenderIn.ContenderInfo.Info.Position == Position.Libero)
+                if (contenderIn.ContenderInfo.Info.Position == global::TeamsAndContenders.Single.ContenderPositionName.LIBERO)
                     LiberoWillBeOnField = contenderIn;
             }
 
@@ -55,7 +55,7 @@ namespace Legacy.TeamsAndContenders
                 foreach (var contender in contendersOnField)
                 {
                     // Every slot is expected to be filled; an empty slot would throw here.
-                    if (contender.ContenderInfo.Info.Position == Position.Libero)
+                    if (contender.ContenderInfo.Info.Position == global::TeamsAndContenders.Single.ContenderPositionName.LIBERO)
                         LiberoWillBeOnField = contender;
                 }
             }

@@ -597,10 +597,10 @@ namespace Legacy.TeamsAndContenders
                 var contenderOut = Team.GetContenderById(change.PlayerOutId);
                 var contenderIn = Team.GetContenderById(change.PlayerInId);
                 
-                if(contenderIn.ContenderInfo.Info.Position == ContenderPosition.Libero)
+                if(contenderIn.ContenderInfo.Info.Position == ContenderPositionName.LIBERO)
                     continue;
 
-                if(contenderOut.ContenderInfo.Info.Position == ContenderPosition.Libero && contenderIn.ContenderInfo.Info.Position != contenderOut.ContenderInfo.Info.Position)
+                if(contenderOut.ContenderInfo.Info.Position == ContenderPositionName.LIBERO && contenderIn.ContenderInfo.Info.Position != contenderOut.ContenderInfo.Info.Position)
                     continue;
                 
                 if (IsReverseChange(change.PlayerOutId, change.PlayerInId) || change.AutomaticChange) continue;
@@ -848,8 +848,8 @@ namespace Legacy.TeamsAndContenders
                 var contender = Team.GetContenderById(contenderId);
                 var reservedContender = Team.GetContenderById(reservedContenderId);
 
-                var reservedContenderIsLibero = reservedContender.ContenderInfo.Info.Position == ContenderPosition.Libero;
-                var currentContenderIsLibero = contender.ContenderInfo.Info.Position == ContenderPosition.Libero;
+                var reservedContenderIsLibero = reservedContender.ContenderInfo.Info.Position == ContenderPositionName.LIBERO;
+                var currentContenderIsLibero = contender.ContenderInfo.Info.Position == ContenderPositionName.LIBERO;
                 
                 if (currentContenderIsLibero || reservedContenderIsLibero)
                     changeInfo.LiberoChange = true;
@@ -868,8 +868,8 @@ namespace Legacy.TeamsAndContenders
             var contenderFrom = Team.GetContenderById(contenderFromId);
             var contenderTo = Team.GetContenderById(contenderToId);
             
-            var fromIsLibero = contenderFrom.ContenderInfo.Info.Position == ContenderPosition.Libero;
-            var toIsLibero = contenderTo.ContenderInfo.Info.Position == ContenderPosition.Libero;
+            var fromIsLibero = contenderFrom.ContenderInfo.Info.Position == ContenderPositionName.LIBERO;
+            var toIsLibero = contenderTo.ContenderInfo.Info.Position == ContenderPositionName.LIBERO;
             
             // player can cancel his change using the same button
             if (IsCancelChange(contenderFromId, contenderToId) || IsCancelChange(contenderToId, contenderFromId))

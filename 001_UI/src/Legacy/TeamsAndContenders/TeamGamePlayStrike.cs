@@ -126,7 +126,7 @@ namespace Legacy.TeamsAndContenders
             // A spot deeper than 4.5 on z, or a libero receiver, gives an overhead pass; no
             // striker event is published on this path.
             if (Mathf.Abs(positionReceiveBall.z) > 4.5f || contenderToReceiveBall.ContenderInfo.Info.Position ==
-                TeamPositionType.Defend_Libero)
+                global::TeamsAndContenders.Single.ContenderPositionName.LIBERO)
             {
                 UseUpPass = true;
                 

@@ -117,7 +117,7 @@ namespace Legacy.TeamsAndContenders
             {
                 if (_team.IsOurTeam)
                 {
-                    _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)RequestOpCodes.GameServingPreparePositionsRequest,
+                    _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.GameServingPreparePositions,
                         ZeroFormatterSerializer.Serialize(new GameServingPreparePositionsRequest(positionsEvent.ServingTeamId, _isTeamDown))));
                 }
             }
@@ -167,7 +167,7 @@ namespace Legacy.TeamsAndContenders
             {
                 PositionContenderToServe(contendersToServe);
 
-                _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)RequestOpCodes.SetServingContenderRequest,
+                _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.SetServingContender,
                     ZeroFormatterSerializer.Serialize(new SetServingContenderRequest(_team.TeamId, contendersToServe.ContenderInfo.Id))));
             }
             else
@@ -288,7 +288,7 @@ namespace Legacy.TeamsAndContenders
         /// </summary>
         private void OnEventPlayerGoToPositionFinalizeMulti()
         {
-            _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)RequestOpCodes.GameServingOnPositionsRequest,
+            _outgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.GameServingOnPositions,
                 ZeroFormatterSerializer.Serialize(new GameServingOnPositionsRequest(_team.TeamId))));
         }
 

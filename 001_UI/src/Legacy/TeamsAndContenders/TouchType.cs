@@ -1,4 +1,4 @@
-namespace Legacy.TeamsAndContenders
+namespace Legacy.TeamsAndContenders.Types
 {
     /// <summary>
     /// DRAG is 0, so an unset touch type reads as a drag.

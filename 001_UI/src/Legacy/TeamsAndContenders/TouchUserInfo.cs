@@ -5,6 +5,7 @@ using Development.Logging;
 using System;
 using UnityEngine;
 using VolleyballChampionshipsMultiCommonTypes;
+using Legacy.TeamsAndContenders.Types;
 
 namespace Legacy.TeamsAndContenders
 {

@@ -45,7 +45,7 @@ namespace ClientNetworkLayer.Requests.Handlers
           // The reply carries the stored authorization token, the chosen team id and the nick.
           OutgoingClientRequestsQueue.EnqueueTcp(ZeroFormatterSerializer.ToRequest(
             new ConfirmationRequest(_clientCache.AuthorizationToken, _multiplayerMatchCache.ChosenTeamId, _clientCache.MyNick),
-            NetworkRequestId.Confirmation));
+            (byte) NetworkRequestId.Confirmation));
           break;
         case ConfirmationRequest.ConformationState.Finalise:
           // The UDP listener is set up on the port from the server before the first UDP request is
@@ -57,7 +57,7 @@ namespace ClientNetworkLayer.Requests.Handlers
           // PlayerNetworkId against it.
           ClientCache.MyNetworkId = confirmationRequest.ClientNetworkId;
 
-          OutgoingClientRequestsQueue.EnqueueUdp(new NetworkRequest(NetworkRequestId.InitiateUdpConnection,
+          OutgoingClientRequestsQueue.EnqueueUdp(new NetworkRequest((byte) NetworkRequestId.InitiateUdpConnection,
             ZeroFormatterSerializer.Serialize(new InitiateUdpConnectionRequest())));
           break;
         case ConfirmationRequest.ConformationState.Abort:

@@ -13,7 +13,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// match and then tells the game which team changed.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.MatchChangeReadyStatus)]
+    [RequestHandler((byte) NetworkRequestId.MatchChangeReadyStatus)]
     public class MatchChangeReadyStatusRequestHandler : ClientRequestHandler
     {
         private readonly MultiplayerMatchCache _multiplayerMatchCache;

@@ -14,7 +14,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// Caches the full match as soon as it arrives. It announces it to the game only after a delay.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.MatchIsFull)]
+    [RequestHandler((byte) NetworkRequestId.MatchIsFull)]
     public class MatchIsFullRequestHandler : ClientRequestHandler
     {
         private readonly MultiplayerMatchCache _multiplayerMatchCache;

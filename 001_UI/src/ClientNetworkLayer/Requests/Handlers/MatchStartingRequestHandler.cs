@@ -16,7 +16,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// Prepares local state for a starting match and switches into the game scenes.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.MatchStarting)]
+    [RequestHandler((byte) NetworkRequestId.MatchStarting)]
     public class MatchStartingRequestHandler : ClientRequestHandler
     {
         private readonly GameSaveManager _gameSaveManager;

@@ -14,7 +14,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// Forwards another player's touch input with the side and ownership flags the game needs.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.MouseTouch)]
+    [RequestHandler((byte) NetworkRequestId.MouseTouch)]
     public class MouseTouchRequestHandler : ClientRequestHandler
     {
         private readonly MultiplayerMatchCache _multiplayerMatchCache;

@@ -12,7 +12,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// because Unity objects may only be touched there.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.MoveContenderToPosition)]
+    [RequestHandler((byte) NetworkRequestId.MoveContenderToPosition)]
     public class MoveContenderToPositionRequestHandler : ClientRequestHandler
     {
         public MoveContenderToPositionRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue,

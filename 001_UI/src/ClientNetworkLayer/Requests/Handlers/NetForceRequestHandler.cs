@@ -13,7 +13,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// Turns a network force into a game event with Unity vectors.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.NetForce)]
+    [RequestHandler((byte) NetworkRequestId.NetForce)]
     public class NetForceRequestHandler : ClientRequestHandler
     {
         public NetForceRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue,

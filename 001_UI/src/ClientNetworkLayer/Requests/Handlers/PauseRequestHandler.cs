@@ -25,7 +25,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// read.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.Pause)]
+    [RequestHandler((byte) NetworkRequestId.Pause)]
     public class PauseRequestHandler : ClientRequestHandler
     {
         private readonly PauseRequestHolder _pauseRequestHolder;

@@ -16,7 +16,7 @@ using VolleyballChampionshipsMultiWebServiceProvider;
 
 namespace ClientNetworkLayer.Requests.Handlers
 {
-    [RequestHandler((byte)NetworkRequestCode.PauseStartStop)]
+    [RequestHandler((byte)NetworkRequestId.PauseStartStop)]
     [CoreRegister]
     public sealed class PauseStartStopRequestHandler : ClientRequestHandler
     {

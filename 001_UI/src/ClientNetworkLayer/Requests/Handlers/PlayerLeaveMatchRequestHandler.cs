@@ -12,7 +12,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// Every PlayerLeaveMatch message shows the same popup. The request data is never read.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.PlayerLeaveMatch)]
+    [RequestHandler((byte) NetworkRequestId.PlayerLeaveMatch)]
     public class PlayerLeaveMatchRequestHandler : ClientRequestHandler
     {
         public PlayerLeaveMatchRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue,

@@ -13,7 +13,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// Forwards a strike preparation to the game, along with whether this client issued it.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.PrepareForStrikeOnPosition)]
+    [RequestHandler((byte) NetworkRequestId.PrepareForStrikeOnPosition)]
     public class PrepareForStrikeOnPositionRequestHandler : ClientRequestHandler
     {
         public PrepareForStrikeOnPositionRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue,

@@ -15,7 +15,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// Forwards a serve and arms a one-shot capture of the next collision point.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.ServeForce)]
+    [RequestHandler((byte) NetworkRequestId.ServeForce)]
     public class ServeForceRequestHandler : ClientRequestHandler
     {
         /// <summary>

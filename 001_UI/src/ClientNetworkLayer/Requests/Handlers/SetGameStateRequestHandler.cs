@@ -12,7 +12,7 @@ namespace ClientNetworkLayer.Requests.Handlers
 	/// Forwards a game state change to the main thread unchanged.
 	/// </summary>
 	[CoreRegister]
-    [RequestHandler((byte) RequestType.SetGameState)]
+    [RequestHandler((byte) NetworkRequestId.SetGameState)]
     public sealed class SetGameStateRequestHandler : ClientRequestHandler
     {
         public SetGameStateRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue, OutgoingClientRequestsQueue outgoingClientRequests)

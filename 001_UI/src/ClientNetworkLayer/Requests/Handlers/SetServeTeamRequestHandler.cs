@@ -14,7 +14,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// listeners can use Unity objects.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.SetServeTeam)]
+    [RequestHandler((byte) NetworkRequestId.SetServeTeam)]
     public class SetServeTeamRequestHandler : ClientRequestHandler
     {
         public SetServeTeamRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue, OutgoingClientRequestsQueue outgoingClientRequests)

@@ -13,7 +13,7 @@ using VolleyballChampionshipsMultiCommonTypes;
 
 namespace ClientNetworkLayer.Requests.Handlers
 {
-    [RequestHandler((byte)NetworkRequestCode.SetServingContender)]
+    [RequestHandler((byte)NetworkRequestId.SetServingContender)]
     [CoreRegister]
     public sealed class SetServingContenderRequestHandler : ClientRequestHandler
     {

@@ -12,7 +12,7 @@ namespace ClientNetworkLayer.Requests.Handlers
 	/// The request data is never read. Any TakeChallenge message raises an empty event.
 	/// </summary>
 	[CoreRegister]
-    [RequestHandler((byte) RequestType.TakeChallenge)]
+    [RequestHandler((byte) NetworkRequestId.TakeChallenge)]
     public class TakeChallengeRequestHandler : ClientRequestHandler
     {
         public TakeChallengeRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue,

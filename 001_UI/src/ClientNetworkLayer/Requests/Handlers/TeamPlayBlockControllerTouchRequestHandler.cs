@@ -13,7 +13,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// because game objects may only be touched there.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.TeamPlayBlockControllerTouchRequest)]
+    [RequestHandler((byte) NetworkRequestId.TeamPlayBlockControllerTouch)]
     public class TeamPlayBlockControllerTouchRequestHandler : ClientRequestHandler
     {
         public TeamPlayBlockControllerTouchRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue,

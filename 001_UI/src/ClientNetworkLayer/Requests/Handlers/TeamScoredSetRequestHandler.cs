@@ -14,7 +14,7 @@ namespace ClientNetworkLayer.Requests.Handlers
 	/// main thread.
 	/// </summary>
 	[CoreRegister]
-    [RequestHandler((byte) RequestType.TeamScoredSetRequest)]
+    [RequestHandler((byte) NetworkRequestId.TeamScoredSet)]
     public class TeamScoredSetRequestHandler : ClientRequestHandler
     {
         public TeamScoredSetRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue,

@@ -13,7 +13,7 @@ namespace ClientNetworkLayer.Requests.Handlers
     /// game objects may only be touched there.
     /// </summary>
     [CoreRegister]
-    [RequestHandler((byte) RequestType.TouchUserInfo)]
+    [RequestHandler((byte) NetworkRequestId.TouchUserInfo)]
     public class TouchUserInfoRequestHandler : ClientRequestHandler
     {
         public TouchUserInfoRequestHandler(CoreMainThreadActionsQueue mainThreadActionsQueue,
