@@ -61,7 +61,7 @@ namespace UI.MainMenu
                 // OnFinalize. Only the exception path and the pop-up do.
                 if (webResponse.IsSuccessful)
                 {
-                    if (webResponse.Value.Status == WhatsNewStatus.Newer)
+                    if (webResponse.Value.Status == WhatsNewStatus.AvailableNews)
                     {
                         // The version is saved before the pop-up is shown, so this news counts as
                         // seen even if the pop-up is never closed.
