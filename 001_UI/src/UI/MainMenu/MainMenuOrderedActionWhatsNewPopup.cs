@@ -57,7 +57,7 @@ namespace UI.MainMenu
                 WebServiceResponse<WhatsNewResponse> webResponse =
                     await _webServiceProvider.GetsNews(GetRequest()).ConfigureAwait(true);
 
-                // A failed response, or a status other than Newer, ends the step without calling
+                // A failed response, or a status other than AvailableNews, ends the step without calling
                 // OnFinalize. Only the exception path and the pop-up do.
                 if (webResponse.IsSuccessful)
                 {
