@@ -1,6 +1,6 @@
 using Core;
 using Core.Attributes;
-using InGameEvents;
+using Match.InGameEvents;
 using Saveable;
 using Sounds;
 using UnityEngine;

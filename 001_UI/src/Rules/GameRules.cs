@@ -16,7 +16,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using VolleyballChampionshipsMultiCommonTypes;
-using static Saveable.GameSaver<Saveable.GameSaveMatchData>;
+using static Saveable.GameSaver;
 
 namespace Rules
 {
@@ -250,7 +250,7 @@ namespace Rules
             return RulesInfo.DifficultyLevel;
         }
 
-        public GameSaver<GameSaveMatchData>.SaveRecord SavedGame { get; private set; }
+        public GameSaver.SaveRecord<GameSaveMatchData> SavedGame { get; private set; }
 
         public bool IsGameReadyForPlay => GameState.IsGameReadyForPlay();
 

@@ -7,7 +7,7 @@ using Core;
 using Core.Attributes;
 using Core.InternalCommunication;
 using Development.Logging;
-using GameSaver;
+using static Saveable.GameSaver;
 using Polenter.Serialization;
 using VolleyballChampionshipsMultiWebServiceProvider;
 using VolleyballChampionshipsMultiWebServiceProvider.Requests;

@@ -6,7 +6,7 @@ using Match.InGameEvents;
 using Rules;
 using UI;
 using UI.Controls;
-using UI.Controls.TopBarViewModel;
+using static UI.Controls.TopBarViewModel;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ using TeamsAndContenders.Single;
 using UnityEngine;
 using RulesAll.InGameEvents;
 using CRCEvents;
-using InGameEvents;
 using Match.InGameEvents;
 using Legacy.TeamsAndContenders;
 

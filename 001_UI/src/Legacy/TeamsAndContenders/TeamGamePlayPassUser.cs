@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.Attributes;
-using InGameEvents;
 using Match.InGameEvents;
 using Rules;
 using Saveable;

@@ -7,6 +7,7 @@ using Achievements;
 
 namespace UI.MoreGames
 {
+    using Achievements = global::Achievements;
     public class MoreGamesSceneManager : CoreBehaviour
     {
         [CoreInject]

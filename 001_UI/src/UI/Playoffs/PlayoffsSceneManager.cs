@@ -14,6 +14,7 @@ using ButtonClickEvent = Sounds.ButtonClickEvent;
 
 namespace UI.Playoffs
 {
+    using Achievements = global::Achievements;
     /// <summary>
     /// Start needs the PlayoffsManager on the same object, since the screen is switched between
     /// list and grid through it.

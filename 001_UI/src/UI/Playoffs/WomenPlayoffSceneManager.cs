@@ -14,6 +14,7 @@ using ButtonClickEvent = Sounds.ButtonClickEvent;
 
 namespace UI.Playoffs
 {
+    using Achievements = global::Achievements;
     /// <summary>
     /// Same flow as the men's playoff scene, except that the player's next match opens the
     /// pre-match summary scene.

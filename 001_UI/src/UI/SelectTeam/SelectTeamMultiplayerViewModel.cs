@@ -14,7 +14,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Multi;
 using UI.Popups;
-using UI.Controls.TopBarViewModel;
+using static UI.Controls.TopBarViewModel;
 using UI.MainMenu;
 using UnityEngine;
 using ClientNetworkLayer.Types;

@@ -8,7 +8,7 @@ using Rules;
 using Saveable;
 using Sounds;
 using UI.Controls;
-using UI.Controls.TopBarViewModel;
+using static UI.Controls.TopBarViewModel;
 using UI.Difficulty;
 using UI.Popups;
 using UnityEngine;

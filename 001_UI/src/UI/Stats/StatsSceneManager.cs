@@ -6,6 +6,7 @@ using Sounds;
 
 namespace UI.Stats
 {
+    using Achievements = global::Achievements;
     /// <summary>
     /// Stats scene; opening it sends the shown-stats achievement.
     /// </summary>

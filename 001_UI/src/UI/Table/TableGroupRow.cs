@@ -1,6 +1,5 @@
 using Saveable;
 using Table;
-using Team;
 using UnityEngine;
 using UnityEngine.UI;
 using Development.Logging;

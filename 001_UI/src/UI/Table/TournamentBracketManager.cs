@@ -8,7 +8,6 @@ using Resources.ResourcesManagement;
 using Saveable;
 using Sounds;
 using Spine;
-using Team;
 using Tournament;
 using UI.Controls;
 using UnityEngine;

@@ -14,6 +14,7 @@ using UnityEngine.UI;
 
 namespace UI.Table
 {
+    using Achievements = global::Achievements;
     /// <summary>
     /// Needs a TournamentBracketManager on the same object; the [Get] field below is filled from
     /// it.

@@ -5,7 +5,7 @@ using Autofac;
 using CommonNetworkLayer.Types;
 using Core.Attributes;
 using Core.Collections;
-using Legacy.Rules;
+using Rules;
 using Legacy.TeamsAndContenders.Types;
 using TeamsAndContenders.Single;
 using UnityEngine;

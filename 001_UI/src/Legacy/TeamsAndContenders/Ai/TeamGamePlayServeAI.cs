@@ -1,7 +1,7 @@
 using Autofac;
 using Core.Attributes;
 using Core.Collections;
-using Legacy.Rules;
+using Rules;
 using Legacy.TeamsAndContenders.Types;
 using TeamsAndContenders.Single;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Core.InternalCommunication;
-using Match = Utils.Match.Match;
 
 namespace UI.MainMenu.LoadingSavedGames
 {

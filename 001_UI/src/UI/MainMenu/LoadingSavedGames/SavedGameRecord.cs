@@ -19,7 +19,6 @@ using UI.Popups.Promotion;
 using UI.Popups.Settings;
 using UnityEngine;
 using UnityEngine.UI;
-using Match = Utils.Match.Match;
 
 namespace UI.MainMenu.LoadingSavedGames
 {
@@ -159,7 +158,7 @@ namespace UI.MainMenu.LoadingSavedGames
 		{
 			var isPolish = LanguagesManager.CurrentLanguage == GameLanguage.PL;
 				
-			if (_matchType == Match.MatchType.Friendly)
+			if (_matchType == Match.MatchType.QuickMatch)
 			{
 				var teamId = saveInfo.PlayerTeamId;
 				var opponentId = saveInfo.OpponentTeamId;
@@ -205,7 +204,7 @@ namespace UI.MainMenu.LoadingSavedGames
 
 		private string GetNewGameText(Match.MatchType matchType)
 		{
-			return matchType == Match.MatchType.Friendly
+			return matchType == Match.MatchType.QuickMatch
 				? _gameTranslator.Translate("COMPETITION_LOAD_NEW_QUICK_MATCH")
 				: _gameTranslator.Translate("COMPETITION_LOAD_NEW_TOURNAMENT");
 		}
