@@ -228,9 +228,9 @@ namespace UI.MainMenu.LoadingSavedGames
 			}
 			else
 			{
-				CoreGameEventsManager.Publish<UI.MainMenu.Gender.ShowGenderSelectViewEvent>(
+				CoreGameEventsManager.Publish<Gender.ShowGenderSelectViewEvent>(
 					this,
-					new UI.MainMenu.Gender.ShowGenderSelectViewEvent(_matchType, _slotId, false));	
+					new Gender.ShowGenderSelectViewEvent(_matchType, _slotId, false));	
 			}
 		}
 		

@@ -10,7 +10,6 @@ using Rules;
 using Resources;
 using Resources.ResourcesManagement;
 using Sounds;
-using UI.MainMenu.Gender;
 using UnityEngine;
 using UnityEngine.UI;
 
