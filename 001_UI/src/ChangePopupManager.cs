@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
-using Holoville.HOTween;
 
 /// <summary>
 /// Slides a substitution banner down from its resting position, holds it, then slides it back and

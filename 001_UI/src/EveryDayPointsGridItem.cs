@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameToolkit.Localization;
 using UnityEngine.UI;
 
 /// <summary>

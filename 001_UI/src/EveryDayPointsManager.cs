@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Game.Coins;
-using GameToolkit.Localization;
 
 /// <summary>
 /// Zarządza liczeniem dni premiowych.

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Xml.Serialization;
 using System.Linq;
-using Assets.MyGame.Scripts.G_Common;
-using Assets.MyGame.Scripts.G_Menu;
 
 //klasy pomocnicze
 

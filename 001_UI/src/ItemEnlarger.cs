@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DanielLochner.Assets.SimpleScrollSnap;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Caldalor.Unity;
 using System;
 using System.Collections;
 using UnityEngine;

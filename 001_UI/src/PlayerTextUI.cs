@@ -1,5 +1,4 @@
 using UnityEngine;
-using Go;
 using UnityEngine.UI;
 
 public class PlayerTextUI : MonoBehaviour {

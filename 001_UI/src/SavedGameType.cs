@@ -1,5 +1,4 @@
 using UnityEngine;
-using stCommon.Silverlight.Serializer.Serializers;
 
 /// <summary>
 /// An empty type with no members.

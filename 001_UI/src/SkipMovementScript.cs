@@ -1,4 +1,3 @@
-using Caldalor.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using Core.InternalCommunication;
-using ZENMEZO.Core.Metatypes.Extensions;
 using MatchControllerLogic.Gameplay;
 using Spine.Unity;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using JetBrains.Annotations;
 using Core.Attributes;
 using Core.Extensions;
 using CommonNetworkLayer.Types;
