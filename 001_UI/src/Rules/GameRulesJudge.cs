@@ -8,7 +8,6 @@ using Core.Attributes;
 using Core.Collections;
 using Core.DI;
 using Core.InternalCommunication;
-using Core.Optional;
 using Development.Logging;
 using Match;
 using Match.InGameEvents;

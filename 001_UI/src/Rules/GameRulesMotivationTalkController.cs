@@ -9,13 +9,11 @@ using Core.DI;
 using Core.Attributes;
 using Core.InternalCommunication;
 using Core.Collections;
-using Core.Providers.Sources.LocalizationSource;
 using Match.InGameEvents;
 using Legacy.GameScene;
 using Legacy.TeamsAndContenders;
 using Analytics;
 using UnityEngine.SceneManagement;
-using Core.Core;
 using CameraUtils;
 using UnityEngine;
 

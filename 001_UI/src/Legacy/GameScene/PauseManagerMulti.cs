@@ -7,7 +7,6 @@ using ClientNetworkLayer.Requests.Handlers;
 using ClientNetworkLayer.Types;
 using Core;
 using Core.Attributes;
-using Core.Utils;
 using Legacy.TeamsAndContenders;
 using Legacy.TeamsAndContenders.Stats;
 using Match;

@@ -1,6 +1,5 @@
 using Core;
 using Core.Attributes;
-using Core.ViewsManager;
 using Match.InGameEvents;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.Attributes;
-using Core.Extensions;
 using CommonNetworkLayer.Types;
 using TeamsAndContenders;
 using TeamsAndContenders.Single;

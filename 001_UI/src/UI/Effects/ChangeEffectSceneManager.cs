@@ -1,6 +1,7 @@
 using Ads;
 using Core;
 using Core.Attributes;
+using Core.InternalCommunication;
 using Legacy.TeamsAndContenders;
 using Saveable;
 using Sounds;

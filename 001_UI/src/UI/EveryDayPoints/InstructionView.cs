@@ -1,5 +1,6 @@
 using Core;
 using Core.Attributes;
+using Core.InternalCommunication;
 using Sounds;
 using System;
 using UI.Controls;

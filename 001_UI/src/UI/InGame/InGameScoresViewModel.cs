@@ -2,7 +2,6 @@ using Core.Attributes;
 using MVVM;
 using Rules;
 using Stores;
-using Core.Utils;
 using Stores.Controls;
 using UnityEngine;
 using Utils;

@@ -1,7 +1,6 @@
 using Core;
 using Core.Attributes;
 using Core.Collections;
-using Core.Utils;
 using Rules;
 using TeamsAndContenders.Multi;
 using TeamsAndContenders.Single;
