@@ -11,15 +11,15 @@ namespace Core
 	/// <summary>
 	/// Runs work on the player loop: actions and coroutines enqueued from any thread are started,
 	/// in the order they came, on the next frame's Update of a hidden object that survives scene
-	/// loads. The thread that creates the queue (the start, through God.Create) is taken as the
-	/// main thread.
+	/// loads. The main thread is the thread that runs the player loop (before the first frame, the
+	/// thread that created the queue).
 	/// </summary>
 	[CoreRegister]
 	public class CoreMainThreadActionsQueue
 	{
 		private readonly ConcurrentQueue<Action> _actions = new ConcurrentQueue<Action>();
-		private readonly int _mainThreadId;
-		private readonly Runner _runner;
+		private int _mainThreadId;
+		private Runner _runner;
 
 		/// <summary>
 		/// The queue of the running game; null until the container has created it.
@@ -41,11 +41,24 @@ namespace Core
 		public CoreMainThreadActionsQueue()
 		{
 			_mainThreadId = Thread.CurrentThread.ManagedThreadId;
+			AttachToPlayerLoop();
+			Instance = this;
+		}
+
+		/// <summary>
+		/// Gives the queue a new hidden object when the old one is gone (the engine was reset).
+		/// Main thread only.
+		/// </summary>
+		internal void AttachToPlayerLoop()
+		{
+			if (_runner != null)
+			{
+				return;
+			}
 			var l_gameObject = new GameObject(nameof(CoreMainThreadActionsQueue));
 			UnityEngine.Object.DontDestroyOnLoad(l_gameObject);
 			_runner = l_gameObject.AddComponent<Runner>();
 			_runner.Queue = this;
-			Instance = this;
 		}
 
 		public void Enqueue(Action action)
@@ -88,6 +101,7 @@ namespace Core
 		/// </summary>
 		private void RunQueued()
 		{
+			_mainThreadId = Thread.CurrentThread.ManagedThreadId;
 			for (int l_count = _actions.Count; l_count > 0 && _actions.TryDequeue(out var l_action); l_count--)
 			{
 				try

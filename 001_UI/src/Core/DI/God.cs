@@ -19,25 +19,24 @@ namespace Core.DI
 		/// Builds the container, once: the registrations of RegisterAssemblyModule.Load, then
 		/// every [CoreRegister] class of the game that Load does not register. Call it on the main
 		/// thread before the first scene's behaviours wake; it puts the CoreMainThreadActionsQueue
-		/// on the player loop and lets published SceneChangeEvents change scenes. Later calls do
-		/// nothing.
+		/// on the player loop and lets published SceneChangeEvents change scenes. A later call
+		/// keeps the container and only puts the queue back on the player loop if the engine was
+		/// reset since.
 		/// </summary>
 		public static void Create()
 		{
 			lock (_lock)
 			{
-				if (_container != null)
+				if (_container == null)
 				{
-					return;
+					var l_builder = new ContainerBuilder();
+					LoadRegisterAssemblyModule(l_builder);
+					RegisterCoreRegisterClasses(l_builder);
+					_container = l_builder.Build();
 				}
-
-				var l_builder = new ContainerBuilder();
-				LoadRegisterAssemblyModule(l_builder);
-				RegisterCoreRegisterClasses(l_builder);
-				_container = l_builder.Build();
 			}
 
-			_container.Resolve<CoreMainThreadActionsQueue>();
+			_container.Resolve<CoreMainThreadActionsQueue>().AttachToPlayerLoop();
 			CoreSceneManager.SubscribeSceneEvents();
 		}
 
