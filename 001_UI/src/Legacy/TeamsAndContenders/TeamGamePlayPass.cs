@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using Core.Attributes;
-using Core.Extensions;
 using CommonNetworkLayer.Types;
 using TeamsAndContenders;
 using TeamsAndContenders.Single;
