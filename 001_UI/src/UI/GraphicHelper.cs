@@ -68,9 +68,9 @@ namespace UI
 		}
 
 		/// <summary>
-		/// Writes the text of the button's label (the Text among its children).
+		/// Writes the text of the button's label (the Text among its children); also called as button.SetText(text).
 		/// </summary>
-		public static void SetText(Button button, string text)
+		public static void SetText(this Button button, string text)
 		{
 			button.GetComponentInChildren<Text>().text = text;
 		}
