@@ -6,7 +6,7 @@ using Core.Attributes;
 using Legacy.TeamsAndContenders;
 using Match;
 using VolleyballChampionshipsMultiCommonTypes;
-using static Match.InGameEvents;
+using Match.InGameEvents;
 
 [System.Serializable]
 public class TrailShadowEffect

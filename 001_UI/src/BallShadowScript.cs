@@ -4,7 +4,7 @@ using Core;
 using Core.Attributes;
 using Legacy.TeamsAndContenders;
 using UnityEngine;
-using static Match.InGameEvents;
+using Match.InGameEvents;
 
 /// <summary>
 /// Responsible for drawing ball shadow on the ground

@@ -1,4 +1,8 @@
 using System;
+using Core.DI;
+using Core.InternalCommunication;
+using Sounds;
+using UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -64,14 +68,14 @@ public abstract class DialogBase : MonoBehaviour
     }
 
     /// <summary>
-    /// TextManager is read from scene params, so the "keyTextManager" entry must exist before any
+    /// The game's translator is taken from the Core container, so it must be registered before any
     /// text is set.
     /// </summary>
     public string GetTextFromTranslations(string vrpTranslationLabel, bool vrpUpperCase = false)
     {
-        TextManager vrpTextManager = (TextManager)SceneLoader.GetParams("keyTextManager");
+        GameTranslator vrpTextManager = God.PrayFor<GameTranslator>();
 
-        string vrpMessage = vrpTextManager.Get(vrpTranslationLabel);
+        string vrpMessage = vrpTextManager.Translate(vrpTranslationLabel);
 
         if (vrpUpperCase)
         {
@@ -146,7 +150,7 @@ public abstract class DialogBase : MonoBehaviour
     /// </summary>
     public void OnButtonClicked(En_DialogButtons vrpButton)
     {
-        MenuSoundManager.PlayBtnClick(true);
+        CoreGameEventsManager.Publish(this, new ButtonClickEvent(true));
         SetDialogVisible(false);
         InvokeEventButton(vrpButton);
         OnDialogHiddenAfterButtonAction();

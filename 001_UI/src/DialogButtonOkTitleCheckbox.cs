@@ -1,3 +1,5 @@
+using Core.InternalCommunication;
+using Sounds;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -81,6 +83,6 @@ public class DialogButtonOkTitleCheckbox : DialogButtonOkTitle
 
     public void OnCheckboxValueChanged(bool vrpValue)
     {
-        MenuSoundManager.PlayBtnClick(true);
+        CoreGameEventsManager.Publish(this, new ButtonClickEvent(true));
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Rules;
 
 /// <summary>
 /// Dialog with positive and negative buttons, each label translated and upper-cased.
@@ -62,11 +63,11 @@ public class DialogTwoButtonsController : DialogBase
     /// <summary>
     /// Only WorldChampionship2018 changes the label. Other competition types leave it as it is.
     /// </summary>
-    public void SetPositiveButtonTranslationForCompetitionType(En_TeamCompetitionType vrpCompetitionType)
+    public void SetPositiveButtonTranslationForCompetitionType(CompetitionType vrpCompetitionType)
     {
         switch (vrpCompetitionType)
         {
-            case En_TeamCompetitionType.WorldChampionship2018:
+            case CompetitionType.WorldChampionship2018:
                 {
                     PositveButtonTranslation = "OFICJALNY 2018";
                     SetPositiveButtonTranslation(PositveButtonTranslation);

@@ -12,7 +12,7 @@ using Legacy.TeamsAndContenders;
 using Rules;
 using Saveable;
 using UnityEngine;
-using static Match.InGameEvents;
+using Match.InGameEvents;
 
 namespace Coach
 {
