@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using En_TournamentPhase = Tournament.TournamentPhase;
 
 /// <summary>
 /// Tournament state saved as XML. A new instance starts with every field at its default.

@@ -4,6 +4,7 @@ using Polenter.Serialization;
 using Match;
 using States;
 using Tournament;
+using MatchType = Match.MatchType;
 
 /// <summary>
 /// State manager. Currently this manager is used only for
