@@ -1,8 +1,5 @@
 using Core;
 using Core.Attributes;
-using Gameplay.Shop;
-using Gameplay.World;
-using Services.CalendarNotifications;
 using Sounds;
 using UI;
 using UI.Controls;

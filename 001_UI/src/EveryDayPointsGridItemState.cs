@@ -1,7 +1,5 @@
 using Core;
 using Core.Attributes;
-using Gameplay.Shop;
-using Gameplay.World;
 using Sounds;
 using UI.Controls;
 using UnityEngine.Events;

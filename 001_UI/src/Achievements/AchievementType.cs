@@ -1,11 +1,7 @@
 using System;
 using Analytics;
-using BallsManagement;
 using Gender;
-using Model;
-using StadiumsManagement;
 using TeamsAndContenders.Single;
-using TrainingsManagement.Model;
 
 namespace Achievements
 {

@@ -1,6 +1,5 @@
 using Core;
 using Core.Attributes;
-using Stores;
 using UnityEngine;
 
 namespace Ads

@@ -1,4 +1,3 @@
-using MatchSummaryScene;
 using Rules;
 using Saveable;
 using Tournament;

@@ -3,7 +3,6 @@ using Core;
 using Core.Attributes;
 using Core.Collections;
 using Core.InternalCommunication;
-using Development.EventSystem.Extensions;
 using Sounds;
 using UI;
 using UI.Experience;

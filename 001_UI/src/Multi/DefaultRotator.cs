@@ -1,6 +1,5 @@
 using Core;
 using Core.Attributes;
-using Development.EventSystem.Extensions;
 using Development.Logging;
 using UnityEngine;
 

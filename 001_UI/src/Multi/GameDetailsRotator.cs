@@ -1,7 +1,6 @@
 using System;
 using Core;
 using Core.Attributes;
-using Development.EventSystem.Extensions;
 using Development.Logging;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ClientNetworkLayer.Logic;
 using Core;
 using Core.Attributes;
-using Development.EventSystem.Extensions;
 using Development.Logging;
 using Rules;
 using UnityEngine;

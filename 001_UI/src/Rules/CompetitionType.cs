@@ -1,4 +1,3 @@
-using UI.StartingLineup;
 
 namespace Rules
 {

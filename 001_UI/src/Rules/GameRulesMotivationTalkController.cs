@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Rules.Multiplayer;
 using Saveable;
 using System.Linq;
 using System;
@@ -9,13 +8,11 @@ using Core.DI;
 using Core.Attributes;
 using Core.InternalCommunication;
 using Core.Collections;
-using Core.Providers.Sources.LocalizationSource;
 using Match.InGameEvents;
 using Legacy.GameScene;
 using Legacy.TeamsAndContenders;
 using Analytics;
 using UnityEngine.SceneManagement;
-using Core.Core;
 using CameraUtils;
 using UnityEngine;
 

@@ -8,7 +8,6 @@ using Saveable;
 using Match.InGameEvents;
 using System.Collections.Generic;
 using Core.Collections;
-using Rules.Multiplayer;
 using Multi;
 using VolleyballChampionshipsMultiCommonTypes;
 using ClientNetworkLayer.Logic;

@@ -2,8 +2,6 @@ namespace Saveable
 {
     using System;
     using System.Xml.Serialization;
-    using Core.Strings;
-    using TeamsAndContenders.MultiRemoteData;
     using TeamsAndContenders.Single;
 
 #pragma warning disable 0659

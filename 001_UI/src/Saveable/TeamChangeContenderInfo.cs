@@ -1,4 +1,3 @@
-using Development.Utils;
 using System;
 using System.Xml.Serialization;
 using UnityEngine;

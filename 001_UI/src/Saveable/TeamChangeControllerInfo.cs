@@ -1,4 +1,3 @@
-using Development.Utils;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;

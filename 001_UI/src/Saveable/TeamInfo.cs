@@ -2,10 +2,8 @@ using System;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using Core.Collections;
-using Saveable.Config.XMLModel;
 using UnityEngine;
 using Gender;
-using TeamsAndContenders.Single.Model;
 
 namespace Saveable
 {

@@ -1,6 +1,5 @@
 using TeamsAndContenders.Single;
 using System.Xml.Serialization;
-using TeamsAndContenders.Single.Model;
 
 namespace Saveable
 {

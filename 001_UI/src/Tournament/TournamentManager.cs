@@ -11,7 +11,6 @@ using Core.Attributes;
 using Development.Logging;
 using Core.Collections;
 using Core.DI;
-using Core.Extensions;
 
 namespace Tournament {
     /// <summary>

@@ -1,6 +1,4 @@
-using Abstraction;
 using Core.Attributes;
-using UI.Translations;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using Core.Attributes;
 using Core.Collections;
 using Development.Logging;
 using Core.InternalCommunication;
-using Legacy.Sounds;
 using Match;
 using Match.InGameEvents;
 using Rules;

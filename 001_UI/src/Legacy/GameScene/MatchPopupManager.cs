@@ -9,8 +9,6 @@ using Resources.ResourcesManagement;
 using Rules;
 using Saveable;
 using UnityEngine;
-using Utils;
-using Utils.Extensions;
 
 namespace Legacy.GameScene
 {

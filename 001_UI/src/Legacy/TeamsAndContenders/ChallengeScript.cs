@@ -8,8 +8,6 @@ using Match.InGameEvents;
 using Sounds;
 using UI;
 using UI.Popups;
-using UI.Popups.Kind;
-using UI.Popups.Statements;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;

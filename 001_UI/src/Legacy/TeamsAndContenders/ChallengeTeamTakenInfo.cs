@@ -7,7 +7,6 @@ using Match;
 using Rules;
 using UnityEngine;
 using UnityEngine.UI;
-using View.Match;
 
 namespace Legacy.TeamsAndContenders
 {

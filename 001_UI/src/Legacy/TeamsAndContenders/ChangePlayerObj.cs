@@ -4,16 +4,9 @@ using Core.Attributes;
 using Saveable;
 using Sounds;
 using UI;
-using UI.Match;
-using UI.Popups.InfoWindow;
 using UnityEngine;
 using UnityEngine.UI;
 using TeamsAndContenders.Single;
-using UI.Match.Mini.Playoffs;
-using UI.Match.Mini.Substitutions;
-using UI.Popups.Match;
-using UI.Popups.Match.Substitutions;
-using UI.Popups.Statements;
 using Color = UnityEngine.Color;
 
 namespace Legacy.TeamsAndContenders

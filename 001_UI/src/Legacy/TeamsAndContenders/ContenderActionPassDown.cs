@@ -1,6 +1,5 @@
 using ClientNetworkLayer.Logic;
 using CommonNetworkLayer.Types;
-using Core.Enums;
 using Core.InternalCommunication;
 using Legacy.TeamsAndContenders;
 using Match.InGameEvents;

@@ -3,7 +3,6 @@ using CommonNetworkLayer.Types;
 using Core;
 using Core.Attributes;
 using Core.Collections;
-using Core.Enums;
 using Core.InternalCommunication;
 using Legacy.TeamsAndContenders;
 using LerpUtils;

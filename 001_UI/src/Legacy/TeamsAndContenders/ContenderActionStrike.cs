@@ -1,15 +1,10 @@
 using System;
 using CommonNetworkLayer.Types;
-using Configs;
 using Core;
 using Core.InternalCommunication;
-using Data;
 using Firebase;
-using Legacy.Events;
 using Match;
 using Match.InGameEvents;
-using Multiplayer;
-using Networks;
 using Sounds;
 using Touches;
 using Unity.Mathematics;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Core.Attributes;
-using Match.Arena;
 using UnityEngine;
 
 namespace Legacy.TeamsAndContenders

@@ -1,6 +1,5 @@
 using Core.InternalCommunication;
 using ZENMEZO.Core.Metatypes.Extensions;
-using MatchControllerLogic.Gameplay;
 using Spine.Unity;
 using UnityEngine;
 using VolleyballChampionshipsMultiCommonTypes;

@@ -1,6 +1,5 @@
 using Core;
 using Core.Attributes;
-using Core.ViewsManager;
 using Match.InGameEvents;
 using System;
 using System.Collections.Generic;
@@ -12,8 +11,6 @@ using TeamsAndContenders;
 using TeamsAndContenders.Single;
 using Rules;
 using Saveable;
-using UIManagers;
-using UIManagers.ButtonControllers;
 using UnityEngine;
 
 namespace Legacy.TeamsAndContenders

@@ -4,7 +4,6 @@ using CommonNetworkLayer.Types;
 using Core;
 using Core.Collections;
 using Development.Logging;
-using MenuCamera;
 using UnityEngine;
 using UnityEngine.Serialization;
 

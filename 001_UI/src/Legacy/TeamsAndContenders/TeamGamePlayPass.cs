@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Core.Attributes;
-using Core.Extensions;
 using CommonNetworkLayer.Types;
 using TeamsAndContenders;
 using TeamsAndContenders.Single;
 using UnityEngine;
-using RulesAll.InGameEvents;
-using CRCEvents;
 using Match.InGameEvents;
 using Legacy.TeamsAndContenders;
 

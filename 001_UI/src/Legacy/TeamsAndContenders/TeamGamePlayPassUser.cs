@@ -6,9 +6,6 @@ using Rules;
 using Saveable;
 using TeamsAndContenders.Single;
 using UnityEngine;
-using VolleyballChampionships.GameLogic.Character;
-using VolleyballChampionships.GameLogic.HitBall.Passes;
-using VolleyballChampionships.GameLogic.HitBall.Sprint;
 
 namespace Legacy.TeamsAndContenders
 {

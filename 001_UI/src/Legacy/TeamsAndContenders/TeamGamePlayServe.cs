@@ -1,8 +1,6 @@
 using Core.Attributes;
 using Rules;
 using UnityEngine;
-using VolleyballChampionships.GameLogic.Character;
-using VolleyballChampionships.GameLogic.HitBall.Passes;
 
 namespace Legacy.TeamsAndContenders
 {

@@ -3,7 +3,6 @@ using Legacy.TeamsAndContenders;
 using Rules;
 using Saveable;
 using UnityEngine;
-using VolleyballChampionships.GameLogic.HitBall.Passes;
 
 namespace Legacy.TeamsAndContenders
 {

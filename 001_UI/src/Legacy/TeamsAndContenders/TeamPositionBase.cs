@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.Collections;
-using Development.Animations.ContendersAnimations;
 using TeamsAndContenders;
 using TeamsAndContenders.Single;
 using UnityEngine;

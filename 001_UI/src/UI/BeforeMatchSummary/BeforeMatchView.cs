@@ -1,9 +1,6 @@
 using System;
 using MVVM;
-using Multiplayer;
-using UI.MatchMakingTeamsScene;
 using UI.Popups;
-using UI.WaitingPanels;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -5,16 +5,12 @@ using Core;
 using Core.Attributes;
 using Core.InternalCommunication;
 using Core.Reflection;
-using GameAudio;
 using Localization;
 using Rules;
 using Resources;
 using Resources.ResourcesManagement;
 using Saveable;
 using Tournament;
-using UI.MatchConfiguration.Qualifiction;
-using UI.Sidebars;
-using UI.Sidebars.ContentData;
 using UnityEngine;
 using UnityEngine.UI;
 

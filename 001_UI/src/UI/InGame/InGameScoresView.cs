@@ -1,6 +1,4 @@
 using MVVM;
-using Stores;
-using UI.Buttons;
 using UnityEngine;
 using UnityEngine.UI;
 

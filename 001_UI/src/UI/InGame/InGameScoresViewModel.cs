@@ -1,11 +1,7 @@
 using Core.Attributes;
 using MVVM;
 using Rules;
-using Stores;
-using Core.Utils;
-using Stores.Controls;
 using UnityEngine;
-using Utils;
 
 namespace UI.InGame
 {

@@ -3,7 +3,6 @@ using Core.Attributes;
 using Core.Reflection;
 using Localization;
 using Legacy.TeamsAndContenders.Stats;
-using UI.StatsAndScore;
 using UI.Tutorial;
 using UnityEngine;
 

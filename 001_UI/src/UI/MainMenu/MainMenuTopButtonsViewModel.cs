@@ -5,7 +5,6 @@ using Saveable;
 using Sounds;
 using VolleyballChampionshipsMultiWebServiceProvider;
 using VolleyballChampionshipsMultiWebServiceProvider.Lobby;
-using ClientNetworkLayer.Tool;
 using ClientNetworkLayer.Types;
 using UnityEngine.SceneManagement;
 using Core;

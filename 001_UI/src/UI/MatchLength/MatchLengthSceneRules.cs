@@ -1,5 +1,3 @@
-using Audio;
-using Controls;
 using Core;
 using Core.Attributes;
 using UI.Popups;

@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using Core.Attributes;
 using Core.InternalCommunication;
-using SceneChange;
 using Saveable;
 using Sounds;
 using UnityEngine;

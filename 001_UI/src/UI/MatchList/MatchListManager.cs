@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using ScriptableObjects;
 using Core.Attributes;
 using Saveable;
 using Tournament;
-using UI.Authentication;
-using UI.FitingIntoBorder;
 using UI.Playoffs;
 using UnityEngine;
 using UnityEngine.UI;

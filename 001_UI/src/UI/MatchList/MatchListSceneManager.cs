@@ -2,7 +2,6 @@ using Achievements;
 using Analytics;
 using Core;
 using Core.Attributes;
-using SceneChange;
 using UI.Controls;
 using UI.Popups;
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using Core;
 using Core.InternalCommunication;
-using SceneChange;
 using TMPro;
 using UnityEngine;
 using Object = System.Object;

@@ -2,7 +2,6 @@ using System.Collections;
 using Core;
 using Core.Attributes;
 using Core.InternalCommunication;
-using SceneChange;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

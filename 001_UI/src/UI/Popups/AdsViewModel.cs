@@ -1,7 +1,6 @@
 using Analytics;
 using Core.Attributes;
 using Core.InternalCommunication;
-using Global;
 using MVVM;
 using Sounds;
 using System;

@@ -2,7 +2,6 @@ using System;
 using Core;
 using Core.Attributes;
 using MVVM;
-using UI.SimplePopup;
 using UnityEngine;
 using UnityEngine.UI;
 

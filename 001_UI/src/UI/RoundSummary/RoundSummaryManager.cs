@@ -2,7 +2,6 @@ using Achievements;
 using Analytics;
 using Core;
 using Core.Attributes;
-using Extensions;
 using Resources.ResourcesManagement;
 using Saveable;
 using System.Collections.Generic;

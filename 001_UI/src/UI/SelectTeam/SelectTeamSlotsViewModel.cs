@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.Attributes;
-using Core.Injections;
 using Core.InternalCommunication;
 using Development.Logging;
 using MVVM;

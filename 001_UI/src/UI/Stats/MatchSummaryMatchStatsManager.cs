@@ -4,7 +4,6 @@ using Core.Attributes;
 using Rules;
 using Saveable;
 using States;
-using Stores;
 using Tournament;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using Saveable;
-using Table;
 using UnityEngine;
 using UnityEngine.UI;
 using Development.Logging;

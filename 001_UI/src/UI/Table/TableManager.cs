@@ -1,15 +1,9 @@
 using System;
-using Controls;
 using Core;
 using Core.Attributes;
 using Development.Logging;
-using Entities;
-using Entities.Ladder;
-using Entities.Sound;
-using Entities.Translation;
 using Saveable;
 using Sounds;
-using Table;
 using Tournament;
 using UI.Controls;
 using UI.Table;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Core;
 using Core.Attributes;
-using Entities;
 using Resources.ResourcesManagement;
 using Saveable;
 using Sounds;

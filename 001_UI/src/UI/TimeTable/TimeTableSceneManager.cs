@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Core;
 using Core.Attributes;
 using Development.Logging;
-using Entities;
-using Entities.Sound;
 using Saveable;
 using Sounds;
 using Tournament;

@@ -7,7 +7,6 @@ using Core.InternalCommunication;
 using Sounds;
 using UI.Controls;
 using UI.MainMenu;
-using UI.Translations;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System;
 using Core;
 using Core.Attributes;
-using UI.Translations;
 using UnityEngine;
 using UnityEngine.UI;
 

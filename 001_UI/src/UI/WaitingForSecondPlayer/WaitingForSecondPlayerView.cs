@@ -2,7 +2,6 @@ using System.Collections;
 using MVVM;
 using Saveable;
 using UI.BeforeMatchSummary;
-using UI.Translations;
 using UnityEngine;
 using UnityEngine.UI;
 using VolleyballChampionshipsMultiCommonTypes;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Abstraction;
 using MVVM;
 using System.Linq.Expressions;
 using Core.Attributes;
@@ -8,7 +7,6 @@ using Core.InternalCommunication;
 using Multi;
 using Saveable;
 using UI.Controls;
-using UI.Translations;
 using VolleyballChampionshipsMultiCommonTypes;
 using ClientNetworkLayer.Logic;
 using ClientNetworkLayer.Requests.Handlers;

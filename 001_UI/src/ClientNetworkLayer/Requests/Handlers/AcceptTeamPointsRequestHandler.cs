@@ -5,7 +5,6 @@ using Core.InternalCommunication;
 using ClientNetworkLayer.Logic;
 using ClientNetworkLayer.Types;
 using CommonNetworkLayer.Types;
-using Gameplay;
 using Rules;
 using VolleyballChampionshipsMultiCommonTypes;
 using Development.Logging;

@@ -2,7 +2,6 @@ using Core;
 using Core.Attributes;
 using Core.DI;
 using Core.InternalCommunication;
-using Logic;
 using ClientNetworkLayer.Logic;
 using CommonNetworkLayer.Types;
 using Legacy.TeamsAndContenders;

@@ -4,8 +4,6 @@ using Core.DI;
 using Core.InternalCommunication;
 using ClientNetworkLayer.Logic;
 using CommonNetworkLayer.Types;
-using Gameplay.Contenders;
-using Logic;
 using Legacy.TeamsAndContenders;
 using Development.Logging;
 using VolleyballChampionshipsMultiCommonTypes;

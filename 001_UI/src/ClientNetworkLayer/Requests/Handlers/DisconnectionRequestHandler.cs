@@ -5,7 +5,6 @@ using Core.Attributes;
 using Core.DI;
 using Core.InternalCommunication;
 using Development.Logging;
-using Legacy.UI;
 using CommonNetworkLayer.Types;
 using UnityEngine.SceneManagement;
 using UI;

@@ -5,7 +5,6 @@ using Core.DI;
 using Core.InternalCommunication;
 using ClientNetworkLayer.Types;
 using CommonNetworkLayer.Types;
-using Gameplay;
 using Rules;
 using VolleyballChampionshipsMultiCommonTypes;
 using Legacy.TeamsAndContenders;

@@ -4,8 +4,6 @@ using Core.DI;
 using Core.InternalCommunication;
 using ClientNetworkLayer.Logic;
 using CommonNetworkLayer.Types;
-using Gameplay.Passings;
-using Logic;
 using CoreLogger = Development.Logging.CoreLogger;
 using VolleyballChampionshipsMultiCommonTypes;
 using Development.Logging;

@@ -1,6 +1,5 @@
 using Core;
 using Core.Attributes;
-using Logic;
 using ClientNetworkLayer.Logic;
 using CommonNetworkLayer.Types;
 using Rules;

@@ -4,8 +4,6 @@ using Core;
 using Core.Attributes;
 using Core.InternalCommunication;
 using Development.Logging;
-using Legacy.Controllers;
-using Legacy.PlayerControl;
 using Legacy.TeamsAndContenders;
 using Multi;
 using UnityEngine;

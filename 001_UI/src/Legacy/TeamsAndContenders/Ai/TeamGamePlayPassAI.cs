@@ -9,7 +9,6 @@ using Rules;
 using Legacy.TeamsAndContenders.Types;
 using TeamsAndContenders.Single;
 using UnityEngine;
-using Utils.Types;
 
 #endregion
 

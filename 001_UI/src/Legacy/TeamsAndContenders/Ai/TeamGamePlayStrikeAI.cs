@@ -1,9 +1,7 @@
 using Core;
 using Core.Attributes;
 using Core.Collections;
-using Core.Utils;
 using Rules;
-using TeamsAndContenders.Multi;
 using TeamsAndContenders.Single;
 using UnityEngine;
 using Random = Core.Collections.CollectionsExtension.Random;

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using Core.Attributes;
 using Core.InternalCommunication;
 using Core.Reflection;
-using Legacy.Misc;
 using Match;
 using MVVM;
 using Rules;
 using Saveable;
-using Services.InternalCommunication;
 using UnityEngine.SceneManagement;
 
 namespace UI.MainMenu.LoadingSavedGames

@@ -15,8 +15,6 @@ using Saveable;
 using Sounds;
 using TeamsAndContenders.Single;
 using UI.Popups;
-using UI.Popups.Promotion;
-using UI.Popups.Settings;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using Gender;
 using Match;
 using Rules;
 using Saveable;
-using Services.InternalCommunication;
 using UnityEngine.SceneManagement;
 
 namespace UI.MainMenu.LoadingSavedGames
