@@ -1,6 +1,7 @@
 using System;
 using Core;
 using Core.Attributes;
+using Core.InternalCommunication;
 using Development.Logging;
 using Sounds;
 using UnityEngine;

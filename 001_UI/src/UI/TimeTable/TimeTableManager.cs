@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Core;
+using Core.Attributes;
 using Saveable;
 using Tournament;
 using UnityEngine;

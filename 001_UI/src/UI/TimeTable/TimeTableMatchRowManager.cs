@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Core;
+using Core.Reflection;
 using Localization;
 using Resources;
 using Resources.ResourcesManagement;

@@ -1,4 +1,5 @@
 using System.Collections;
+using Core.Attributes;
 using MVVM;
 using Saveable;
 using UI.BeforeMatchSummary;
