@@ -1,4 +1,5 @@
 using Core.Collections;
+using Legacy.TeamsAndContenders.Types;
 using UnityEngine;
 
 namespace Legacy.TeamsAndContenders

@@ -4,6 +4,7 @@ using Core.Attributes;
 using CommonNetworkLayer.Types;
 using TeamsAndContenders;
 using TeamsAndContenders.Single;
+using JetBrains.Annotations;
 using UnityEngine;
 using Match.InGameEvents;
 using Legacy.TeamsAndContenders;

@@ -5,6 +5,7 @@ namespace UI.Difficulty
 	using Saveable;
 	using Sounds;
 	using TeamsAndContenders;
+	using Single = TeamsAndContenders.Single;
 	using UnityEngine.SceneManagement;
 
 	/// <summary>
