@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Rules.Multiplayer;
 using Saveable;
 using System.Linq;
 using System;

@@ -13,7 +13,6 @@ using Match;
 using Match.InGameEvents;
 using Rules;
 using Saveable;
-using Services.Multiplayer;
 using Sounds;
 using UI;
 using UnityEngine;

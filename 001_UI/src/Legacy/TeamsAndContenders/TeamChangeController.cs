@@ -11,8 +11,6 @@ using TeamsAndContenders;
 using TeamsAndContenders.Single;
 using Rules;
 using Saveable;
-using UIManagers;
-using UIManagers.ButtonControllers;
 using UnityEngine;
 
 namespace Legacy.TeamsAndContenders

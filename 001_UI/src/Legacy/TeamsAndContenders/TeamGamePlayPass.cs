@@ -5,9 +5,8 @@ using Core.Attributes;
 using CommonNetworkLayer.Types;
 using TeamsAndContenders;
 using TeamsAndContenders.Single;
+using JetBrains.Annotations;
 using UnityEngine;
-using RulesAll.InGameEvents;
-using CRCEvents;
 using Match.InGameEvents;
 using Legacy.TeamsAndContenders;
 
