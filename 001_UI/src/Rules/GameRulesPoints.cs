@@ -8,7 +8,6 @@ using Saveable;
 using Match.InGameEvents;
 using System.Collections.Generic;
 using Core.Collections;
-using Rules.Multiplayer;
 using Multi;
 using VolleyballChampionshipsMultiCommonTypes;
 using ClientNetworkLayer.Logic;
@@ -192,7 +191,7 @@ namespace Rules
                 // through OnTeamScoredSetRequestEvent.
                 if (ClientCache.AmIDown)
                 {
-                    _gameRules.EnqueueTcp(new NetworkRequest((byte)RequestsId.TeamScoredSet, ZeroFormatterSerializer.Serialize(default(TeamScoredSetRequest))));
+                    _gameRules.EnqueueTcp(new NetworkRequest((byte)NetworkRequestId.TeamScoredSet, ZeroFormatterSerializer.Serialize(default(TeamScoredSetRequest))));
                 }
             }
             else

@@ -8,8 +8,6 @@ using Match.InGameEvents;
 using Sounds;
 using UI;
 using UI.Popups;
-using UI.Popups.Kind;
-using UI.Popups.Statements;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
@@ -115,7 +113,7 @@ namespace Legacy.TeamsAndContenders
             if (_gameRules.IsMultiplayer == true)
             {
                 _outgoingClientRequestsQueue.EnqueueTcp(new VolleyballChampionshipsMultiCommonTypes.NetworkRequest(
-                    (byte)VolleyballChampionshipsMultiCommonTypes.NetworkRequestType.TakeChallenge,
+                    (byte)VolleyballChampionshipsMultiCommonTypes.NetworkRequestId.TakeChallenge,
                     VolleyballChampionshipsMultiCommonTypes.ZeroFormatterSerializer.Serialize(default(VolleyballChampionshipsMultiCommonTypes.TakeChallengeRequest)))); 
             }
         }

@@ -2,13 +2,9 @@ using System;
 using CommonNetworkLayer.Types;
 using Core;
 using Core.InternalCommunication;
-using Data;
 using Firebase;
-using Legacy.Events;
 using Match;
 using Match.InGameEvents;
-using Multiplayer;
-using Networks;
 using Sounds;
 using Touches;
 using UnityEngine;
@@ -148,7 +144,7 @@ namespace Legacy.TeamsAndContenders
                 BallScript.Instance.BallAddedForce = true;
                 BallScript.Instance.MultiplayerBallAddedForce = true;
                 if (Contender.IsOurContender)
-                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) RequestType.ActionStrikeUpForce,
+                    OutgoingClientRequestsQueue.EnqueueTcp(new NetworkRequest((byte) NetworkRequestId.ActionStrikeUpForce,
                         ZeroFormatterSerializer.Serialize(new ActionStrikeUpForceRequest(
                             throwSpeed,
                             BallScript.Instance.SerializablePosition, timeToTarget, touchBallInfo,

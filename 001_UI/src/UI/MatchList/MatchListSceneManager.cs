@@ -2,7 +2,6 @@ using Achievements;
 using Analytics;
 using Core;
 using Core.Attributes;
-using SceneChange;
 using UI.Controls;
 using UI.Popups;
 using UnityEngine;
@@ -98,7 +97,7 @@ namespace UI.MatchList
                 _tournamentManager.CompetitionInfo.GameOverPopupHasBeenShown = true;
 
                 Publish(new ShowPopupEvent(PopupOptions.PositiveNegative, 
-                    messageTextId: "YOUR_TEAM_LOOSE_TOURNAMENT_WANT_TO_CONTINUE_AND_SEE_RESULT", callback:
+                    messageKey: "YOUR_TEAM_LOOSE_TOURNAMENT_WANT_TO_CONTINUE_AND_SEE_RESULT", buttonPressCallBack:
                     result =>
                     {
                         // Declining deletes the saved game; accepting just stays on this screen to
