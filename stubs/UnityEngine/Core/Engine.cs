@@ -563,14 +563,14 @@ namespace UnityEngine
 			{
 				Object l_copy = (Object)Activator.CreateInstance(original.GetType(), true);
 				l_map[original] = l_copy;
-				CopyFields(original, l_copy, l_map);
+				CopyFields(original, l_copy, l_map, 0);
 				l_copy.name = original.name + "(Clone)";
 				return l_copy;
 			}
 			GameObject l_clone = CloneTree(l_source, l_map);
 			foreach (KeyValuePair<Object, Object> l_pair in l_map)
 				if (l_pair.Key is Component)
-					CopyFields(l_pair.Key, l_pair.Value, l_map);
+					CopyFields(l_pair.Key, l_pair.Value, l_map, 0);
 			l_clone.name = l_source.name + "(Clone)";
 			Transform l_t = l_clone.m_Transform;
 			if (parent != null)
@@ -627,27 +627,41 @@ namespace UnityEngine
 			return l_go;
 		}
 
-		// Copies what the engine would serialize: public fields and [SerializeField] fields, not [NonSerialized] ones (all
-		// state of the engine's own components). Events get no listeners.
-		// References to objects inside the cloned hierarchy are pointed at their copies.
-		static void CopyFields(Object source, Object target, Dictionary<Object, Object> map)
+		// Copies what the engine would serialize: public and [SerializeField] fields of serializable types, not
+		// [NonSerialized] ones (for the engine's own components, all their state). [Serializable] classes are copied
+		// (up to 10 levels deep), events get no listeners, references to objects inside the cloned hierarchy point at
+		// their copies. Fields of other types keep the value the clone's constructor gave them.
+		static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth)
 		{
-			for (Type l_t = source.GetType(); l_t != null && l_t != typeof(Object); l_t = l_t.BaseType)
+			for (Type l_t = source.GetType(); l_t != null && l_t != typeof(Object) && l_t != typeof(object); l_t = l_t.BaseType)
 			{
 				foreach (FieldInfo l_f in l_t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (l_f.IsInitOnly || l_f.IsNotSerialized || l_t == typeof(Component) || l_t == typeof(MonoBehaviour))
 						continue;
 					bool l_engineState = l_t.Assembly == typeof(Engine).Assembly;
-					if (!l_engineState && !l_f.IsPublic && !l_f.IsDefined(typeof(SerializeField), true))
+					if (!l_engineState && ((!l_f.IsPublic && !l_f.IsDefined(typeof(SerializeField), true)) || !IsSerializable(l_f.FieldType)))
 						continue;
-					l_f.SetValue(target, Remap(l_f.GetValue(source), map));
+					l_f.SetValue(target, Remap(l_f.GetValue(source), map, depth));
 				}
 			}
 		}
 
-		static object Remap(object value, Dictionary<Object, Object> map)
+		static bool IsSerializable(Type type)
 		{
+			if (type.IsArray)
+				return type.GetArrayRank() == 1 && IsSerializable(type.GetElementType());
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+				return IsSerializable(type.GetGenericArguments()[0]);
+			if (type.IsPrimitive || type.IsEnum || type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type))
+				return true;
+			return type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type);
+		}
+
+		static object Remap(object value, Dictionary<Object, Object> map, int depth)
+		{
+			if (value == null || value is string || value.GetType().IsValueType)
+				return value;
 			if (value is Events.UnityEventBase)
 				return Activator.CreateInstance(value.GetType(), true);
 			if (value is Object l_o)
@@ -656,17 +670,24 @@ namespace UnityEngine
 			{
 				Array l_new = (Array)l_array.Clone();
 				for (int l_i = 0; l_i < l_new.Length; l_i++)
-					l_new.SetValue(Remap(l_array.GetValue(l_i), map), l_i);
+					l_new.SetValue(Remap(l_array.GetValue(l_i), map, depth), l_i);
 				return l_new;
 			}
-			if (value is IList l_list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+			Type l_type = value.GetType();
+			if (l_type.IsGenericType && l_type.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				IList l_new = (IList)Activator.CreateInstance(value.GetType());
-				foreach (object l_item in l_list)
-					l_new.Add(Remap(l_item, map));
+				IList l_new = (IList)Activator.CreateInstance(l_type);
+				foreach (object l_item in (IList)value)
+					l_new.Add(Remap(l_item, map, depth));
 				return l_new;
 			}
-			return value;
+			if (!IsSerializable(l_type) || depth >= 10)
+				return value;
+			object l_clone = l_type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(l_type, true)
+				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(l_type);
+			CopyFields(value, l_clone, map, depth + 1);
+			return l_clone;
 		}
 
 		// The player loop -------------------------------------------------------------------------------------------------

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -15,6 +16,7 @@ namespace UnityEngine
 			public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
 		}
 
+		static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals };
 		static Store s_Store;
 
 		static string FilePath { get { return Path.Combine(EngineHost.DataFolder, "PlayerPrefs.json"); } }
@@ -24,7 +26,7 @@ namespace UnityEngine
 			get
 			{
 				if (s_Store == null)
-					s_Store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store();
+					s_Store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath), s_Options) : new Store();
 				return s_Store;
 			}
 		}
@@ -34,7 +36,7 @@ namespace UnityEngine
 		static void Write()
 		{
 			Directory.CreateDirectory(EngineHost.DataFolder);
-			File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, s_Options));
 		}
 
 		static void Remove(string key)
