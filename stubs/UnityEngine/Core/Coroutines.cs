@@ -51,16 +51,16 @@ namespace UnityEngine
 	{
 		float m_WaitUntil = -1f;
 
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
+		readonly float m_WaitTime;
 
-		public float waitTime { get; set; }
+		public WaitForSecondsRealtime(float time) { m_WaitTime = time; }
 
 		public override bool keepWaiting
 		{
 			get
 			{
 				if (m_WaitUntil < 0f)
-					m_WaitUntil = Time.realtimeSinceStartup + waitTime;
+					m_WaitUntil = Time.realtimeSinceStartup + m_WaitTime;
 				if (Time.realtimeSinceStartup < m_WaitUntil)
 					return true;
 				m_WaitUntil = -1f;

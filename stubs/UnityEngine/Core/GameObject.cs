@@ -198,23 +198,12 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
+		public static GameObject FindWithTag(string tag)
 		{
 			foreach (GameObject l_go in Engine.LiveObjects(false))
 				if (l_go.m_Tag == tag)
 					return l_go;
 			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> l_list = new List<GameObject>();
-			foreach (GameObject l_go in Engine.LiveObjects(false))
-				if (l_go.m_Tag == tag)
-					l_list.Add(l_go);
-			return l_list.ToArray();
 		}
 	}
 }

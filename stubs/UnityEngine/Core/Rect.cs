@@ -67,7 +67,6 @@ namespace UnityEngine
 			m_Center = min + m_Extents;
 		}
 
-
 		public bool Contains(Vector3 point)
 		{
 			Vector3 l_min = min, l_max = max;

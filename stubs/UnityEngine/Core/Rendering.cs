@@ -105,8 +105,6 @@ namespace UnityEngine
 					m_Materials[0] = value;
 			}
 		}
-
-
 	}
 
 	public class MeshRenderer : Renderer
@@ -206,7 +204,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		readonly HashSet<string> m_Triggers = new HashSet<string>();
-
 
 		public void SetTrigger(string name) { m_Triggers.Add(name); }
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }

@@ -24,7 +24,6 @@ namespace UnityEngine
 		}
 
 		public void SetPixel(int x, int y, Color color) { m_Pixels[y * width + x] = color; }
-		public Color GetPixel(int x, int y) { return m_Pixels[y * width + x]; }
 		public void Apply() { }
 
 		public bool LoadImage(byte[] data)

@@ -89,7 +89,6 @@ namespace UnityEngine.Networking
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		public UnityWebRequest webRequest { get; internal set; }
 	}
 
 	public class UnityWebRequest : IDisposable
@@ -128,7 +127,7 @@ namespace UnityEngine.Networking
 		{
 			if (m_Operation != null)
 				return m_Operation;
-			m_Operation = new UnityWebRequestAsyncOperation { webRequest = this };
+			m_Operation = new UnityWebRequestAsyncOperation();
 			HttpRequestMessage l_message = new HttpRequestMessage(new HttpMethod(method), url) { Content = m_Content };
 			Task.Run(async () =>
 			{

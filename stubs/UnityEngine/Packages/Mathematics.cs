@@ -36,9 +36,6 @@ namespace Unity.Mathematics
 
 		public float3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
-		public float2 xy { get { return new float2(x, y); } }
-		public float2 xz { get { return new float2(x, z); } }
-
 		public static float3 operator +(float3 a, float3 b) { return new float3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static float3 operator -(float3 a, float3 b) { return new float3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static float3 operator -(float3 a) { return new float3(-a.x, -a.y, -a.z); }

@@ -72,7 +72,6 @@ namespace UnityEngine.Purchasing
 		public ProductMetadata metadata { get; private set; }
 		public bool availableToPurchase { get { return true; } }
 		public bool hasReceipt { get; internal set; }
-		public string transactionID { get; internal set; }
 	}
 
 	public class ProductCollection
@@ -106,7 +105,6 @@ namespace UnityEngine.Purchasing
 		ProductCollection products { get; }
 		void InitiatePurchase(Product product);
 		void InitiatePurchase(string productId);
-		void ConfirmPendingPurchase(Product product);
 	}
 
 	public interface IStoreExtension
@@ -182,8 +180,6 @@ namespace UnityEngine.Purchasing
 
 		public void InitiatePurchase(string productId) { InitiatePurchase(m_Products.WithID(productId)); }
 
-		public void ConfirmPendingPurchase(Product product) { }
-
 		public T GetExtension<T>() where T : IStoreExtension { return this is T l_ext ? l_ext : default(T); }
 
 		public void RestoreTransactions(Action<bool> callback) { Engine.s_FrameStartActions.Add(() => callback(true)); }
@@ -195,7 +191,6 @@ namespace UnityEngine.Purchasing
 			if (l_product == null)
 				return false;
 			l_product.hasReceipt = true;
-			l_product.transactionID = Guid.NewGuid().ToString("N");
 			m_Listener.ProcessPurchase(new PurchaseEventArgs(l_product));
 			return true;
 		}

@@ -14,8 +14,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_IsDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 
 		public event Action<AsyncOperation> completed
 		{
@@ -58,7 +56,6 @@ namespace UnityEngine.SceneManagement
 		public string path { get { return m_Data == null || m_Data.buildIndex < 0 ? "" : "Assets/Scenes/" + m_Data.name + ".unity"; } }
 		public int buildIndex { get { return m_Data != null ? m_Data.buildIndex : -1; } }
 		public bool isLoaded { get { return m_Data != null && m_Data.isLoaded; } }
-		public int rootCount { get { return m_Data != null ? m_Data.roots.Count : 0; } }
 
 		public bool IsValid() { return m_Data != null; }
 
