@@ -86,9 +86,12 @@ namespace UnityEngine
 				return;
 			if (s_DontDestroyScene == null)
 				s_DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
+			bool l_was = IsLive(l_root);
 			l_root.m_Scene.roots.Remove(l_root);
 			l_root.m_Scene = s_DontDestroyScene;
 			s_DontDestroyScene.roots.Add(l_root);
+			if (!l_was && IsLive(l_root))
+				ActivationChanged(l_root, true);
 		}
 
 		internal static IEnumerable<GameObject> LiveRoots()
