@@ -578,8 +578,8 @@ namespace UnityEngine
 			Transform l_t = l_clone.m_Transform;
 			if (parent != null)
 			{
-				Vector3 l_pos = l_t.localPosition;
-				Quaternion l_rot = l_t.localRotation;
+				Vector3 l_pos = l_source.m_Transform.position;
+				Quaternion l_rot = l_source.m_Transform.rotation;
 				l_t.m_Parent = parent;
 				parent.m_Children.Add(l_t);
 				if (worldPositionStays && position == null)
