@@ -45,10 +45,10 @@ namespace Core.DI
 		{
 			builder.Register(c => new PauseRequestHolder()).As<PauseRequestHolder>().Keyed<object>(typeof(PauseRequestHolder).FullName).SingleInstance();
 			builder.Register(c => new GameTranslator()).As<GameTranslator>().Keyed<object>(typeof(GameTranslator).FullName).SingleInstance();
-			// The WebServiceProvider is built from a fixed flag, base address and port, so every
-			// consumer resolved below shares this one endpoint; changing the endpoint means
-			// changing this line only.
-			builder.Register(c => new WebServiceProvider(false, "http://www.game-server.example/", 8000)).As<WebServiceProvider>().Keyed<object>(typeof(WebServiceProvider).FullName).SingleInstance();
+			// The WebServiceProvider is built from a fixed flag, base address and requests timeout
+			// (milliseconds), so every consumer resolved below shares this one endpoint; the setting
+			// VOLLEYBALL_GAME_SERVER_URL, when set, points the base address at another server.
+			builder.Register(c => new WebServiceProvider(false, Environment.GetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL") ?? "http://www.game-server.example/", 8000)).As<WebServiceProvider>().Keyed<object>(typeof(WebServiceProvider).FullName).SingleInstance();
 
 			builder.Register(c => new CoreMainThreadActionsQueue()).As<CoreMainThreadActionsQueue>().Keyed<object>(typeof(CoreMainThreadActionsQueue).FullName).SingleInstance();
 			
