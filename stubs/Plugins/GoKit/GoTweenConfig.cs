@@ -63,6 +63,12 @@ public class GoTweenConfig
 		return vector3Prop("eulerAngles", endValue, isRelative);
 	}
 
+	/// <summary>The colour (by shader property name) of the material of the target's renderer.</summary>
+	public GoTweenConfig materialColor(Color endValue, string colorName = "_Color", bool isRelative = false)
+	{
+		return Add(new GoTweenProperty(GoValue.From(endValue), colorName, isRelative));
+	}
+
 	/// <summary>Moves the target transform along the spline (relative: from where it stands).</summary>
 	public GoTweenConfig positionPath(GoSpline path, bool isRelative = false, GoLookAtType lookAtType = GoLookAtType.None, Transform lookTarget = null)
 	{

@@ -1,6 +1,6 @@
 // Part of the GoKit stand-in: one value a tween moves. It reads the start from the target when the tween begins and
 // writes start + (end - start) * eased fraction on every step, through the property or field of that name (public or
-// not), or a point of a spline.
+// not), or a colour of the target's material, or a point of a spline.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -67,6 +67,7 @@ internal sealed class GoTweenProperty
 	private static readonly Dictionary<KeyValuePair<Type, string>, MemberInfo> s_members = new Dictionary<KeyValuePair<Type, string>, MemberInfo>();
 
 	private readonly string m_name;
+	private readonly string m_materialColorName;
 	private readonly GoValue m_end;
 	private readonly bool m_isRelative;
 	private readonly GoSpline m_path;
@@ -78,6 +79,13 @@ internal sealed class GoTweenProperty
 	public GoTweenProperty(string name, GoValue end, bool isRelative)
 	{
 		m_name = name;
+		m_end = end;
+		m_isRelative = isRelative;
+	}
+
+	public GoTweenProperty(GoValue end, string materialColorName, bool isRelative)
+	{
+		m_materialColorName = materialColorName;
 		m_end = end;
 		m_isRelative = isRelative;
 	}
@@ -135,17 +143,32 @@ internal sealed class GoTweenProperty
 
 	private object Get(object target)
 	{
+		if (m_materialColorName != null)
+			return Material(target).GetColor(m_materialColorName);
 		var l_member = Member(target.GetType(), m_name);
 		return l_member is PropertyInfo l_property ? l_property.GetValue(target) : ((FieldInfo)l_member).GetValue(target);
 	}
 
 	private void Set(object target, GoValue value)
 	{
+		if (m_materialColorName != null)
+		{
+			Material(target).SetColor(m_materialColorName, (Color)value.ToObject(typeof(Color)));
+			return;
+		}
 		var l_member = Member(target.GetType(), m_name);
 		if (l_member is PropertyInfo l_property)
 			l_property.SetValue(target, value.ToObject(l_property.PropertyType));
 		else
 			((FieldInfo)l_member).SetValue(target, value.ToObject(((FieldInfo)l_member).FieldType));
+	}
+
+	private static Material Material(object target)
+	{
+		if (target is Material l_material)
+			return l_material;
+		var l_gameObject = target is Component l_component ? l_component.gameObject : (GameObject)target;
+		return l_gameObject.GetComponent<Renderer>().material;
 	}
 
 	private static MemberInfo Member(Type type, string name)

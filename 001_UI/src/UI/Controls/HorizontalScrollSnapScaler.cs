@@ -1,6 +1,7 @@
 using Core.InternalCommunication;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 namespace UI.Controls
 {

@@ -10,6 +10,7 @@ using UI.MainMenu;
 using UI.Translations;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 namespace UI.Tutorial
 {
