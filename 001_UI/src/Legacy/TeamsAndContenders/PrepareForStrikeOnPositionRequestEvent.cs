@@ -1,5 +1,4 @@
 using Core.InternalCommunication;
-using MatchControllerLogic.Gameplay;
 using Spine.Unity;
 using UnityEngine;
 using VolleyballChampionshipsMultiCommonTypes;

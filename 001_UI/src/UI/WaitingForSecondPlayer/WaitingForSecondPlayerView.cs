@@ -1,8 +1,8 @@
 using System.Collections;
+using Core.Attributes;
 using MVVM;
 using Saveable;
 using UI.BeforeMatchSummary;
-using UI.Translations;
 using UnityEngine;
 using UnityEngine.UI;
 using VolleyballChampionshipsMultiCommonTypes;

@@ -15,11 +15,8 @@ using Saveable;
 using Sounds;
 using TeamsAndContenders.Single;
 using UI.Popups;
-using UI.Popups.Promotion;
-using UI.Popups.Settings;
 using UnityEngine;
 using UnityEngine.UI;
-using Match = Utils.Match.Match;
 
 namespace UI.MainMenu.LoadingSavedGames
 {
@@ -159,7 +156,7 @@ namespace UI.MainMenu.LoadingSavedGames
 		{
 			var isPolish = LanguagesManager.CurrentLanguage == GameLanguage.PL;
 				
-			if (_matchType == Match.MatchType.Friendly)
+			if (_matchType == Match.MatchType.QuickMatch)
 			{
 				var teamId = saveInfo.PlayerTeamId;
 				var opponentId = saveInfo.OpponentTeamId;
@@ -205,7 +202,7 @@ namespace UI.MainMenu.LoadingSavedGames
 
 		private string GetNewGameText(Match.MatchType matchType)
 		{
-			return matchType == Match.MatchType.Friendly
+			return matchType == Match.MatchType.QuickMatch
 				? _gameTranslator.Translate("COMPETITION_LOAD_NEW_QUICK_MATCH")
 				: _gameTranslator.Translate("COMPETITION_LOAD_NEW_TOURNAMENT");
 		}
@@ -229,9 +226,9 @@ namespace UI.MainMenu.LoadingSavedGames
 			}
 			else
 			{
-				CoreGameEventsManager.Publish<UI.MainMenu.Gender.ShowGenderSelectViewEvent>(
+				CoreGameEventsManager.Publish<Gender.ShowGenderSelectViewEvent>(
 					this,
-					new UI.MainMenu.Gender.ShowGenderSelectViewEvent(_matchType, _slotId, false));	
+					new Gender.ShowGenderSelectViewEvent(_matchType, _slotId, false));	
 			}
 		}
 		
