@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JetBrains.Annotations;
 using Core.Attributes;
 using CommonNetworkLayer.Types;
 using TeamsAndContenders;
