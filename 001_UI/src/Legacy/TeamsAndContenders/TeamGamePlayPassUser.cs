@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Core.Attributes;
-using InGameEvents;
 using Match.InGameEvents;
 using Rules;
 using Saveable;
 using TeamsAndContenders.Single;
 using UnityEngine;
-using VolleyballChampionships.GameLogic.Character;
-using VolleyballChampionships.GameLogic.HitBall.Passes;
-using VolleyballChampionships.GameLogic.HitBall.Sprint;
 
 namespace Legacy.TeamsAndContenders
 {

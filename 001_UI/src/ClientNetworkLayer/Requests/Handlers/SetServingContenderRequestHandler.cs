@@ -4,8 +4,6 @@ using Core;
 using Core.Attributes;
 using Core.InternalCommunication;
 using Development.Logging;
-using Legacy.Controllers;
-using Legacy.PlayerControl;
 using Legacy.TeamsAndContenders;
 using Multi;
 using UnityEngine;
@@ -13,7 +11,7 @@ using VolleyballChampionshipsMultiCommonTypes;
 
 namespace ClientNetworkLayer.Requests.Handlers
 {
-    [RequestHandler((byte)NetworkRequestCode.SetServingContender)]
+    [RequestHandler((byte)NetworkRequestId.SetServingContender)]
     [CoreRegister]
     public sealed class SetServingContenderRequestHandler : ClientRequestHandler
     {

@@ -2,7 +2,6 @@ using Core;
 using Core.Attributes;
 using Core.Collections;
 using Rules;
-using TeamsAndContenders.Multi;
 using TeamsAndContenders.Single;
 using UnityEngine;
 using Random = Core.Collections.CollectionsExtension.Random;
