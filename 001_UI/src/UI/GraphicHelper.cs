@@ -52,14 +52,14 @@ namespace UI
 			canvasGroup.alpha = targetAlpha;
 		}
 
-		public static void SetAlpha(Graphic graphic, float alpha)
+		public static void SetAlpha(this Graphic graphic, float alpha)
 		{
 			Color l_color = graphic.color;
 			l_color.a = alpha;
 			graphic.color = l_color;
 		}
 
-		public static void SetAlpha(Graphic[] graphics, float alpha)
+		public static void SetAlpha(this Graphic[] graphics, float alpha)
 		{
 			foreach (Graphic l_graphic in graphics)
 			{
