@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
+using JetBrains.Annotations;
 using Core.Attributes;
 using CommonNetworkLayer.Types;
 using TeamsAndContenders;
 using TeamsAndContenders.Single;
+using JetBrains.Annotations;
 using UnityEngine;
-using RulesAll.InGameEvents;
-using CRCEvents;
-using InGameEvents;
 using Match.InGameEvents;
 using Legacy.TeamsAndContenders;
 

@@ -1,10 +1,7 @@
 using Core.Attributes;
 using MVVM;
 using Rules;
-using Stores;
-using Stores.Controls;
 using UnityEngine;
-using Utils;
 
 namespace UI.InGame
 {

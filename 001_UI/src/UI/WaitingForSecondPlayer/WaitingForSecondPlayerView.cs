@@ -3,7 +3,6 @@ using Core.Attributes;
 using MVVM;
 using Saveable;
 using UI.BeforeMatchSummary;
-using UI.Translations;
 using UnityEngine;
 using UnityEngine.UI;
 using VolleyballChampionshipsMultiCommonTypes;

@@ -4,19 +4,15 @@ using Core;
 using Core.Attributes;
 using Core.InternalCommunication;
 using Development.Logging;
-using Legacy.Controllers;
 using Legacy.GameScene;
-using Legacy.PlayerControl;
 using Multi;
-using Multi.LastMinuteSubstitution;
-using Multi.Notifications;
 using Polenter.Serialization;
 using VolleyballChampionshipsMultiCommonTypes;
 using VolleyballChampionshipsMultiWebServiceProvider;
 
 namespace ClientNetworkLayer.Requests.Handlers
 {
-    [RequestHandler((byte)NetworkRequestCode.PauseStartStop)]
+    [RequestHandler((byte)NetworkRequestId.PauseStartStop)]
     [CoreRegister]
     public sealed class PauseStartStopRequestHandler : ClientRequestHandler
     {
