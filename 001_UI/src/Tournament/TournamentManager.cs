@@ -11,7 +11,6 @@ using Core.Attributes;
 using Development.Logging;
 using Core.Collections;
 using Core.DI;
-using Core.Extensions;
 
 namespace Tournament {
     /// <summary>
@@ -116,7 +115,7 @@ namespace Tournament {
         private TournamentData LoadTournamentInternal(string fileName) 
         {
             // The layout is read as a TextAsset from the Resources folder under XML/Tournaments.
-            var record = new GameSaver.SaveRecord<TournamentData>(Resources.Load("XML/Tournaments/" + fileName, typeof(TextAsset)) as TextAsset);
+            var record = new GameSaver.SaveRecord<TournamentData>(UnityEngine.Resources.Load("XML/Tournaments/" + fileName, typeof(TextAsset)) as TextAsset);
             
             var tournament = (TournamentData)record;
             

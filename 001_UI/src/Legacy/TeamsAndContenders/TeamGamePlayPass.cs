@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
+using JetBrains.Annotations;
 using Core.Attributes;
-using Core.Extensions;
 using CommonNetworkLayer.Types;
 using TeamsAndContenders;
 using TeamsAndContenders.Single;
+using JetBrains.Annotations;
 using UnityEngine;
-using RulesAll.InGameEvents;
-using CRCEvents;
 using Match.InGameEvents;
 using Legacy.TeamsAndContenders;
 
