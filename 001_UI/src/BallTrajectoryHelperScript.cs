@@ -1,4 +1,5 @@
 using UnityEngine;
+using Legacy.TeamsAndContenders;
 
 /// <summary>
 /// Used for editor debugging of the trajector based on
