@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Core.Attributes;
 using Development.Logging;
 using Localization;
 using UnityEngine;
@@ -10,6 +11,7 @@ namespace UI
 	/// ScriptableLanguageDictionary. The key's dictionary is rebuilt when the language changed since the last lookup.
 	/// A key with no text gives the key itself back (and a warning in the log).
 	/// </summary>
+	[CoreRegister]
 	public class GameTranslator
 	{
 		private readonly ScriptableLanguageDictionary _languageDictionary;

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using Core.Attributes;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -12,6 +13,7 @@ namespace Resources.ResourcesManagement
 	/// and keeps them loaded; hands their assets out in SmartAsset holders. Each asset counts its holders: when the last
 	/// holder is disposed the asset is unloaded (prefabs, which cannot be unloaded one by one, stay with their bundle).
 	/// </summary>
+	[CoreRegister]
 	public class AssetBundleManager
 	{
 		private readonly Dictionary<string, AssetBundle> _bundles = new Dictionary<string, AssetBundle>();

@@ -9,6 +9,7 @@ namespace UI.Popups
 	/// Shows the popups asked for with ShowPopupEvent, one at a time in the order asked, and hands each answer back to
 	/// its caller. Shared by every screen (one instance), so a popup asked for while another is open waits for it.
 	/// </summary>
+	[CoreRegister]
 	public class PopupViewModel : LocaleViewModel
 	{
 		private readonly Queue<ShowPopupEvent> _waiting = new Queue<ShowPopupEvent>();
