@@ -39,10 +39,9 @@ public class VirtualShopState
     }
 
     /// <summary>
-    /// Builds the catalogue with InitShopItems and then applies the server's item list: a server
-    /// item of a known kind and id takes its price from the server, one the catalogue lacks is
-    /// added locked, and every item the player owns is unlocked. Returns this state, so the caller
-    /// can save it.
+    /// Builds the catalogue with InitShopItems, then takes each catalogue item's price from the
+    /// server's item of the same kind and id and unlocks every item the player owns. Server items
+    /// the catalogue lacks are left out. Returns this state, so the caller can save it.
     /// </summary>
     public VirtualShopState InitShopItems(List<Item> vrpAllGameItems, List<Item> vrpPlayerItems)
     {
@@ -50,44 +49,16 @@ public class VirtualShopState
 
         foreach (Item vrlItem in vrpAllGameItems ?? new List<Item>())
         {
+            if (vrlItem.Cost == null)
+                continue;
+
+            int vrlPrice = vrlItem.Cost.Quantity;
             switch (vrlItem.Category)
             {
-                case ItemCategory.stadium:
-                    StadiumProduct vrlStadium = Pr_Stadiums.FirstOrDefault(x => x.Pr_Id == vrlItem.Id);
-                    if (vrlStadium == null)
-                    {
-                        vrlStadium = new StadiumProduct { Pr_Id = vrlItem.Id, Pr_IsLock = true, Pr_NameTag = vrlItem.Name };
-                        Pr_Stadiums.Add(vrlStadium);
-                    }
-                    vrlStadium.Pr_Price = vrlItem.Cost != null ? vrlItem.Cost.Quantity : vrlStadium.Pr_Price;
-                    break;
-                case ItemCategory.team:
-                    TeamProduct vrlTeam = Pr_Teams.FirstOrDefault(x => x.Pr_Id == vrlItem.Id);
-                    if (vrlTeam == null)
-                    {
-                        vrlTeam = new TeamProduct { Pr_Id = vrlItem.Id, Pr_IsLock = true };
-                        Pr_Teams.Add(vrlTeam);
-                    }
-                    vrlTeam.Pr_Price = vrlItem.Cost != null ? vrlItem.Cost.Quantity : vrlTeam.Pr_Price;
-                    break;
-                case ItemCategory.ball:
-                    BallProduct vrlBall = Pr_Balls.FirstOrDefault(x => x.Pr_Id == vrlItem.Id);
-                    if (vrlBall == null)
-                    {
-                        vrlBall = new BallProduct { Pr_Id = vrlItem.Id, Pr_IsLock = true, Pr_NameTag = vrlItem.Name };
-                        Pr_Balls.Add(vrlBall);
-                    }
-                    vrlBall.Pr_Price = vrlItem.Cost != null ? vrlItem.Cost.Quantity : vrlBall.Pr_Price;
-                    break;
-                case ItemCategory.effect:
-                    EffectProduct vrlEffect = Pr_Effects.FirstOrDefault(x => x.Pr_Id == vrlItem.Id);
-                    if (vrlEffect == null)
-                    {
-                        vrlEffect = new EffectProduct { Pr_Id = vrlItem.Id, Pr_IsLock = true, Pr_NameTag = vrlItem.Name };
-                        Pr_Effects.Add(vrlEffect);
-                    }
-                    vrlEffect.Pr_Price = vrlItem.Cost != null ? vrlItem.Cost.Quantity : vrlEffect.Pr_Price;
-                    break;
+                case ItemCategory.stadium: Pr_Stadiums.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_Price = vrlPrice); break;
+                case ItemCategory.team: Pr_Teams.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_Price = vrlPrice); break;
+                case ItemCategory.ball: Pr_Balls.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_Price = vrlPrice); break;
+                case ItemCategory.effect: Pr_Effects.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_Price = vrlPrice); break;
             }
         }
 
@@ -95,18 +66,10 @@ public class VirtualShopState
         {
             switch (vrlItem.Category)
             {
-                case ItemCategory.stadium:
-                    Pr_Stadiums.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false);
-                    break;
-                case ItemCategory.team:
-                    Pr_Teams.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false);
-                    break;
-                case ItemCategory.ball:
-                    Pr_Balls.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false);
-                    break;
-                case ItemCategory.effect:
-                    Pr_Effects.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false);
-                    break;
+                case ItemCategory.stadium: Pr_Stadiums.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false); break;
+                case ItemCategory.team: Pr_Teams.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false); break;
+                case ItemCategory.ball: Pr_Balls.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false); break;
+                case ItemCategory.effect: Pr_Effects.Where(x => x.Pr_Id == vrlItem.Id).ToList().ForEach(x => x.Pr_IsLock = false); break;
             }
         }
 
