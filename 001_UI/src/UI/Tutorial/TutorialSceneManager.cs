@@ -9,6 +9,7 @@ using UI.Controls;
 using UI.MainMenu;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 namespace UI.Tutorial
 {
