@@ -640,7 +640,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo l_f in l_t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (l_f.IsInitOnly || l_f.IsNotSerialized || l_t == typeof(Component) || l_t == typeof(MonoBehaviour))
+					if (l_f.IsInitOnly || l_f.IsDefined(typeof(NonSerializedAttribute), false) || l_t == typeof(Component) || l_t == typeof(MonoBehaviour))
 						continue;
 					bool l_engineState = l_t.Assembly == typeof(Engine).Assembly;
 					if (!l_engineState && ((!l_f.IsPublic && !l_f.IsDefined(typeof(SerializeField), true)) || !IsSerializable(l_f.FieldType)))
