@@ -1,5 +1,6 @@
-// Stands in for the Unity engine (UnityEngine.CoreModule, UnityEngine.Scripting): the attributes the game's scripts
-// carry. SerializeField and NonSerialized decide what Instantiate copies; RequireComponent what AddComponent adds.
+// Stands in for the Unity engine (UnityEngine.CoreModule, UnityEngine.Scripting, UnityEngine.Serialization): the attributes
+// the game's scripts carry. SerializeField and NonSerialized decide what Instantiate copies; RequireComponent what
+// AddComponent adds.
 using System;
 
 namespace UnityEngine
@@ -54,14 +55,6 @@ namespace UnityEngine.Scripting
 }
 
 namespace UnityEngine.Serialization
-{
-	// Only imported by the game's files; the namespace exists for that.
-	internal static class NamespaceHolder
-	{
-	}
-}
-
-namespace UnityEngine.Rendering
 {
 	// Only imported by the game's files; the namespace exists for that.
 	internal static class NamespaceHolder
