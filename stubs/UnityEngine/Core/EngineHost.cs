@@ -10,6 +10,8 @@
 //                            (new GameObject / AddComponent); they wake after it returns, then sceneLoaded is raised.
 //   Step(deltaTime)          runs one frame: pending scene loads, pending destroys, FixedUpdate steps, Start,
 //                            Update, coroutines, LateUpdate, end-of-frame coroutines; Time advances by deltaTime.
+//   PaceToRealTime           when true, Step sleeps so that game time keeps pace with the wall clock (default false:
+//                            frames run as fast as they can).
 //   RunFrames(n, deltaTime)  n frames. RunUntil(predicate, maxFrames, deltaTime): frames until predicate is true
 //                            (checked before each frame); returns whether it became true.
 //   Reset()                  destroys every object and scene and clears time, scenes, events, input and records.
@@ -80,8 +82,22 @@ namespace UnityEngine
 			SceneManager.s_BuildScenes.AddRange(sceneNamesInIndexOrder);
 		}
 
+		// When set, Step waits so that the game's time does not run ahead of the wall clock (for runs that wait on a
+		// server: the game's time-outs then mean real seconds).
+		public static bool PaceToRealTime;
+
+		static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
+		static double s_PacedSeconds;
+
 		public static void Step(float deltaTime = 1f / 60f)
 		{
+			if (PaceToRealTime)
+			{
+				s_PacedSeconds = Math.Max(s_PacedSeconds + deltaTime, s_Clock.Elapsed.TotalSeconds - 1.0);
+				double l_wait = s_PacedSeconds - s_Clock.Elapsed.TotalSeconds;
+				if (l_wait > 0)
+					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(l_wait));
+			}
 			Engine.Step(deltaTime);
 		}
 
