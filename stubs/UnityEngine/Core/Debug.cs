@@ -37,7 +37,8 @@ namespace UnityEngine
 		{
 			string l_text = message == null ? "Null" : message.ToString();
 			if (kind != "Log" && kind != "Warning")
-				EngineHost.Errors.Add(kind + ": " + l_text);
+				lock (EngineHost.Errors)
+					EngineHost.Errors.Add(kind + ": " + l_text);
 			if (EngineHost.LogToConsole)
 				Console.WriteLine("[" + kind + "] " + l_text);
 		}

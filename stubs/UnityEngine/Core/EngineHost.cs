@@ -74,7 +74,7 @@ namespace UnityEngine
 
 		public static bool QuitRequested;
 		public static readonly List<string> OpenedUrls = new List<string>();
-		public static readonly List<string> Errors = new List<string>();
+		public static readonly List<string> Errors = new List<string>();     // locked while written: the game logs from other threads too
 
 		public static void SetBuildScenes(IEnumerable<string> sceneNamesInIndexOrder)
 		{
@@ -163,7 +163,8 @@ namespace UnityEngine
 			Resources.Unload();
 			QuitRequested = false;
 			OpenedUrls.Clear();
-			Errors.Clear();
+			lock (Errors)
+				Errors.Clear();
 			Input.Reset();
 			UnityEngine.Purchasing.UnityPurchasing.s_Store = null;
 		}
