@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal string name;
 		internal int buildIndex = -1;
 		internal bool isLoaded;
+		internal bool untitled;            // the scene objects go to before the start loads the first one
 		internal readonly List<GameObject> roots = new List<GameObject>();
 	}
 
@@ -60,7 +61,7 @@ namespace UnityEngine
 			{
 				if (s_ActiveScene == null)
 				{
-					s_ActiveScene = new SceneData { name = "", buildIndex = -1, isLoaded = true };
+					s_ActiveScene = new SceneData { name = "", buildIndex = -1, isLoaded = true, untitled = true };
 					s_Scenes.Add(s_ActiveScene);
 				}
 				return s_ActiveScene;

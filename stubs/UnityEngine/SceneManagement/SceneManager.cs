@@ -179,7 +179,8 @@ namespace UnityEngine.SceneManagement
 				foreach (SceneData l_old in Engine.s_Scenes.ToArray())
 				{
 					Engine.DestroyScene(l_old);
-					sceneUnloaded?.Invoke(new Scene(l_old));
+					if (!l_old.untitled)
+						sceneUnloaded?.Invoke(new Scene(l_old));
 				}
 			}
 			SceneData l_data = new SceneData { name = s_BuildScenes[buildIndex], buildIndex = buildIndex };
@@ -200,7 +201,7 @@ namespace UnityEngine.SceneManagement
 				if (Engine.IsLive(l_root))
 					Engine.ActivationChanged(l_root, true);
 			if (Engine.s_ActiveScene == l_data && l_oldActive != l_data)
-				activeSceneChanged?.Invoke(new Scene(l_oldActive), new Scene(l_data));
+				activeSceneChanged?.Invoke(new Scene(l_oldActive != null && !l_oldActive.untitled ? l_oldActive : null), new Scene(l_data));
 			sceneLoaded?.Invoke(new Scene(l_data), mode);
 			op.Finish();
 		}
