@@ -81,6 +81,6 @@ public class CPC_CameraPath : MonoBehaviour
 		var l_index = Mathf.Min(Mathf.FloorToInt(l_place), points.Count - 2);
 		var l_local = l_place - l_index;
 		l_transform.position = Vector3.Lerp(points[l_index].position, points[l_index + 1].position, l_local);
-		l_transform.rotation = Quaternion.Slerp(points[l_index].rotation, points[l_index + 1].rotation, l_local);
+		l_transform.rotation = Quaternion.LerpUnclamped(points[l_index].rotation, points[l_index + 1].rotation, l_local);
 	}
 }
