@@ -15,7 +15,6 @@ public class CPC_CameraPath : MonoBehaviour
 
 	public Camera selectedCamera;
 	public List<CPC_Point> points = new List<CPC_Point>();
-	public bool looped;
 
 	private bool m_playing;
 	private float m_duration;
@@ -55,13 +54,8 @@ public class CPC_CameraPath : MonoBehaviour
 		m_progress += Time.deltaTime / m_duration;
 		if (m_progress >= 1f)
 		{
-			if (looped)
-				m_progress -= Mathf.Floor(m_progress);
-			else
-			{
-				m_progress = 1f;
-				m_playing = false;
-			}
+			m_progress = 1f;
+			m_playing = false;
 		}
 		Apply();
 	}

@@ -22,13 +22,13 @@ public class GoSpline
 			m_nodes.Add(new Vector3(Parse(l_numbers[i]), Parse(l_numbers[i + 1]), Parse(l_numbers[i + 2])));
 	}
 
-	public int nodeCount
+	internal int nodeCount
 	{
 		get { return m_nodes.Count; }
 	}
 
 	/// <summary>The point at the fraction 0..1 of the path's length.</summary>
-	public Vector3 getPointOnPath(float t)
+	internal Vector3 getPointOnPath(float t)
 	{
 		if (m_nodes.Count == 1)
 			return m_nodes[0];

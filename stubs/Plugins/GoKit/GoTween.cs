@@ -21,11 +21,6 @@ public class GoTween : AbstractGoTween
 		setOnCompleteHandler(onComplete ?? config.m_onComplete);
 	}
 
-	public object target
-	{
-		get { return m_target; }
-	}
-
 	internal override bool isValid()
 	{
 		return !(m_target is UnityEngine.Object l_object) || l_object != null;

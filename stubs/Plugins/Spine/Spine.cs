@@ -1,8 +1,9 @@
 // Stands in for the Spine runtime (namespace Spine): skeleton data, skeletons, slots, bones, animations and the
 // animation state with its track entries. No skeleton file is read: the data is a blank placeholder that makes a slot
 // (with its bone) or an animation the first time a name is asked for; a made animation lasts DEFAULT_DURATION seconds
-// until the start or a test sets its Duration. The animation state keeps its tracks and raises Start, End and
-// Complete as its time passes (AnimationState.Update), so code that waits on an animation goes on.
+// until the start or a test sets its Duration. The animation state keeps its tracks and raises Start when an animation
+// is set; an entry raises End when
+// another replaces it and Complete as each pass ends (AnimationState.Update), so code that waits on an animation goes on.
 using System;
 using System.Collections.Generic;
 
@@ -183,7 +184,6 @@ namespace Spine
 			Loop = loop;
 		}
 
-		public event TrackEntryDelegate Start;
 		public event TrackEntryDelegate End;
 		public event TrackEntryDelegate Complete;
 
@@ -205,11 +205,10 @@ namespace Spine
 			get { return TrackTime >= Animation.Duration; }
 		}
 
-		/// <summary>Raises Complete (on this entry and on the state) now.</summary>
+		/// <summary>Raises Complete now.</summary>
 		public void OnComplete()
 		{
 			Complete?.Invoke(this);
-			m_state.RaiseComplete(this);
 		}
 
 		internal void Advance(float deltaTime)
@@ -234,16 +233,9 @@ namespace Spine
 			}
 		}
 
-		internal void RaiseStart()
-		{
-			Start?.Invoke(this);
-			m_state.RaiseStart(this);
-		}
-
 		internal void RaiseEnd()
 		{
 			End?.Invoke(this);
-			m_state.RaiseEnd(this);
 		}
 	}
 
@@ -260,8 +252,6 @@ namespace Spine
 		public float TimeScale { get; set; } = 1f;
 
 		public event TrackEntryDelegate Start;
-		public event TrackEntryDelegate End;
-		public event TrackEntryDelegate Complete;
 
 		public TrackEntry GetCurrent(int trackIndex)
 		{
@@ -277,7 +267,7 @@ namespace Spine
 			var l_previous = m_tracks[trackIndex];
 			m_tracks[trackIndex] = l_entry;
 			l_previous?.RaiseEnd();
-			l_entry.RaiseStart();
+			Start?.Invoke(l_entry);
 			return l_entry;
 		}
 
@@ -288,19 +278,5 @@ namespace Spine
 				m_tracks[i]?.Advance(deltaTime * TimeScale);
 		}
 
-		internal void RaiseStart(TrackEntry entry)
-		{
-			Start?.Invoke(entry);
-		}
-
-		internal void RaiseEnd(TrackEntry entry)
-		{
-			End?.Invoke(entry);
-		}
-
-		internal void RaiseComplete(TrackEntry entry)
-		{
-			Complete?.Invoke(entry);
-		}
 	}
 }
