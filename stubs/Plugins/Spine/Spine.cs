@@ -2,8 +2,8 @@
 // animation state with its track entries. No skeleton file is read: the data is a blank placeholder that makes a slot
 // (with its bone) or an animation the first time a name is asked for; a made animation lasts DEFAULT_DURATION seconds
 // until the start or a test sets its Duration. The animation state keeps its tracks and raises Start when an animation
-// is set; an entry raises End when
-// another replaces it and Complete as each pass ends (AnimationState.Update), so code that waits on an animation goes on.
+// is set; an entry raises End when another replaces it and Complete as each pass ends (AnimationState.Update), so
+// code that waits on an animation goes on.
 using System;
 using System.Collections.Generic;
 
