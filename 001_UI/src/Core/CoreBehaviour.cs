@@ -16,6 +16,7 @@ namespace Core
 	public class CoreBehaviour : MonoBehaviour
 	{
 		private bool _initialized;
+		private bool _disposed;
 
 		private void Awake()
 		{
@@ -45,6 +46,21 @@ namespace Core
 
 		protected virtual void OnDestroy()
 		{
+			Dispose();
+		}
+
+		/// <summary>
+		/// Runs once, on destruction or when called first: BeforeDispose, the handlers are
+		/// unsubscribed, DisposeMembers, AfterDispose.
+		/// </summary>
+		public void Dispose()
+		{
+			if (_disposed)
+			{
+				return;
+			}
+			_disposed = true;
+
 			BeforeDispose();
 			RuntimeDependencyProvider.UnSubscribeMyEventHandlers(this);
 			DisposeMembers();
@@ -55,28 +71,12 @@ namespace Core
 		{
 		}
 
+		/// <summary>
+		/// Releases the [Dispose] fields.
+		/// </summary>
 		protected virtual void DisposeMembers()
 		{
-			foreach (var l_field in RuntimeDependencyProvider.GetFields(GetType()))
-			{
-				if (!l_field.IsDefined(typeof(DisposeAttribute), false))
-				{
-					continue;
-				}
-
-				var l_value = l_field.GetValue(this);
-				if (l_value is IDisposable l_disposable)
-				{
-					l_disposable.Dispose();
-				}
-				else if (l_value is IEnumerable l_collection)
-				{
-					foreach (var l_element in l_collection)
-					{
-						(l_element as IDisposable)?.Dispose();
-					}
-				}
-			}
+			this.DisposeAllDisposeMembers();
 		}
 
 		protected virtual void AfterDispose()

@@ -25,7 +25,7 @@ namespace Core.DI
 		private static readonly ConditionalWeakTable<object, List<KeyValuePair<Type, EventHandler>>> _subscribed =
 			new ConditionalWeakTable<object, List<KeyValuePair<Type, EventHandler>>>();
 
-		public static void ResolveMyDependencies(object target)
+		public static void ResolveMyDependencies(this object target)
 		{
 			foreach (var l_field in GetFields(target.GetType()))
 			{
