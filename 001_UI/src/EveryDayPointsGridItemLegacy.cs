@@ -110,7 +110,7 @@ public class EveryDayPointsGridItemLegacy : CoreBehaviour
         Background.sprite = DayActiveBkg;
 
         DayActiveObj.SetActive(true);
-        DayActiveAnim.Show();
+        DayActiveAnim.Show(0f);
 
         DayPickUpObj.SetActive(false);
         DayCompletedObj.SetActive(false);
@@ -134,7 +134,7 @@ public class EveryDayPointsGridItemLegacy : CoreBehaviour
         DayPickUpObj.SetActive(true);
 
         DayCompletedObj.SetActive(false);
-        DayPickUpAnim.Show();
+        DayPickUpAnim.Show(0f);
     }
 
     /// <summary>
@@ -162,7 +162,7 @@ public class EveryDayPointsGridItemLegacy : CoreBehaviour
         DayActiveObj.SetActive(false);
         DayPickUpObj.SetActive(false);
         DayCompletedObj.SetActive(true);
-        DayCompletedAnim.Show();
+        DayCompletedAnim.Show(0f);
     }
 
     public void OnPickUpBtnClick()

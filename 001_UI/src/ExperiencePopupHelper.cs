@@ -45,7 +45,7 @@ public static class ExperiencePopupHelper
     /// Only this variant stores a cancel handler; passing null clears any handler left by an
     /// earlier call.
     /// </summary>
-    public static void ShowExperiencePopupEventForMatchScene(ExperienceReportPlace reportPlace, bool fromBar, Action onCancelButtonClick = null)
+    public static void ShowExperiencePopupEventForMatchScene(ExperienceReportPlace reportPlace, bool fromBar = false, Action onCancelButtonClick = null)
     {
         _onCancelButtonClick = onCancelButtonClick;
         ExperiencePopupCalledFromBar = fromBar;
@@ -56,7 +56,7 @@ public static class ExperiencePopupHelper
     /// <summary>
     /// Leaves _onCancelButtonClick untouched, and its result handler ignores Cancel anyway.
     /// </summary>
-    public static void ShowExperiencePopupEvent(ExperienceReportPlace reportPlace,bool fromBar)
+    public static void ShowExperiencePopupEvent(ExperienceReportPlace reportPlace,bool fromBar = false)
     {
         ExperiencePopupCalledFromBar = fromBar;
         _lastCallSource = reportPlace;

@@ -101,7 +101,7 @@ namespace Achievements
 			// A men-only achievement is ignored when the game is women's play, and the reverse; a
 			// null gender passes both checks.
 			if (AchievementsRoot != null && achievement != null) {
-				if (achievement.Gender == AchievementGender.MAN &&
+				if (achievement.Gender == AchievementGender.MEN &&
 				    gender == GenderType.WOMEN)
 					return;
 				if (achievement.Gender == AchievementGender.WOMEN &&

@@ -51,6 +51,8 @@ namespace Core
 			AfterDispose();
 		}
 
+		public void Dispose() { }
+
 		protected virtual void BeforeDispose()
 		{
 		}

@@ -12,7 +12,7 @@ namespace Saveable
         {
             if (achievementsGender == AchievementGender.BOTH || 
                 achievementsGender == AchievementGender.BOTH_SEPARATELY || 
-                (achievementsGender == AchievementGender.MAN && 
+                (achievementsGender == AchievementGender.MEN && 
                  gender.HasValue && gender.Value == GenderType.MEN) ||
                 (achievementsGender == AchievementGender.WOMEN && 
                  gender.HasValue && gender.Value == GenderType.WOMEN))
@@ -34,7 +34,7 @@ namespace Saveable
                 case AchievementGender.BOTH:
                     return true;
                 case AchievementGender.BOTH_SEPARATELY:
-                case AchievementGender.MAN:
+                case AchievementGender.MEN:
                     if (genderType.HasValue)
                     {
                         return genderType.Value == GenderType.MEN;

@@ -28,6 +28,11 @@ namespace Saveable
             internal readonly string Path;
             internal T Value { get; private set; }
 
+            internal void Log(string message, LogLevel level)
+            {
+                CoreLogger.Log(this, message, level);
+            }
+
             public SaveRecord(string fileName)
             {
                 Path = _persistentDataPath + "/" + fileName;

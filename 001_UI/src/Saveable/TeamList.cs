@@ -50,7 +50,7 @@ namespace Saveable
 
 		static TeamInfo LoadTeam(string fileName)
 		{
-			return (TeamInfo)(new GameSaver.SaveRecord<TeamInfo>((TextAsset)UnityEngine.Resources.Load("XML/Teams/"+fileName, typeof(TextAsset)))).Init();
+			return ((TeamInfo)new GameSaver.SaveRecord<TeamInfo>((TextAsset)UnityEngine.Resources.Load("XML/Teams/"+fileName, typeof(TextAsset)))).Init();
 		}
 		
 		/// <summary>

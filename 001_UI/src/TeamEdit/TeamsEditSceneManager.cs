@@ -50,7 +50,7 @@ namespace TeamEdit
             GenderType gender = (GenderType)CoreSceneManager.GetParam("currentGender");
 
             // Only the first letter of the translated gender word goes into the title format.
-            this.Publish<TopBarViewModel.ReloadTopBarEvent>(new TopBarViewModel.ReloadTopBarEvent(string.Format(_gameTranslator.Translate("EDIT_PLAYER_NAMES"), _gameTranslator.Translate(gender == GenderType.MALE ? "MALE" : "FEMALE").Substring(0, 1)), false, true, null, this.OnButtonBack));
+            this.Publish<TopBarViewModel.ReloadTopBarEvent>(new TopBarViewModel.ReloadTopBarEvent(string.Format(_gameTranslator.Translate("EDIT_PLAYER_NAMES"), _gameTranslator.Translate(gender == GenderType.MEN ? "MALE" : "FEMALE").Substring(0, 1)), false, true, null, this.OnButtonBack));
         }
 
         public void OnTeamChanged(int index)

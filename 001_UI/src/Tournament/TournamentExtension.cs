@@ -68,7 +68,7 @@ namespace Tournament
                     // Relies on a "currentGender" scene parameter holding a GenderType; the cast
                     // fails if it holds something else.
                     GenderType gender = (GenderType)CoreSceneManager.GetParam("currentGender");
-                    return gender == GenderType.Male ? SceneName.Playoffs : SceneName.WomenPlayoffs;
+                    return gender == GenderType.MEN ? SceneName.Playoffs : SceneName.WomenPlayoffs;
                 case TournamentPhase.Quarterfinals:
                     return SceneName.MatchList;
                 case TournamentPhase.Semifinals:

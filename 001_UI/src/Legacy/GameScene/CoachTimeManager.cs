@@ -202,10 +202,9 @@ namespace Legacy.GameScene
             
             _viewContent.SetActive(true);
             Publish(
-                new TopBarViewModel.ReloadTopBarEvent(title: _gameTranslator.Translate("COACH_TIME_BAR_TITLE"),
-                    backBtnVisible: true,
-                    otherBtnVisible: true,
-                    onBackBtnClickCallback: OnBackBtnClick));
+                new TopBarViewModel.ReloadTopBarEvent(translatedTitle: _gameTranslator.Translate("COACH_TIME_BAR_TITLE"),
+                    helpButtonVisible: true,
+                    backButtonAction: OnBackBtnClick));
             Publish(new RefreshExperienceViewEvent());
         }
 

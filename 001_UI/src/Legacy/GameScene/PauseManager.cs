@@ -230,7 +230,7 @@ namespace Legacy.GameScene
             _pausePanel.SetActive(true);
             // The top bar's forward button resumes play, and its back and settings buttons are
             // hidden while paused.
-            Publish(new ReloadTopBarEvent(_gameTranslator.Translate("PAUSE_RETURN_TO_MATCH_TITLE"), hideBackButton: true, hideSettingsButton: true, onClickButtonForward: OnContinueButtonClick));
+            Publish(new ReloadTopBarEvent(_gameTranslator.Translate("PAUSE_RETURN_TO_MATCH_TITLE"), greenButtonAction: OnContinueButtonClick));
         }
 
         public void OnContinueButtonClick()

@@ -9,15 +9,15 @@ namespace Legacy.TeamsAndContenders
     public static class GameStateExtension
     {
         /// <summary>
-        /// WaitingPlayers, WaitingReady and Playing return true; every other state, including ones
+        /// Serving_TeamDown, Serving_TeamUp and Playing return true; every other state, including ones
         /// added later, returns false.
         /// </summary>
         public static bool IsGameReadyForPlay(this GameState state)
         {
             switch (state)
             {
-                case GameState.WaitingPlayers:
-                case GameState.WaitingReady:
+                case GameState.Serving_TeamDown:
+                case GameState.Serving_TeamUp:
                 case GameState.Playing:
                     return true;
 
@@ -30,8 +30,8 @@ namespace Legacy.TeamsAndContenders
         {
             switch (state)
             {
-                case GameState.WaitingPlayers:
-                case GameState.WaitingReady:
+                case GameState.Serving_TeamDown:
+                case GameState.Serving_TeamUp:
                     return true;
 
                 default:

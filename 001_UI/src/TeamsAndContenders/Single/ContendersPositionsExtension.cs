@@ -14,22 +14,22 @@ namespace TeamsAndContenders.Single
 
         public static bool IsStadiumPosition(this ContenderStartingPosition position)
         {
-            // Counts every value from 0 to POS_MB2 as a stadium position, so the enum order must
+            // Counts every value from 0 to BD as a stadium position, so the enum order must
             // keep these values together.
-            return position >= 0 && position <= ContenderStartingPosition.POS_MB2;
+            return position >= 0 && position <= ContenderStartingPosition.BD;
         }
 
         public static bool IsBullpenPosition(this ContenderStartingPosition position)
         {
-            // Relies on BULLPEN_1 to BULLPEN_5 being consecutive in the enum.
-            return position >= ContenderStartingPosition.BULLPEN_1 && position <= ContenderStartingPosition.BULLPEN_5;
+            // Relies on R1 to R5 being consecutive in the enum.
+            return position >= ContenderStartingPosition.R1 && position <= ContenderStartingPosition.R5;
         }
 
         public static bool IsMatchPositionOnFiled(this PositionInMatch position)
         {
-            // Every value up to POS_6 counts as on court and every later value counts as a
+            // Every value up to BR counts as on court and every later value counts as a
             // reserve, so new enum members must be added after the reserve range.
-            return position <= PositionInMatch.POS_6;
+            return position <= PositionInMatch.BR;
         }
 
         public static bool IsReservePosition(this PositionInMatch position)

@@ -29,7 +29,7 @@ namespace UI.Controls
             /// Each reload replaces the whole bar state. Passing no green action hides the green
             /// button; passing no back action falls back to the flags.
             /// </summary>
-            public ReloadTopBarEvent(string translatedTitle, bool helpButtonVisible, bool backButtonToMainMenu,
+            public ReloadTopBarEvent(string translatedTitle, bool helpButtonVisible = false, bool backButtonToMainMenu = false,
                 Action greenButtonAction = null, Action backButtonAction = null)
             {
                 TranslatedTitle = translatedTitle;

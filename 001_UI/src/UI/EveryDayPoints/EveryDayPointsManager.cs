@@ -119,7 +119,7 @@ namespace UI.EveryDayPoints
                     }
                 );
 
-                RewardsStates.Add((RewardDay)i, isAvailable ? DayRewardState.Active : DayRewardState.Inactive);
+                RewardsStates.Add((RewardDay)i, isAvailable ? DayRewardState.Active : DayRewardState.NonActive);
             }
         }
 

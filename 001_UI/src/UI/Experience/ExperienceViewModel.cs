@@ -52,11 +52,11 @@ namespace UI.Experience
             this.Publish(new ButtonClickEvent(true));
             if (CoreSceneManager.IsCurrentScene(SceneName.Game.ToString()))
             {
-                ExperiencePopupHelper.ShowExperiencePopupEventForMatchScene(_experienceReportPlace);
+                ExperiencePopupHelper.ShowExperiencePopupEventForMatchScene(_experienceReportPlace, true);
             }
             else
             {
-                ExperiencePopupHelper.ShowExperiencePopupEvent(_experienceReportPlace);
+                ExperiencePopupHelper.ShowExperiencePopupEvent(_experienceReportPlace, true);
             }
         }
         #endregion

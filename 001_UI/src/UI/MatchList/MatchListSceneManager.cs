@@ -57,8 +57,8 @@ namespace UI.MatchList
                 _gameSaveManager.CurrentCompetition.Value.Tournament.Tournament.GetStageById(currentStageId);
 
             var title = _gameTranslator.Translate(currentStage.NameTag);
-            Publish(new TopBarViewModel.ReloadTopBarEvent(title, onGoButton: OnPlayButtonClick,
-                onBackButton: OnBackButtonClick));
+            Publish(new TopBarViewModel.ReloadTopBarEvent(title, greenButtonAction: OnPlayButtonClick,
+                backButtonAction: OnBackButtonClick));
         }
 
         private void AddAchievement()

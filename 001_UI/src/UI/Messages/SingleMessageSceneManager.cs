@@ -26,7 +26,7 @@ namespace UI.Messages
 
         private void Start()
         {
-            Publish(new ReloadTopBarEvent(_gameTranslator.Translate("MESSAGES"), false, false, onBackButton: OnBackButtonClicked));
+            Publish(new ReloadTopBarEvent(_gameTranslator.Translate("MESSAGES"), false, false, backButtonAction: OnBackButtonClicked));
 
             StartCoroutine(LoadMessage());
         }

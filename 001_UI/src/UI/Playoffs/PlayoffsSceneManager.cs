@@ -139,16 +139,16 @@ namespace UI.Playoffs
             if (_tournamentManager.TournamentSaved.GetCurrentStage().StageStarted)
             {
                 this.Publish(new TopBarViewModel.ReloadTopBarEvent(_gameTranslator.Translate("PLAYOFF_STAGE"),
-                    playOnClick: OnPlayButtonClick,
-                    backOnClick: OnBackButtonClick));
+                    greenButtonAction: OnPlayButtonClick,
+                    backButtonAction: OnBackButtonClick));
                 
                 _playoffsManager.ShowList();
             }
             else
             {
                 this.Publish(new TopBarViewModel.ReloadTopBarEvent(_gameTranslator.Translate("GROUP_PHASE"), 
-                    playOnClick: OnPlayButtonClick,
-                    backOnClick: OnBackButtonClick));
+                    greenButtonAction: OnPlayButtonClick,
+                    backButtonAction: OnBackButtonClick));
                 
                 _playoffsManager.ShowGrid();
             }
@@ -170,8 +170,8 @@ namespace UI.Playoffs
             if (!_playoffsManager.IsListShown())
             {
                 this.Publish(new TopBarViewModel.ReloadTopBarEvent(_gameTranslator.Translate("PLAYOFF_STAGE"),
-                    playOnClick: OnPlayButtonClick,
-                    backOnClick: OnBackButtonClick));
+                    greenButtonAction: OnPlayButtonClick,
+                    backButtonAction: OnBackButtonClick));
                 _playoffsManager.ShowList();
 
                 return;

@@ -42,7 +42,7 @@ namespace UI.SelectStadium
         {
             _stadiums = _virtualStoreAssets.GetStadiums();
 
-            CoreGameEventsManager.Publish(this, new TopBarViewModel.ReloadTopBarEvent(_gameTranslator.Translate("CHANGE_STADIUM_TITLE"), backButtonCallback: OnBackButtonClick));
+            CoreGameEventsManager.Publish(this, new TopBarViewModel.ReloadTopBarEvent(_gameTranslator.Translate("CHANGE_STADIUM_TITLE"), backButtonAction: OnBackButtonClick));
 
             ReloadStadiums();
         }
