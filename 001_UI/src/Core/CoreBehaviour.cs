@@ -51,8 +51,6 @@ namespace Core
 			AfterDispose();
 		}
 
-		public void Dispose() { }
-
 		protected virtual void BeforeDispose()
 		{
 		}
