@@ -27,8 +27,9 @@ namespace ClientNetworkLayer.Requests.Handlers
     }
 
     /// <summary>
-    /// The handshake step follows the state sent by the server. Initiate answers over TCP, Finalise
-    /// opens UDP, and Abort tears the client down. Any other state throws.
+    /// The handshake step follows the state sent by the server. RequestConfirmation is answered over
+    /// TCP, ConfirmationAccepted opens UDP, and ConfirmationFailed tears the client down. Any other
+    /// state throws.
     /// </summary>
     public override void Handle(ref NetworkRequest request)
     {
@@ -41,13 +42,13 @@ namespace ClientNetworkLayer.Requests.Handlers
       
       switch (confirmationRequest.State)
       {
-        case ConfirmationRequest.ConformationState.Initiate:
+        case ConfirmationRequest.ConformationState.RequestConfirmation:
           // The reply carries the stored authorization token, the chosen team id and the nick.
           OutgoingClientRequestsQueue.EnqueueTcp(ZeroFormatterSerializer.ToRequest(
             new ConfirmationRequest(_clientCache.AuthorizationToken, _multiplayerMatchCache.ChosenTeamId, _clientCache.MyNick),
             (byte) NetworkRequestId.Confirmation));
           break;
-        case ConfirmationRequest.ConformationState.Finalise:
+        case ConfirmationRequest.ConformationState.ConfirmationAccepted:
           // The UDP listener is set up on the port from the server before the first UDP request is
           // queued.
           client.Client.SetUpUdpListener(confirmationRequest.UdpPort);
@@ -60,7 +61,7 @@ namespace ClientNetworkLayer.Requests.Handlers
           OutgoingClientRequestsQueue.EnqueueUdp(new NetworkRequest((byte) NetworkRequestId.InitiateUdpConnection,
             ZeroFormatterSerializer.Serialize(new InitiateUdpConnectionRequest())));
           break;
-        case ConfirmationRequest.ConformationState.Abort:
+        case ConfirmationRequest.ConformationState.ConfirmationFailed:
           // The client is disposed at once. Only the failure event waits for the main thread.
           client.Dispose();
           MainThreadActionsQueue.Enqueue(() => { new ConfirmationFailedEvent().Publish(); });
