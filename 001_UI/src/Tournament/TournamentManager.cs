@@ -144,13 +144,13 @@ namespace Tournament {
         }
         
         /// <summary>
-        /// LEVP2017 and MEW2019 share one tie-break order. Any other comparator type returns null,
+        /// CEV and New share one tie-break order (LEVP2017Comparer). Any other comparator type returns null,
         /// and OrderBy then falls back to the default comparer for TournamentGroupTeamInfo.
         /// </summary>
         private IComparer<TournamentGroupTeamInfo> GetGroupComparerByType( GroupComparator comparatorType, TournamentGroupSaved savedGroup ) {
             switch( comparatorType ) {
-                case GroupComparator.LEVP2017:
-                case GroupComparator.MEW2019:
+                case GroupComparator.CEV:
+                case GroupComparator.New:
                     return new LEVP2017Comparer(savedGroup);
                 case GroupComparator.WORLD_CHAMPIONSHIP_2018:
                     return new WorldChampionship2018Comparer(savedGroup);

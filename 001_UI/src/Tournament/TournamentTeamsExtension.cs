@@ -74,7 +74,7 @@ namespace Tournament
             // Copying needs an earlier stage and at least one filled group here, so it runs only
             // after FillStageWithGroups has added the groups.
             if (stageNumber > 0 && tournamentStageSaved.Groups != null && tournamentStageSaved.Groups.Count > 0
-                && tournamentStage.CopyPointsFromEarlierStage != TournamentCopyPoints.DoNotCopy)
+                && tournamentStage.CopyPointsFromEarlierStage != TournamentCopyPoints.DontCopy)
             {
                 TournamentStageSaved earlierStageSaved = tournamentSaved.GetStageById(stageNumber - 1);
                 if(earlierStageSaved != null && earlierStageSaved.ContainsGroups)
