@@ -175,7 +175,7 @@ namespace Saveable
         /// at the position. With endPosition set, this throws unless StageCompleted is already
         /// true, for example after CheckIfStageCompleted.
         /// </summary>
-        public List<TournamentGroupTeamInfo> GetAllTeamsFromPosition(int positionOnGroup, bool endPosition)
+        public List<TournamentGroupTeamInfo> GetAllTeamsFromPosition(int positionOnGroup, bool endPosition = true)
         {
             if (!StageCompleted && endPosition) //if specific position is required, check if tournament WAS COMPLETED
             {
@@ -195,7 +195,7 @@ namespace Saveable
         /// collects the teams at positions 2 and below from each group. It uses the same completion
         /// check as GetAllTeamsFromPosition.
         /// </summary>
-        public List<TournamentGroupTeamInfo> GetAllTeamsToPosition(int positionOnGroup, bool endPosition)
+        public List<TournamentGroupTeamInfo> GetAllTeamsToPosition(int positionOnGroup, bool endPosition = true)
         {
             var teamsTo = new List<TournamentGroupTeamInfo>();
 
