@@ -112,7 +112,7 @@ namespace Analytics
         }
 
 
-        public static void ReportTournamentDifficulty(DifficultyLevel difficultyLevel)
+        public static void ReportTournamentDifficulty(this DifficultyLevel difficultyLevel)
         {
             GAHelper.ReportEvent(GAHelper.CategoryGameTournament,
                 GAHelper.ActionDifficultyLvl,
@@ -130,7 +130,7 @@ namespace Analytics
             GAHelper.ReportEvent(category, action, label, value);
         }
 
-        public static void ReportQuickMatchDifficulty(DifficultyLevel difficulty)
+        public static void ReportQuickMatchDifficulty(this DifficultyLevel difficulty)
         {
             GAHelper.ReportEvent(GAHelper.CategoryGameQuickMatch,
                 GAHelper.ActionDifficultyLvl,
@@ -205,7 +205,7 @@ namespace Analytics
             }
         }
 
-        public static void ReportTeamsDistribution(bool random)
+        public static void ReportTeamsDistribution(this bool random)
         {
             GAHelper.ReportEvent(GAHelper.CategoryGameTournament,
                 GAHelper.ActionTeamDistribution,
@@ -213,7 +213,7 @@ namespace Analytics
             );
         }
 
-        public static void ReportSelectPlayerTeam(string teamName, bool quickMatch)
+        public static void ReportSelectPlayerTeam(this string teamName, bool quickMatch = false)
         {
             GAHelper.ReportEvent(quickMatch ? GAHelper.CategoryGameQuickMatch : GAHelper.CategoryGameTournament,
                 GAHelper.ActionSelectTeamPlayer,
@@ -235,7 +235,7 @@ namespace Analytics
             );
         }
 
-        public static void ReportSelectOpponentTeam(string teamName)
+        public static void ReportSelectOpponentTeam(this string teamName)
         {
             GAHelper.ReportEvent(GAHelper.CategoryGameQuickMatch,
                 GAHelper.ActionSelectTeamOpponent,
@@ -252,7 +252,7 @@ namespace Analytics
             );
         }
 
-        public static void ReportTournamentSetLength(int setLength)
+        public static void ReportTournamentSetLength(this int setLength)
         {
             GAHelper.ReportEvent(GAHelper.CategoryGameTournament,
                 GAHelper.ActionMatchLength,
@@ -260,7 +260,7 @@ namespace Analytics
             );
         }
 
-        public static void ReportQuickMatchSetLength(int setLength)
+        public static void ReportQuickMatchSetLength(this int setLength)
         {
             GAHelper.ReportEvent(GAHelper.CategoryGameQuickMatch,
                 GAHelper.ActionMatchLength,

@@ -8,6 +8,7 @@ using Match;
 using Match.InGameEvents;
 using Rules;
 using Saveable;
+using Sounds;
 using UI;
 using UI.Experience;
 using UI.Popups;

@@ -59,12 +59,12 @@ namespace Legacy.TeamsAndContenders
         }
 
         /// <summary>
-        /// A timeout counts as declining the challenge; a negative result pays for it in currency
+        /// A cancel counts as declining the challenge; a negative result pays for it in currency
         /// if affordable, otherwise the experience popup opens and nothing is charged.
         /// </summary>
         private void OnPopupResult(PopupResult result)
         {
-            if (result.ResultType == PopupResultType.Timeout)
+            if (result.ResultType == PopupResultType.Cancel)
             {
                 _gameRulesChallenge.OnChallengeNotTaken();
             }

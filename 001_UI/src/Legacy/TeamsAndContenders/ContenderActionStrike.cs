@@ -216,8 +216,7 @@ namespace Legacy.TeamsAndContenders
                 global::TeamsAndContenders.Single.ContenderPositionName.LIBERO)
             {
                 Contender.Movement.StopMovement();
-                Contender.Movement.MoveContenderToPosition(target, ContenderMovementType.Normal,
-                    setCantMoveAfterTargetReached: false);
+                Contender.Movement.MoveContenderToPosition(target, ContenderMovementType.Normal);
                 PrepareForPassTopOnPosition(target, timeToTarget);
                 return;
             }

@@ -237,8 +237,7 @@ namespace Legacy.TeamsAndContenders
             this.Publish(new ContenderPreparingForStrikeEvent(target,
                 new ContenderActionStrikeInfo(this, isPlayerFromSecondLine)));
 
-            Contender.Movement.MoveContenderToPosition(targetVec2, ContenderMovementType.Normal,
-                setCantMoveAfterTargetReached: false);
+            Contender.Movement.MoveContenderToPosition(targetVec2, ContenderMovementType.Normal);
 
             var strikeAnimTime = Contender.Animation.GetAnimationTime(ContenderAnimationType.Trick);
             _strikeAnimLerp.StartLerpDelayed(timeToStartRun, strikeAnimTime);

@@ -16,7 +16,7 @@ namespace Legacy.TeamsAndContenders
         /// </summary>
         private const float SWIPE_BLOCK_DELAY = 0.1f;
 
-        public AIDebugBlock DebugAction = AIDebugBlock.CAN_BLOCK;
+        public AIDebugBlock DebugAction = AIDebugBlock.NONE;
 
         private BlockType _blockType;
         private BlockType? _lockedBlock;
@@ -155,7 +155,7 @@ namespace Legacy.TeamsAndContenders
         private void JumpForBlock(ContenderActionStrikeInfo info)
         {
             // Only NO_BLOCK in a debug build stops blocking.
-            if (DebugAction != AIDebugBlock.CAN_BLOCK)
+            if (DebugAction != AIDebugBlock.NONE)
             {
                 if (Debug.isDebugBuild && DebugAction == AIDebugBlock.NO_BLOCK)
                 {

@@ -45,7 +45,7 @@ namespace Legacy.TeamsAndContenders
             {
                 var current = team.CurrentlyPlayingPlayers[i];
                 currentPlayers[i] = new ContenderChangeInfo(current);
-                if (current.ContenderInfo.Info.Position == ContenderPositionName.L)
+                if (current.ContenderInfo.Info.Position == ContenderPositionName.LIBERO)
                 {
                     isLiberoOnField = true;
                 }
@@ -67,7 +67,7 @@ namespace Legacy.TeamsAndContenders
             {
                 var contender = currentPlayers[i];
                 // Only the first libero found in the slots is considered.
-                if (contender.Position == ContenderPositionName.L)
+                if (contender.Position == ContenderPositionName.LIBERO)
                 {
                     possibleLiberoChange = true;
                     liberoContender = contender;

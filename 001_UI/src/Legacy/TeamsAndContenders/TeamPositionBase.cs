@@ -195,13 +195,13 @@ namespace Legacy.TeamsAndContenders
         /// The zone is mirrored for the upper team (x negated) and the lower team (z negated).
         /// Example: (2, 5) becomes center (-2, 5) for the upper team and (2, -5) for the lower one.
         /// </summary>
-        public Rect CreateCenterOfZoneInPosition(float x, float z, float width = 3f, float height = 3f)
+        public Rect CreateCenterOfZoneInPosition(float cx, float cy, float width = 3f, float height = 3f)
         {
             var rect = new Rect
             {
                 width = width,
                 height = height,
-                center = Team.IsTeamUp ? new Vector2(-x, z) : new Vector2(x, -z)
+                center = Team.IsTeamUp ? new Vector2(-cx, cy) : new Vector2(cx, -cy)
             };
             return rect;
         }

@@ -214,7 +214,7 @@ namespace Legacy.TeamsAndContenders
             }
 
 
-            if (positionBlockCoverType == PositionBlockCoverType.NormalRightPlayersToDown)
+            if (positionBlockCoverType == PositionBlockCoverType.Normal)
             {
 
                 switch (positionIndexForOtherContender)
@@ -391,7 +391,7 @@ namespace Legacy.TeamsAndContenders
                 otherPositions = new Rect[frontContendersSorted.Count];
             }
 
-            if (positionBlockCoverType == PositionBlockCoverType.NormalRightPlayersToDown)
+            if (positionBlockCoverType == PositionBlockCoverType.Normal)
             {
                 switch (positionIndexForOtherContender)
                 {

@@ -239,7 +239,7 @@ namespace UI.MainMenu
         /// </summary>
         private void OnTournamentTutorialPopupResult(PopupResult resultType)
         {
-            if (resultType == PopupResultType.Positive)
+            if (resultType.ResultType == PopupResultType.Positive)
             {
                 _isActive = false;
                 CoreGameEventsManager.Publish(this, new SceneChangeEvent(SceneName.Tutorial));
@@ -257,7 +257,7 @@ namespace UI.MainMenu
         /// </summary>
         private void OnQuickMatchTutorialPopupResult(PopupResult resultType)
         {
-            if (resultType == PopupResultType.Positive)
+            if (resultType.ResultType == PopupResultType.Positive)
             {
                 TutorialsManager.PlayerSawTutorial = true;
                 _isActive = false;

@@ -45,9 +45,8 @@ namespace UI.Table
                     new TopBarViewModel.ReloadTopBarEvent
                     (
                         _gameTranslator.Translate(_tournamentManager.GetTopBarGroupPhaseTitleTag(_gameTranslator)),
-                        mainMenuButtoEnabled: false,
-                        coinsPanelEnabled: true,
-                        playButtonCallback: OnPlayButtonClick
+                        backButtonToMainMenu: false,
+                        greenButtonAction: OnPlayButtonClick
                     )
                 );
 

@@ -42,10 +42,9 @@ namespace UI.TimeTable
                     new TopBarViewModel.ReloadTopBarEvent
                     (
                         _gameTranslator.Translate(_tournamentManager.GetTopBarGroupPhaseTitleTag(_gameTranslator)),
-                        mainMenuButtoEnabled: false,
-                        coinsPanelEnabled: false,
-                        playButtonCallback: OnPlayButtonClick,
-                        backButtonCallback: OnBackButtonClick
+                        backButtonToMainMenu: false,
+                        greenButtonAction: OnPlayButtonClick,
+                        backButtonAction: OnBackButtonClick
                     )
                 );
             

@@ -133,7 +133,7 @@ namespace UI.MainMenu.LoadingSavedGames
 				// "HARD" becomes "Hard".
 				difficultyLevel = difficultyLevel.ToLower().FirstCharToUpper();
 
-				var gender = _gameTranslator.Translate(saveInfo.GenderType == Gender.GenderType.MALE
+				var gender = _gameTranslator.Translate(saveInfo.GenderType == Gender.GenderType.MEN
 					? "GENDER_MALE_S"
 					: "GENDER_FEMALE_S");
 
