@@ -13,7 +13,7 @@ namespace MVVM
 	/// [ButtonBind], [TextBind] and [PropertyBind] are bound by name to the view model's members: a bound button calls
 	/// the named view-model method, and every FireOnPropertyChanged of the view model writes the member's value into the
 	/// bound Text / property / button's interactable flag. Bindings are made on the first enable, which then (like every
-	/// enable) marks the view model active and refreshes it.
+	/// enable) marks the view model active and refreshes it; a disable marks it inactive.
 	/// </summary>
 	public abstract class View<TViewModel> : CoreBehaviour where TViewModel : ViewModelBase
 	{
@@ -45,6 +45,11 @@ namespace MVVM
 
 			ViewModel.SetIsActiveIndicator(true);
 			ViewModel.Refresh();
+		}
+
+		private void OnDisable()
+		{
+			ViewModel.SetIsActiveIndicator(false);
 		}
 
 		/// <summary>
