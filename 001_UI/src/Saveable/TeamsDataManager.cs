@@ -44,7 +44,7 @@ namespace Saveable
         public List<TeamInfo> GetInternationalTeams(GenderType genderType)
         {
             var sorted = _teams.InternationalTeams.Where(t=>t.GenderType == genderType).ToList()
-                .OrderBy(x => LanguagesManager.CurrentLanguage == Language.Polish ? x.PolishName : x.EnglishName)
+                .OrderBy(x => LanguagesManager.CurrentLanguage == GameLanguage.PL ? x.PolishName : x.EnglishName)
                 .ToList();
             return sorted;
         }
@@ -56,7 +56,7 @@ namespace Saveable
             competitionType =
                 competitionType == CompetitionType.QuickMatchMultiplayer ? CompetitionType.QuickMatch : competitionType;
             return _teams.InternationalTeams.FindAll(x => x.GetCompetitionForType(competitionType) != null && x.GenderType == genderType)
-                .OrderBy(c => LanguagesManager.CurrentLanguage == Language.Polish ? c.PolishName : c.EnglishName)
+                .OrderBy(c => LanguagesManager.CurrentLanguage == GameLanguage.PL ? c.PolishName : c.EnglishName)
                 .ToList();
         }
 

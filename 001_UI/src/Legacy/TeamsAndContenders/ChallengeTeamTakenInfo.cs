@@ -85,7 +85,7 @@ namespace Legacy.TeamsAndContenders
             _stateChangesCount = 0;
             if (_infoLabel != null)
             {
-                string teamName = LanguagesManager.CurrentLanguage == Language.Polish ? team.TeamInfo.Team.PolishName : team.TeamInfo.Team.EnglishName;
+                string teamName = LanguagesManager.CurrentLanguage == GameLanguage.PL ? team.TeamInfo.Team.PolishName : team.TeamInfo.Team.EnglishName;
                 _infoLabel.text =  "Challenge\n" + teamName;
             }
 

@@ -461,10 +461,10 @@ namespace Legacy.TeamsAndContenders
             var downChanges = teamDownChange.GetChangesCount();
             var totalChanges = upChanges + downChanges;
             // Only Polish has its own team name; every other language uses the English name.
-            var upName = LanguagesManager.CurrentLanguage == Language.Polish
+            var upName = LanguagesManager.CurrentLanguage == GameLanguage.PL
                 ? teamUpChange.Team.TeamInfo.Team.PolishName
                 : teamUpChange.Team.TeamInfo.Team.EnglishName;
-            var downName = LanguagesManager.CurrentLanguage == Language.Polish
+            var downName = LanguagesManager.CurrentLanguage == GameLanguage.PL
                 ? teamDownChange.Team.TeamInfo.Team.PolishName
                 : teamDownChange.Team.TeamInfo.Team.EnglishName;
             // With no changes there is no popup. With exactly one change the popup shows the

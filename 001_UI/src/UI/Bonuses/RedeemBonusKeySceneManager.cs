@@ -76,7 +76,7 @@ namespace UI.Bonuses {
                 yield return null;
             } else {
                 // Every language other than English gets the German text.
-                HowToKey key = LanguagesManager.CurrentLanguage == LanguagesKeys.English
+                HowToKey key = LanguagesManager.CurrentLanguage == GameLanguage.ENG
                     ? HowToKey.RedeemEnglish
                     : HowToKey.RedeemGerman;
                 // The fetch is started without being awaited; the coroutine does not wait for the

@@ -77,7 +77,7 @@ namespace UI.MainMenu
         /// </summary>
         private void RetrieveNewsAndFirebaseInfo(bool forceHowTo = false)
         {
-            var languageKey = LanguagesManager.CurrentLanguage == SystemLanguage.Polish ? HowToKey.PL : HowToKey.EN;
+            var languageKey = LanguagesManager.CurrentLanguage == GameLanguage.PL ? HowToKey.PL : HowToKey.EN;
             NewsHolder.Retrieve(languageKey.ToString());
             if (forceHowTo || string.IsNullOrEmpty(HowToTextHolder.HowToText))
             {
