@@ -303,7 +303,7 @@ namespace CameraUtils
 
         public void SetBaseOrthographicSizeForOver2Ration(float baseOrthographicSize)
         {
-            if (baseOrthographicSize != _baseOrthographicSize && CanvasScalerModify.GetCanvasScalerType() == CanvasScalerModify.ScreenSetType.Over2)
+            if (baseOrthographicSize != _baseOrthographicSize && CanvasScalerModify.GetCanvasScalerType() == CanvasScalerType.MatchWidthOrHeight0)
             {
                 if (CheckCurrentCameraState(CameraState.FollowTarget) || CheckCurrentGameState(GameState.GamePrepare))
                 {

@@ -48,7 +48,7 @@ namespace Rules
         {
             CoreGameEventsManager.Unsubscribe<GameLoadedEvent>(OnGameLoadedEvent);
 
-            if(_gameRules.GameState == GameState.NotInit)
+            if(_gameRules.GameState == GameState.GamePrepare)
                 return;
             
             CheckIfLoadFromState();

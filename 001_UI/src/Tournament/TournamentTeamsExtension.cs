@@ -557,7 +557,7 @@ namespace Tournament
         /// <param name="vrpDataSaved">Saved data</param>
         /// <param name="vrpCurrentStage">Stage that is currently being filled</param>
         /// <param name="vrpGroupsSaved">Groups already filled, waiting to the matches be filled</param>
-        public static void FillMatchesOnGroup(TournamentSaved vrpDataSaved, TournamentStage vrpCurrentStage, List<TournamentGroupSaved> vrpGroupsSaved)
+        public static void FillMatchesOnGroup(this TournamentSaved vrpDataSaved, TournamentStage vrpCurrentStage, List<TournamentGroupSaved> vrpGroupsSaved)
         {
             foreach (TournamentGroupSaved vrpGroupSaved in vrpGroupsSaved)
             {
@@ -581,7 +581,7 @@ namespace Tournament
         /// <param name="dataSaved">Saved data</param>
         /// <param name="matchTeam">Definition of the match</param>
         /// <returns>Team Id if group or matchTeam is found. -1 if not</returns>
-        public static int GetTeamIdFromTournamentMatchTeam(TournamentSaved dataSaved, TournamentMatchTeam matchTeam)
+        public static int GetTeamIdFromTournamentMatchTeam(this TournamentSaved dataSaved, TournamentMatchTeam matchTeam)
         {
             int vrlResult = -1;
             if (matchTeam.FromGroup)

@@ -344,8 +344,8 @@ namespace Legacy.GameScene
             // Only these states trigger a save, and any other state changes scene without saving.
             switch (_gameRules.GameState)
             {
-                case GameState.ServingPreparePositions:
-                case GameState.ServingOnPositions:
+                case GameState.Serving_TeamDown:
+                case GameState.Serving_TeamUp:
                 case GameState.Playing:
                     QuickSave();
                     break;

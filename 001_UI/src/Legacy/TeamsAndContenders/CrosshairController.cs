@@ -69,7 +69,7 @@ namespace Legacy.TeamsAndContenders
         /// <summary>
         /// AI serves get no force meter, so IsWorking for them depends only on accuracy.
         /// </summary>
-        public static CrosshairController CreateCrosshairServe(bool forAi)
+        public static CrosshairController CreateCrosshairServe(bool forAi = false)
         {
             return new CrosshairController(new CrosshairAccuracyFunction(), forAi?null:new CrosshairForceFunction(),
                 null, null,true, forAi);
@@ -85,14 +85,14 @@ namespace Legacy.TeamsAndContenders
         /// Only the human setter gets trick and movement detection, and only it enables the drag
         /// trail.
         /// </summary>
-        public static CrosshairController CreateCrosshairSetter(bool forAi)
+        public static CrosshairController CreateCrosshairSetter(bool forAi = false)
         {
             return new CrosshairController(new CrosshairAccuracyFunction(), forAi? null: new CrosshairForceFunction(),
                 forAi? null: new CrosshairTrickFunction(),  forAi? null: new CrosshairMovementDetection(),
                 false, forAi, true);
         }
         
-        public static CrosshairController CreateCrosshairAttack(bool forAi)
+        public static CrosshairController CreateCrosshairAttack(bool forAi = false)
         {
             return new CrosshairController(new CrosshairAccuracyFunction(), forAi? null: new CrosshairForceFunction(),
                 null, null,false, forAi);
@@ -108,7 +108,7 @@ namespace Legacy.TeamsAndContenders
         /// always hides the trail for that shot.
         /// </summary>
         public void Start(CrosshairAccuracyInitData initAccuracy, CrosshairForceInitData initForce, 
-            bool resetMovementDetector, CrosshairTrickInitData initTrick = null)
+            bool resetMovementDetector = true, CrosshairTrickInitData initTrick = null)
         {
             BlockTrailRenderer = false;
 

@@ -38,7 +38,7 @@ namespace Legacy.TeamsAndContenders
 
 		public event OnEventCrosshairStateChanged CrosshairStateChanged;
 
-		public CrosshairDragController AddController(ContenderScript contender, CrosshairController controller, bool destroyOnTouchEnd)
+		public CrosshairDragController AddController(ContenderScript contender, CrosshairController controller, bool destroyOnTouchEnd = true)
 		{
 			// By default colours go from red to green. Serves use the reverse, and motivated
 			// contenders get one fixed colour at both ends, so no gradient shows.

@@ -180,7 +180,7 @@ namespace Legacy.TeamsAndContenders
             _currentPlayerChangeInfo = ChangeController.GetPlayersChangesDataInfo();
         }
 
-        public void SetPlayerFromId(int contenderId)
+        public void SetPlayerFromId(int contenderId = -1)
         {
             _contenderFromId = contenderId;
         }
@@ -194,8 +194,8 @@ namespace Legacy.TeamsAndContenders
             titleTag = "INVALID_CHANGE_TITLE";
             switch (reason)
             {
-                case ChangeCancelReason.TooFewNotLegionnairesInTeam:
-                case ChangeCancelReason.AllNotLegionnairesInGame:
+                case ChangeCancelReason.TwoLiberoOnField:
+                case ChangeCancelReason.ReverseChangeTwoLiberoOnField:
                     textTag = "INVALID_CHANGE_2_LIBERO_WRONG_MESSAGE";
                     break;
                 case ChangeCancelReason.LiberoInFront:

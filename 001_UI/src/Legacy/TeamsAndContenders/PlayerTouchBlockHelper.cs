@@ -271,11 +271,11 @@ namespace Legacy.TeamsAndContenders
                     && IsBallOnOtherSide()
                     && IsGamePlaying)
                 {
-                    _contender.Movement.MoveContenderToPosition(_movementEndPosition.Value);
+                    _contender.Movement.MoveContenderToPosition(_movementEndPosition.Value, ContenderMovementType.Normal);
                 }
             }
 
-            _netPlaneScript.SetPlaneOnHeight();
+            _netPlaneScript.SetPlaneOnHeight(NetScript.NET_HEIGHT);
         }
 
         private void SetDebugColor(Color color)

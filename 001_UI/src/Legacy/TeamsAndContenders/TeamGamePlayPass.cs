@@ -206,7 +206,7 @@ namespace Legacy.TeamsAndContenders
         protected virtual Tuple<Vector3?, float> FindPlayerAndStrikeImitating(TeamGamePlayController controller,
             List<ContenderScript> excludedContenders, Vector3 correctPosition, float overallTimeToPass)
         {
-            var contenders = controller.CurrentPositionSet.GetPlayersForAttack(controller.Contenders)
+            var contenders = controller.CurrentPositionSet.GetPlayersForAttack(controller.Contenders, null)
                 .FindAll(x => !excludedContenders.Contains(x));
 
             if (contenders.Count == 0)

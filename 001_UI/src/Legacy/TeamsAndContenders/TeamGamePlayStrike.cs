@@ -32,7 +32,7 @@ namespace Legacy.TeamsAndContenders
         /// </summary>
         protected override bool IsCorrectCollider(ContenderColliderType type)
         {
-            if (UseUpPass && type == ContenderColliderType.Pass)
+            if (UseUpPass && type == ContenderColliderType.Worst)
             {
                 return true;
             }
@@ -168,7 +168,7 @@ namespace Legacy.TeamsAndContenders
         /// <summary>
         /// Best and worst times, and the shrink time, follow the current difficulty level.
         /// </summary>
-        public virtual CrosshairForceInitData CreateForceInitData(bool startForceOnPositionChanged)
+        public virtual CrosshairForceInitData CreateForceInitData(bool startForceOnPositionChanged = true)
         {
             return new CrosshairForceInitData(PassValues.BestTimeValue(GameRules.DifficultyLevel), PassValues.WorstTimeValue(GameRules.DifficultyLevel),
                 PassValues.ForceTimeFromMaxToMin(GameRules.DifficultyLevel), PassValues.UserForceSecondFunction, PassValues.ForcePercentStartSecondFunctionOn,

@@ -148,7 +148,7 @@ namespace UI.FinalVictory
 			var competitionType = _tournamentManager.TournamentData.CompetitionType;
 			
 			// Competitions with no matching case leave all three cup objects hidden.
-			_levpCupObject.SetActive(competitionType == CompetitionType.ELeague || competitionType == CompetitionType.CEVWomen);
+			_levpCupObject.SetActive(competitionType == CompetitionType.CEV || competitionType == CompetitionType.CEVWomen);
 			_nationsCupObject.SetActive(competitionType == CompetitionType.NationsCup || competitionType == CompetitionType.NationsCupWomen);
 			_worldChampionships2018CupObject.SetActive(competitionType == CompetitionType.WorldChampionship2018);
 		}

@@ -184,7 +184,7 @@ namespace UI.WaitingForSecondPlayer
 		{
 			// Sends the toggled value of our own current ready flag; the displayed state changes
 			// only when MatchChangeReadyStatusEvent comes back.
-			_outgoingClientRequests.EnqueueTcp(new NetworkRequest(NetworkRequest.Type.CHANGE_READY_STATUS,
+			_outgoingClientRequests.EnqueueTcp(new NetworkRequest((byte) NetworkRequestId.MatchChangeReadyStatus,
 				ZeroFormatterSerializer.Serialize(new MatchChangeReadyStatusRequest(!_multiplayerMatchCache.MyPlayer(ClientCache.MyNetworkId).IsReady))));
 		}
 

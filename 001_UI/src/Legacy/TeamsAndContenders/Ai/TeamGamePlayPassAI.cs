@@ -126,12 +126,12 @@ namespace Legacy.TeamsAndContenders.Ai
          if (UseUpStrike)
          {
             collisionInfo.Contender.ActionStrikeUp.TrickToPosition(BallScript.Instance, position, GetPassTime(info.Accuracy.Accuracy), false,
-               info.Accuracy.ValueRadius, PassValues, fromRest: false);
+               info.Accuracy.ValueRadius, PassValues);
          }
          else
          {
             collisionInfo.Contender.ActionPass.PassToPosition(BallScript.Instance, position, GetPassTime(info.Accuracy.Accuracy), false,
-               info.Accuracy.ValueRadius, PassValues, fromRest: false);
+               info.Accuracy.ValueRadius, PassValues);
          }
 
          OnPassMade(vrpController, collisionInfo.Contender);
@@ -166,7 +166,7 @@ namespace Legacy.TeamsAndContenders.Ai
          }
                   
          TeamGamePlayPassInfo info = new TeamGamePlayPassInfo();
-         info.PassPosition = GetPassPosition(_aiPassInfo.PositionPass);
+         info.PassPosition = GetPassPosition(_aiPassInfo.PositionPass, 0f);
       
          if (IsBallOnCorrectSideForTeam(info.PassPosition))
          {

@@ -113,7 +113,7 @@ namespace Legacy.TeamsAndContenders.Ai
 
             // Reset runs only when the strike succeeded; on failure the state is kept and false is
             // returned.
-            if (collisionInfo.Contender.Strike.StrikeToPosition(BallScript.Instance, passPosition, force, time, PassValues:PassValues))
+            if (collisionInfo.Contender.Strike.StrikeToPosition(BallScript.Instance, passPosition, force, time, false, PassValues))
             {
                 Reset();
                 return true;

@@ -113,7 +113,7 @@ namespace Legacy.TeamsAndContenders.Stats
             var judgeInfo = _gameRules.Judge.JudgeInfo;
             // The decision comes from the judge's last entry, and in single player it is the same
             // value applied below.
-            var judgeDecission = Rules.GameRulesJudge.GetJudgeDecision(judgeInfo.LastJudgeDecision, forceRealJudgeDecision: true);
+            var judgeDecission = Rules.GameRulesJudge.GetJudgeDecision(judgeInfo.LastJudgeDecision, useAfterChallenge: true);
 
             // In multiplayer, stats are not updated here. Only the side that scored the last point
             // sends request 41 with the team id and decision. Stats change when
@@ -158,7 +158,7 @@ namespace Legacy.TeamsAndContenders.Stats
             // Decisions not listed here change no stats.
             switch (judgeDecission)
             {
-                case Rules.JudgeDecisionPointType.JUDGE_DECISION_SERVE:
+                case Rules.JudgeDecisionPointType.JUDGE_DECISION_FIELD:
                     {
                         if (lastPlayerInfo == null)
                         {
