@@ -10,7 +10,6 @@ using Sounds;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using Debug = Development.Logging.Debug;
 
 namespace UI.Academy
 {
