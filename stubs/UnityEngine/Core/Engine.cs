@@ -86,9 +86,12 @@ namespace UnityEngine
 				return;
 			if (s_DontDestroyScene == null)
 				s_DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
+			bool l_was = IsLive(l_root);
 			l_root.m_Scene.roots.Remove(l_root);
 			l_root.m_Scene = s_DontDestroyScene;
 			s_DontDestroyScene.roots.Add(l_root);
+			if (!l_was && IsLive(l_root))
+				ActivationChanged(l_root, true);
 		}
 
 		internal static IEnumerable<GameObject> LiveRoots()
@@ -575,8 +578,8 @@ namespace UnityEngine
 			Transform l_t = l_clone.m_Transform;
 			if (parent != null)
 			{
-				Vector3 l_pos = l_t.localPosition;
-				Quaternion l_rot = l_t.localRotation;
+				Vector3 l_pos = l_source.m_Transform.position;
+				Quaternion l_rot = l_source.m_Transform.rotation;
 				l_t.m_Parent = parent;
 				parent.m_Children.Add(l_t);
 				if (worldPositionStays && position == null)
