@@ -468,7 +468,7 @@ namespace Legacy.TeamsAndContenders
                 ballPosition.y = 3.1f;
             ball.transform.position = ballPosition;
 
-            var throwSpeed = ball.GetBestThrowSpeed(position, timeToTarget);
+            var throwSpeed = ball.CalculateBestThrowSpeed(position, timeToTarget);
             var touchBallInfo = new ContenderTouchedBallInfo
             {
                 BallVelocity = throwSpeed,

@@ -225,7 +225,7 @@ namespace Legacy.TeamsAndContenders
             // The array is built once; stages assigned later are not picked up.
             if (CurrentControllers == null)
             {
-                CurrentControllers = new[] { Defense, Pass, Strike };
+                CurrentControllers = new TeamGamePlayBase[] { Defense, Pass, Strike };
             }
 
             CurrentControllerIndex = 0;

@@ -86,7 +86,7 @@ namespace Legacy.TeamsAndContenders
             servingContender.ContenderColliderActions.IgnoreAll = true;
             var handPosition = servingContender.Skeleton.GetRightHandPosition();
             ball.ResetBallVelocity();
-            ball.CanMove = false;
+            ball.Pr_CanMove = false;
             ball.transform.position = new Vector3(handPosition.x, 1, handPosition.z);
         }
 

@@ -77,7 +77,7 @@ namespace UI.FinalVictory
 
 			// Only a HARD win gets the named-cup message; other levels get a prompt to try a
 			// higher level.
-			if (difficultyLevel == DifficultyLevel.HARD)
+			if (difficultyLevel == TeamsAndContenders.Single.DifficultyLevel.HARD)
 			{
 				var competitionType = _tournamentManager.CompetitionInfo.CompetitionType;
 				var competitionName = _gameTranslator.Translate(competitionType.GetCompetitionFinalDisplayTag());

@@ -108,15 +108,15 @@ namespace UI.WaitingForSecondPlayer
 			base.Refresh();
 			// Team infos are pushed only once known, since the view setters forward them straight
 			// to the panels.
-			FireOnPropertyChanged(_ => CanClickReady);
+			FireOnPropertyChanged(() => CanClickReady);
 			if (_bottomTeamInfo != null)
-				FireOnPropertyChanged(_ => _bottomTeamInfo);
+				FireOnPropertyChanged(() => _bottomTeamInfo);
 			if (_topTeamInfo != null)
-				FireOnPropertyChanged(_ => _topTeamInfo);
-			FireOnPropertyChanged(_ => _bottomPlayerName);
-			FireOnPropertyChanged(_ => _topPlayerName);
-			FireOnPropertyChanged(_ => _bottomTeamReady);
-			FireOnPropertyChanged(_ => _topTeamReady);
+				FireOnPropertyChanged(() => _topTeamInfo);
+			FireOnPropertyChanged(() => _bottomPlayerName);
+			FireOnPropertyChanged(() => _topPlayerName);
+			FireOnPropertyChanged(() => _bottomTeamReady);
+			FireOnPropertyChanged(() => _topTeamReady);
 		}
 
 		[CoreRegisterEventHandler(typeof(MatchIsFullRequestEvent), false)]
