@@ -77,7 +77,7 @@ namespace UI.FinalVictory
 
 			// Only a HARD win gets the named-cup message; other levels get a prompt to try a
 			// higher level.
-			if (difficultyLevel == DifficultyLevel.HARD)
+			if (difficultyLevel == TeamsAndContenders.Single.DifficultyLevel.HARD)
 			{
 				var competitionType = _tournamentManager.CompetitionInfo.CompetitionType;
 				var competitionName = _gameTranslator.Translate(competitionType.GetCompetitionFinalDisplayTag());
@@ -148,7 +148,7 @@ namespace UI.FinalVictory
 			var competitionType = _tournamentManager.TournamentData.CompetitionType;
 			
 			// Competitions with no matching case leave all three cup objects hidden.
-			_levpCupObject.SetActive(competitionType == CompetitionType.ELeague || competitionType == CompetitionType.CEVWomen);
+			_levpCupObject.SetActive(competitionType == CompetitionType.CEV || competitionType == CompetitionType.CEVWomen);
 			_nationsCupObject.SetActive(competitionType == CompetitionType.NationsCup || competitionType == CompetitionType.NationsCupWomen);
 			_worldChampionships2018CupObject.SetActive(competitionType == CompetitionType.WorldChampionship2018);
 		}
