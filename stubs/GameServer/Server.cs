@@ -1,6 +1,7 @@
 // Stand-in for the game's web service: a plain HTTP server on 127.0.0.1 answering the routes
 // WebServiceProvider calls (under game/) and the Firebase Realtime Database REST reads
-// FirebaseProvider makes (under firebase/), in JSON, from its ServiceState.
+// FirebaseProvider makes (under firebase/), in JSON, from its ServiceState. It can start the
+// match server stand-in beside it (MatchServer) and hands that one out at game/servers.
 using System;
 using System.IO;
 using System.Net;
@@ -8,6 +9,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using VolleyballChampionshipsMultiWebServiceProvider.Lobby;
 using VolleyballChampionshipsMultiWebServiceProvider.Requests;
 using VolleyballChampionshipsMultiWebServiceProvider.Responses;
 
@@ -21,14 +23,23 @@ namespace GameServer
         private Task _loop;
 
         public ServiceState State { get; } = new ServiceState();
+        /// <summary>The match server this web service hands out at game/servers (null: none started).</summary>
+        public MatchServer Match { get; private set; }
         public int Port { get; private set; }
         /// <summary>The address the game's web-service setting points at.</summary>
         public string BaseUrl => "http://127.0.0.1:" + Port + "/";
         /// <summary>The address the Firebase setting points at.</summary>
         public string FirebaseUrl => BaseUrl + FIREBASE_PREFIX;
 
-        public void Start(int port)
+        /// <summary>Starts the web service at the port and, when matchPort is 0 or more, a match server there (0: any free port).</summary>
+        public void Start(int port, int matchPort = -1)
         {
+            if (matchPort >= 0)
+            {
+                Match = new MatchServer();
+                Match.Start(matchPort);
+                State.Servers.Add(new ServerInfo { Address = "127.0.0.1", PrivateAddress = "127.0.0.1", Port = Match.Port, Available = true });
+            }
             Port = port;
             _listener = new HttpListener();
             _listener.Prefixes.Add(BaseUrl);
@@ -40,6 +51,7 @@ namespace GameServer
         {
             _listener?.Close();
             _listener = null;
+            Match?.Stop();
         }
 
         private async Task AcceptLoop()
