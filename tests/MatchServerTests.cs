@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using VolleyballChampionshipsMultiCommonTypes;
+using VolleyballChampionshipsMultiWebServiceProvider;
+using VolleyballChampionshipsMultiWebServiceProvider.Lobby;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Multiplayer quick match (J9) against the match server stand-in: the address comes from the web service's
+    /// game/servers, and each player talks through the game's own ClientNetworkLayer.Types.NetworkClient (internal, so
+    /// made by reflection), sending and reading what ConfirmationRequestHandler and the waiting room send and read.
+    /// </summary>
+    [Collection("Game")]
+    public class MatchServerTests
+    {
+        private sealed class Player : IDisposable
+        {
+            private readonly List<NetworkRequest> _received = new List<NetworkRequest>();
+            public readonly INetworkClient Client;
+            public int NetworkId;
+
+            public Player(ServerInfo server)
+            {
+                Type l_type = typeof(ClientNetworkLayer.Types.INetworkClientWorker).Assembly.GetType("ClientNetworkLayer.Types.NetworkClient", true);
+                Client = (INetworkClient)Activator.CreateInstance(l_type, server.Address, server.Port);
+            }
+
+            public void Send<T>(T request, byte id, bool udp = false)
+                where T : struct
+            {
+                byte[] l_data = new[] { request.ToRequest(id) }.SerializeArray();
+                if (udp)
+                {
+                    Client.SendThroughUdp(l_data);
+                }
+                else
+                {
+                    Client.SendThroughTcp(l_data);
+                }
+            }
+
+            /// <summary>The next request of that id the server sent (over TCP or UDP), within 5 s.</summary>
+            public T WaitFor<T>(NetworkRequestId id)
+                where T : struct
+            {
+                var l_clock = Stopwatch.StartNew();
+                while (l_clock.ElapsedMilliseconds < 5000)
+                {
+                    while (Client.ReceiveDataFromTcp(out byte[] l_buffer) || Client.ReceiveDataFromUdp(out l_buffer))
+                    {
+                        _received.AddRange(l_buffer.DeserializeArray<NetworkRequest>());
+                    }
+                    int l_index = _received.FindIndex(r => r.Id == (byte)id);
+                    if (l_index >= 0)
+                    {
+                        byte[] l_data = _received[l_index].Data;
+                        _received.RemoveAt(l_index);
+                        return l_data.Deserialize<T>();
+                    }
+                    Thread.Sleep(10);
+                }
+                throw new TimeoutException("No " + id + " from the match server.");
+            }
+
+            /// <summary>The handshake as ConfirmationRequestHandler answers it.</summary>
+            public ConfirmationRequest.ConformationState Join(int teamId, string nick)
+            {
+                Assert.Equal(ConfirmationRequest.ConformationState.RequestConfirmation, WaitFor<ConfirmationRequest>(NetworkRequestId.Confirmation).State);
+                Send(new ConfirmationRequest("token-" + nick, teamId, nick), ConfirmationRequest.REQUEST_IDENTIFIER);
+                ConfirmationRequest l_answer = WaitFor<ConfirmationRequest>(NetworkRequestId.Confirmation);
+                if (l_answer.State == ConfirmationRequest.ConformationState.ConfirmationAccepted)
+                {
+                    Client.SetUpUdpListener(l_answer.UdpPort);
+                    NetworkId = l_answer.ClientNetworkId;
+                    Send(new InitiateUdpConnectionRequest(), InitiateUdpConnectionRequest.REQUEST_IDENTIFIER, true);
+                }
+                return l_answer.State;
+            }
+
+            public void Dispose()
+            {
+                Client.Dispose();
+            }
+        }
+
+        private static async Task<(GameServer.Server, ServerInfo)> StartServer()
+        {
+            var l_probe = new TcpListener(IPAddress.Loopback, 0);
+            l_probe.Start();
+            int l_port = ((IPEndPoint)l_probe.LocalEndpoint).Port;
+            l_probe.Stop();
+            var l_server = new GameServer.Server();
+            l_server.Start(l_port, 0);
+            var l_response = await new WebServiceProvider(false, l_server.BaseUrl, 8000).GetServer();
+            Assert.True(l_response.IsSuccessful);
+            return (l_server, l_response.Value);
+        }
+
+        [Fact]
+        public async Task TwoPlayersJoinGetReadyStartTheMatchAndReachEachOther()
+        {
+            (GameServer.Server l_server, ServerInfo l_info) = await StartServer();
+            using var l_down = new Player(l_info);
+            using var l_up = new Player(l_info);
+            try
+            {
+                Assert.Equal(ConfirmationRequest.ConformationState.ConfirmationAccepted, l_down.Join(3, "Down"));
+                Assert.Equal(ConfirmationRequest.ConformationState.ConfirmationAccepted, l_up.Join(5, "Up"));
+                MatchEntity l_full = l_up.WaitFor<MatchIsFullRequest>(NetworkRequestId.MatchIsFull).Match;
+                Assert.Equal((l_down.NetworkId, 3, "Down", l_up.NetworkId, 5, "Up"),
+                    (l_full.NetworkPlayerA.Entity.NetworkIdentifier, l_full.NetworkPlayerA.TeamId, l_full.NetworkPlayerA.Nickname,
+                     l_full.NetworkPlayerB.Entity.NetworkIdentifier, l_full.NetworkPlayerB.TeamId, l_full.NetworkPlayerB.Nickname));
+                l_down.WaitFor<MatchIsFullRequest>(NetworkRequestId.MatchIsFull);
+
+                // The waiting room's OnReady: the toggled flag, without a network id; the server names the sender.
+                l_down.Send(new MatchChangeReadyStatusRequest(true), (byte)MatchChangeReadyStatusRequest.REQUEST_IDENTIFIER);
+                MatchChangeReadyStatusRequest l_ready = l_up.WaitFor<MatchChangeReadyStatusRequest>(NetworkRequestId.MatchChangeReadyStatus);
+                Assert.Equal((true, l_down.NetworkId), (l_ready.IsReady, l_ready.PlayerNetworkId));
+                l_up.Send(new MatchChangeReadyStatusRequest(true), (byte)MatchChangeReadyStatusRequest.REQUEST_IDENTIFIER);
+
+                foreach (Player l_player in new[] { l_down, l_up })
+                {
+                    MatchEntity l_match = l_player.WaitFor<MatchStartingRequest>(NetworkRequestId.MatchStarting).Match;
+                    Assert.Equal((3, 5, true), (l_match.NetworkPlayerA.TeamId, l_match.NetworkPlayerB.TeamId, l_match.BothPlayersReady));
+                }
+
+                // A pass sent by one player reaches the other with the sender's network id.
+                l_down.Send(new ActionPassForceRequest(new SerializableVector3(1f, 2f, 3f), new SerializableVector3(0f, 1f, -4f), 0.5f, default, default),
+                    ActionPassForceRequest.REQUEST_IDENTIFIER);
+                ActionPassForceRequest l_pass = l_up.WaitFor<ActionPassForceRequest>(NetworkRequestId.ActionPassForce);
+                Assert.Equal((l_down.NetworkId, 2f, 0.5f), (l_pass.PlayerNetworkId, l_pass.Force.Y, l_pass.TimeToGetToPosition));
+            }
+            finally
+            {
+                l_server.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task AThirdPlayerIsRefusedAndALeavingPlayerIsReportedToTheOther()
+        {
+            (GameServer.Server l_server, ServerInfo l_info) = await StartServer();
+            using var l_down = new Player(l_info);
+            using var l_up = new Player(l_info);
+            using var l_third = new Player(l_info);
+            try
+            {
+                l_down.Join(3, "Down");
+                l_up.Join(5, "Up");
+                Assert.Equal(ConfirmationRequest.ConformationState.ConfirmationFailed, l_third.Join(7, "Third"));
+
+                l_up.Dispose();
+                l_down.WaitFor<DisconnectionRequest>(NetworkRequestId.Disconnection);
+            }
+            finally
+            {
+                l_server.Stop();
+            }
+        }
+    }
+}
