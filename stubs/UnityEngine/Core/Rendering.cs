@@ -364,7 +364,7 @@ namespace UnityEngine
 		public void Stop() { m_Playing = false; }
 		public void Pause() { m_Playing = false; }
 		public void Clear() { }
-		public void Simulate(float t) { }
+		public void Simulate(float t, bool withChildren, bool restart) { }
 	}
 
 	public sealed class ParticleSystemRenderer : Renderer

@@ -66,11 +66,13 @@ namespace UnityEngine
 		public void Translate(Vector3 translation) { position += rotation * translation; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void LookAt(Transform target) { LookAt(target.position); }
-		public void LookAt(Vector3 worldPosition)
+		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			Vector3 l_dir = worldPosition - position;
 			if (l_dir.sqrMagnitude > 0f)
-				rotation = Quaternion.LookRotation(l_dir, Vector3.up);
+				rotation = Quaternion.LookRotation(l_dir, worldUp);
 		}
 
 		// Hierarchy ---------------------------------------------------------------------------------------------------
