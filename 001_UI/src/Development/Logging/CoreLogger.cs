@@ -3,11 +3,12 @@ namespace Development.Logging
 	/// <summary>
 	/// The game's log: each line names its level and the sender's type, and goes to the engine's
 	/// console as an error (Error, ServiceNetworkError, CheatingError), a warning (Warning, ToDo)
-	/// or a message. EditorInfo lines are only written in the editor.
+	/// or a message. EditorInfo lines are only written in the editor. Any object can also log as
+	/// <c>this.Log(message, level)</c>.
 	/// </summary>
 	public static class CoreLogger
 	{
-		public static void Log(object sender, string message, LogLevel level = LogLevel.Debug)
+		public static void Log(this object sender, string message, LogLevel level = LogLevel.Debug)
 		{
 			if (level == LogLevel.EditorInfo && !UnityEngine.Application.isEditor)
 			{
