@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal string name;
 		internal int buildIndex = -1;
 		internal bool isLoaded;
+		internal bool untitled;            // the scene objects go to before the start loads the first one
 		internal readonly List<GameObject> roots = new List<GameObject>();
 	}
 
@@ -60,7 +61,7 @@ namespace UnityEngine
 			{
 				if (s_ActiveScene == null)
 				{
-					s_ActiveScene = new SceneData { name = "", buildIndex = -1, isLoaded = true };
+					s_ActiveScene = new SceneData { name = "", buildIndex = -1, isLoaded = true, untitled = true };
 					s_Scenes.Add(s_ActiveScene);
 				}
 				return s_ActiveScene;
@@ -86,9 +87,12 @@ namespace UnityEngine
 				return;
 			if (s_DontDestroyScene == null)
 				s_DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
+			bool l_was = IsLive(l_root);
 			l_root.m_Scene.roots.Remove(l_root);
 			l_root.m_Scene = s_DontDestroyScene;
 			s_DontDestroyScene.roots.Add(l_root);
+			if (!l_was && IsLive(l_root))
+				ActivationChanged(l_root, true);
 		}
 
 		internal static IEnumerable<GameObject> LiveRoots()
@@ -575,8 +579,8 @@ namespace UnityEngine
 			Transform l_t = l_clone.m_Transform;
 			if (parent != null)
 			{
-				Vector3 l_pos = l_t.localPosition;
-				Quaternion l_rot = l_t.localRotation;
+				Vector3 l_pos = l_source.m_Transform.position;
+				Quaternion l_rot = l_source.m_Transform.rotation;
 				l_t.m_Parent = parent;
 				parent.m_Children.Add(l_t);
 				if (worldPositionStays && position == null)
@@ -637,7 +641,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo l_f in l_t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (l_f.IsInitOnly || l_f.IsNotSerialized || l_t == typeof(Component) || l_t == typeof(MonoBehaviour))
+					if (l_f.IsInitOnly || l_f.IsDefined(typeof(NonSerializedAttribute), false) || l_t == typeof(Component) || l_t == typeof(MonoBehaviour))
 						continue;
 					bool l_engineState = l_t.Assembly == typeof(Engine).Assembly;
 					if (!l_engineState && ((!l_f.IsPublic && !l_f.IsDefined(typeof(SerializeField), true)) || !IsSerializable(l_f.FieldType)))

@@ -14,8 +14,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_IsDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 
 		public event Action<AsyncOperation> completed
 		{
@@ -58,7 +56,6 @@ namespace UnityEngine.SceneManagement
 		public string path { get { return m_Data == null || m_Data.buildIndex < 0 ? "" : "Assets/Scenes/" + m_Data.name + ".unity"; } }
 		public int buildIndex { get { return m_Data != null ? m_Data.buildIndex : -1; } }
 		public bool isLoaded { get { return m_Data != null && m_Data.isLoaded; } }
-		public int rootCount { get { return m_Data != null ? m_Data.roots.Count : 0; } }
 
 		public bool IsValid() { return m_Data != null; }
 
@@ -182,7 +179,8 @@ namespace UnityEngine.SceneManagement
 				foreach (SceneData l_old in Engine.s_Scenes.ToArray())
 				{
 					Engine.DestroyScene(l_old);
-					sceneUnloaded?.Invoke(new Scene(l_old));
+					if (!l_old.untitled)
+						sceneUnloaded?.Invoke(new Scene(l_old));
 				}
 			}
 			SceneData l_data = new SceneData { name = s_BuildScenes[buildIndex], buildIndex = buildIndex };
@@ -203,7 +201,7 @@ namespace UnityEngine.SceneManagement
 				if (Engine.IsLive(l_root))
 					Engine.ActivationChanged(l_root, true);
 			if (Engine.s_ActiveScene == l_data && l_oldActive != l_data)
-				activeSceneChanged?.Invoke(new Scene(l_oldActive), new Scene(l_data));
+				activeSceneChanged?.Invoke(new Scene(l_oldActive != null && !l_oldActive.untitled ? l_oldActive : null), new Scene(l_data));
 			sceneLoaded?.Invoke(new Scene(l_data), mode);
 			op.Finish();
 		}

@@ -230,7 +230,7 @@ namespace Legacy.GameScene
             _pausePanel.SetActive(true);
             // The top bar's forward button resumes play, and its back and settings buttons are
             // hidden while paused.
-            Publish(new ReloadTopBarEvent(_gameTranslator.Translate("PAUSE_RETURN_TO_MATCH_TITLE"), hideBackButton: true, hideSettingsButton: true, onClickButtonForward: OnContinueButtonClick));
+            Publish(new ReloadTopBarEvent(_gameTranslator.Translate("PAUSE_RETURN_TO_MATCH_TITLE"), greenButtonAction: OnContinueButtonClick));
         }
 
         public void OnContinueButtonClick()
@@ -344,8 +344,8 @@ namespace Legacy.GameScene
             // Only these states trigger a save, and any other state changes scene without saving.
             switch (_gameRules.GameState)
             {
-                case GameState.ServingPreparePositions:
-                case GameState.ServingOnPositions:
+                case GameState.Serving_TeamDown:
+                case GameState.Serving_TeamUp:
                 case GameState.Playing:
                     QuickSave();
                     break;

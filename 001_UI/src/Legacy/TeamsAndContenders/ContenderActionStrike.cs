@@ -216,8 +216,7 @@ namespace Legacy.TeamsAndContenders
                 global::TeamsAndContenders.Single.ContenderPositionName.LIBERO)
             {
                 Contender.Movement.StopMovement();
-                Contender.Movement.MoveContenderToPosition(target, ContenderMovementType.Normal,
-                    setCantMoveAfterTargetReached: false);
+                Contender.Movement.MoveContenderToPosition(target, ContenderMovementType.Normal);
                 PrepareForPassTopOnPosition(target, timeToTarget);
                 return;
             }
@@ -469,7 +468,7 @@ namespace Legacy.TeamsAndContenders
                 ballPosition.y = 3.1f;
             ball.transform.position = ballPosition;
 
-            var throwSpeed = ball.GetBestThrowSpeed(position, timeToTarget);
+            var throwSpeed = ball.CalculateBestThrowSpeed(position, timeToTarget);
             var touchBallInfo = new ContenderTouchedBallInfo
             {
                 BallVelocity = throwSpeed,
