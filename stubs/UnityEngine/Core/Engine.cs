@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal string name;
 		internal int buildIndex = -1;
 		internal bool isLoaded;
+		internal bool untitled;            // the scene objects go to before the start loads the first one
 		internal readonly List<GameObject> roots = new List<GameObject>();
 	}
 
@@ -60,7 +61,7 @@ namespace UnityEngine
 			{
 				if (s_ActiveScene == null)
 				{
-					s_ActiveScene = new SceneData { name = "", buildIndex = -1, isLoaded = true };
+					s_ActiveScene = new SceneData { name = "", buildIndex = -1, isLoaded = true, untitled = true };
 					s_Scenes.Add(s_ActiveScene);
 				}
 				return s_ActiveScene;
@@ -640,7 +641,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo l_f in l_t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (l_f.IsInitOnly || l_f.IsNotSerialized || l_t == typeof(Component) || l_t == typeof(MonoBehaviour))
+					if (l_f.IsInitOnly || l_f.IsDefined(typeof(NonSerializedAttribute), false) || l_t == typeof(Component) || l_t == typeof(MonoBehaviour))
 						continue;
 					bool l_engineState = l_t.Assembly == typeof(Engine).Assembly;
 					if (!l_engineState && ((!l_f.IsPublic && !l_f.IsDefined(typeof(SerializeField), true)) || !IsSerializable(l_f.FieldType)))
