@@ -35,7 +35,7 @@ namespace Tests
 			var l_gameSaveManager = new GameSaveManager(l_teams, new GameStateManager(), l_tournamentManager);
 			l_gameSaveManager.AddNewGame(competitionType, gender, 0);
 			var l_playerTeam = l_teams.GetTeamByCompetitionType(competitionType, gender).Last();
-			l_gameSaveManager.CurrentCompetition.Value.PlayerTeamId = l_playerTeam.Id;
+			((GameSaveCompetitionInfo)l_gameSaveManager.CurrentCompetition).PlayerTeamId = l_playerTeam.Id;
 
 			l_tournamentManager.InitForTournamentBasicData(l_gameSaveManager);
 			l_tournamentManager.FillWithTeams(official, 0, l_gameSaveManager);
