@@ -1,10 +1,10 @@
 using System;
 using System.Threading.Tasks;
-using Core;
-using Core.Attributes;
 using Core.DI;
 using Core.InternalCommunication;
 using UI;
+using UI.Messages;
+using ReloadTopBarEvent = UI.Controls.TopBarViewModel.ReloadTopBarEvent;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -21,32 +21,31 @@ namespace Tests
 			God.Create();
 		}
 
-		private class BackButtonListener : CoreBehaviour
-		{
-			[CoreInject] public CoreMainThreadActionsQueue Queue;
-			public int BackPresses;
-
-			[CoreRegisterEventHandler(typeof(HardwareBackButtonEvent))]
-			private void OnHardwareBackButtonEvent(object sender, EventArgs arg)
-			{
-				BackPresses++;
-			}
-		}
-
+		/// <summary>
+		/// The messages screen gets its translator from the container and leaves for the main menu
+		/// on a back press; once its scene is gone it no longer hears back presses.
+		/// </summary>
 		[Fact]
 		public void BehaviourGetsServicesAndEventsUntilDestroyed()
 		{
-			var l_gameObject = new GameObject("listener");
-			var l_listener = l_gameObject.AddComponent<BackButtonListener>();
-
-			Assert.Same(God.PrayFor<CoreMainThreadActionsQueue>(), l_listener.Queue);
-			new HardwareBackButtonEvent().Publish();
-			Assert.Equal(1, l_listener.BackPresses);
-
-			UnityEngine.Object.Destroy(l_gameObject);
+			new SceneChangeEvent(SceneName.Messages, null, null, LoadSceneMode.Single, true, false).Publish();
+			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("Messages"), 10));
+			string l_title = null;
+			EventHandler l_onReloadTopBar = (sender, arg) => l_title = ((ReloadTopBarEvent)arg).TranslatedTitle;
+			CoreGameEventsManager.Subscribe<ReloadTopBarEvent>(l_onReloadTopBar);
+			new GameObject("messages").AddComponent<MessagesSceneManager>();
 			EngineHost.Step();
+			CoreGameEventsManager.Unsubscribe<ReloadTopBarEvent>(l_onReloadTopBar);
+			Assert.Equal(God.PrayFor<GameTranslator>().Translate("MESSAGES"), l_title);
+
 			new HardwareBackButtonEvent().Publish();
-			Assert.Equal(1, l_listener.BackPresses);
+			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("MainMenu"), 10));
+
+			new SceneChangeEvent(SceneName.Tutorial).Publish();
+			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("Tutorial"), 10));
+			new HardwareBackButtonEvent().Publish();
+			EngineHost.RunFrames(3);
+			Assert.True(CoreSceneManager.IsCurrentScene("Tutorial"));
 		}
 
 		[Fact]
