@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Core.DI;
 using Core.InternalCommunication;
 using UI;
+using UI.Controls;
 using UI.Messages;
 using ReloadTopBarEvent = UI.Controls.TopBarViewModel.ReloadTopBarEvent;
 using UnityEngine;
@@ -46,6 +47,33 @@ namespace Tests
 			new HardwareBackButtonEvent().Publish();
 			EngineHost.RunFrames(3);
 			Assert.True(CoreSceneManager.IsCurrentScene("Tutorial"));
+		}
+
+		/// <summary>
+		/// The handler subscribed last hears an event first, and one that consumes it keeps it from
+		/// the others: a top bar activated over the messages screen takes the back press.
+		/// </summary>
+		[Fact]
+		public void LastSubscribedHandlerTakesTheBackPressFirst()
+		{
+			new SceneChangeEvent(SceneName.Messages, null, null, LoadSceneMode.Single, true, false).Publish();
+			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("Messages"), 10));
+			new GameObject("messages").AddComponent<MessagesSceneManager>();
+			EngineHost.Step();
+
+			var l_topBar = new TopBarViewModel();
+			int l_topBarBacks = 0;
+			l_topBar.SetIsActiveIndicator(true);
+			new ReloadTopBarEvent("MESSAGES", false, false, null, () => l_topBarBacks++).Publish();
+			new HardwareBackButtonEvent().Publish();
+			EngineHost.RunFrames(3);
+			Assert.Equal(1, l_topBarBacks);
+			Assert.True(CoreSceneManager.IsCurrentScene("Messages"));
+
+			l_topBar.SetIsActiveIndicator(false);
+			new HardwareBackButtonEvent().Publish();
+			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("MainMenu"), 10));
+			Assert.Equal(1, l_topBarBacks);
 		}
 
 		[Fact]
