@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,15 +8,20 @@ namespace UI
 {
 	/// <summary>
 	/// Fades of canvas groups and small helpers for graphics and button labels. The Internal* fades are coroutines for
-	/// the caller to run; Show and Hide run them on the canvas group's own game object. Fades use unscaled time, so they
-	/// also run while the game is paused.
+	/// the caller to run; Show, Hide and the alpha-based visibility run on the canvas group's own game object (and stop
+	/// with it). Fades use unscaled time, so they also run while the game is paused.
 	/// </summary>
 	public static class GraphicHelper
 	{
+		private const float BLINK_FADE_TIME = 1f;
+		private const float BLINK_PAUSE_TIME = 0.1f;
+
+		private static readonly Dictionary<CanvasGroup, Coroutine> _blinking = new Dictionary<CanvasGroup, Coroutine>();
+
 		/// <summary>
 		/// Fades the group in to full alpha over time seconds.
 		/// </summary>
-		public static void Show(CanvasGroup canvasGroup, float time)
+		public static void Show(this CanvasGroup canvasGroup, float time)
 		{
 			canvasGroup.GetComponent<MonoBehaviour>().StartCoroutine(InternalShow(canvasGroup, time));
 		}
@@ -23,7 +29,7 @@ namespace UI
 		/// <summary>
 		/// Fades the group out over time seconds; onComplete runs at the end. The group keeps taking input meanwhile.
 		/// </summary>
-		public static void Hide(CanvasGroup canvasGroup, float time, Action onComplete = null)
+		public static void Hide(this CanvasGroup canvasGroup, float time, Action onComplete = null)
 		{
 			canvasGroup.GetComponent<MonoBehaviour>().StartCoroutine(InternalHide(canvasGroup, time, onComplete));
 		}
@@ -50,6 +56,44 @@ namespace UI
 				yield return null;
 			}
 			canvasGroup.alpha = targetAlpha;
+		}
+
+		/// <summary>
+		/// Makes the group blink to draw the eye: its alpha fades out over a second and, after a short pause, back in,
+		/// over and over until UnsubscribeAlphaBasedVisibility.
+		/// </summary>
+		public static void SubscribeAlphaBasedVisibility(this CanvasGroup canvasGroup)
+		{
+			UnsubscribeAlphaBasedVisibility(canvasGroup);
+			_blinking[canvasGroup] = canvasGroup.GetComponent<MonoBehaviour>().StartCoroutine(Blink(canvasGroup));
+		}
+
+		/// <summary>
+		/// Stops the blink and leaves the group fully visible.
+		/// </summary>
+		public static void UnsubscribeAlphaBasedVisibility(this CanvasGroup canvasGroup)
+		{
+			Coroutine l_blink;
+			if (_blinking.TryGetValue(canvasGroup, out l_blink))
+			{
+				_blinking.Remove(canvasGroup);
+				MonoBehaviour l_runner = canvasGroup.GetComponent<MonoBehaviour>();
+				if (l_runner != null)
+				{
+					l_runner.StopCoroutine(l_blink);
+				}
+			}
+			canvasGroup.alpha = 1f;
+		}
+
+		private static IEnumerator Blink(CanvasGroup canvasGroup)
+		{
+			while (true)
+			{
+				yield return Fade(canvasGroup, 0f, BLINK_FADE_TIME);
+				yield return new WaitForSecondsRealtime(BLINK_PAUSE_TIME);
+				yield return Fade(canvasGroup, 1f, BLINK_FADE_TIME);
+			}
 		}
 
 		public static void SetAlpha(this Graphic graphic, float alpha)
