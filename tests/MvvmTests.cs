@@ -3,6 +3,7 @@ using System.Reflection;
 using Core.DI;
 using Localization;
 using UI;
+using UI.Controls;
 using UI.EveryDayPoints;
 using UI.Popups;
 using UnityEngine;
@@ -76,6 +77,30 @@ namespace Tests
 			Assert.True(l_panel.activeSelf);
 			EngineHost.RunFrames(10, 0.1f);
 			Assert.False(l_panel.activeSelf);
+		}
+
+		[Fact]
+		public void TopBarInstructionButtonCanBeClickedOnlyWhileTheViewModelSaysSo()
+		{
+			var l_bar = new GameObject("topbar");
+			l_bar.SetActive(false);
+			var l_view = l_bar.AddComponent<TopBarView>();
+			var l_instructionButton = NewComponent<Button>("instruction");
+			var l_title = NewComponent<Text>("title");
+			SetField(l_view, "_backButton", NewComponent<Button>("back"));
+			SetField(l_view, "_instructionButton", l_instructionButton);
+			SetField(l_view, "_greenButton", NewComponent<Button>("green"));
+			SetField(l_view, "_backButtonImage", NewComponent<Image>("backImage"));
+			SetField(l_view, "_title", l_title);
+			l_bar.SetActive(true);
+			Assert.False(l_instructionButton.interactable);
+
+			new TopBarViewModel.ReloadTopBarEvent("Teams", true, false).Publish();
+			Assert.Equal("Teams", l_title.text);
+			Assert.True(l_instructionButton.interactable);
+
+			new TopBarViewModel.ReloadTopBarEvent("Teams", false, false).Publish();
+			Assert.False(l_instructionButton.interactable);
 		}
 
 		[Fact]
