@@ -26,8 +26,15 @@ namespace VolleyballCMSProvider
 
             foreach (Language language in Enum.GetValues(typeof(Language)))
             {
-                WebServiceResponse<WhatsNewResponse> response =
-                    await webServiceProvider.GetsNews(new GetWhatsNewRequest(0, language)).ConfigureAwait(false);
+                WebServiceResponse<WhatsNewResponse> response;
+                try
+                {
+                    response = await webServiceProvider.GetsNews(new GetWhatsNewRequest(0, language)).ConfigureAwait(false);
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
 
                 if (response.IsSuccessful && response.Value.Status == WhatsNewStatus.AvailableNews)
                 {
