@@ -104,7 +104,7 @@ namespace Tests
         }
 
         [Fact]
-        public async Task TwoPlayersJoinGetReadyStartTheMatchAndReachEachOther()
+        public async Task TwoPlayersJoinGetReadyStartTheMatchReachEachOtherAndPause()
         {
             (GameServer.Server l_server, ServerInfo l_info) = await StartServer();
             using var l_down = new Player(l_info);
@@ -131,11 +131,28 @@ namespace Tests
                     Assert.Equal((3, 5, true), (l_match.NetworkPlayerA.TeamId, l_match.NetworkPlayerB.TeamId, l_match.BothPlayersReady));
                 }
 
-                // A pass sent by one player reaches the other with the sender's network id.
+                // A pass (TCP, as the game sends it) goes to both players with the sender's network id; a mouse release
+                // (UDP, as MouseManager sends it) goes to the other one.
                 l_down.Send(new ActionPassForceRequest(new SerializableVector3(1f, 2f, 3f), new SerializableVector3(0f, 1f, -4f), 0.5f, default, default),
                     ActionPassForceRequest.REQUEST_IDENTIFIER);
                 ActionPassForceRequest l_pass = l_up.WaitFor<ActionPassForceRequest>(NetworkRequestId.ActionPassForce);
                 Assert.Equal((l_down.NetworkId, 2f, 0.5f), (l_pass.PlayerNetworkId, l_pass.Force.Y, l_pass.TimeToGetToPosition));
+                l_up.Send(new MouseTouchRequest(1, new SerializableVector2(10f, 20f), new SerializableVector2(0.5f, 0.25f), 5), (byte)MouseTouchRequest.REQUEST_IDENTIFIER, true);
+                Assert.Equal(l_up.NetworkId, l_down.WaitFor<MouseTouchRequest>(NetworkRequestId.MouseTouch).PlayerNetworkId);
+
+                // The pause: asked by one (PauseManagerMulti), both told who asked; it starts for both once both confirm
+                // at a serve, and ends for both on continue.
+                l_up.Send(new PauseRequest(true, 0, -1), PauseRequest.REQUEST_IDENTIFIER);
+                foreach (Player l_player in new[] { l_down, l_up })
+                {
+                    PauseRequest l_pause = l_player.WaitFor<PauseRequest>(NetworkRequestId.Pause);
+                    Assert.Equal((true, l_up.NetworkId), (l_pause.Active, l_pause.SenderNetworkId));
+                    l_player.Send(new PauseReadyConfirmationRequest(l_pause.PauseId), PauseReadyConfirmationRequest.REQUEST_IDENTIFIER);
+                }
+                Assert.True(l_down.WaitFor<PauseStartStopRequest>(NetworkRequestId.PauseStartStop).Active);
+                Assert.True(l_up.WaitFor<PauseStartStopRequest>(NetworkRequestId.PauseStartStop).Active);
+                l_down.Send(new PauseRequest(false, 0, 1), PauseRequest.REQUEST_IDENTIFIER);
+                Assert.False(l_up.WaitFor<PauseStartStopRequest>(NetworkRequestId.PauseStartStop).Active);
             }
             finally
             {

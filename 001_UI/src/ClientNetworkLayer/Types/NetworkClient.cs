@@ -29,8 +29,10 @@ namespace ClientNetworkLayer.Types
 			             };
 			_udpClient = null;
 			// The UDP endpoint starts as the TCP remote address; SetUpUdpListener changes only its
-			// port.
-			_ipEndPoint = _tcpClient.Client.RemoteEndPoint as IPEndPoint;
+			// port. The TCP socket may be dual-mode (IPv4 mapped to IPv6) while the UDP socket is
+			// IPv4, so the address is taken as IPv4.
+			var l_remote = (IPEndPoint)_tcpClient.Client.RemoteEndPoint;
+			_ipEndPoint = new IPEndPoint(l_remote.Address.MapToIPv4(), l_remote.Port);
 			_networkStream = _tcpClient.GetStream();
 		}
 
