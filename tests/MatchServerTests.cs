@@ -5,6 +5,12 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using ClientNetworkLayer.Logic;
+using ClientNetworkLayer.Types;
+using Core.DI;
+using Legacy.GameScene;
+using Multi;
+using UnityEngine;
 using VolleyballChampionshipsMultiCommonTypes;
 using VolleyballChampionshipsMultiWebServiceProvider;
 using VolleyballChampionshipsMultiWebServiceProvider.Lobby;
@@ -106,57 +112,71 @@ namespace Tests
         [Fact]
         public async Task TwoPlayersJoinGetReadyStartTheMatchReachEachOtherAndPause()
         {
+            // The down player is the game itself: CoreNetworkClientWorker with the game's request handlers and caches.
+            EngineHost.Reset();
+            God.Create();
             (GameServer.Server l_server, ServerInfo l_info) = await StartServer();
-            using var l_down = new Player(l_info);
+            var l_worker = God.PrayFor<INetworkClientWorker>();
+            var l_outgoing = God.PrayFor<OutgoingClientRequestsQueue>();
+            var l_matchCache = God.PrayFor<MultiplayerMatchCache>();
+            God.PrayFor<ClientCache>().MyNick = "Down";
+            God.PrayFor<ClientCache>().AuthorizationToken = "token-Down";
+            l_matchCache.ChosenTeamId = 3;
+            ClientCache.MyNetworkId = 0;
             using var l_up = new Player(l_info);
             try
             {
-                Assert.Equal(ConfirmationRequest.ConformationState.ConfirmationAccepted, l_down.Join(3, "Down"));
+                l_worker.Open(l_info.Address, l_info.Port);
+                Assert.True(SpinWait.SpinUntil(() => ClientCache.MyNetworkId > 0, 5000));
                 Assert.Equal(ConfirmationRequest.ConformationState.ConfirmationAccepted, l_up.Join(5, "Up"));
                 MatchEntity l_full = l_up.WaitFor<MatchIsFullRequest>(NetworkRequestId.MatchIsFull).Match;
-                Assert.Equal((l_down.NetworkId, 3, "Down", l_up.NetworkId, 5, "Up"),
+                Assert.Equal((ClientCache.MyNetworkId, 3, "Down", l_up.NetworkId, 5, "Up"),
                     (l_full.NetworkPlayerA.Entity.NetworkIdentifier, l_full.NetworkPlayerA.TeamId, l_full.NetworkPlayerA.Nickname,
                      l_full.NetworkPlayerB.Entity.NetworkIdentifier, l_full.NetworkPlayerB.TeamId, l_full.NetworkPlayerB.Nickname));
-                l_down.WaitFor<MatchIsFullRequest>(NetworkRequestId.MatchIsFull);
+                Assert.True(SpinWait.SpinUntil(() => l_matchCache.CurrentMatch.NetworkPlayerB.Nickname == "Up", 5000));
 
                 // The waiting room's OnReady: the toggled flag, without a network id; the server names the sender.
-                l_down.Send(new MatchChangeReadyStatusRequest(true), (byte)MatchChangeReadyStatusRequest.REQUEST_IDENTIFIER);
+                l_outgoing.EnqueueTcp(new MatchChangeReadyStatusRequest(true).ToRequest((byte)MatchChangeReadyStatusRequest.REQUEST_IDENTIFIER));
                 MatchChangeReadyStatusRequest l_ready = l_up.WaitFor<MatchChangeReadyStatusRequest>(NetworkRequestId.MatchChangeReadyStatus);
-                Assert.Equal((true, l_down.NetworkId), (l_ready.IsReady, l_ready.PlayerNetworkId));
+                Assert.Equal((true, ClientCache.MyNetworkId), (l_ready.IsReady, l_ready.PlayerNetworkId));
                 l_up.Send(new MatchChangeReadyStatusRequest(true), (byte)MatchChangeReadyStatusRequest.REQUEST_IDENTIFIER);
+                MatchEntity l_match = l_up.WaitFor<MatchStartingRequest>(NetworkRequestId.MatchStarting).Match;
+                Assert.Equal((3, 5, true), (l_match.NetworkPlayerA.TeamId, l_match.NetworkPlayerB.TeamId, l_match.BothPlayersReady));
+                Assert.True(SpinWait.SpinUntil(() => l_matchCache.CurrentMatch.MatchStarted, 5000));
 
-                foreach (Player l_player in new[] { l_down, l_up })
-                {
-                    MatchEntity l_match = l_player.WaitFor<MatchStartingRequest>(NetworkRequestId.MatchStarting).Match;
-                    Assert.Equal((3, 5, true), (l_match.NetworkPlayerA.TeamId, l_match.NetworkPlayerB.TeamId, l_match.BothPlayersReady));
-                }
-
-                // A pass (TCP, as the game sends it) goes to both players with the sender's network id; a mouse release
-                // (UDP, as MouseManager sends it) goes to the other one.
-                l_down.Send(new ActionPassForceRequest(new SerializableVector3(1f, 2f, 3f), new SerializableVector3(0f, 1f, -4f), 0.5f, default, default),
-                    ActionPassForceRequest.REQUEST_IDENTIFIER);
+                // A pass the game sends (TCP) reaches the other player with the game's network id, and so does a mouse
+                // release (UDP, as MouseManager sends it).
+                l_outgoing.EnqueueTcp(new ActionPassForceRequest(new SerializableVector3(1f, 2f, 3f), new SerializableVector3(0f, 1f, -4f), 0.5f, default, default)
+                    .ToRequest(ActionPassForceRequest.REQUEST_IDENTIFIER));
                 ActionPassForceRequest l_pass = l_up.WaitFor<ActionPassForceRequest>(NetworkRequestId.ActionPassForce);
-                Assert.Equal((l_down.NetworkId, 2f, 0.5f), (l_pass.PlayerNetworkId, l_pass.Force.Y, l_pass.TimeToGetToPosition));
-                l_up.Send(new MouseTouchRequest(1, new SerializableVector2(10f, 20f), new SerializableVector2(0.5f, 0.25f), 5), (byte)MouseTouchRequest.REQUEST_IDENTIFIER, true);
-                Assert.Equal(l_up.NetworkId, l_down.WaitFor<MouseTouchRequest>(NetworkRequestId.MouseTouch).PlayerNetworkId);
+                Assert.Equal((ClientCache.MyNetworkId, 2f, 0.5f), (l_pass.PlayerNetworkId, l_pass.Force.Y, l_pass.TimeToGetToPosition));
+                l_outgoing.EnqueueUdp(new MouseTouchRequest(1, new SerializableVector2(10f, 20f), new SerializableVector2(0.5f, 0.25f), 3)
+                    .ToRequest((byte)MouseTouchRequest.REQUEST_IDENTIFIER));
+                Assert.Equal(ClientCache.MyNetworkId, l_up.WaitFor<MouseTouchRequest>(NetworkRequestId.MouseTouch).PlayerNetworkId);
 
-                // The pause: asked by one (PauseManagerMulti), both told who asked; it starts for both once both confirm
-                // at a serve, and ends for both on continue.
+                // The pause: asked by the other player, the game learns who asked (PauseRequestHandler); it starts for
+                // both once both confirm at a serve, and ends for both on continue.
+                var l_pauseHolder = God.PrayFor<PauseRequestHolder>();
                 l_up.Send(new PauseRequest(true, 0, -1), PauseRequest.REQUEST_IDENTIFIER);
-                foreach (Player l_player in new[] { l_down, l_up })
-                {
-                    PauseRequest l_pause = l_player.WaitFor<PauseRequest>(NetworkRequestId.Pause);
-                    Assert.Equal((true, l_up.NetworkId), (l_pause.Active, l_pause.SenderNetworkId));
-                    l_player.Send(new PauseReadyConfirmationRequest(l_pause.PauseId), PauseReadyConfirmationRequest.REQUEST_IDENTIFIER);
-                }
-                Assert.True(l_down.WaitFor<PauseStartStopRequest>(NetworkRequestId.PauseStartStop).Active);
+                PauseRequest l_pause = l_up.WaitFor<PauseRequest>(NetworkRequestId.Pause);
+                Assert.Equal((true, l_up.NetworkId), (l_pause.Active, l_pause.SenderNetworkId));
+                Assert.True(SpinWait.SpinUntil(() => l_pauseHolder.PauseRequested && l_pauseHolder.PauseId == l_pause.PauseId, 5000));
+                Assert.False(l_pauseHolder.IsMyRequest);
+                l_outgoing.EnqueueTcp(new PauseReadyConfirmationRequest(l_pauseHolder.PauseId).ToRequest(PauseReadyConfirmationRequest.REQUEST_IDENTIFIER));
+                l_up.Send(new PauseReadyConfirmationRequest(l_pause.PauseId), PauseReadyConfirmationRequest.REQUEST_IDENTIFIER);
                 Assert.True(l_up.WaitFor<PauseStartStopRequest>(NetworkRequestId.PauseStartStop).Active);
-                l_down.Send(new PauseRequest(false, 0, 1), PauseRequest.REQUEST_IDENTIFIER);
+                l_outgoing.EnqueueTcp(new PauseRequest(false, 0, l_pauseHolder.PauseId).ToRequest(PauseRequest.REQUEST_IDENTIFIER));
                 Assert.False(l_up.WaitFor<PauseStartStopRequest>(NetworkRequestId.PauseStartStop).Active);
+
+                // When the other player leaves, the game's DisconnectionRequestHandler closes the worker.
+                l_up.Dispose();
+                Assert.True(SpinWait.SpinUntil(() => !l_worker.IsActive, 5000));
             }
             finally
             {
+                l_worker.Close();
                 l_server.Stop();
+                EngineHost.Reset();
             }
         }
 
