@@ -19,9 +19,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Multiplayer quick match (J9) against the match server stand-in: the address comes from the web service's
-    /// game/servers, and each player talks through the game's own ClientNetworkLayer.Types.NetworkClient (internal, so
-    /// made by reflection), sending and reading what ConfirmationRequestHandler and the waiting room send and read.
+    /// Multiplayer quick match (J9) against the match server stand-in, whose address comes from the web service's
+    /// game/servers. The game joins through its CoreNetworkClientWorker and handlers; the other players talk through the
+    /// game's own ClientNetworkLayer.Types.NetworkClient (internal, so made by reflection), sending and reading what
+    /// ConfirmationRequestHandler and the waiting room send and read.
     /// </summary>
     [Collection("Game")]
     public class MatchServerTests
