@@ -700,7 +700,16 @@ namespace UnityEngine
 			Time.Advance(deltaTime);
 			Input.BeginFrame();
 			while (s_FromOtherThreads.TryDequeue(out Action l_done))
-				l_done();
+			{
+				try
+				{
+					l_done();
+				}
+				catch (Exception l_e)
+				{
+					Debug.LogException(l_e);
+				}
+			}
 			foreach (Action l_action in s_FrameStartActions.ToArray())
 			{
 				s_FrameStartActions.Remove(l_action);

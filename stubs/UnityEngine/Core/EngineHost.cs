@@ -12,6 +12,9 @@
 //                            Update, coroutines, LateUpdate, end-of-frame coroutines; Time advances by deltaTime.
 //   PaceToRealTime           when true, Step sleeps so that game time keeps pace with the wall clock (default false:
 //                            frames run as fast as they can).
+//   Main thread              the thread that calls SetBuildScenes/Step gets the engine's SynchronizationContext
+//                            (for good if it had none, else during each frame): awaits started there continue in the
+//                            player loop, and exceptions escaping async void methods are logged.
 //   RunFrames(n, deltaTime)  n frames. RunUntil(predicate, maxFrames, deltaTime): frames until predicate is true
 //                            (checked before each frame); returns whether it became true.
 //   Reset()                  destroys every object and scene and clears time, scenes, events, input and records.
@@ -78,6 +81,7 @@ namespace UnityEngine
 
 		public static void SetBuildScenes(IEnumerable<string> sceneNamesInIndexOrder)
 		{
+			MainThreadContext.Leave(MainThreadContext.Enter());
 			SceneManager.s_BuildScenes.Clear();
 			SceneManager.s_BuildScenes.AddRange(sceneNamesInIndexOrder);
 		}
@@ -98,7 +102,15 @@ namespace UnityEngine
 				if (l_wait > 0)
 					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(l_wait));
 			}
-			Engine.Step(deltaTime);
+			System.Threading.SynchronizationContext l_previous = MainThreadContext.Enter();
+			try
+			{
+				Engine.Step(deltaTime);
+			}
+			finally
+			{
+				MainThreadContext.Leave(l_previous);
+			}
 		}
 
 		public static void RunFrames(int frames, float deltaTime = 1f / 60f)
