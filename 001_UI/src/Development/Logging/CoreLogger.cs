@@ -1,10 +1,10 @@
 namespace Development.Logging
 {
 	/// <summary>
-	/// The game's log: each line names its level and the sender's type, and goes to the engine's
-	/// console as an error (Error, ServiceNetworkError, CheatingError), a warning (Warning, ToDo)
-	/// or a message. EditorInfo lines are only written in the editor. Any object can also log as
-	/// <c>this.Log(message, level)</c>.
+	/// The game's log: each line names the sender's type (and the level, where the console's kind
+	/// does not) and goes to the engine's console as an error (Error, ServiceNetworkError,
+	/// CheatingError), a warning (Warning, ToDo) or a message. EditorInfo lines are only written in
+	/// the editor. Any object can also log as <c>this.Log(message, level)</c>.
 	/// </summary>
 	public static class CoreLogger
 	{
@@ -15,7 +15,10 @@ namespace Development.Logging
 				return;
 			}
 
-			string l_line = $"[{level}] {SenderName(sender)}: {message}";
+			// The console already tells an error or a warning apart; any other level is named.
+			string l_line = level == LogLevel.Error || level == LogLevel.Warning
+				? $"{SenderName(sender)}: {message}"
+				: $"{SenderName(sender)} ({level}): {message}";
 			switch (level)
 			{
 				case LogLevel.Error:
