@@ -13,7 +13,7 @@
 //   PaceToRealTime           when true, Step sleeps so that game time keeps pace with the wall clock (default false:
 //                            frames run as fast as they can).
 //   Main thread              the thread that calls SetBuildScenes/Step gets the engine's SynchronizationContext
-//                            (for good if it had none, else during each frame): awaits started there continue in the
+//                            during each frame: awaits started there continue in the
 //                            player loop, and exceptions escaping async void methods are logged.
 //   RunFrames(n, deltaTime)  n frames. RunUntil(predicate, maxFrames, deltaTime): frames until predicate is true
 //                            (checked before each frame); returns whether it became true.

@@ -11,15 +11,15 @@ namespace UnityEngine
 		internal static readonly MainThreadContext s_Instance = new MainThreadContext();
 		static Thread s_MainThread;
 
-		// On the thread that drives the engine: installed for good where the thread had no context (the start's main
-		// thread); where it had one (a test runner's), only while a frame runs. Returns the context to restore.
+		// On the thread that drives the engine, while a frame runs (awaits started by the game's code continue in the
+		// player loop; a test runner's own awaits between frames keep their context). Returns the context to restore.
 		internal static SynchronizationContext Enter()
 		{
 			s_MainThread = Thread.CurrentThread;
 			SynchronizationContext l_previous = Current;
 			if (l_previous != s_Instance)
 				SetSynchronizationContext(s_Instance);
-			return l_previous == null ? s_Instance : l_previous;
+			return l_previous;
 		}
 
 		internal static void Leave(SynchronizationContext previous)
