@@ -1,5 +1,5 @@
 using System;
-using System.Threading.Tasks;
+using System.Threading;
 using Core.DI;
 using Core.InternalCommunication;
 using UI;
@@ -77,7 +77,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public async Task SceneChangeFromAnotherThreadThenBackReturnsToFirstScene()
+		public void SceneChangeFromAnotherThreadThenBackReturnsToFirstScene()
 		{
 			new SceneChangeEvent(SceneName.MainMenu, null, null, LoadSceneMode.Single, true, false).Publish();
 			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("MainMenu"), 10));
@@ -85,7 +85,9 @@ namespace Tests
 
 			// A network handler publishes scene changes on its own thread; the change still runs on
 			// the player loop.
-			await Task.Run(() => new SceneChangeEvent(SceneName.Academy, "keySource", "test").Publish());
+			var l_networkThread = new Thread(() => new SceneChangeEvent(SceneName.Academy, "keySource", "test").Publish());
+			l_networkThread.Start();
+			l_networkThread.Join();
 			Assert.False(CoreSceneManager.HaveScenesHistory);
 			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("Academy"), 10));
 			Assert.Equal(SceneName.MainMenu, CoreSceneManager.LastSceneName);
