@@ -42,6 +42,7 @@ namespace Host
 
 			EngineHost.DataFolder = l_data;
 			SceneObjects.Install();
+			SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[host] scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
 			SceneManager.LoadScene((int)SceneName.Initialization);
 			Run(() => SceneManager.GetActiveScene().name == SceneName.MainMenu.ToString(), 15000);
 			Show();

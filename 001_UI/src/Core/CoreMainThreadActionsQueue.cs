@@ -121,6 +121,11 @@ namespace Core
 
 			private void Update()
 			{
+				// The device's back button (Escape in the engine) reaches the game as a HardwareBackButtonEvent.
+				if (Input.GetKeyDown(KeyCode.Escape))
+				{
+					InternalCommunication.CoreGameEventsManager.Publish(this, new UI.HardwareBackButtonEvent());
+				}
 				Queue?.RunQueued();
 			}
 		}

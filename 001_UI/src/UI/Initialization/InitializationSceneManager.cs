@@ -4,6 +4,7 @@ using Core.DI;
 using Core.InternalCommunication;
 using Saveable;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace UI.Initialization
 {
@@ -11,7 +12,7 @@ namespace UI.Initialization
 	/// The game's start in scene 0. It is a plain behaviour because the Core container does not
 	/// exist before it: it builds the container, points the saves at persistentDataPath, logs in
 	/// (offline when the web service can't be reached) and opens the main menu once the login
-	/// is finalized.
+	/// is finalized; the start scene stays out of the scene history.
 	/// </summary>
 	public class InitializationSceneManager : MonoBehaviour
 	{
@@ -28,7 +29,7 @@ namespace UI.Initialization
 		private void OnLoginFinalized(object sender, EventArgs arg)
 		{
 			CoreGameEventsManager.Unsubscribe<LoginFinalizeEvent>(OnLoginFinalized);
-			CoreGameEventsManager.Publish(this, new SceneChangeEvent(SceneName.MainMenu));
+			CoreGameEventsManager.Publish(this, new SceneChangeEvent(SceneName.MainMenu, null, null, LoadSceneMode.Single, false, true));
 		}
 	}
 }
