@@ -30,7 +30,7 @@ namespace Host
 			if (l_withServer)
 			{
 				l_server = new GameServer.Server();
-				l_server.Start(FreeLoopbackPort());
+				l_server.Start(FreeLoopbackPort(), 0);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL", l_server.BaseUrl);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", l_server.FirebaseUrl);
 				Console.WriteLine("[host] web-service stand-in at " + l_server.BaseUrl);
