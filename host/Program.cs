@@ -19,7 +19,7 @@ namespace Host
 	public static class Program
 	{
 		private const string Help =
-			"commands: show | click <button> | scene <SceneName> | key <KeyCode> | frames <n> | help | quit";
+			"commands: show | click <button>[#n] | scene <SceneName> | key <KeyCode> | frames <n> | help | quit";
 
 		public static int Main(string[] args)
 		{
@@ -118,9 +118,18 @@ namespace Host
 
 		private static void Click(string name)
 		{
+			// "name#n" clicks the n-th active button of that name (rows made from one prefab share their names).
+			int l_skip = 0;
+			int l_hash = name.LastIndexOf('#');
+			if (l_hash > 0 && int.TryParse(name.Substring(l_hash + 1), out int l_n) && l_n > 0)
+			{
+				l_skip = l_n - 1;
+				name = name.Substring(0, l_hash);
+			}
 			GameObject l_target = SceneObjects.ActiveObjects()
 				.Where(o => o.GetComponent<UnityEngine.UI.Selectable>() != null)
-				.FirstOrDefault(o => string.Equals(o.name, name, StringComparison.OrdinalIgnoreCase));
+				.Where(o => string.Equals(o.name, name, StringComparison.OrdinalIgnoreCase))
+				.Skip(l_skip).FirstOrDefault();
 			if (l_target == null)
 			{
 				Console.WriteLine("[host] no active button named " + name);

@@ -122,6 +122,11 @@ namespace Core
 			private void Update()
 			{
 				Queue?.RunQueued();
+				// The device's back button (Escape in the engine) reaches the game as HardwareBackButtonEvent.
+				if (Input.GetKeyDown(KeyCode.Escape))
+				{
+					Core.InternalCommunication.CoreGameEventsManager.Publish(this, new UI.HardwareBackButtonEvent());
+				}
 			}
 		}
 	}
