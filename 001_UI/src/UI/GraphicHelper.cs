@@ -113,10 +113,11 @@ namespace UI
 
 		/// <summary>
 		/// Writes the text of the button's label (the Text among its children); also called as button.SetText(text).
+		/// A hidden button's label is written too (the pick screen relabels its choose button while it is hidden).
 		/// </summary>
 		public static void SetText(this Button button, string text)
 		{
-			button.GetComponentInChildren<Text>().text = text;
+			button.GetComponentInChildren<Text>(true).text = text;
 		}
 	}
 }
