@@ -196,7 +196,7 @@ namespace UI.SelectTeam
                     // Cancelling clears the chosen player team, so no tournament is prepared.
                     _gameSaveManager.CurrentCompetition.Value.PlayerTeamId = 0;
                     break;
-                // Negative means random teams, Positive official teams.
+                // Negative means the official (predefined) teams, Positive a random draw.
                 case PopupResultType.Negative:
                     PrepareTournament(true);
                     break;
