@@ -39,13 +39,14 @@ public class VirtualShopState
     }
 
     /// <summary>
-    /// Builds the catalogue with InitShopItems, then takes each catalogue item's price from the
+    /// Builds the catalogue with InitShopItems and the later additions (MigrateFromOldVersion), then takes each catalogue item's price from the
     /// server's item of the same kind and id and unlocks every item the player owns. Server items
     /// the catalogue lacks are left out. Returns this state, so the caller can save it.
     /// </summary>
     public VirtualShopState InitShopItems(List<Item> vrpAllGameItems, List<Item> vrpPlayerItems)
     {
         InitShopItems();
+        MigrateFromOldVersion();
 
         foreach (Item vrlItem in vrpAllGameItems ?? new List<Item>())
         {

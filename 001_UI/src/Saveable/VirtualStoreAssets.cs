@@ -133,6 +133,7 @@ namespace Saveable {
 		    }
 		 
 		    _shopState = store.Value;
+		    _shopState.MigrateFromOldVersion();
 		    // The state is saved even when it loaded without changes.
 		    store.SaveBinary();
 		}
