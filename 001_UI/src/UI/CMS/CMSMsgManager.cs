@@ -56,6 +56,15 @@ namespace UI.CMS {
         private StoreAssets _storeAssets;
 
         /// <summary>
+        /// Once the menu's scene has loaded, Firebase and Facebook start: the remote config and the
+        /// CMS messages reach this manager from then on.
+        /// </summary>
+        private void Start() {
+            _sceneLoaded = true;
+            _socialProvider?.Init();
+        }
+
+        /// <summary>
         /// On resume the social provider is re-initialised, but only once a scene has loaded;
         /// before that the flag stays false and nothing runs.
         /// </summary>

@@ -22,8 +22,6 @@ namespace UI.Initialization
 			God.Create();
 			GameSaver.InitializePersistentDataPath();
 			CoreGameEventsManager.Subscribe<LoginFinalizeEvent>(OnLoginFinalized);
-			// Firebase (remote config, CMS messages) and Facebook start with the game.
-			God.PrayFor<BririTor.BririTorProvider>().Init();
 			God.PrayFor<LoginHelper>().Login(LOGIN_TIMEOUT_SECONDS);
 		}
 
