@@ -31,12 +31,33 @@ namespace Tests
 		public static void StartToMainMenu()
 		{
 			EngineHost.Reset();
+			ForgetOpenPopups();
 			EngineHost.DataFolder = Path.Combine(Path.GetTempPath(), "jobs-" + Guid.NewGuid().ToString("N"));
 			Host.SceneObjects.Install();
 			SceneManager.LoadScene((int)SceneName.Initialization);
 			Assert.True(RunUntil(() => Scene == SceneName.MainMenu.ToString(), 20000));
 			Value(God.PrayFor<GameSaveManager>().SavedGames).Games.Clear();
 			Run(200);
+		}
+
+		/// <summary>
+		/// A fresh start has no popup open: the shared popup view model forgets those an earlier walk in this process
+		/// left open.
+		/// </summary>
+		private static void ForgetOpenPopups()
+		{
+			try
+			{
+				var l_popups = God.PrayFor<UI.Popups.PopupViewModel>();
+				var l_flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+				typeof(UI.Popups.PopupViewModel).GetField("_current", l_flags).SetValue(l_popups, null);
+				object l_waiting = typeof(UI.Popups.PopupViewModel).GetField("_waiting", l_flags).GetValue(l_popups);
+				l_waiting.GetType().GetMethod("Clear").Invoke(l_waiting, null);
+			}
+			catch (InvalidOperationException)
+			{
+				// No container yet: no popup either.
+			}
 		}
 
 		/// <summary>

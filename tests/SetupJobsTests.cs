@@ -1,0 +1,185 @@
+using System.Linq;
+using Core.DI;
+using Gender;
+using Rules;
+using Saveable;
+using TeamsAndContenders.Single;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	[Collection("Game")]
+	public class SetupJobsTests
+	{
+		private static GameSaveManager Saves => God.PrayFor<GameSaveManager>();
+
+		private static GameSaveCompetitionInfo Competition => MenuWalk.Value(Saves.CurrentCompetition);
+
+		/// <summary>
+		/// Menu → the mode's button → no tutorial → men, with stars enough to buy teams.
+		/// </summary>
+		private static void WalkToGender(string modeButton)
+		{
+			MenuWalk.StartToMainMenu();
+			God.PrayFor<StoreAssets>().Pr_Stars = 1000;
+			MenuWalk.Click(modeButton);
+			MenuWalk.Click("negativeButton");
+			MenuWalk.ClickRow("Men");
+		}
+
+		private static void ChooseLevelAndLength(string difficultyButton, string lengthButton)
+		{
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Difficulty.ToString()), MenuWalk.Scene + ": " + string.Join(" | ", MenuWalk.Texts()));
+			MenuWalk.Click(difficultyButton);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MatchLength.ToString()));
+			MenuWalk.Click(lengthButton);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectTeam.ToString() && MenuWalk.Texts().Count > 3), string.Join("\n", EngineHost.Errors.Skip(EngineHost.Errors.Count - 2)));
+		}
+
+		/// <summary>
+		/// J3: a new tournament from an empty slot: men, the European Championship, normal, short sets, the first
+		/// team (unlocked with stars), the official draw; the tournament's table opens and the save holds the choices.
+		/// </summary>
+		[Fact]
+		public void NewTournamentIsSetUpStepByStep()
+		{
+			WalkToGender("tournamentButton");
+			MenuWalk.ClickRow("European Championship");
+			ChooseLevelAndLength("normalButton", "shortButton");
+
+			BuyOrChooseTeam();
+			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "predefinedButton")));
+			MenuWalk.Click("predefinedButton");
+
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Table.ToString()));
+			Assert.Equal(CompetitionType.CEV, Competition.CompetitionType);
+			Assert.Equal(DifficultyLevel.NORMAL, Competition.DifficultyLevel);
+			Assert.Equal(12, Competition.SetLength);
+			Assert.NotEqual(0, Competition.PlayerTeamId);
+			Assert.True(Saves.CurrentGameSaveInfo.DontRequireInit);
+		}
+
+		/// <summary>
+		/// J3: resuming a slot whose tournament has its difficulty but no match length goes straight to the match
+		/// length screen.
+		/// </summary>
+		[Fact]
+		public void ResumeJumpsToTheFirstMissingStep()
+		{
+			MenuWalk.StartToMainMenu();
+			GameSaveInfo l_save = Saves.AddNewGame(CompetitionType.CEV, GenderType.MEN, 2);
+			l_save.DontRequireInit = true;
+			Competition.DifficultySelected = true;
+			Competition.DifficultyLevel = DifficultyLevel.HARD;
+			Saves.CurrentCompetition.Save();
+			Saves.SaveGameList();
+
+			MenuWalk.Click("tournamentButton");
+			MenuWalk.Click("negativeButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("SLOT 3")));
+			MenuWalk.ClickRow("SLOT 3", "thisSlotButton");
+
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MatchLength.ToString()));
+		}
+
+		/// <summary>
+		/// J4: a quick match: men, hard, medium sets, the player's team, then (after the hint) the opponent; both are
+		/// bought with stars, and the pre-match screen opens with the two teams.
+		/// </summary>
+		[Fact]
+		public void QuickMatchIsSetUpWithTwoTeamChoices()
+		{
+			WalkToQuickMatch();
+
+			Assert.Equal(SceneName.BeforeMatchSummary.ToString(), MenuWalk.Scene);
+			Assert.Equal(DifficultyLevel.HARD, Competition.DifficultyLevel);
+			Assert.Equal(18, Competition.SetLength);
+			Assert.NotNull(Competition.OpponentTeamId);
+			Assert.NotEqual(Competition.PlayerTeamId, Competition.OpponentTeamId.Value);
+			var l_game = MenuWalk.Value(Saves.CurrentGame);
+			Assert.Equal(Competition.PlayerTeamId, l_game.PlayerTeamInfo.Team.Id);
+			Assert.Equal(Competition.OpponentTeamId.Value, l_game.OpponentTeamInfo.Team.Id);
+		}
+
+		private static void WalkToQuickMatch()
+		{
+			WalkToGender("quickMatchButton");
+			ChooseLevelAndLength("hardButton", "mediumButton");
+			BuyOrChooseTeam();
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("Now choose the team you want to play against.")));
+			MenuWalk.Click("positiveButton");
+			MenuWalk.Click("slotButton", 2);
+			MenuWalk.Run(1000);
+			BuyOrChooseTeam();
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString() && MenuWalk.Texts().Count > 4));
+		}
+
+		/// <summary>
+		/// Unlocks the team shown (with stars) or, when an earlier walk in this process bought it already, chooses it.
+		/// </summary>
+		private static void BuyOrChooseTeam()
+		{
+			bool l_locked = Host.SceneObjects.ActiveObjects().Any(o => o.name == "unlockButton");
+			MenuWalk.Click(l_locked ? "unlockButton" : "chooseButton");
+		}
+
+		private static int SkillSum(TeamStrength strength)
+		{
+			return strength.Defense + strength.Attack + strength.Block + strength.Serve;
+		}
+
+		/// <summary>
+		/// J5: from the pre-match screen the player buys a training (20 stars), stops the running stars, and one
+		/// skill of his team goes up by one; the match save keeps it.
+		/// </summary>
+		[Fact]
+		public void TrainingBoughtBeforeTheMatchRaisesOneSkill()
+		{
+			WalkToQuickMatch();
+			var l_team = MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo;
+			int l_before = SkillSum(l_team.TeamStrength);
+			int l_stars = God.PrayFor<StoreAssets>().Pr_Stars;
+
+			MenuWalk.Click("trainingButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Training.ToString()));
+			MenuWalk.Run(700);
+			MenuWalk.Click("trainingButton");
+			Assert.Equal(l_stars - 20, God.PrayFor<StoreAssets>().Pr_Stars);
+			MenuWalk.Run(700);
+			MenuWalk.Click("stopTrainingFocusButton");
+
+			Assert.True(MenuWalk.RunUntil(() => SkillSum(l_team.TeamStrength) == l_before + 1 || MenuWalk.Texts().Contains("SKILL_MAX_MSG")));
+			Assert.Equal(l_before + 1, SkillSum(l_team.TeamStrength));
+		}
+
+		/// <summary>
+		/// J5: with every skill at 6 no training is sold (the completed message shows instead), and with too few
+		/// stars none is sold either; no star is taken in both cases.
+		/// </summary>
+		[Fact]
+		public void TrainingIsNotSoldAtTheCapNorWithoutStars()
+		{
+			WalkToQuickMatch();
+			var l_strength = MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo.TeamStrength;
+			var l_stars = God.PrayFor<StoreAssets>();
+			MenuWalk.Click("trainingButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Training.ToString()));
+			MenuWalk.Run(700);
+
+			l_stars.Pr_Stars = 10;
+			MenuWalk.Click("trainingButton");
+			Assert.Equal(10, l_stars.Pr_Stars);
+			Assert.DoesNotContain(Host.SceneObjects.ActiveObjects(), o => o.name == "stopTrainingFocusButton");
+
+			l_strength.Defense = l_strength.Attack = l_strength.Block = l_strength.Serve = 6;
+			l_stars.Pr_Stars = 100;
+			MenuWalk.Run(700);
+			MenuWalk.Click("trainingButton");
+			Assert.True(l_stars.Pr_Stars >= 100);
+			Assert.Equal(6, l_strength.Defense);
+			Assert.DoesNotContain(Host.SceneObjects.ActiveObjects(), o => o.name == "stopTrainingFocusButton");
+		}
+	}
+}
