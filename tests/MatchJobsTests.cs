@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using Core.DI;
+using Core.InternalCommunication;
+using System.Linq;
+using Host;
+using Legacy.GameScene;
+using Rules;
+using Saveable;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	[Collection("Game")]
+	public class MatchJobsTests : IDisposable
+	{
+		private readonly string m_folder = Path.Combine(Path.GetTempPath(), "MatchJobsTests-" + Guid.NewGuid().ToString("N"));
+
+		public MatchJobsTests()
+		{
+			EngineHost.Reset();
+			EngineHost.DataFolder = m_folder;
+			GameSaver.InitializePersistentDataPath();
+			SceneObjects.Install();
+			God.Create();
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			if (Directory.Exists(m_folder))
+				Directory.Delete(m_folder, true);
+		}
+
+		private static GameRules StartMatch()
+		{
+			new SceneChangeEvent(SceneName.Game).Publish();
+			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("Game"), 20));
+			EngineHost.RunFrames(3);
+			return God.PrayFor<GameRules>();
+		}
+
+		/// <summary>
+		/// One rally won by the team: the point the judge awards, then the frames for its
+		/// acceptance.
+		/// </summary>
+		private static void Point(GameRules rules, int teamId)
+		{
+			rules.PointRules.AddPointToTeam(teamId);
+			EngineHost.RunFrames(50, 0.02f);
+		}
+
+		/// <summary>
+		/// The set popup's confirm button, once its delayed popup is up.
+		/// </summary>
+		private static void ConfirmPopup()
+		{
+			EngineHost.RunFrames(150, 0.02f);
+			UnityEngine.Object.FindObjectOfType<MatchPopupManager>().OnConfirmButtonClick();
+			EngineHost.RunFrames(5, 0.02f);
+		}
+
+		/// <summary>
+		/// The match scene joins its two teams to the rules; a match played point by point ends
+		/// 3:1 for the player's (lower) team with each set's score recorded, and
+		/// the after-match summary opens.
+		/// </summary>
+		[Fact]
+		public void MatchPlayedPointByPointGoesToTheSummary()
+		{
+			GameRules l_rules = StartMatch();
+			int l_down = l_rules.TeamDown.TeamId;
+			int l_up = l_rules.TeamUp.TeamId;
+			Assert.NotEqual(l_down, l_up);
+			GameRulesPointsInfo l_points = l_rules.PointRules.PointsInfo;
+			foreach (bool l_downWins in new[] { true, false, true, true })
+			{
+				for (int i = 0; i < 23; i++)
+				{
+					Point(l_rules, l_down);
+					Point(l_rules, l_up);
+				}
+				int l_winner = l_downWins ? l_down : l_up;
+				Point(l_rules, l_winner);
+				Point(l_rules, l_winner);
+				Assert.Equal(l_rules.IsTeamUp(l_winner) ? 25 : 23, l_points.TeamUpPoints);
+				ConfirmPopup();
+			}
+			Assert.Equal(3, l_points.TeamDownSets);
+			Assert.Equal(1, l_points.TeamUpSets);
+			Assert.Equal(new[] { l_down, l_up, l_down, l_down }, l_points.SetsHistory.Select(h => h.TeamIdWonSet));
+			Assert.All(l_points.SetsHistory, h => Assert.Equal((25, 23), (h.PointsTeamWon, h.PointsTeamLose)));
+			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("AfterMatchSummary"), 50));
+		}
+	}
+}
