@@ -5,6 +5,8 @@ using Core.InternalCommunication;
 using System.Linq;
 using Host;
 using Legacy.GameScene;
+using Gender;
+using Match;
 using Rules;
 using Saveable;
 using UI;
@@ -34,8 +36,17 @@ namespace Tests
 				Directory.Delete(m_folder, true);
 		}
 
+		/// <summary>
+		/// A quick match as the menu creates it (gender chosen, competition and match records
+		/// made); the team screens that fill the match are stood in for by the match scene's own
+		/// default match (team 1, the player's, below team 2).
+		/// </summary>
 		private static GameRules StartMatch()
 		{
+			CoreSceneManager.AddParam("currentGender", GenderType.MEN);
+			GameSaveManager l_saves = God.PrayFor<GameSaveManager>();
+			l_saves.OnGenderSelected(Match.MatchType.QuickMatch, GenderType.MEN, 0, false);
+			l_saves.CurrentGame = null;
 			new SceneChangeEvent(SceneName.Game).Publish();
 			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("Game"), 20));
 			EngineHost.RunFrames(3);
