@@ -174,6 +174,7 @@ namespace UI.Academy
                         StoreAssets.GetNonConsumableItems,
                         null,
                         null,false,false);
+                    _inAppPurchaseManager.InitializePurchasing();
                 }
             }
             catch (Exception e)
