@@ -11,6 +11,7 @@ using Rules;
 using Saveable;
 using UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -64,6 +65,20 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// A set won 25:23 by the team, the points alternating up to 23:23.
+		/// </summary>
+		private static void PlaySet(GameRules rules, int winnerId)
+		{
+			for (int i = 0; i < 23; i++)
+			{
+				Point(rules, rules.TeamDown.TeamId);
+				Point(rules, rules.TeamUp.TeamId);
+			}
+			Point(rules, winnerId);
+			Point(rules, winnerId);
+		}
+
+		/// <summary>
 		/// The set popup's confirm button, once its delayed popup is up.
 		/// </summary>
 		private static void ConfirmPopup()
@@ -88,14 +103,8 @@ namespace Tests
 			GameRulesPointsInfo l_points = l_rules.PointRules.PointsInfo;
 			foreach (bool l_downWins in new[] { true, false, true, true })
 			{
-				for (int i = 0; i < 23; i++)
-				{
-					Point(l_rules, l_down);
-					Point(l_rules, l_up);
-				}
 				int l_winner = l_downWins ? l_down : l_up;
-				Point(l_rules, l_winner);
-				Point(l_rules, l_winner);
+				PlaySet(l_rules, l_winner);
 				Assert.Equal(l_rules.IsTeamUp(l_winner) ? 25 : 23, l_points.TeamUpPoints);
 				ConfirmPopup();
 			}
@@ -104,6 +113,34 @@ namespace Tests
 			Assert.Equal(new[] { l_down, l_up, l_down, l_down }, l_points.SetsHistory.Select(h => h.TeamIdWonSet));
 			Assert.All(l_points.SetsHistory, h => Assert.Equal((25, 23), (h.PointsTeamWon, h.PointsTeamLose)));
 			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("AfterMatchSummary"), 50));
+		}
+
+		/// <summary>
+		/// After a 0:3 defeat the summary pays the long match's defeat stars once, and its next
+		/// button ends the quick match and returns to the menu.
+		/// </summary>
+		[Fact]
+		public void SummaryPaysDefeatStarsAndReturnsToTheMenu()
+		{
+			GameRules l_rules = StartMatch();
+			StoreAssets l_store = God.PrayFor<StoreAssets>();
+			// Stars as the summary opens (the match's achievements have paid theirs by then).
+			int l_stars = -1;
+			SceneManager.sceneLoaded += (scene, mode) => l_stars = scene.name == "AfterMatchSummary" ? l_store.Pr_Stars : l_stars;
+			for (int i = 0; i < 3; i++)
+			{
+				PlaySet(l_rules, l_rules.TeamUp.TeamId);
+				ConfirmPopup();
+			}
+			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("AfterMatchSummary"), 50));
+			EngineHost.RunFrames(3);
+			int l_reward = VirtualStoreAssets.GetVirtualCurrencyAmountFromAction(VirtualStoreAssets.CURRENCY_FROM_DEFEAT_LONG);
+			Assert.True(l_reward > 0);
+			Assert.Equal(l_stars + l_reward, l_store.Pr_Stars);
+
+			UnityEngine.Object.FindObjectOfType<UI.AfterMatchSummary.AfterMatchSummaryManager>().OnNextButtonClick();
+			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("MainMenu"), 50));
+			Assert.Null(God.PrayFor<GameSaveManager>().CurrentGame);
 		}
 	}
 }
