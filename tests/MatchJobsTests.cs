@@ -142,5 +142,34 @@ namespace Tests
 			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("MainMenu"), 50));
 			Assert.Null(God.PrayFor<GameSaveManager>().CurrentGame);
 		}
+
+		/// <summary>
+		/// At 2:2 in sets the fifth set is played to 15 and still needs a two-point lead: 15:14
+		/// goes on, 16:14 ends the match.
+		/// </summary>
+		[Fact]
+		public void TieBreakGoesToFifteenWithTwoPointsLead()
+		{
+			GameRules l_rules = StartMatch();
+			int l_down = l_rules.TeamDown.TeamId;
+			int l_up = l_rules.TeamUp.TeamId;
+			foreach (int l_winner in new[] { l_down, l_up, l_down, l_up })
+			{
+				PlaySet(l_rules, l_winner);
+				ConfirmPopup();
+			}
+			Assert.True(l_rules.PointRules.IsTieBreak());
+			for (int i = 0; i < 14; i++)
+			{
+				Point(l_rules, l_down);
+				Point(l_rules, l_up);
+			}
+			GameRulesPointsInfo l_points = l_rules.PointRules.PointsInfo;
+			Point(l_rules, l_down);
+			Assert.Equal(2, l_points.TeamDownSets);
+			Point(l_rules, l_down);
+			Assert.Equal(3, l_points.TeamDownSets);
+			Assert.Equal((16, 14), (l_points.SetsHistory.Last().PointsTeamWon, l_points.SetsHistory.Last().PointsTeamLose));
+		}
 	}
 }
