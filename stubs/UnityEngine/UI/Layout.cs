@@ -12,6 +12,7 @@ namespace UnityEngine.UI
 		float preferredHeight { get; }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : EventSystems.UIBehaviour
 	{
 		[SerializeField]
