@@ -39,8 +39,8 @@ namespace Tournament
             // which keeps the order stable.
             if (vrpMatch != null && vrpMatch.MatchCompleted)
             {
-                if (vrpMatch.FirstTeamWon && vrpMatch.FirstTeamId == firstTeamInfo.TeamId){ return -1;}
-                else if (!vrpMatch.FirstTeamWon && vrpMatch.SecondTeamId == secondTeamInfo.TeamId){ return 1;}
+                if (vrpMatch.IsTheWinner(firstTeamInfo.TeamId)){ return -1;}
+                else if (vrpMatch.IsTheWinner(secondTeamInfo.TeamId)){ return 1;}
             }
 			else
             {

@@ -81,17 +81,15 @@ namespace Tournament
                 return 1;
             }
 
-            // When the match is missing or unfinished, the starting position decides instead. If
-            // neither head-to-head check matches the argument order, the result is 0 and the teams
-            // count as tied.
+            // When the match is missing or unfinished, the starting position decides instead.
             if (!_differentGroups && (match != null && match.MatchCompleted))
             {
-                if (match.FirstTeamWon && match.FirstTeamId == firstTeamInfo.TeamId)
+                if (match.IsTheWinner(firstTeamInfo.TeamId))
                 {
                     return -1;
                 }
 
-                if (!match.FirstTeamWon && match.SecondTeamId == secondTeamInfo.TeamId)
+                if (match.IsTheWinner(secondTeamInfo.TeamId))
                 {
                     return 1;
                 }

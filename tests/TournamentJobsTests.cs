@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.Linq;
+using Gender;
+using Rules;
+using Saveable;
+using Tournament;
+using UI;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// J8, the tournament's progress between matches: the player's result is recorded, the other matches are
+	/// simulated, the group standings sorted, and the next screen chosen per competition and phase
+	/// (Tournament.TournamentManager, as the TimeTable, Playoffs and AfterMatchSummary screens call it).
+	/// </summary>
+	[Collection("Game")]
+	public class TournamentJobsTests
+	{
+		private readonly TeamsDataManager m_teams;
+		private readonly TournamentManager m_tournament;
+		private readonly GameSaveManager m_saves;
+
+		public TournamentJobsTests()
+		{
+			UnityEngine.EngineHost.DataFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TournamentJobsTests_" + System.Guid.NewGuid().ToString("N"));
+			GameSaver.InitializePersistentDataPath();
+			m_teams = new TeamsDataManager();
+			m_tournament = new TournamentManager(m_teams);
+			m_saves = new GameSaveManager(m_teams, new GameStateManager(), m_tournament);
+		}
+
+		/// <summary>
+		/// What the setup screens leave behind (SelectTeamViewModel.PrepareTournament): a saved tournament
+		/// with its first stage filled, the player's team being the first team of the competition.
+		/// </summary>
+		private int SetUp(CompetitionType competitionType, GenderType gender)
+		{
+			m_saves.AddNewGame(competitionType, gender, 0);
+			var l_competition = (GameSaveCompetitionInfo)m_saves.CurrentCompetition;
+			l_competition.DifficultySelected = true;
+			l_competition.SetLength = 25;
+			l_competition.TieBreakLength = 15;
+			l_competition.PlayerTeamId = m_teams.GetTeamByCompetitionType(competitionType, gender).First().Id;
+			m_tournament.InitForTournamentBasicData(m_saves);
+			m_tournament.FillWithTeams(true, 0, m_saves);
+			return l_competition.PlayerTeamId;
+		}
+
+		/// <summary>
+		/// The result of the player's next match as the match scene leaves it: three sets to the winner.
+		/// </summary>
+		private TournamentMatchDaySaved PlayerPlays(int playerTeamId, bool playerWins)
+		{
+			var l_match = m_tournament.GetFirstUnplayedMatch(playerTeamId);
+			int l_winner = (l_match.FirstTeamId == playerTeamId) == playerWins ? l_match.FirstTeamId : l_match.SecondTeamId;
+			l_match.Sets = Enumerable.Range(0, 3).Select(i => new GameRulesSetHistoryEntry(i, 25, 20, l_winner)).ToList();
+			m_tournament.SetMatchResult(l_match, false);
+			return l_match;
+		}
+
+		/// <summary>
+		/// The TimeTable's green button until the stage is over: the player's matches are played with the
+		/// given outcome, the others simulated; then the next stage is filled as the screen does.
+		/// </summary>
+		private void PlayStage(int playerTeamId, bool playerWins)
+		{
+			var l_stage = m_tournament.TournamentSaved.GetCurrentStage();
+			while (!l_stage.CheckIfStageCompleted())
+			{
+				if (m_tournament.ProceedToClosestPlayerMatch().Count == 0 && m_tournament.GetFirstUnplayedMatch(playerTeamId) != null)
+				{
+					PlayerPlays(playerTeamId, playerWins);
+				}
+			}
+			m_tournament.FillWithTeamsForNextStage(m_tournament.TournamentData.GetNextStageId(l_stage.StageId));
+		}
+
+		[Fact]
+		public void PlayersResultAndSimulatedMatchesSortTheGroupAndLeadOnToThePlayoffs()
+		{
+			int l_player = SetUp(CompetitionType.CEV, GenderType.MEN);
+			Assert.Equal(SceneName.Table, m_tournament.GetNextSceneName());
+			Assert.True(m_tournament.IsReadyToPlay());
+
+			var l_played = PlayerPlays(l_player, true);
+			var l_simulated = m_tournament.ProceedToClosestPlayerMatch();
+
+			Assert.NotEmpty(l_simulated);
+			Assert.All(l_simulated, m => Assert.True(m.MatchCompleted && !m.IsTeamInvolved(l_player) && m.Sets.Count >= 3));
+			var l_group = m_tournament.TournamentSaved.FindGroupByMatchId(l_played.MatchId);
+			var l_top = l_group.GroupTeamsInfoSortedByPosEnding.First();
+			Assert.Equal(l_player, l_top.TeamId);
+			Assert.Equal(3, l_top.Points);
+			Assert.Equal(75, l_top.SmallPointsScored);
+			var l_points = l_group.GroupTeamsInfoSortedByPosEnding.Select(t => t.MatchesWon * 100 + t.Points).ToList();
+			Assert.Equal(l_points.OrderByDescending(p => p), l_points);
+			Assert.Equal(SceneName.Table, m_tournament.GetNextSceneName());
+
+			PlayStage(l_player, true);
+
+			Assert.Equal(TournamentPhase.Playoffs, m_tournament.TournamentData.GetStageById(m_tournament.TournamentSaved.GetCurrentStage().StageId).Phase);
+			Assert.Equal(SceneName.Playoffs, m_tournament.GetNextSceneName());
+			Assert.False(m_tournament.IsGameOver());
+		}
+
+		[Fact]
+		public void TeamsEqualOnEveryCountAreOrderedByTheirMatchAgainstEachOther()
+		{
+			SetUp(CompetitionType.CEV, GenderType.MEN);
+			var l_group = m_tournament.TournamentSaved.GetCurrentStage().GroupsSortedById.First();
+			var l_match = l_group.Matches.First();
+			foreach (var l_team in l_group.TeamsInfo)
+			{
+				// Two teams level on wins, points, sets and small points; the others behind.
+				bool l_inMatch = l_match.IsTeamInvolved(l_team.TeamId);
+				l_team.MatchesWon = l_inMatch ? 2 : 1;
+				l_team.Points = l_inMatch ? 6 : 3;
+				l_team.SetsWon = 6;
+				l_team.SetsLost = 3;
+				l_team.SmallPointsScored = 200;
+				l_team.SmallPointsLost = 180;
+			}
+			// The second team of the pair won their match, and stands below the first before sorting.
+			l_match.Sets = Enumerable.Range(0, 3).Select(i => new GameRulesSetHistoryEntry(i, 25, 20, l_match.SecondTeamId)).ToList();
+			l_match.MatchCompleted = true;
+			l_match.FirstTeamWon = false;
+			l_group.TeamsInfo = l_group.TeamsInfo.OrderBy(t => t.TeamId == l_match.FirstTeamId ? 0 : t.TeamId == l_match.SecondTeamId ? 1 : 2).ToList();
+
+			m_tournament.SortTeamsOnGroup(m_tournament.TournamentData, l_group);
+
+			var l_order = l_group.GroupTeamsInfoSortedByPosEnding.Select(t => t.TeamId).ToList();
+			Assert.Equal(new[] { l_match.SecondTeamId, l_match.FirstTeamId }, l_order.Take(2));
+		}
+
+		[Fact]
+		public void PlayerLastInTheGroupIsOutOfTheCevPlayoffs()
+		{
+			int l_player = SetUp(CompetitionType.CEV, GenderType.MEN);
+
+			PlayStage(l_player, false);
+
+			Assert.Equal(SceneName.Playoffs, m_tournament.GetNextSceneName());
+			Assert.True(m_tournament.IsGameOver());
+			Assert.False(m_tournament.IsReadyToPlay());
+		}
+
+		[Fact]
+		public void WonFinalLeadsToTheVictoryScreenAndLostFinalToTheMenu()
+		{
+			int l_player = SetUp(CompetitionType.WorldChampionship2018, GenderType.MEN);
+			var l_seen = new List<SceneName>();
+			while (m_tournament.TournamentData.GetStageById(m_tournament.TournamentSaved.GetCurrentStage().StageId).Phase != TournamentPhase.Final)
+			{
+				l_seen.Add(m_tournament.GetNextSceneName());
+				PlayStage(l_player, true);
+			}
+			Assert.Equal(new[] { SceneName.Table, SceneName.RoundSummary, SceneName.RoundSummary, SceneName.SemiFinal }, l_seen);
+			Assert.Equal(SceneName.Final, m_tournament.GetNextSceneName());
+
+			var l_final = PlayerPlays(l_player, true);
+
+			Assert.Same(m_tournament.FinalMatch, l_final);
+			Assert.Equal(SceneName.FinalVictory, m_tournament.GetNextSceneName());
+
+			l_final.MatchCompleted = false;
+			PlayerPlays(l_player, false);
+			Assert.Equal(SceneName.MainMenu, m_tournament.GetNextSceneName());
+		}
+	}
+}
