@@ -1,7 +1,8 @@
-// The start's stand-in for what the editor wired by hand in the side jobs' scenes (daily rewards, academy): lists of
+// The start's stand-in for what the editor wired by hand in the side jobs' scenes (daily rewards, academy, more games): lists of
 // slots and prefabs that the generic fill of SceneObjects can't give, and the buttons whose clicks were set in the
-// editor.
+// editor; and the achievements' icons, whose asset bundles are not in the build.
 using System;
+using System.Linq;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,12 +15,38 @@ namespace Host
 		{
 			switch (scene)
 			{
+				case SceneName.Initialization:
+					UnityEngine.SceneManagement.SceneManager.sceneLoaded += SeedAchievementIcons;
+					break;
 				case SceneName.EveryDayPointsLegacy:
 					ArrangeEveryDayPointsLegacy();
 					break;
 				case SceneName.Academy:
 					ArrangeAcademy();
 					break;
+				case SceneName.MoreGames:
+					ArrangeMoreGames();
+					break;
+			}
+		}
+
+		/// <summary>
+		/// The achievements' icon bundles are not in the build: the icons (one named by each achievement's
+		/// id, and the six difficulty badges) are put in as placeholders once the start has built the
+		/// container, before the game loads the bundles.
+		/// </summary>
+		private static void SeedAchievementIcons(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+		{
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= SeedAchievementIcons;
+			var l_bundles = Core.DI.God.PrayFor<Resources.ResourcesManagement.AssetBundleManager>();
+			int l_count = Core.DI.God.PrayFor<Achievements.AchievementsManager>().Achievements.Max(a => a.Id) + 1;
+			for (int l_id = 0; l_id < l_count; l_id++)
+			{
+				l_bundles.GetAssetFromBundle<Sprite>("achievements_icons", l_id.ToString());
+			}
+			foreach (string l_badge in new[] { "easy_locked", "easy_unlocked", "normal_locked", "normal_unlocked", "hard_locked", "hard_unlocked" })
+			{
+				l_bundles.GetAssetFromBundle<Sprite>("achievements_difficulty", l_badge);
 			}
 		}
 
@@ -66,6 +93,27 @@ namespace Host
 
 			GameObject l_redeem = Field<GameObject>(l_academy, "_redeemBonusCodePrefab");
 			l_redeem.AddComponent<Button>();
+		}
+
+		/// <summary>
+		/// One entry per listed game, shown on Android, its button named after the game.
+		/// </summary>
+		private static void ArrangeMoreGames()
+		{
+			foreach (UI.MoreGames.MoreGames l_game in Enum.GetValues(typeof(UI.MoreGames.MoreGames)))
+			{
+				var l_entry = new GameObject("moreGames" + l_game);
+				UI.MoreGames.MoreGamesItem l_item = l_entry.AddComponent<UI.MoreGames.MoreGamesItem>();
+				SetField(l_item, "_onAndroid", true);
+				SetField(l_item, "_moreGames", l_game);
+				SceneObjects.Fill(l_item, 0);
+				Field<Button>(l_item, "_gameButton").name = l_game.ToString();
+			}
+		}
+
+		private static void SetField(object target, string name, object value)
+		{
+			target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		private static T Field<T>(object target, string name, T value = null) where T : class

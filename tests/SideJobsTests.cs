@@ -58,6 +58,55 @@ namespace Tests
 			Assert.Equal(l_stars + l_reward, Stars);
 		}
 
+		/// <summary>
+		/// The academy opened from the menu lists the six star packs. Tapping a pack asks the store, which
+		/// takes no money here, so nothing is credited; a purchase the store completes (only a test can
+		/// complete one) credits the pack's stars.
+		/// </summary>
+		[Fact]
+		public void AcademyCreditsStarsOnlyForAPaidPack()
+		{
+			StartGame();
+			Click("academyButton");
+			Assert.Equal(SceneName.Academy.ToString(), SceneManager.GetActiveScene().name);
+			UI.Academy.ShopItem[] l_items = ShopItems();
+			Assert.Equal(StoreAssets.AllShopItems.Length, l_items.Length);
+			int l_stars = Stars;
+
+			foreach (UI.Academy.ShopItem l_item in l_items)
+			{
+				l_item.OnButtonClick();
+			}
+			RunUntil(() => false, 300);
+			Assert.Equal(l_stars, Stars);
+
+			Assert.True(EngineHost.CompletePurchaseForTest(StoreAssets.STARS_PACKAGE_250_ID));
+			RunUntil(() => false, 100);
+			Assert.Equal(l_stars + StoreAssets.GetQuantityOnConsumableProductForSinglePurchase(StoreAssets.STARS_PACKAGE_250_ID), Stars);
+		}
+
+		/// <summary>
+		/// A ten-character bonus code sent from the redeem screen (the academy's redeem entry) is checked
+		/// against the bonus database; with the placeholder key nothing decrypts, the failure popup shows
+		/// and no stars are added.
+		/// </summary>
+		[Fact]
+		public void RedeemWithThePlaceholderKeyFails()
+		{
+			StartGame();
+			CoreGameEventsManager.Publish(null, new SceneChangeEvent(SceneName.RedeemBonusKey));
+			RunUntil(() => SceneManager.GetActiveScene().name == SceneName.RedeemBonusKey.ToString(), 1500);
+			Assert.Equal(SceneName.RedeemBonusKey.ToString(), SceneManager.GetActiveScene().name);
+			int l_stars = Stars;
+
+			Host.SceneObjects.ActiveObjects().First(o => o.name == "bonusKeyInputField").GetComponent<UnityEngine.UI.InputField>().text = "ABCDE12345";
+			Click("submitButton");
+			RunUntil(() => Named("submitFailedPopup") != null, 5000);
+
+			Assert.NotNull(Named("submitFailedPopup"));
+			Assert.Equal(l_stars, Stars);
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
 
 		private static int Stars => God.PrayFor<StoreAssets>().Pr_Stars;
@@ -88,6 +137,17 @@ namespace Tests
 			{
 				CoreGameEventsManager.Unsubscribe<DailyRewardGrabbedEvent>(l_handler);
 			}
+		}
+
+		private static UI.Academy.ShopItem[] ShopItems()
+		{
+			return Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<UI.Academy.ShopItem>())
+				.Where(i => i != null && i.name != "shopItemPrefab").ToArray();
+		}
+
+		private static GameObject Named(string name)
+		{
+			return Host.SceneObjects.ActiveObjects().FirstOrDefault(o => o.name == name);
 		}
 
 		private static GameObject Button(string name)
