@@ -61,7 +61,7 @@ namespace Tests
 		/// <summary>
 		/// The academy opened from the menu lists the six star packs. Tapping a pack asks the store, which
 		/// takes no money here, so nothing is credited; a purchase the store completes (only a test can
-		/// complete one) credits the pack's stars.
+		/// complete one) credits the pack's stars (and, the first time, the in-app purchase achievement's).
 		/// </summary>
 		[Fact]
 		public void AcademyCreditsStarsOnlyForAPaidPack()
@@ -71,6 +71,8 @@ namespace Tests
 			Assert.Equal(SceneName.Academy.ToString(), SceneManager.GetActiveScene().name);
 			UI.Academy.ShopItem[] l_items = ShopItems();
 			Assert.Equal(StoreAssets.AllShopItems.Length, l_items.Length);
+			Saveable.Achievement l_boughtInApp = God.PrayFor<Achievements.AchievementsManager>().AchievementsRoot[22];
+			bool l_paidBefore = Completed(l_boughtInApp);
 			int l_stars = Stars;
 
 			foreach (UI.Academy.ShopItem l_item in l_items)
@@ -82,7 +84,8 @@ namespace Tests
 
 			Assert.True(EngineHost.CompletePurchaseForTest(StoreAssets.STARS_PACKAGE_250_ID));
 			RunUntil(() => false, 100);
-			Assert.Equal(l_stars + StoreAssets.GetQuantityOnConsumableProductForSinglePurchase(StoreAssets.STARS_PACKAGE_250_ID), Stars);
+			Assert.Equal(l_stars + StoreAssets.GetQuantityOnConsumableProductForSinglePurchase(StoreAssets.STARS_PACKAGE_250_ID)
+				+ (l_paidBefore ? 0 : l_boughtInApp.Reward), Stars);
 		}
 
 		/// <summary>
@@ -107,7 +110,57 @@ namespace Tests
 			Assert.Equal(l_stars, Stars);
 		}
 
+		/// <summary>
+		/// The achievements screen from the menu shows a tile per achievement; unlocking a locked tile costs
+		/// its unlock price in stars.
+		/// </summary>
+		[Fact]
+		public void AchievementsShowEveryTileAndUnlockingCostsItsPrice()
+		{
+			StartGame();
+			Click("achievementsButton");
+			var l_records = Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<UI.Achievements.AchievementGridRecord>()).Where(r => r != null && r.name != "achievementGridRecordPrefab").ToList();
+			var l_manager = God.PrayFor<Achievements.AchievementsManager>();
+			Assert.Equal(l_manager.Achievements.Count, l_records.Count);
+
+			var l_locked = l_manager.Achievements.First(a => !a.Unlocked && (a.SavedAchievement == null || !a.SavedAchievement.Unlocked));
+			GameObject l_lockButton = l_records[l_manager.Achievements.IndexOf(l_locked)].transform.Cast<Transform>()
+				.Select(t => t.gameObject).First(o => o.name == "lockButton");
+			int l_stars = Stars;
+			EngineHost.Click(l_lockButton);
+			RunUntil(() => false, 100);
+
+			Assert.Equal(l_stars - l_locked.UnlockPrice, Stars);
+			Assert.True(l_locked.SavedAchievement.Unlocked);
+		}
+
+		/// <summary>
+		/// Opening more games counts toward its achievement (paid once), and a listed game opens its store page.
+		/// </summary>
+		[Fact]
+		public void MoreGamesPaysItsAchievementAndOpensTheStore()
+		{
+			StartGame();
+			Saveable.Achievement l_achievement = God.PrayFor<Achievements.AchievementsManager>().AchievementsRoot[24];
+			bool l_paidBefore = Completed(l_achievement);
+			int l_stars = Stars;
+
+			Click("moreGamesButton");
+			Assert.Equal(SceneName.MoreGames.ToString(), SceneManager.GetActiveScene().name);
+			Assert.True(Completed(l_achievement));
+			Assert.Equal(l_stars + (l_paidBefore ? 0 : l_achievement.Reward), Stars);
+			Assert.True(l_paidBefore || l_achievement.Reward > 0);
+
+			Click("Bomber");
+			Assert.Contains(EngineHost.OpenedUrls, u => u.StartsWith("https://play.google.com/store/apps/details?id=com.example.bomber"));
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
+
+		private static bool Completed(Saveable.Achievement achievement)
+		{
+			return achievement.SavedAchievement != null && achievement.SavedAchievement.CompletedHard;
+		}
 
 		private static int Stars => God.PrayFor<StoreAssets>().Pr_Stars;
 
