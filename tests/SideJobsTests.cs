@@ -155,6 +155,31 @@ namespace Tests
 			Assert.Contains(EngineHost.OpenedUrls, u => u.StartsWith("https://play.google.com/store/apps/details?id=com.example.bomber"));
 		}
 
+		/// <summary>
+		/// Out of stars, a locked achievement can't be bought: the experience popup offers the academy, and no
+		/// ad (none is ever shown) so watching one for stars gives nothing.
+		/// </summary>
+		[Fact]
+		public void OutOfStarsNoAdGivesStars()
+		{
+			StartGame();
+			Click("achievementsButton");
+			God.PrayFor<StoreAssets>().ConsumeProduct(Stars);
+			Assert.Equal(0, Stars);
+
+			Click("lockButton");
+			Assert.NotNull(Button("noAdsButton"));
+			Assert.NotNull(Button("academyButton"));
+			Assert.Null(Button("adsButton"));
+
+			bool l_adResult = false;
+			God.PrayFor<Ads.AdsManager>().ShowAd(r => l_adResult = true);
+			Click("noAdsButton");
+			Assert.False(l_adResult);
+			Assert.Equal(0, Stars);
+			Assert.NotNull(Button("lockButton"));
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
 
 		private static bool Completed(Saveable.Achievement achievement)
