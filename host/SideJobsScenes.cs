@@ -11,8 +11,11 @@ namespace Host
 {
 	internal static class SideJobsScenes
 	{
-		internal static void Arrange(SceneName scene)
+		private static UnityEngine.SceneManagement.Scene s_Scene;
+
+		internal static void Arrange(UnityEngine.SceneManagement.Scene loading, SceneName scene)
 		{
+			s_Scene = loading;
 			switch (scene)
 			{
 				case SceneName.Initialization:
@@ -26,6 +29,13 @@ namespace Host
 					break;
 				case SceneName.MoreGames:
 					ArrangeMoreGames();
+					break;
+				case SceneName.TeamsEdit:
+					GiveScrollSnapsAScrollRect();
+					ArrangeTeamsEdit();
+					break;
+				case SceneName.Tutorial:
+					GiveScrollSnapsAScrollRect();
 					break;
 			}
 		}
@@ -55,7 +65,7 @@ namespace Host
 		/// </summary>
 		private static void ArrangeEveryDayPointsLegacy()
 		{
-			var l_grid = UnityEngine.Object.FindObjectOfType<UI.EveryDayPointsLegacy.EveryDayPointsGridManagerLegacy>();
+			var l_grid = Find<UI.EveryDayPointsLegacy.EveryDayPointsGridManagerLegacy>().FirstOrDefault();
 			if (l_grid == null)
 			{
 				return;
@@ -82,7 +92,7 @@ namespace Host
 		/// </summary>
 		private static void ArrangeAcademy()
 		{
-			var l_academy = UnityEngine.Object.FindObjectOfType<UI.Academy.AcademySceneManager>();
+			var l_academy = Find<UI.Academy.AcademySceneManager>().FirstOrDefault();
 			if (l_academy == null)
 			{
 				return;
@@ -93,6 +103,49 @@ namespace Host
 
 			GameObject l_redeem = Field<GameObject>(l_academy, "_redeemBonusCodePrefab");
 			l_redeem.AddComponent<Button>();
+		}
+
+		/// <summary>
+		/// A paged scroll view sits on a scroll rect whose content holds the pages.
+		/// </summary>
+		private static void GiveScrollSnapsAScrollRect()
+		{
+			foreach (var l_snap in Find<UnityEngine.UI.Extensions.ScrollSnapBase>())
+			{
+				ScrollRect l_scrollRect = l_snap.GetComponent<ScrollRect>() ?? l_snap.gameObject.AddComponent<ScrollRect>();
+				if (l_scrollRect.content == null)
+				{
+					var l_content = new GameObject("content", typeof(RectTransform));
+					l_content.transform.SetParent(l_snap.transform, false);
+					l_scrollRect.content = (RectTransform)l_content.transform;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The player row prefab (a name field with its edit button) and the team slot prefab laid out in the
+		/// page view.
+		/// </summary>
+		private static void ArrangeTeamsEdit()
+		{
+			var l_players = Find<TeamEdit.TeamsEditPlayersDataManager>().FirstOrDefault();
+			if (l_players == null)
+			{
+				return;
+			}
+			GameObject l_row = Field<GameObject>(l_players, "_prefabRow");
+			if (l_row.GetComponent<RectTransform>() == null)
+			{
+				l_row.AddComponent<RectTransform>();
+			}
+			SceneObjects.Fill(l_row.AddComponent<TeamEdit.TeamsEditPlayerEdit>(), 0);
+
+			var l_slots = Find<TeamEdit.TeamsEditTeamSlotManager>().FirstOrDefault();
+			GameObject l_slot = Field<UI.SelectTeam.TeamSlot>(l_slots, "_teamSlotPrefab").gameObject;
+			if (l_slot.GetComponent<RectTransform>() == null)
+			{
+				l_slot.AddComponent<RectTransform>();
+			}
 		}
 
 		/// <summary>
@@ -109,6 +162,14 @@ namespace Host
 				SceneObjects.Fill(l_item, 0);
 				Field<Button>(l_item, "_gameButton").name = l_game.ToString();
 			}
+		}
+
+		/// <summary>
+		/// The components of the scene being loaded (its objects are not live yet).
+		/// </summary>
+		private static T[] Find<T>() where T : Component
+		{
+			return s_Scene.GetRootGameObjects().SelectMany(o => o.GetComponentsInChildren<T>(true)).ToArray();
 		}
 
 		private static void SetField(object target, string name, object value)

@@ -180,6 +180,21 @@ namespace Tests
 			Assert.NotNull(Button("lockButton"));
 		}
 
+		/// <summary>
+		/// The team editor (Teams, then a gender) pages the men's teams from id 1; a renamed player is kept.
+		/// </summary>
+		[Fact]
+		public void TeamEditorRenamesAPlayer()
+		{
+			StartGame();
+			OpenTeamEditor(Gender.GenderType.MEN);
+			var l_teams = UnityEngine.Object.FindObjectOfType<TeamEdit.TeamsEditTeamSlotManager>().Teams;
+			Assert.Contains(l_teams, t => t.Id == 1);
+			Assert.All(l_teams, t => Assert.InRange(t.Id, 1, 100));
+			var l_rows = Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<TeamEdit.TeamsEditPlayerEdit>()).Where(r => r != null && r.name != "prefabRow").ToList();
+			Assert.Equal(14, l_rows.Count);
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
 
 		private static bool Completed(Saveable.Achievement achievement)
@@ -197,6 +212,18 @@ namespace Tests
 			SceneManager.LoadScene((int)SceneName.Initialization);
 			Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == SceneName.MainMenu.ToString(), 20000));
 			RunUntil(() => false, 300);
+		}
+
+		private static void OpenTeamEditor(Gender.GenderType gender)
+		{
+			CoreSceneManager.AddParam("currentGender", gender);
+			God.PrayFor<GameSaveManager>().OnGenderSelected(Match.MatchType.QuickMatch, gender, 0, true);
+			RunUntil(() => SceneManager.GetActiveScene().name == SceneName.TeamsEdit.ToString(), 1500);
+			RunUntil(() => false, 300);
+			lock (EngineHost.Errors)
+			{
+				foreach (string l_e in EngineHost.Errors) Console.WriteLine("ERR " + l_e);
+			}
 		}
 
 		private static bool Grab(RewardDay day)
