@@ -123,8 +123,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The player row prefab (a name field with its edit button) and the team slot prefab laid out in the
-		/// page view.
+		/// The player row prefab (a name field with its edit button), the restore-defaults button and the
+		/// team slot prefab laid out in the page view.
 		/// </summary>
 		private static void ArrangeTeamsEdit()
 		{
@@ -139,6 +139,11 @@ namespace Host
 				l_row.AddComponent<RectTransform>();
 			}
 			SceneObjects.Fill(l_row.AddComponent<TeamEdit.TeamsEditPlayerEdit>(), 0);
+
+			var l_restore = Find<TeamEdit.TeamsEditRestoreDefaultsManager>().FirstOrDefault();
+			var l_restoreButton = new GameObject("restoreDefaultsButton");
+			l_restoreButton.transform.SetParent(l_restore.transform, false);
+			l_restoreButton.AddComponent<Button>().onClick.AddListener(l_restore.OnRestoreDefaultClicked);
 
 			var l_slots = Find<TeamEdit.TeamsEditTeamSlotManager>().FirstOrDefault();
 			GameObject l_slot = Field<UI.SelectTeam.TeamSlot>(l_slots, "_teamSlotPrefab").gameObject;

@@ -195,6 +195,40 @@ namespace Tests
 			Assert.Equal(14, l_rows.Count);
 		}
 
+		/// <summary>
+		/// A player renamed in the editor is saved when the editor is left and kept when the team is loaded
+		/// again; restoring the team's defaults gives the original name back.
+		/// </summary>
+		[Fact]
+		public void RenamedPlayerSurvivesAReloadUntilDefaultsAreRestored()
+		{
+			StartGame();
+			OpenTeamEditor(Gender.GenderType.WOMEN);
+			TeamInfo l_team = UnityEngine.Object.FindObjectOfType<TeamEdit.TeamsEditTeamSlotManager>().Teams[0];
+			Assert.InRange(l_team.Id, 101, 200);
+			l_team.Init(); // the teams are loaded once per process: their saves go to this test's data folder from here on
+			ContenderInfo l_first = l_team.Contenders.Values.OrderBy(c => c.Id).First();
+			string l_original = l_first.Name;
+
+			UnityEngine.UI.InputField l_name = FirstNameField();
+			Assert.Equal(l_original, l_name.text);
+			l_name.Select();
+			l_name.text = "Renamed Player";
+			l_name.DeactivateInputField();
+			Click("backButton");
+			Assert.Equal(SceneName.MainMenu.ToString(), SceneManager.GetActiveScene().name);
+
+			l_team.Init();
+			Assert.Equal("Renamed Player", l_team.Contenders[l_first.Id].Name);
+
+			OpenTeamEditor(Gender.GenderType.WOMEN);
+			Click("restoreDefaultsButton");
+			Click("positiveButton");
+			Assert.Equal(l_original, FirstNameField().text);
+			l_team.Init();
+			Assert.Equal(l_original, l_team.Contenders[l_first.Id].Name);
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
 
 		private static bool Completed(Saveable.Achievement achievement)
@@ -214,16 +248,18 @@ namespace Tests
 			RunUntil(() => false, 300);
 		}
 
+		private static UnityEngine.UI.InputField FirstNameField()
+		{
+			return Host.SceneObjects.ActiveObjects().Where(o => o.name == "input" && o.transform.parent.name != "prefabRow")
+				.Select(o => o.GetComponent<UnityEngine.UI.InputField>()).First();
+		}
+
 		private static void OpenTeamEditor(Gender.GenderType gender)
 		{
 			CoreSceneManager.AddParam("currentGender", gender);
 			God.PrayFor<GameSaveManager>().OnGenderSelected(Match.MatchType.QuickMatch, gender, 0, true);
 			RunUntil(() => SceneManager.GetActiveScene().name == SceneName.TeamsEdit.ToString(), 1500);
 			RunUntil(() => false, 300);
-			lock (EngineHost.Errors)
-			{
-				foreach (string l_e in EngineHost.Errors) Console.WriteLine("ERR " + l_e);
-			}
 		}
 
 		private static bool Grab(RewardDay day)
