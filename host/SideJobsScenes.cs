@@ -35,6 +35,7 @@ namespace Host
 					ArrangeTeamsEdit();
 					break;
 				case SceneName.Tutorial:
+					ArrangeTutorial();
 					GiveScrollSnapsAScrollRect();
 					break;
 			}
@@ -112,6 +113,10 @@ namespace Host
 		{
 			foreach (var l_snap in Find<UnityEngine.UI.Extensions.ScrollSnapBase>())
 			{
+				if (l_snap.GetComponent<RectTransform>() == null)
+				{
+					l_snap.gameObject.AddComponent<RectTransform>();
+				}
 				ScrollRect l_scrollRect = l_snap.GetComponent<ScrollRect>() ?? l_snap.gameObject.AddComponent<ScrollRect>();
 				if (l_scrollRect.content == null)
 				{
@@ -120,6 +125,25 @@ namespace Host
 					l_scrollRect.content = (RectTransform)l_content.transform;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The how-to's pages (one per page title) in the content of its page view.
+		/// </summary>
+		private static void ArrangeTutorial()
+		{
+			var l_tutorial = Find<UI.Tutorial.TutorialSceneManager>().FirstOrDefault();
+			GameObject l_content = Field<Transform>(l_tutorial, "_content").gameObject;
+			var l_pages = (RectTransform)(l_content.GetComponent<RectTransform>() ?? l_content.AddComponent<RectTransform>());
+			SetField(l_tutorial, "_content", l_pages);
+			for (int l_page = 1; l_page <= Field<string[]>(l_tutorial, "_screenTitlesTags").Length; l_page++)
+			{
+				var l_slot = new GameObject("page" + l_page, typeof(RectTransform));
+				l_slot.transform.SetParent(l_pages, false);
+				SceneObjects.Fill(l_slot.AddComponent<UI.Tutorial.TutorialSlot>(), 0);
+			}
+			var l_snap = Field<UnityEngine.UI.Extensions.HorizontalScrollSnap>(l_tutorial, "_horizontalScrollSnap");
+			(l_snap.GetComponent<ScrollRect>() ?? l_snap.gameObject.AddComponent<ScrollRect>()).content = l_pages;
 		}
 
 		/// <summary>

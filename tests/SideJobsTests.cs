@@ -229,6 +229,33 @@ namespace Tests
 			Assert.Equal(l_original, l_team.Contenders[l_first.Id].Name);
 		}
 
+		/// <summary>
+		/// A first quick match offers the how-to; paging it to its last page completes the how-to-play
+		/// achievement, and Next there goes back to the menu.
+		/// </summary>
+		[Fact]
+		public void FirstQuickMatchOffersTheHowToWhichPagesToTheEnd()
+		{
+			StartGame();
+			Click("quickMatchButton");
+			Click("positiveButton");
+			Assert.Equal(SceneName.Tutorial.ToString(), SceneManager.GetActiveScene().name);
+			Assert.True(Tutorials.TutorialsManager.PlayerSawTutorial);
+
+			var l_pages = UnityEngine.Object.FindObjectOfType<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+			int l_count = l_pages.GetComponent<UnityEngine.UI.ScrollRect>().content.childCount;
+			for (int l_page = 1; l_page < l_count; l_page++)
+			{
+				Click("nextButton");
+				EngineHost.RunUntil(() => !l_pages.Lerp, 2000);
+			}
+			Assert.Equal(l_count - 1, l_pages.CurrentPage);
+			Assert.True(Completed(God.PrayFor<Achievements.AchievementsManager>().AchievementsRoot[23]));
+
+			Click("nextButton");
+			Assert.Equal(SceneName.MainMenu.ToString(), SceneManager.GetActiveScene().name);
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
 
 		private static bool Completed(Saveable.Achievement achievement)
@@ -303,8 +330,8 @@ namespace Tests
 			Assert.True(l_button != null, "no active button " + name);
 			string l_scene = SceneManager.GetActiveScene().name;
 			EngineHost.Click(l_button);
-			RunUntil(() => SceneManager.GetActiveScene().name != l_scene, 1500);
-			RunUntil(() => false, 300);
+			RunUntil(() => SceneManager.GetActiveScene().name != l_scene, 500);
+			RunUntil(() => false, 100);
 		}
 
 		/// <summary>
