@@ -1,6 +1,6 @@
-// The start's stand-in for what the editor wired by hand in the side jobs' scenes (daily rewards, academy, more games): lists of
-// slots and prefabs that the generic fill of SceneObjects can't give, and the buttons whose clicks were set in the
-// editor; and the achievements' icons, whose asset bundles are not in the build.
+// The start's stand-in for what the editor wired by hand in the side jobs' scenes (daily rewards, academy, more games,
+// messages, team editor, tutorial): lists of slots and prefabs that the generic fill of SceneObjects can't give, and
+// the buttons whose clicks were set in the editor; and the achievements' icons, whose asset bundles are not in the build.
 using System;
 using System.Linq;
 using UI;
@@ -29,6 +29,9 @@ namespace Host
 					break;
 				case SceneName.MoreGames:
 					ArrangeMoreGames();
+					break;
+				case SceneName.Messages:
+					ArrangeMessages();
 					break;
 				case SceneName.TeamsEdit:
 					GiveScrollSnapsAScrollRect();
@@ -104,6 +107,17 @@ namespace Host
 
 			GameObject l_redeem = Field<GameObject>(l_academy, "_redeemBonusCodePrefab");
 			l_redeem.AddComponent<Button>();
+		}
+
+		/// <summary>
+		/// The message entry prefab: a button showing a message's picture, text and date.
+		/// </summary>
+		private static void ArrangeMessages()
+		{
+			var l_messages = Find<UI.Messages.MessagesSceneManager>().FirstOrDefault();
+			GameObject l_record = Field<GameObject>(l_messages, "_messagePrefab");
+			SceneObjects.Fill(l_record.AddComponent<UI.Messages.MessageRecord>(), 0);
+			l_record.AddComponent<Button>();
 		}
 
 		/// <summary>

@@ -256,6 +256,32 @@ namespace Tests
 			Assert.Equal(SceneName.MainMenu.ToString(), SceneManager.GetActiveScene().name);
 		}
 
+		/// <summary>
+		/// The news the web service holds for the player's language are listed in Messages; tapping one
+		/// opens it.
+		/// </summary>
+		[Fact]
+		public void MessagesListTheServersNewsAndOpenOne()
+		{
+			TestServer.Server.State.NewsText[VolleyballChampionshipsMultiWebServiceProvider.Requests.Language.EN] = "New stadiums [n]to play in";
+			TestServer.Server.State.NewsVersion = 7;
+			try
+			{
+				StartGame();
+				RunUntil(() => UI.Messages.NewsHolder.News != null && UI.Messages.NewsHolder.News.news.Length > 0, 5000);
+				Click("messagesButton");
+				Assert.Equal(SceneName.Messages.ToString(), SceneManager.GetActiveScene().name);
+				Assert.Contains(Host.SceneObjects.ActiveObjects(), o => o.GetComponent<TMPro.TextMeshProUGUI>()?.text == "<b></b>\n\nNew stadiums \nto play in");
+
+				Click("messagePrefab(Clone)");
+				Assert.Equal(SceneName.SingleMessage.ToString(), SceneManager.GetActiveScene().name);
+			}
+			finally
+			{
+				TestServer.Server.State.NewsVersion = 0;
+			}
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
 
 		private static bool Completed(Saveable.Achievement achievement)

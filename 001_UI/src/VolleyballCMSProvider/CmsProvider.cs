@@ -44,7 +44,7 @@ namespace VolleyballCMSProvider
                         title = string.Empty,
                         body = response.Value.NewsText,
                         media = string.Empty,
-                        category = new[] {new Category {name = language.ToString().ToLowerInvariant()}},
+                        category = new[] {new Category {name = language.ToString()}},
                         modified = DateTime.Now
                     });
                 }
