@@ -1,7 +1,8 @@
-// The start's stand-in for what the editor wired by hand in the side jobs' scenes (daily rewards, academy): lists of
-// slots and prefabs that the generic fill of SceneObjects can't give, and the buttons whose clicks were set in the
-// editor.
+// The start's stand-in for what the editor wired by hand in the side jobs' scenes (daily rewards, academy, more games,
+// messages, team editor, tutorial): lists of slots and prefabs that the generic fill of SceneObjects can't give, and
+// the buttons whose clicks were set in the editor; and the achievements' icons, whose asset bundles are not in the build.
 using System;
+using System.Linq;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,16 +11,56 @@ namespace Host
 {
 	internal static class SideJobsScenes
 	{
-		internal static void Arrange(SceneName scene)
+		private static UnityEngine.SceneManagement.Scene s_Scene;
+
+		internal static void Arrange(UnityEngine.SceneManagement.Scene loading, SceneName scene)
 		{
+			s_Scene = loading;
 			switch (scene)
 			{
+				case SceneName.Initialization:
+					UnityEngine.SceneManagement.SceneManager.sceneLoaded += SeedAchievementIcons;
+					break;
 				case SceneName.EveryDayPointsLegacy:
 					ArrangeEveryDayPointsLegacy();
 					break;
 				case SceneName.Academy:
 					ArrangeAcademy();
 					break;
+				case SceneName.MoreGames:
+					ArrangeMoreGames();
+					break;
+				case SceneName.Messages:
+					ArrangeMessages();
+					break;
+				case SceneName.TeamsEdit:
+					GiveScrollSnapsAScrollRect();
+					ArrangeTeamsEdit();
+					break;
+				case SceneName.Tutorial:
+					ArrangeTutorial();
+					GiveScrollSnapsAScrollRect();
+					break;
+			}
+		}
+
+		/// <summary>
+		/// The achievements' icon bundles are not in the build: the icons (one named by each achievement's
+		/// id, and the six difficulty badges) are put in as placeholders once the start has built the
+		/// container, before the game loads the bundles.
+		/// </summary>
+		private static void SeedAchievementIcons(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+		{
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= SeedAchievementIcons;
+			var l_bundles = Core.DI.God.PrayFor<Resources.ResourcesManagement.AssetBundleManager>();
+			int l_count = Core.DI.God.PrayFor<Achievements.AchievementsManager>().Achievements.Max(a => a.Id) + 1;
+			for (int l_id = 0; l_id < l_count; l_id++)
+			{
+				l_bundles.GetAssetFromBundle<Sprite>("achievements_icons", l_id.ToString());
+			}
+			foreach (string l_badge in new[] { "easy_locked", "easy_unlocked", "normal_locked", "normal_unlocked", "hard_locked", "hard_unlocked" })
+			{
+				l_bundles.GetAssetFromBundle<Sprite>("achievements_difficulty", l_badge);
 			}
 		}
 
@@ -28,7 +69,7 @@ namespace Host
 		/// </summary>
 		private static void ArrangeEveryDayPointsLegacy()
 		{
-			var l_grid = UnityEngine.Object.FindObjectOfType<UI.EveryDayPointsLegacy.EveryDayPointsGridManagerLegacy>();
+			var l_grid = Find<UI.EveryDayPointsLegacy.EveryDayPointsGridManagerLegacy>().FirstOrDefault();
 			if (l_grid == null)
 			{
 				return;
@@ -55,7 +96,7 @@ namespace Host
 		/// </summary>
 		private static void ArrangeAcademy()
 		{
-			var l_academy = UnityEngine.Object.FindObjectOfType<UI.Academy.AcademySceneManager>();
+			var l_academy = Find<UI.Academy.AcademySceneManager>().FirstOrDefault();
 			if (l_academy == null)
 			{
 				return;
@@ -66,6 +107,117 @@ namespace Host
 
 			GameObject l_redeem = Field<GameObject>(l_academy, "_redeemBonusCodePrefab");
 			l_redeem.AddComponent<Button>();
+		}
+
+		/// <summary>
+		/// The message entry prefab: a button showing a message's picture, text and date.
+		/// </summary>
+		private static void ArrangeMessages()
+		{
+			var l_messages = Find<UI.Messages.MessagesSceneManager>().FirstOrDefault();
+			GameObject l_record = Field<GameObject>(l_messages, "_messagePrefab");
+			SceneObjects.Fill(l_record.AddComponent<UI.Messages.MessageRecord>(), 0);
+			l_record.AddComponent<Button>();
+		}
+
+		/// <summary>
+		/// A paged scroll view sits on a scroll rect whose content holds the pages.
+		/// </summary>
+		private static void GiveScrollSnapsAScrollRect()
+		{
+			foreach (var l_snap in Find<UnityEngine.UI.Extensions.ScrollSnapBase>())
+			{
+				if (l_snap.GetComponent<RectTransform>() == null)
+				{
+					l_snap.gameObject.AddComponent<RectTransform>();
+				}
+				ScrollRect l_scrollRect = l_snap.GetComponent<ScrollRect>() ?? l_snap.gameObject.AddComponent<ScrollRect>();
+				if (l_scrollRect.content == null)
+				{
+					var l_content = new GameObject("content", typeof(RectTransform));
+					l_content.transform.SetParent(l_snap.transform, false);
+					l_scrollRect.content = (RectTransform)l_content.transform;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The how-to's pages (one per page title) in the content of its page view.
+		/// </summary>
+		private static void ArrangeTutorial()
+		{
+			var l_tutorial = Find<UI.Tutorial.TutorialSceneManager>().FirstOrDefault();
+			GameObject l_content = Field<Transform>(l_tutorial, "_content").gameObject;
+			var l_pages = (RectTransform)(l_content.GetComponent<RectTransform>() ?? l_content.AddComponent<RectTransform>());
+			SetField(l_tutorial, "_content", l_pages);
+			for (int l_page = 1; l_page <= Field<string[]>(l_tutorial, "_screenTitlesTags").Length; l_page++)
+			{
+				var l_slot = new GameObject("page" + l_page, typeof(RectTransform));
+				l_slot.transform.SetParent(l_pages, false);
+				SceneObjects.Fill(l_slot.AddComponent<UI.Tutorial.TutorialSlot>(), 0);
+			}
+			var l_snap = Field<UnityEngine.UI.Extensions.HorizontalScrollSnap>(l_tutorial, "_horizontalScrollSnap");
+			(l_snap.GetComponent<ScrollRect>() ?? l_snap.gameObject.AddComponent<ScrollRect>()).content = l_pages;
+		}
+
+		/// <summary>
+		/// The player row prefab (a name field with its edit button), the restore-defaults button and the
+		/// team slot prefab laid out in the page view.
+		/// </summary>
+		private static void ArrangeTeamsEdit()
+		{
+			var l_players = Find<TeamEdit.TeamsEditPlayersDataManager>().FirstOrDefault();
+			if (l_players == null)
+			{
+				return;
+			}
+			GameObject l_row = Field<GameObject>(l_players, "_prefabRow");
+			if (l_row.GetComponent<RectTransform>() == null)
+			{
+				l_row.AddComponent<RectTransform>();
+			}
+			SceneObjects.Fill(l_row.AddComponent<TeamEdit.TeamsEditPlayerEdit>(), 0);
+
+			var l_restore = Find<TeamEdit.TeamsEditRestoreDefaultsManager>().FirstOrDefault();
+			var l_restoreButton = new GameObject("restoreDefaultsButton");
+			l_restoreButton.transform.SetParent(l_restore.transform, false);
+			l_restoreButton.AddComponent<Button>().onClick.AddListener(l_restore.OnRestoreDefaultClicked);
+
+			var l_slots = Find<TeamEdit.TeamsEditTeamSlotManager>().FirstOrDefault();
+			GameObject l_slot = Field<UI.SelectTeam.TeamSlot>(l_slots, "_teamSlotPrefab").gameObject;
+			if (l_slot.GetComponent<RectTransform>() == null)
+			{
+				l_slot.AddComponent<RectTransform>();
+			}
+		}
+
+		/// <summary>
+		/// One entry per listed game, shown on Android, its button named after the game.
+		/// </summary>
+		private static void ArrangeMoreGames()
+		{
+			foreach (UI.MoreGames.MoreGames l_game in Enum.GetValues(typeof(UI.MoreGames.MoreGames)))
+			{
+				var l_entry = new GameObject("moreGames" + l_game);
+				UI.MoreGames.MoreGamesItem l_item = l_entry.AddComponent<UI.MoreGames.MoreGamesItem>();
+				SetField(l_item, "_onAndroid", true);
+				SetField(l_item, "_moreGames", l_game);
+				SceneObjects.Fill(l_item, 0);
+				Field<Button>(l_item, "_gameButton").name = l_game.ToString();
+			}
+		}
+
+		/// <summary>
+		/// The components of the scene being loaded (its objects are not live yet).
+		/// </summary>
+		private static T[] Find<T>() where T : Component
+		{
+			return s_Scene.GetRootGameObjects().SelectMany(o => o.GetComponentsInChildren<T>(true)).ToArray();
+		}
+
+		private static void SetField(object target, string name, object value)
+		{
+			target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		private static T Field<T>(object target, string name, T value = null) where T : class

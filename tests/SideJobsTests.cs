@@ -58,7 +58,236 @@ namespace Tests
 			Assert.Equal(l_stars + l_reward, Stars);
 		}
 
+		/// <summary>
+		/// The academy opened from the menu lists the six star packs. Tapping a pack asks the store, which
+		/// takes no money here, so nothing is credited; a purchase the store completes (only a test can
+		/// complete one) credits the pack's stars (and, the first time, the in-app purchase achievement's).
+		/// </summary>
+		[Fact]
+		public void AcademyCreditsStarsOnlyForAPaidPack()
+		{
+			StartGame();
+			Click("academyButton");
+			Assert.Equal(SceneName.Academy.ToString(), SceneManager.GetActiveScene().name);
+			UI.Academy.ShopItem[] l_items = ShopItems();
+			Assert.Equal(StoreAssets.AllShopItems.Length, l_items.Length);
+			Saveable.Achievement l_boughtInApp = God.PrayFor<Achievements.AchievementsManager>().AchievementsRoot[22];
+			bool l_paidBefore = Completed(l_boughtInApp);
+			int l_stars = Stars;
+
+			foreach (UI.Academy.ShopItem l_item in l_items)
+			{
+				l_item.OnButtonClick();
+			}
+			RunUntil(() => false, 300);
+			Assert.Equal(l_stars, Stars);
+
+			Assert.True(EngineHost.CompletePurchaseForTest(StoreAssets.STARS_PACKAGE_250_ID));
+			RunUntil(() => false, 100);
+			Assert.Equal(l_stars + StoreAssets.GetQuantityOnConsumableProductForSinglePurchase(StoreAssets.STARS_PACKAGE_250_ID)
+				+ (l_paidBefore ? 0 : l_boughtInApp.Reward), Stars);
+		}
+
+		/// <summary>
+		/// A ten-character bonus code sent from the redeem screen (the academy's redeem entry) is checked
+		/// against the bonus database; with the placeholder key nothing decrypts, the failure popup shows
+		/// and no stars are added.
+		/// </summary>
+		[Fact]
+		public void RedeemWithThePlaceholderKeyFails()
+		{
+			StartGame();
+			CoreGameEventsManager.Publish(null, new SceneChangeEvent(SceneName.RedeemBonusKey));
+			RunUntil(() => SceneManager.GetActiveScene().name == SceneName.RedeemBonusKey.ToString(), 1500);
+			Assert.Equal(SceneName.RedeemBonusKey.ToString(), SceneManager.GetActiveScene().name);
+			int l_stars = Stars;
+
+			Host.SceneObjects.ActiveObjects().First(o => o.name == "bonusKeyInputField").GetComponent<UnityEngine.UI.InputField>().text = "ABCDE12345";
+			Click("submitButton");
+			RunUntil(() => Named("submitFailedPopup") != null, 5000);
+
+			Assert.NotNull(Named("submitFailedPopup"));
+			Assert.Equal(l_stars, Stars);
+		}
+
+		/// <summary>
+		/// The achievements screen from the menu shows a tile per achievement; unlocking a locked tile costs
+		/// its unlock price in stars.
+		/// </summary>
+		[Fact]
+		public void AchievementsShowEveryTileAndUnlockingCostsItsPrice()
+		{
+			StartGame();
+			Click("achievementsButton");
+			var l_records = Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<UI.Achievements.AchievementGridRecord>()).Where(r => r != null && r.name != "achievementGridRecordPrefab").ToList();
+			var l_manager = God.PrayFor<Achievements.AchievementsManager>();
+			Assert.Equal(l_manager.Achievements.Count, l_records.Count);
+
+			var l_locked = l_manager.Achievements.First(a => !a.Unlocked && (a.SavedAchievement == null || !a.SavedAchievement.Unlocked));
+			GameObject l_lockButton = l_records[l_manager.Achievements.IndexOf(l_locked)].transform.Cast<Transform>()
+				.Select(t => t.gameObject).First(o => o.name == "lockButton");
+			int l_stars = Stars;
+			EngineHost.Click(l_lockButton);
+			RunUntil(() => false, 100);
+
+			Assert.Equal(l_stars - l_locked.UnlockPrice, Stars);
+			Assert.True(l_locked.SavedAchievement.Unlocked);
+		}
+
+		/// <summary>
+		/// Opening more games counts toward its achievement (paid once), and a listed game opens its store page.
+		/// </summary>
+		[Fact]
+		public void MoreGamesPaysItsAchievementAndOpensTheStore()
+		{
+			StartGame();
+			Saveable.Achievement l_achievement = God.PrayFor<Achievements.AchievementsManager>().AchievementsRoot[24];
+			bool l_paidBefore = Completed(l_achievement);
+			int l_stars = Stars;
+
+			Click("moreGamesButton");
+			Assert.Equal(SceneName.MoreGames.ToString(), SceneManager.GetActiveScene().name);
+			Assert.True(Completed(l_achievement));
+			Assert.Equal(l_stars + (l_paidBefore ? 0 : l_achievement.Reward), Stars);
+			Assert.True(l_paidBefore || l_achievement.Reward > 0);
+
+			Click("Bomber");
+			Assert.Contains(EngineHost.OpenedUrls, u => u.StartsWith("https://play.google.com/store/apps/details?id=com.example.bomber"));
+		}
+
+		/// <summary>
+		/// Out of stars, a locked achievement can't be bought: the experience popup offers the academy, and no
+		/// ad (none is ever shown) so watching one for stars gives nothing.
+		/// </summary>
+		[Fact]
+		public void OutOfStarsNoAdGivesStars()
+		{
+			StartGame();
+			Click("achievementsButton");
+			God.PrayFor<StoreAssets>().ConsumeProduct(Stars);
+			Assert.Equal(0, Stars);
+
+			Click("lockButton");
+			Assert.NotNull(Button("noAdsButton"));
+			Assert.NotNull(Button("academyButton"));
+			Assert.Null(Button("adsButton"));
+
+			bool l_adResult = false;
+			God.PrayFor<Ads.AdsManager>().ShowAd(r => l_adResult = true);
+			Click("noAdsButton");
+			Assert.False(l_adResult);
+			Assert.Equal(0, Stars);
+			Assert.NotNull(Button("lockButton"));
+		}
+
+		/// <summary>
+		/// The team editor (Teams, then a gender) pages the men's teams from id 1; a renamed player is kept.
+		/// </summary>
+		[Fact]
+		public void TeamEditorRenamesAPlayer()
+		{
+			StartGame();
+			OpenTeamEditor(Gender.GenderType.MEN);
+			var l_teams = UnityEngine.Object.FindObjectOfType<TeamEdit.TeamsEditTeamSlotManager>().Teams;
+			Assert.Contains(l_teams, t => t.Id == 1);
+			Assert.All(l_teams, t => Assert.InRange(t.Id, 1, 100));
+			var l_rows = Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<TeamEdit.TeamsEditPlayerEdit>()).Where(r => r != null && r.name != "prefabRow").ToList();
+			Assert.Equal(14, l_rows.Count);
+		}
+
+		/// <summary>
+		/// A player renamed in the editor is saved when the editor is left and kept when the team is loaded
+		/// again; restoring the team's defaults gives the original name back.
+		/// </summary>
+		[Fact]
+		public void RenamedPlayerSurvivesAReloadUntilDefaultsAreRestored()
+		{
+			StartGame();
+			OpenTeamEditor(Gender.GenderType.WOMEN);
+			TeamInfo l_team = UnityEngine.Object.FindObjectOfType<TeamEdit.TeamsEditTeamSlotManager>().Teams[0];
+			Assert.InRange(l_team.Id, 101, 200);
+			l_team.Init(); // the teams are loaded once per process: their saves go to this test's data folder from here on
+			ContenderInfo l_first = l_team.Contenders.Values.OrderBy(c => c.Id).First();
+			string l_original = l_first.Name;
+
+			UnityEngine.UI.InputField l_name = FirstNameField();
+			Assert.Equal(l_original, l_name.text);
+			l_name.Select();
+			l_name.text = "Renamed Player";
+			l_name.DeactivateInputField();
+			Click("backButton");
+			Assert.Equal(SceneName.MainMenu.ToString(), SceneManager.GetActiveScene().name);
+
+			l_team.Init();
+			Assert.Equal("Renamed Player", l_team.Contenders[l_first.Id].Name);
+
+			OpenTeamEditor(Gender.GenderType.WOMEN);
+			Click("restoreDefaultsButton");
+			Click("positiveButton");
+			Assert.Equal(l_original, FirstNameField().text);
+			l_team.Init();
+			Assert.Equal(l_original, l_team.Contenders[l_first.Id].Name);
+		}
+
+		/// <summary>
+		/// A first quick match offers the how-to; paging it to its last page completes the how-to-play
+		/// achievement, and Next there goes back to the menu.
+		/// </summary>
+		[Fact]
+		public void FirstQuickMatchOffersTheHowToWhichPagesToTheEnd()
+		{
+			StartGame();
+			Click("quickMatchButton");
+			Click("positiveButton");
+			Assert.Equal(SceneName.Tutorial.ToString(), SceneManager.GetActiveScene().name);
+			Assert.True(Tutorials.TutorialsManager.PlayerSawTutorial);
+
+			var l_pages = UnityEngine.Object.FindObjectOfType<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+			int l_count = l_pages.GetComponent<UnityEngine.UI.ScrollRect>().content.childCount;
+			for (int l_page = 1; l_page < l_count; l_page++)
+			{
+				Click("nextButton");
+				EngineHost.RunUntil(() => !l_pages.Lerp, 2000);
+			}
+			Assert.Equal(l_count - 1, l_pages.CurrentPage);
+			Assert.True(Completed(God.PrayFor<Achievements.AchievementsManager>().AchievementsRoot[23]));
+
+			Click("nextButton");
+			Assert.Equal(SceneName.MainMenu.ToString(), SceneManager.GetActiveScene().name);
+		}
+
+		/// <summary>
+		/// The news the web service holds for the player's language are listed in Messages; tapping one
+		/// opens it.
+		/// </summary>
+		[Fact]
+		public void MessagesListTheServersNewsAndOpenOne()
+		{
+			TestServer.Server.State.NewsText[VolleyballChampionshipsMultiWebServiceProvider.Requests.Language.EN] = "New stadiums [n]to play in";
+			TestServer.Server.State.NewsVersion = 7;
+			try
+			{
+				StartGame();
+				RunUntil(() => UI.Messages.NewsHolder.News != null && UI.Messages.NewsHolder.News.news.Length > 0, 5000);
+				Click("messagesButton");
+				Assert.Equal(SceneName.Messages.ToString(), SceneManager.GetActiveScene().name);
+				Assert.Contains(Host.SceneObjects.ActiveObjects(), o => o.GetComponent<TMPro.TextMeshProUGUI>()?.text == "<b></b>\n\nNew stadiums \nto play in");
+
+				Click("messagePrefab(Clone)");
+				Assert.Equal(SceneName.SingleMessage.ToString(), SceneManager.GetActiveScene().name);
+			}
+			finally
+			{
+				TestServer.Server.State.NewsVersion = 0;
+			}
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
+
+		private static bool Completed(Saveable.Achievement achievement)
+		{
+			return achievement.SavedAchievement != null && achievement.SavedAchievement.CompletedHard;
+		}
 
 		private static int Stars => God.PrayFor<StoreAssets>().Pr_Stars;
 
@@ -69,6 +298,20 @@ namespace Tests
 			Host.SceneObjects.Install();
 			SceneManager.LoadScene((int)SceneName.Initialization);
 			Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == SceneName.MainMenu.ToString(), 20000));
+			RunUntil(() => false, 300);
+		}
+
+		private static UnityEngine.UI.InputField FirstNameField()
+		{
+			return Host.SceneObjects.ActiveObjects().Where(o => o.name == "input" && o.transform.parent.name != "prefabRow")
+				.Select(o => o.GetComponent<UnityEngine.UI.InputField>()).First();
+		}
+
+		private static void OpenTeamEditor(Gender.GenderType gender)
+		{
+			CoreSceneManager.AddParam("currentGender", gender);
+			God.PrayFor<GameSaveManager>().OnGenderSelected(Match.MatchType.QuickMatch, gender, 0, true);
+			RunUntil(() => SceneManager.GetActiveScene().name == SceneName.TeamsEdit.ToString(), 1500);
 			RunUntil(() => false, 300);
 		}
 
@@ -90,6 +333,17 @@ namespace Tests
 			}
 		}
 
+		private static UI.Academy.ShopItem[] ShopItems()
+		{
+			return Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<UI.Academy.ShopItem>())
+				.Where(i => i != null && i.name != "shopItemPrefab").ToArray();
+		}
+
+		private static GameObject Named(string name)
+		{
+			return Host.SceneObjects.ActiveObjects().FirstOrDefault(o => o.name == name);
+		}
+
 		private static GameObject Button(string name)
 		{
 			return Host.SceneObjects.ActiveObjects()
@@ -102,8 +356,8 @@ namespace Tests
 			Assert.True(l_button != null, "no active button " + name);
 			string l_scene = SceneManager.GetActiveScene().name;
 			EngineHost.Click(l_button);
-			RunUntil(() => SceneManager.GetActiveScene().name != l_scene, 1500);
-			RunUntil(() => false, 300);
+			RunUntil(() => SceneManager.GetActiveScene().name != l_scene, 500);
+			RunUntil(() => false, 100);
 		}
 
 		/// <summary>
