@@ -17,7 +17,7 @@
 //                            player loop, and exceptions escaping async void methods are logged.
 //   RunFrames(n, deltaTime)  n frames. RunUntil(predicate, maxFrames, deltaTime): frames until predicate is true
 //                            (checked before each frame); returns whether it became true.
-//   Reset()                  destroys every object and scene and clears time, scenes, events, input and records.
+//   Reset()                  destroys every object and scene and clears time, scenes, events, SceneLoading, input and records.
 //   Input feeding            KeyDown/KeyUp(KeyCode), MouseButtonDown/MouseButtonUp(button), MousePosition,
 //                            SetTouches(params Touch[]); fed input takes effect at the start of the next frame, a
 //                            press or release shows in GetKeyDown/GetKeyUp for that one frame, touches last one frame.
@@ -170,6 +170,7 @@ namespace UnityEngine
 		{
 			Engine.Reset();
 			SceneManager.ClearEvents();
+			SceneLoading = null;
 			Time.Reset();
 			PlayerPrefs.Unload();
 			Resources.Unload();
