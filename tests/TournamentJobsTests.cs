@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Gender;
+using Localization;
 using Rules;
 using Saveable;
 using Tournament;
@@ -17,9 +18,9 @@ namespace Tests
 	[Collection("Game")]
 	public class TournamentJobsTests
 	{
-		private readonly TeamsDataManager m_teams;
-		private readonly TournamentManager m_tournament;
-		private readonly GameSaveManager m_saves;
+		private TeamsDataManager m_teams;
+		private TournamentManager m_tournament;
+		private GameSaveManager m_saves;
 
 		public TournamentJobsTests()
 		{
@@ -145,9 +146,44 @@ namespace Tests
 			Assert.False(m_tournament.IsReadyToPlay());
 		}
 
-		[Fact]
-		public void WonFinalLeadsToTheVictoryScreenAndLostFinalToTheMenu()
+		/// <summary>
+		/// The start up to the main menu, then the container's managers (which the screens inject) take over.
+		/// </summary>
+		private void StartTheGame()
 		{
+			UnityEngine.EngineHost.Reset();
+			UnityEngine.EngineHost.DataFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TournamentJobsTests_" + System.Guid.NewGuid().ToString("N"));
+			Host.SceneObjects.Install();
+			UnityEngine.SceneManagement.SceneManager.LoadScene((int)SceneName.Initialization);
+			Assert.True(RunUntilScene(SceneName.MainMenu));
+			m_teams = Core.DI.God.PrayFor<TeamsDataManager>();
+			m_tournament = Core.DI.God.PrayFor<TournamentManager>();
+			m_saves = Core.DI.God.PrayFor<GameSaveManager>();
+		}
+
+		/// <summary>
+		/// Frames in real time, as the start's login awaits the network.
+		/// </summary>
+		private static bool RunUntilScene(SceneName scene)
+		{
+			var l_deadline = System.DateTime.UtcNow.AddSeconds(20);
+			while (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != scene.ToString() && System.DateTime.UtcNow < l_deadline)
+			{
+				UnityEngine.EngineHost.Step();
+				System.Threading.Thread.Sleep(2);
+			}
+			return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene.ToString();
+		}
+
+		private static string ShownText(string objectName)
+		{
+			return Host.SceneObjects.ActiveObjects().First(o => o.name == objectName).GetComponent<UnityEngine.UI.Text>().text;
+		}
+
+		[Fact]
+		public void WonFinalLeadsToTheVictoryScreenWithItsStarsAndLostFinalToTheMenu()
+		{
+			StartTheGame();
 			int l_player = SetUp(CompetitionType.WorldChampionship2018, GenderType.MEN);
 			var l_seen = new List<SceneName>();
 			while (m_tournament.TournamentData.GetStageById(m_tournament.TournamentSaved.GetCurrentStage().StageId).Phase != TournamentPhase.Final)
@@ -162,6 +198,16 @@ namespace Tests
 
 			Assert.Same(m_tournament.FinalMatch, l_final);
 			Assert.Equal(SceneName.FinalVictory, m_tournament.GetNextSceneName());
+			var l_stars = Core.DI.God.PrayFor<StoreAssets>();
+			int l_starsBefore = l_stars.Pr_Stars;
+			Core.InternalCommunication.CoreGameEventsManager.Publish(null, new SceneChangeEvent(SceneName.FinalVictory));
+			Assert.True(RunUntilScene(SceneName.FinalVictory));
+			UnityEngine.EngineHost.RunFrames(5);
+			// A 25-point tournament pays the long victory amount, and each of the two championship achievements
+			// (first place; first place with the final's score) pays 30 on the easy level.
+			Assert.Equal(l_starsBefore + 300 + 2 * 30, l_stars.Pr_Stars);
+			Assert.Equal("300", ShownText("pointsCount"));
+			Assert.Equal(m_teams.GetTeam(l_player).TeamTranslatedName().ToUpper(), ShownText("winnerTeamName"));
 
 			l_final.MatchCompleted = false;
 			PlayerPlays(l_player, false);
