@@ -17,8 +17,13 @@ namespace Tests
 	/// more games), walked from the main menu of a started game as the player walks them.
 	/// </summary>
 	[Collection("Game")]
-	public class SideJobsTests
+	public class SideJobsTests : IDisposable
 	{
+		public void Dispose()
+		{
+			EngineHost.SceneLoading = null;
+		}
+
 		/// <summary>
 		/// The menu's rewards button opens the daily rewards; collecting day 1 pays its stars and the tile
 		/// can't be collected again.
