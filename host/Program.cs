@@ -19,7 +19,7 @@ namespace Host
 	public static class Program
 	{
 		private const string Help =
-			"commands: show | click <button> | scene <SceneName> | key <KeyCode> | frames <n> | help | quit";
+			"commands: show | click <button>[#n] | scene <SceneName> | key <KeyCode> | frames <n> | help | quit";
 
 		public static int Main(string[] args)
 		{
@@ -30,7 +30,7 @@ namespace Host
 			if (l_withServer)
 			{
 				l_server = new GameServer.Server();
-				l_server.Start(FreeLoopbackPort());
+				l_server.Start(FreeLoopbackPort(), 0);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL", l_server.BaseUrl);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", l_server.FirebaseUrl);
 				Console.WriteLine("[host] web-service stand-in at " + l_server.BaseUrl);
@@ -42,6 +42,7 @@ namespace Host
 
 			EngineHost.DataFolder = l_data;
 			SceneObjects.Install();
+			SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[host] scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
 			SceneManager.LoadScene((int)SceneName.Initialization);
 			Run(() => SceneManager.GetActiveScene().name == SceneName.MainMenu.ToString(), 15000);
 			Show();
@@ -118,9 +119,18 @@ namespace Host
 
 		private static void Click(string name)
 		{
+			// "name#n" clicks the n-th active button of that name (rows made from one prefab share their names).
+			int l_skip = 0;
+			int l_hash = name.LastIndexOf('#');
+			if (l_hash > 0 && int.TryParse(name.Substring(l_hash + 1), out int l_n) && l_n > 0)
+			{
+				l_skip = l_n - 1;
+				name = name.Substring(0, l_hash);
+			}
 			GameObject l_target = SceneObjects.ActiveObjects()
 				.Where(o => o.GetComponent<UnityEngine.UI.Selectable>() != null)
-				.FirstOrDefault(o => string.Equals(o.name, name, StringComparison.OrdinalIgnoreCase));
+				.Where(o => string.Equals(o.name, name, StringComparison.OrdinalIgnoreCase))
+				.Skip(l_skip).FirstOrDefault();
 			if (l_target == null)
 			{
 				Console.WriteLine("[host] no active button named " + name);

@@ -121,7 +121,17 @@ namespace Core
 
 			private void Update()
 			{
+				// The device's back button (Escape in the engine) reaches the game as a HardwareBackButtonEvent.
+				if (Input.GetKeyDown(KeyCode.Escape))
+				{
+					InternalCommunication.CoreGameEventsManager.Publish(this, new UI.HardwareBackButtonEvent());
+				}
 				Queue?.RunQueued();
+				// The device's back button (Escape in the engine) reaches the game as HardwareBackButtonEvent.
+				if (Input.GetKeyDown(KeyCode.Escape))
+				{
+					Core.InternalCommunication.CoreGameEventsManager.Publish(this, new UI.HardwareBackButtonEvent());
+				}
 			}
 		}
 	}
