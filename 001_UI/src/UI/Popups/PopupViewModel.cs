@@ -71,6 +71,17 @@ namespace UI.Popups
 			OnEnableDisable?.Invoke(true);
 		}
 
+		/// <summary>
+		/// A popup lives in its scene: when the scene's view goes, the popups it showed or had waiting go too, so
+		/// the next scene's view starts with none.
+		/// </summary>
+		protected override void OnDestroy()
+		{
+			CoreGameEventsManager.Unsubscribe<HardwareBackButtonEvent>(OnHardwareBackButtonEvent);
+			_current = null;
+			_waiting.Clear();
+		}
+
 		public override void Refresh()
 		{
 			base.Refresh();
