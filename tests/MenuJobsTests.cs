@@ -30,8 +30,8 @@ namespace Tests
 		/// </summary>
 		public static void StartToMainMenu()
 		{
+			CloseOpenPopups();
 			EngineHost.Reset();
-			ForgetOpenPopups();
 			EngineHost.DataFolder = Path.Combine(Path.GetTempPath(), "jobs-" + Guid.NewGuid().ToString("N"));
 			Host.SceneObjects.Install();
 			SceneManager.LoadScene((int)SceneName.Initialization);
@@ -41,22 +41,25 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A fresh start has no popup open: the shared popup view model forgets those an earlier walk in this process
-		/// left open.
+		/// Closes (as cancelled) the popups a walk left open: the popup view model is shared by the whole process, and
+		/// an open popup would hold back every later one and take the back key.
 		/// </summary>
-		private static void ForgetOpenPopups()
+		public static void CloseOpenPopups()
 		{
+			UI.Popups.PopupViewModel l_popups;
 			try
 			{
-				var l_popups = God.PrayFor<UI.Popups.PopupViewModel>();
-				var l_flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-				typeof(UI.Popups.PopupViewModel).GetField("_current", l_flags).SetValue(l_popups, null);
-				object l_waiting = typeof(UI.Popups.PopupViewModel).GetField("_waiting", l_flags).GetValue(l_popups);
-				l_waiting.GetType().GetMethod("Clear").Invoke(l_waiting, null);
+				l_popups = God.PrayFor<UI.Popups.PopupViewModel>();
 			}
 			catch (InvalidOperationException)
 			{
-				// No container yet: no popup either.
+				return;
+			}
+			var l_flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			var l_current = typeof(UI.Popups.PopupViewModel).GetField("_current", l_flags);
+			for (int l_open = 0; l_open < 20 && l_current.GetValue(l_popups) != null; l_open++)
+			{
+				typeof(UI.Popups.PopupViewModel).GetMethod("OnCancelButtonClick", l_flags).Invoke(l_popups, null);
 			}
 		}
 
@@ -133,8 +136,15 @@ namespace Tests
 	}
 
 	[Collection("Game")]
-	public class MenuJobsTests
+	public class MenuJobsTests : IDisposable
 	{
+		public void Dispose()
+		{
+			MenuWalk.CloseOpenPopups();
+			EngineHost.Reset();
+			EngineHost.SceneLoading = null;
+		}
+
 		/// <summary>
 		/// J1: from the main menu the player switches the language, turns the sound off, opens the Facebook page and
 		/// the privacy policy, and quits after saying yes to the exit question.

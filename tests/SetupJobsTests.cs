@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Core.DI;
 using Gender;
@@ -11,8 +12,15 @@ using Xunit;
 namespace Tests
 {
 	[Collection("Game")]
-	public class SetupJobsTests
+	public class SetupJobsTests : IDisposable
 	{
+		public void Dispose()
+		{
+			MenuWalk.CloseOpenPopups();
+			EngineHost.Reset();
+			EngineHost.SceneLoading = null;
+		}
+
 		private static GameSaveManager Saves => God.PrayFor<GameSaveManager>();
 
 		private static GameSaveCompetitionInfo Competition => MenuWalk.Value(Saves.CurrentCompetition);

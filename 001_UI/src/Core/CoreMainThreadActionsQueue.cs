@@ -127,11 +127,6 @@ namespace Core
 					InternalCommunication.CoreGameEventsManager.Publish(this, new UI.HardwareBackButtonEvent());
 				}
 				Queue?.RunQueued();
-				// The device's back button (Escape in the engine) reaches the game as HardwareBackButtonEvent.
-				if (Input.GetKeyDown(KeyCode.Escape))
-				{
-					Core.InternalCommunication.CoreGameEventsManager.Publish(this, new UI.HardwareBackButtonEvent());
-				}
 			}
 		}
 	}
