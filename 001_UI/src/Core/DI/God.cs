@@ -10,7 +10,7 @@ namespace Core.DI
 	/// Holds the game's one container. <see cref="Create"/> is the start's entry into Core; after
 	/// it, services are had with <see cref="PrayFor{T}"/> or [CoreInject].
 	/// </summary>
-	public static partial class God
+	public static class God
 	{
 		private static readonly object _lock = new object();
 		private static IContainer _container;
@@ -30,7 +30,7 @@ namespace Core.DI
 				if (_container == null)
 				{
 					var l_builder = new ContainerBuilder();
-					LoadRegisterAssemblyModule(l_builder);
+					RegisterAssemblyModule.Load(l_builder);
 					RegisterCoreRegisterClasses(l_builder);
 					_container = l_builder.Build();
 				}
@@ -39,12 +39,6 @@ namespace Core.DI
 			_container.Resolve<CoreMainThreadActionsQueue>().AttachToPlayerLoop();
 			CoreSceneManager.SubscribeSceneEvents();
 		}
-
-		/// <summary>
-		/// Made in God.RegisterAssemblyModule.cs, which builds only once RegisterAssemblyModule
-		/// does; until then the container holds the [CoreRegister] classes alone.
-		/// </summary>
-		static partial void LoadRegisterAssemblyModule(ContainerBuilder builder);
 
 		public static T PrayFor<T>()
 		{
