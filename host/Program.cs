@@ -41,6 +41,8 @@ namespace Host
 			}
 
 			EngineHost.DataFolder = l_data;
+			// The host runs as a development build: the match's pause menu keeps its debug button (README).
+			EngineHost.IsDebugBuild = true;
 			SceneObjects.Install();
 			SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[host] scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
 			SceneManager.LoadScene((int)SceneName.Initialization);

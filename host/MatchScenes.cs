@@ -1,0 +1,317 @@
+// The start's stand-in for what the editor wired by hand in the match's scenes (Game, AfterMatchSummary, Stats,
+// IndividualStats): the two teams with their players and parts, the scene's own objects that the match's classes
+// reference (pause, popups, challenge, coach time, break, substitutions, debug panel) and the buttons whose clicks
+// were set in the editor.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Legacy.TeamsAndContenders;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	internal static class MatchScenes
+	{
+		private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		// A team's players as the editor placed them: one per saved player with a starting position (7 on court
+		// positions and the 5 reserves).
+		private const int ContendersPerTeam = 12;
+
+		/// <summary>
+		/// The match scene's objects, in the order they wake: the rules' initializer (with the two teams) first.
+		/// </summary>
+		internal static readonly string[] GameClasses =
+		{
+			"Legacy.GameManager", "Legacy.TeamsAndContenders.SkeletonObjects", "Match.MatchRulesInitializer", "Match.StadiumPresentation",
+			"Legacy.TeamsAndContenders.MatchDetailsScript", "UI.InGame.InGameScoresView",
+			"BallScript", "BallPhysics.BallPhysicsUnity", "Legacy.TeamsAndContenders.BallMaterial", "Arrow.PlayerArrowPool",
+			"Legacy.TeamsAndContenders.NetScript", "Legacy.TeamsAndContenders.ArenaScript", "Legacy.TeamsAndContenders.AntennaScript",
+			"Stadium.Stadium", "ArenaZones.ZonesController", "CameraUtils.CameraOperator",
+			"Legacy.GameScene.PauseManager", "Legacy.GameScene.MatchPopupManager", "Legacy.GameScene.PointPopupManager",
+			"Legacy.TeamsAndContenders.ChallengeScript", "Legacy.GameScene.CoachTimeManager", "Legacy.GameScene.CoachTimeStartingPopupManager",
+			"Legacy.GameScene.CoachTimeIndicatorManager", "Legacy.GameScene.BreakPopupManager", "Legacy.TeamsAndContenders.PlayerChangesScript",
+			"Legacy.TeamsAndContenders.ChangePopupManager", "UI.DebugUI.DebugPanel", "UI.Controls.TopBarView", "UI.Popups.PopupView",
+		};
+
+		// A team's play parts: the user's (lower) team and, in single play, the AI's (upper) team.
+		private static readonly string[] UserParts =
+		{
+			"TeamGamePlayServeUser", "TeamGamePlayDefenseUser", "TeamGamePlayPassUser", "TeamGamePlayStrikeUser",
+			"TeamPlayBlockController", "TeamChallengeDecision",
+		};
+
+		private static readonly string[] AiParts =
+		{
+			"Ai.TeamGamePlayServeAI", "TeamGamePlayDefenseUser", "Ai.TeamGamePlayPassAI", "Ai.TeamGamePlayStrikeAI",
+			"TeamAIBlockController", "TeamAIChallengeDecision",
+		};
+
+		internal static void Arrange(SceneName scene, Dictionary<string, Component> created)
+		{
+			if (scene == SceneName.Game)
+			{
+				Link(created);
+				ArrangeGame(created);
+			}
+		}
+
+		private static void ArrangeGame(Dictionary<string, Component> created)
+		{
+			// The arrow pool's prefab: an object in no scene carrying the arrow.
+			GameObject l_arrow = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>("ContenderArrow");
+			SceneObjects.Fill(l_arrow.AddComponent<ContenderArrow>(), 1);
+			Set(created["PlayerArrowPool"], "_arrowPrefab", l_arrow);
+			Get<Camera>(created["CameraOperator"], "_camera").gameObject.tag = "MainCamera";
+			// The intro's skip button.
+			Get<GameObject>(created["StadiumPresentation"], "_buttonSkip").AddComponent<Button>();
+
+			ArrangePause(created["PauseManager"], created["DebugPanel"]);
+		}
+
+		/// <summary>
+		/// The pause button (shown when the serve is prepared) and the pause panel's buttons, each wired to its
+		/// handler; the debug button opens the debug panel, whose buttons end the match.
+		/// </summary>
+		private static void ArrangePause(Component pause, Component debug)
+		{
+			var l_pause = (Legacy.GameScene.PauseManager)pause;
+			var l_pauseButton = Get<Button>(pause, "_pauseButton");
+			l_pauseButton.onClick.AddListener(l_pause.OnPauseButtonClick);
+			l_pauseButton.gameObject.SetActive(false);
+			var l_panel = Get<GameObject>(pause, "_pausePanel");
+			l_panel.SetActive(false);
+			Button(l_panel, "continueButton", l_pause.OnContinueButtonClick);
+			Button(l_panel, "saveAndCloseButton", l_pause.OnSaveAndCloseBtnClick);
+			Button(l_panel, "trainerTimeButton", l_pause.OnTrainerTimeBtnClick);
+			Button(l_panel, "playerChangeButton", l_pause.OnPlayerChangeButtonClick);
+			Button(l_panel, "statsButton", l_pause.OnStatsButtonClick);
+			var l_sound = Get<Image>(pause, "_soundButton");
+			l_sound.transform.SetParent(l_panel.transform, false);
+			l_sound.gameObject.AddComponent<Button>().onClick.AddListener(l_pause.OnSoundButtonClick);
+			var l_effects = Get<Button>(pause, "_effectsButton");
+			l_effects.transform.SetParent(l_panel.transform, false);
+			l_effects.image = l_effects.gameObject.AddComponent<Image>();
+			l_effects.onClick.AddListener(l_pause.OnEffectsButtonClick);
+			var l_debugButton = Get<Button>(pause, "_debugButton");
+			l_debugButton.transform.SetParent(l_panel.transform, false);
+			l_debugButton.onClick.AddListener(l_pause.OnDebugButtonClick);
+
+			var l_debug = (UI.DebugUI.DebugPanel)debug;
+			Get<GameObject>(pause, "_debugPanel").SetActive(false);
+			Set(pause, "_debugPanel", debug.gameObject);
+			debug.gameObject.SetActive(false);
+			Button(debug.gameObject, "winButton", l_debug.OnWinButtonClick);
+			Button(debug.gameObject, "win32Button", l_debug.OnWin32ButtonClick);
+			Button(debug.gameObject, "lostButton", l_debug.OnLostButtonClick);
+			Button(debug.gameObject, "lost23Button", l_debug.OnLost23ButtonClick);
+			Button(debug.gameObject, "closeButton", l_debug.OnCloseButtonClick);
+		}
+
+		/// <summary>
+		/// A button on the panel whose click the editor set to the handler.
+		/// </summary>
+		private static Button Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+		{
+			var l_object = new GameObject(name, typeof(RectTransform));
+			l_object.transform.SetParent(parent.transform, false);
+			var l_button = l_object.AddComponent<Button>();
+			l_button.image = l_object.AddComponent<Image>();
+			l_button.onClick.AddListener(onClick);
+			return l_button;
+		}
+
+		/// <summary>
+		/// The part of that type on the object; one that a part added before requires is there already.
+		/// </summary>
+		private static Component Part(GameObject gameObject, Type type)
+		{
+			return gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
+		}
+
+		/// <summary>
+		/// The elements of the component's lists of game behaviours (the block controller's touch zones ...) are
+		/// filled in turn.
+		/// </summary>
+		private static void FillElements(Component component)
+		{
+			foreach (FieldInfo l_field in component.GetType().GetFields(Fields))
+			{
+				if (l_field.FieldType.IsArray && l_field.GetValue(component) is Component[] l_elements)
+				{
+					foreach (Component l_element in l_elements)
+					{
+						SceneObjects.Fill(l_element, 1);
+					}
+				}
+			}
+		}
+
+		private static T Get<T>(Component component, string name)
+		{
+			return (T)component.GetType().GetField(name, Fields).GetValue(component);
+		}
+
+		private static void Set(Component component, string name, object value)
+		{
+			component.GetType().GetField(name, Fields).SetValue(component, value);
+		}
+
+		/// <summary>
+		/// A reference to one of the scene's own objects (the pause manager's challenge, coach-time and break
+		/// managers, the debug panel's pause manager ...) is that object, not a copy of its own: the copy the
+		/// generic fill made is set aside.
+		/// </summary>
+		private static void Link(Dictionary<string, Component> created)
+		{
+			Assembly l_game = typeof(TeamScript).Assembly;
+			foreach (Component l_component in created.Values.SelectMany(c => c.GetComponentsInChildren<Component>(true)).Where(c => c.GetType().Assembly == l_game).ToList())
+			{
+				for (Type l_type = l_component.GetType(); l_type != typeof(MonoBehaviour) && l_type != null; l_type = l_type.BaseType)
+				{
+					foreach (FieldInfo l_field in l_type.GetFields(Fields | BindingFlags.DeclaredOnly))
+					{
+						if (l_field.IsInitOnly || l_field.FieldType.Assembly != l_game || l_field.FieldType.IsAbstract)
+						{
+							continue;
+						}
+						Component l_scene = created.Values.FirstOrDefault(c => c != l_component && l_field.FieldType.IsInstanceOfType(c));
+						if (l_scene == null)
+						{
+							continue;
+						}
+						var l_copy = l_field.GetValue(l_component) as Component;
+						if (l_copy != null && l_copy != l_scene && l_copy.transform.parent == l_component.transform)
+						{
+							l_copy.gameObject.SetActive(false);
+						}
+						l_field.SetValue(l_component, l_scene);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The match scene's two teams as the editor set them up. Each team's object carries its parts (the
+		/// components TeamScript reads, its play controller with the serve/defense/pass/strike stages, its block
+		/// controller and challenge decision, its court zone), added before the team so they wake first; its twelve
+		/// players sit on an object created just before the team's, so that they wake before the team hands them
+		/// their saved infos. The upper team is marked IsTeamUp, and is the AI team when <paramref name="upperIsAi"/>
+		/// (single play). Also serves GameMultiplayer (with upperIsAi false).
+		/// </summary>
+		internal static void ArrangeTeams(Component initializer, bool upperIsAi)
+		{
+			foreach (FieldInfo l_field in initializer.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+			{
+				if (l_field.FieldType != typeof(TeamScript))
+				{
+					continue;
+				}
+				bool l_up = l_field.Name == "_temaUp";
+				bool l_ai = l_up && upperIsAi;
+				string l_name = l_field.Name.TrimStart('_');
+
+				var l_players = new GameObject(l_name + "Contenders");
+				l_players.transform.SetParent(initializer.transform, false);
+				var l_contenders = new ContenderScript[ContendersPerTeam];
+				for (int l_index = 0; l_index < l_contenders.Length; l_index++)
+				{
+					l_contenders[l_index] = Contender(l_players, l_name + "Contender" + (l_index + 1));
+				}
+
+				var l_object = new GameObject(l_name);
+				l_object.transform.SetParent(initializer.transform, false);
+				var l_parts = typeof(TeamScript).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
+					.Where(f => f.GetCustomAttribute<SerializeField>() != null && f.FieldType.Assembly == typeof(TeamScript).Assembly)
+					.Where(f => f.FieldType != typeof(TeamChallengeDecision))
+					.Select(f => (Field: f, Part: Part(l_object, f.FieldType)))
+					.ToList();
+				var l_stages = (l_ai ? AiParts : UserParts).Select(n => Part(l_object, typeof(TeamScript).Assembly.GetType("Legacy.TeamsAndContenders." + n))).ToArray();
+				var l_controller = (TeamGamePlayControllerMatch)Part(l_object, typeof(TeamGamePlayControllerMatch));
+				var l_zone = (ArenaZones.ZoneController)Part(l_object, typeof(ArenaZones.ZoneController));
+				var l_team = (TeamScript)Part(l_object, typeof(TeamScript));
+				l_team.IsTeamUp = l_up;
+				l_team.IsBotAI = l_ai;
+				l_team.Contenders = l_contenders;
+				l_team.GamePlayController = l_controller;
+				l_team.BlockController = (TeamPlayBlockController)l_stages[4];
+				l_team.ChallengeDecision = (TeamChallengeDecision)l_stages[5];
+				l_team.Zone = l_zone;
+				l_controller.Serve = (TeamGamePlayServe)l_stages[0];
+				l_controller.Defense = (TeamGamePlayDefense)l_stages[1];
+				l_controller.Pass = (TeamGamePlayPass)l_stages[2];
+				l_controller.Strike = (TeamGamePlayStrike)l_stages[3];
+				foreach (var l_part in l_parts)
+				{
+					l_part.Field.SetValue(l_team, l_part.Part);
+				}
+				// Where the team's players may stand: their half of the court (9 by 9) with the space around it and
+				// the bench beside it.
+				var l_zoneObject = new GameObject("globalZoneCollider");
+				l_zoneObject.transform.SetParent(l_object.transform, false);
+				var l_globalZone = l_zoneObject.AddComponent<BoxCollider>();
+				l_globalZone.center = new Vector3(0f, 0f, l_up ? 7f : -7f);
+				l_globalZone.size = new Vector3(24f, 4f, 14f);
+				Set(l_team, "_globalZoneCollider", l_globalZone);
+				foreach (Component l_component in l_object.GetComponents<Component>())
+				{
+					SceneObjects.Fill(l_component, 1);
+					FillElements(l_component);
+				}
+				l_field.SetValue(initializer, l_team);
+			}
+		}
+
+		/// <summary>
+		/// One player: every part ContenderScript reads sits on the player's own object.
+		/// </summary>
+		private static ContenderScript Contender(GameObject parent, string name)
+		{
+			var l_object = new GameObject(name);
+			l_object.transform.SetParent(parent.transform, false);
+			foreach (FieldInfo l_field in typeof(ContenderScript).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+			{
+				if (l_field.GetCustomAttribute<SerializeField>() != null && typeof(Component).IsAssignableFrom(l_field.FieldType))
+				{
+					Part(l_object, l_field.FieldType);
+				}
+			}
+			// The player's three ball colliders, each with its collision settings.
+			foreach (string l_collider in new[] { "_worstCollider", "_defenseDownCollider", "_strikeCollider" })
+			{
+				var l_colliderObject = new GameObject(l_collider.TrimStart('_'));
+				l_colliderObject.transform.SetParent(l_object.transform, false);
+				Set(l_object.GetComponent<ContenderColliderArea>(), l_collider, l_colliderObject.AddComponent<BoxCollider>());
+				SceneObjects.Fill(l_colliderObject.AddComponent<Collisions.ColliderSettings>(), 2);
+			}
+			// The Spine animations the editor picked for the player's skeleton.
+			var l_animation = l_object.GetComponent<ContenderAnimation>();
+			l_animation.Run = "run";
+			l_animation.BallBounceTop = "ball_bounce_top";
+			l_animation.BallBounceBottom = "ball_bounce_bottom";
+			l_animation.Attack = "attack";
+			l_animation.AttackJump = "attack_jump";
+			l_animation.Block = "block";
+			l_animation.Trick = "trick";
+			l_animation.IdleAnimation = new[] { "idle" };
+			// A part that requires the player has brought it already.
+			var l_contender = (ContenderScript)Part(l_object, typeof(ContenderScript));
+			// One skeleton, shared by the parts that animate, dress and read it, starting on its idle loop.
+			var l_skeletonObject = new GameObject("skeleton");
+			l_skeletonObject.transform.SetParent(l_object.transform, false);
+			var l_skeleton = l_skeletonObject.AddComponent<Spine.Unity.SkeletonAnimation>();
+			l_skeleton.AnimationName = "idle";
+			Set(l_animation, "_skeletonAnimation", l_skeleton);
+			Set(l_object.GetComponent<ContenderCostume>(), "_skeletonAnimation", l_skeleton);
+			Set(l_object.GetComponent<ContenderSkeleton>(), "_skeleton", l_skeleton);
+			foreach (Component l_component in l_object.GetComponents<Component>())
+			{
+				SceneObjects.Fill(l_component, 1);
+			}
+			return l_contender;
+		}
+	}
+}
