@@ -70,6 +70,16 @@ namespace Host
 			Get<GameObject>(created["StadiumPresentation"], "_buttonSkip").AddComponent<Button>();
 
 			ArrangePause(created["PauseManager"], created["DebugPanel"]);
+
+			// The set and match popup, hidden until a set or the match ends, with its confirm button; the point
+			// popup it waits for is the point popup manager's.
+			var l_matchPopup = (Legacy.GameScene.MatchPopupManager)created["MatchPopupManager"];
+			var l_popup = Get<GameObject>(l_matchPopup, "_popupObj");
+			l_popup.SetActive(false);
+			Button(l_popup, "confirmButton", l_matchPopup.OnConfirmButtonClick);
+			Get<GameObject>(l_matchPopup, "_pointPopupObj").SetActive(false);
+			Set(l_matchPopup, "_pointPopupObj", Get<GameObject>(created["PointPopupManager"], "_popupObject"));
+			Get<GameObject>(created["PointPopupManager"], "_popupObject").SetActive(false);
 		}
 
 		/// <summary>
