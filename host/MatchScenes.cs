@@ -52,10 +52,38 @@ namespace Host
 
 		internal static void Arrange(SceneName scene, Dictionary<string, Component> created)
 		{
-			if (scene == SceneName.Game)
+			switch (scene)
 			{
-				Link(created);
-				ArrangeGame(created);
+				case SceneName.Game:
+					Link(created);
+					ArrangeGame(created);
+					break;
+				case SceneName.AfterMatchSummary:
+					// The stats button; a score label per set for each team.
+					var l_summary = (UI.AfterMatchSummary.AfterMatchSummaryManager)created["AfterMatchSummaryManager"];
+					Button(l_summary.gameObject, "statsButton", l_summary.OnStatsButtonClick);
+					Labels(created["AfterMatchSummarySetTable"], "_setsTeamA", 5);
+					Labels(created["AfterMatchSummarySetTable"], "_SetsTeamB", 5);
+					break;
+				case SceneName.Stats:
+					var l_stats = (UI.Stats.StatsSceneManager)created["StatsSceneManager"];
+					Button(l_stats.gameObject, "individualLeftButton", l_stats.OnIndividualLeftClick);
+					Button(l_stats.gameObject, "individualRightButton", l_stats.OnIndividualRightClick);
+					break;
+				case SceneName.IndividualStats:
+					// A row per player of the team's line-up (its twelve players).
+					Component l_content = Get<Component>(created["IndividualStatsSceneManager"], "_individualStatsContentManager");
+					var l_rows = new UI.Stats.StatsRow[ContendersPerTeam];
+					for (int l_row = 0; l_row < l_rows.Length; l_row++)
+					{
+						var l_rowObject = new GameObject("row" + (l_row + 1), typeof(RectTransform));
+						l_rowObject.transform.SetParent(l_content.transform, false);
+						l_rows[l_row] = l_rowObject.AddComponent<UI.Stats.StatsRow>();
+						SceneObjects.Fill(l_rows[l_row], 1);
+					}
+					Get<UI.Stats.StatsRow[]>(l_content, "_statsRows")[0].gameObject.SetActive(false);
+					Set(l_content, "_statsRows", l_rows);
+					break;
 			}
 		}
 
@@ -119,6 +147,22 @@ namespace Host
 			Button(debug.gameObject, "lostButton", l_debug.OnLostButtonClick);
 			Button(debug.gameObject, "lost23Button", l_debug.OnLost23ButtonClick);
 			Button(debug.gameObject, "closeButton", l_debug.OnCloseButtonClick);
+		}
+
+		/// <summary>
+		/// The component's list of labels, one per entry.
+		/// </summary>
+		private static void Labels(Component component, string field, int count)
+		{
+			var l_labels = new Text[count];
+			for (int l_index = 0; l_index < count; l_index++)
+			{
+				var l_label = new GameObject(field.TrimStart('_') + (l_index + 1), typeof(RectTransform));
+				l_label.transform.SetParent(component.transform, false);
+				l_labels[l_index] = l_label.AddComponent<Text>();
+			}
+			Get<Text[]>(component, field)[0].gameObject.SetActive(false);
+			Set(component, field, l_labels);
 		}
 
 		/// <summary>
