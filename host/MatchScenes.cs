@@ -28,9 +28,9 @@ namespace Host
 		{
 			"Legacy.GameManager", "Legacy.TeamsAndContenders.SkeletonObjects", "Match.MatchRulesInitializer", "Match.StadiumPresentation",
 			"Legacy.TeamsAndContenders.MatchDetailsScript", "UI.InGame.InGameScoresView",
-			"BallScript", "BallPhysics.BallPhysicsUnity", "Legacy.TeamsAndContenders.BallMaterial", "Arrow.PlayerArrowPool",
+			"Legacy.TeamsAndContenders.BallScript", "BallShadowScript", "BallPhysics.BallPhysicsUnity", "Legacy.TeamsAndContenders.BallMaterial", "Arrow.PlayerArrowPool",
 			"Legacy.TeamsAndContenders.NetScript", "Legacy.TeamsAndContenders.ArenaScript", "Legacy.TeamsAndContenders.AntennaScript",
-			"Stadium.Stadium", "ArenaZones.ZonesController", "CameraUtils.CameraOperator",
+			"Stadium.Stadium", "CameraUtils.CameraOperator",
 			"Legacy.GameScene.PauseManager", "Legacy.GameScene.MatchPopupManager", "Legacy.GameScene.PointPopupManager",
 			"Legacy.TeamsAndContenders.ChallengeScript", "Legacy.GameScene.CoachTimeManager", "Legacy.GameScene.CoachTimeStartingPopupManager",
 			"Legacy.GameScene.CoachTimeIndicatorManager", "Legacy.GameScene.BreakPopupManager", "Legacy.TeamsAndContenders.PlayerChangesScript",

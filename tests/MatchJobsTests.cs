@@ -32,7 +32,10 @@ namespace Tests
 
 		public void Dispose()
 		{
+			MenuWalk.CloseOpenPopups();
+			EngineHost.IsDebugBuild = false;
 			EngineHost.Reset();
+			EngineHost.SceneLoading = null;
 			if (Directory.Exists(m_folder))
 				Directory.Delete(m_folder, true);
 		}
@@ -88,59 +91,142 @@ namespace Tests
 			EngineHost.RunFrames(5, 0.02f);
 		}
 
+		private static GameRules Rules => God.PrayFor<GameRules>();
+
 		/// <summary>
-		/// The match scene joins its two teams to the rules; a match played point by point ends
-		/// 3:1 for the player's (lower) team with each set's score recorded, and
-		/// the after-match summary opens.
+		/// A new user's quick match from the menu (men, easy, short sets, the first team and the second as the
+		/// opponent, bought with stars), Play on the pre-match screen, the intro skipped; returns once the match
+		/// has loaded and its serve is being prepared (the pause button shows).
 		/// </summary>
-		[Fact]
-		public void MatchPlayedPointByPointGoesToTheSummary()
+		private static void PlayQuickMatch()
 		{
-			GameRules l_rules = StartMatch();
-			int l_down = l_rules.TeamDown.TeamId;
-			int l_up = l_rules.TeamUp.TeamId;
-			Assert.NotEqual(l_down, l_up);
-			GameRulesPointsInfo l_points = l_rules.PointRules.PointsInfo;
-			foreach (bool l_downWins in new[] { true, false, true, true })
-			{
-				int l_winner = l_downWins ? l_down : l_up;
-				PlaySet(l_rules, l_winner);
-				Assert.Equal(l_rules.IsTeamUp(l_winner) ? 25 : 23, l_points.TeamUpPoints);
-				ConfirmPopup();
-			}
-			Assert.Equal(3, l_points.TeamDownSets);
-			Assert.Equal(1, l_points.TeamUpSets);
-			Assert.Equal(new[] { l_down, l_up, l_down, l_down }, l_points.SetsHistory.Select(h => h.TeamIdWonSet));
-			Assert.All(l_points.SetsHistory, h => Assert.Equal((25, 23), (h.PointsTeamWon, h.PointsTeamLose)));
-			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("AfterMatchSummary"), 50));
+			MenuWalk.StartToMainMenu();
+			EngineHost.IsDebugBuild = true;
+			God.PrayFor<StoreAssets>().Pr_Stars = 1000;
+			MenuWalk.Click("quickMatchButton");
+			MenuWalk.Click("negativeButton");
+			MenuWalk.ClickRow("Men");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Difficulty.ToString()));
+			MenuWalk.Click("easyButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MatchLength.ToString()));
+			MenuWalk.Click("shortButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectTeam.ToString() && MenuWalk.Texts().Count > 3));
+			ChooseTeam();
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("Now choose the team you want to play against.")));
+			MenuWalk.Click("positiveButton");
+			MenuWalk.Click("slotButton", 2);
+			MenuWalk.Run(1000);
+			ChooseTeam();
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString() && MenuWalk.Texts().Count > 4));
+			MenuWalk.Click("greenButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Game.ToString()));
+			MenuWalk.Click("buttonSkip");
+			Assert.True(MenuWalk.RunUntil(() => Shown("pauseButton")));
+		}
+
+		private static void ChooseTeam()
+		{
+			MenuWalk.Click(Shown("unlockButton") ? "unlockButton" : "chooseButton");
+		}
+
+		private static bool Shown(string name)
+		{
+			return SceneObjects.ActiveObjects().Any(o => o.name == name);
 		}
 
 		/// <summary>
-		/// After a 0:3 defeat the summary pays the long match's defeat stars once, and its next
-		/// button ends the quick match and returns to the menu.
+		/// The development build's way to end a match: pause, the debug button, a win or lose button of the
+		/// debug panel, then the match popup's confirm.
+		/// </summary>
+		private static void EndMatchFromTheDebugPanel(string button)
+		{
+			MenuWalk.Click("pauseButton");
+			MenuWalk.Click("debugButton");
+			MenuWalk.Click(button);
+			Assert.True(MenuWalk.RunUntil(() => Shown("confirmButton")));
+			MenuWalk.Click("confirmButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.AfterMatchSummary.ToString()));
+			MenuWalk.Run(300);
+		}
+
+		/// <summary>
+		/// J6: the match loads with both teams, the serve phase begins and the match is saved; save and leave
+		/// from the pause menu goes to the menu, and after a restart the match resumes from its save slot.
 		/// </summary>
 		[Fact]
-		public void SummaryPaysDefeatStarsAndReturnsToTheMenu()
+		public void QuickMatchStartsIsSavedAndResumesFromItsSlot()
 		{
-			GameRules l_rules = StartMatch();
+			PlayQuickMatch();
+			Assert.True(Rules.TeamUp.TeamInitiated && Rules.TeamDown.TeamInitiated && Rules.TeamUp.IsBotAI);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Value(Rules.SavedGame).MatchStarted && Rules.GameState != GameState.GamePrepare));
+			int l_player = MenuWalk.Value(Rules.SavedGame).PlayerTeamId;
+			MenuWalk.Click("pauseButton");
+			MenuWalk.Click("saveAndCloseButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString()));
+
+			string l_data = EngineHost.DataFolder;
+			EngineHost.Reset();
+			EngineHost.DataFolder = l_data;
+			SceneObjects.Install();
+			SceneManager.LoadScene((int)SceneName.Initialization);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString(), 20000));
+			MenuWalk.Run(1000);
+			MenuWalk.Click("quickMatchButton");
+			Assert.True(MenuWalk.RunUntil(() => Shown("thisSlotButton")));
+			MenuWalk.Click("thisSlotButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Game.ToString() && Rules.GameLoaded));
+			Assert.True(MenuWalk.Value(Rules.SavedGame).MatchStarted);
+			Assert.Equal(l_player, Rules.TeamDown.TeamId);
+			Assert.True(MenuWalk.RunUntil(() => Rules.IsGameServing || Rules.IsGamePlaying));
+		}
+
+		/// <summary>
+		/// J6/J7: a match lost from the debug panel opens the summary, which pays the short match's defeat stars
+		/// once; its next button ends the quick match and returns to the menu.
+		/// </summary>
+		[Fact]
+		public void LostMatchPaysDefeatStarsAndGoesBackToTheMenu()
+		{
+			PlayQuickMatch();
 			StoreAssets l_store = God.PrayFor<StoreAssets>();
-			// Stars as the summary opens (the match's achievements have paid theirs by then).
 			int l_stars = -1;
 			SceneManager.sceneLoaded += (scene, mode) => l_stars = scene.name == "AfterMatchSummary" ? l_store.Pr_Stars : l_stars;
-			for (int i = 0; i < 3; i++)
-			{
-				PlaySet(l_rules, l_rules.TeamUp.TeamId);
-				ConfirmPopup();
-			}
-			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("AfterMatchSummary"), 50));
-			EngineHost.RunFrames(3);
-			int l_reward = VirtualStoreAssets.GetVirtualCurrencyAmountFromAction(VirtualStoreAssets.CURRENCY_FROM_DEFEAT_LONG);
+			EndMatchFromTheDebugPanel("lostButton");
+			Assert.Equal(3, MenuWalk.Value(God.PrayFor<GameSaveManager>().CurrentGame).RulesPoints.TeamUpSets);
+			int l_reward = VirtualStoreAssets.GetVirtualCurrencyAmountFromAction(VirtualStoreAssets.CURRENCY_FROM_DEFEAT_SHORT);
 			Assert.True(l_reward > 0);
 			Assert.Equal(l_stars + l_reward, l_store.Pr_Stars);
 
-			UnityEngine.Object.FindObjectOfType<UI.AfterMatchSummary.AfterMatchSummaryManager>().OnNextButtonClick();
-			Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("MainMenu"), 50));
+			MenuWalk.Click("greenButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString()));
 			Assert.Null(God.PrayFor<GameSaveManager>().CurrentGame);
+		}
+
+		/// <summary>
+		/// J7: after a 3:0 win the summary shows each set's score, and the stats lead to the individual stats
+		/// of the left and the right team, each listing its players.
+		/// </summary>
+		[Fact]
+		public void WonMatchShowsItsSetsAndBothTeamsIndividualStats()
+		{
+			PlayQuickMatch();
+			GameSaveMatchData l_match = MenuWalk.Value(God.PrayFor<GameSaveManager>().CurrentGame);
+			EndMatchFromTheDebugPanel("winButton");
+			Assert.Equal(3, l_match.RulesPoints.TeamDownSets);
+			string l_winnerPoints = l_match.RulesPoints.MaxPointsInSet.ToString();
+			Assert.Equal(3, MenuWalk.Texts().Count(t => t == l_winnerPoints));
+
+			MenuWalk.Click("statsButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Stats.ToString()));
+			foreach (var l_side in new[] { ("individualLeftButton", l_match.TeamDownInfo), ("individualRightButton", l_match.TeamUpInfo) })
+			{
+				MenuWalk.Click(l_side.Item1);
+				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.IndividualStats.ToString()));
+				MenuWalk.Run(200);
+				Assert.Contains(l_side.Item2.Contenders[0].Info.Name, MenuWalk.Texts());
+				MenuWalk.Key(KeyCode.Escape);
+				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Stats.ToString()));
+			}
 		}
 
 		/// <summary>
