@@ -30,11 +30,11 @@ namespace Host
 			"Legacy.TeamsAndContenders.MatchDetailsScript", "UI.InGame.InGameScoresView",
 			"Legacy.TeamsAndContenders.BallScript", "BallShadowScript", "BallPhysics.BallPhysicsUnity", "Legacy.TeamsAndContenders.BallMaterial", "Arrow.PlayerArrowPool",
 			"Legacy.TeamsAndContenders.NetScript", "Legacy.TeamsAndContenders.ArenaScript", "Legacy.TeamsAndContenders.AntennaScript",
-			"Stadium.Stadium", "CameraUtils.CameraOperator",
+			"Stadium.Stadium", "CameraUtils.CameraOperator", "Legacy.TeamsAndContenders.CrosshairsManager",
 			"Legacy.GameScene.PauseManager", "Legacy.GameScene.MatchPopupManager", "Legacy.GameScene.PointPopupManager",
 			"Legacy.TeamsAndContenders.ChallengeScript", "Legacy.GameScene.CoachTimeManager", "Legacy.GameScene.CoachTimeStartingPopupManager",
 			"Legacy.GameScene.CoachTimeIndicatorManager", "Legacy.GameScene.BreakPopupManager", "Legacy.TeamsAndContenders.PlayerChangesScript",
-			"Legacy.TeamsAndContenders.ChangePopupManager", "UI.DebugUI.DebugPanel", "UI.Controls.TopBarView", "UI.Popups.PopupView",
+			"Legacy.TeamsAndContenders.ChangePopupManager", "Match.ShopFromMatchHelper", "Match.EffectsStoreFromMatchHelper", "UI.DebugUI.DebugPanel", "UI.Controls.TopBarView", "UI.Popups.PopupView",
 		};
 
 		// A team's play parts: the user's (lower) team and, in single play, the AI's (upper) team.
@@ -94,10 +94,38 @@ namespace Host
 			SceneObjects.Fill(l_arrow.AddComponent<ContenderArrow>(), 1);
 			Set(created["PlayerArrowPool"], "_arrowPrefab", l_arrow);
 			Get<Camera>(created["CameraOperator"], "_camera").gameObject.tag = "MainCamera";
+			// The crosshairs' prefabs: the one the player drags and the one that only shows.
+			Component l_crosshairs = created["CrosshairsManager"];
+			foreach (var l_prefab in new[] { ("_prefabCrosshairDrag", typeof(CrosshairDragController)), ("_rotatedPrefabCrosshairDrag", typeof(CrosshairDragController)), ("_prefabCrosshairRenderer", typeof(CrosshairRendererBase)) })
+			{
+				Get<GameObject>(l_crosshairs, l_prefab.Item1).SetActive(false);
+				GameObject l_crosshair = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>(l_prefab.Item2.Name);
+				SceneObjects.Fill(Part(l_crosshair, l_prefab.Item2), 1);
+				Set(l_crosshairs, l_prefab.Item1, l_crosshair);
+			}
 			// The intro's skip button.
 			Get<GameObject>(created["StadiumPresentation"], "_buttonSkip").AddComponent<Button>();
 
 			ArrangePause(created["PauseManager"], created["DebugPanel"]);
+			var l_pauseButton = Get<Button>(created["PauseManager"], "_pauseButton");
+			Get<Button>(created["ShopFromMatchHelper"], "_pauseButton").gameObject.SetActive(false);
+			Set(created["ShopFromMatchHelper"], "_pauseButton", l_pauseButton);
+			Set(created["ShopFromMatchHelper"], "_matchSceneCamera", Get<Camera>(created["CameraOperator"], "_camera"));
+
+			// The managers' popups, each holding its labels and buttons; they start hidden (the challenge's canvas
+			// is hidden by its own Start).
+			Component l_challenge = created["ChallengeScript"];
+			Panel(l_challenge, Get<Canvas>(l_challenge, "_challengeCanvas").gameObject, "_challengeButton", "_challengeInfoCount", "_progressAnimator");
+			Component l_coachTime = created["CoachTimeManager"];
+			Panel(l_coachTime, Get<GameObject>(l_coachTime, "_viewContent"), "_contenderTeamFlag", "_contenderTeamName", "_leftTrainerTime", "_trainerTalkPrice", "_slotsOverlay").SetActive(false);
+			var l_break = (Legacy.GameScene.BreakPopupManager)created["BreakPopupManager"];
+			Panel(l_break, l_break.BreakAdsPopup, "BreakSkipPriceText", "BreakTalkAdsRewardsStars", "BreakTalkPriceNewText", "BreakAdsButton", "BreakNoAdsButton", "TrainerExperienceText").SetActive(false);
+			l_break.ExperiencePopup.SetActive(false);
+			l_break.PauseButton.SetActive(false);
+			l_break.PauseButton = l_pauseButton.gameObject;
+			Component l_change = created["ChangePopupManager"];
+			Panel(l_change, Get<GameObject>(l_change, "_popupObject"), "_singleChangePanel", "_multiChangePanel", "_tobBarTitle", "_contenderInName", "_contenderOutName", "_multipleChangeText").SetActive(false);
+			ArrangeSubstitutions(created["PlayerChangesScript"]);
 
 			// The set and match popup, hidden until a set or the match ends, with its confirm button; the point
 			// popup it waits for is the point popup manager's.
@@ -108,6 +136,77 @@ namespace Host
 			Get<GameObject>(l_matchPopup, "_pointPopupObj").SetActive(false);
 			Set(l_matchPopup, "_pointPopupObj", Get<GameObject>(created["PointPopupManager"], "_popupObject"));
 			Get<GameObject>(created["PointPopupManager"], "_popupObject").SetActive(false);
+		}
+
+		/// <summary>
+		/// The substitutions panel: a row per court position and per reserve place, each a button that picks its
+		/// player; the popup of possible partners makes a row (a button picking the partner) per partner from its
+		/// prefab, and has its close button.
+		/// </summary>
+		private static void ArrangeSubstitutions(Component changes)
+		{
+			GameObject l_content = Get<GameObject>(changes, "_content");
+			l_content.SetActive(false);
+			foreach (var l_rows in new[] { ("_stadiumPlayers", typeof(ChangeStadiumPlayerObj), PositionInMatch.FL), ("_reservePlayers", typeof(ChangePlayerObj), PositionInMatch.R1) })
+			{
+				Get<ChangePlayerObj[]>(changes, l_rows.Item1)[0].gameObject.SetActive(false);
+				var l_objects = (ChangePlayerObj[])Array.CreateInstance(l_rows.Item2, 6);
+				for (int l_index = 0; l_index < l_objects.Length; l_index++)
+				{
+					l_objects[l_index] = ChangeRow(l_rows.Item2, l_rows.Item3 + l_index);
+					l_objects[l_index].transform.SetParent(l_content.transform, false);
+					var l_row = l_objects[l_index];
+					l_row.GetComponent<Button>().onClick.AddListener(l_row.OnPlayerBtnClick);
+				}
+				Set(changes, l_rows.Item1, l_objects);
+			}
+			Component l_popup = Get<Component>(changes, "_changePopupController");
+			GameObject l_popupContent = Get<GameObject>(l_popup, "_popupContent");
+			l_popupContent.transform.SetParent(l_content.transform, false);
+			Get<GameObject>(l_popup, "_buttonContent").transform.SetParent(l_popupContent.transform, false);
+			Get<Text>(l_popup, "_titleText").transform.SetParent(l_popupContent.transform, false);
+			Button(l_popupContent, "closeButton", ((ChangePopupController)l_popup).OnCloseBtnClick);
+			l_popupContent.SetActive(false);
+			Get<GameObject>(l_popup, "_buttonPrefab").SetActive(false);
+			GameObject l_prefab = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>("ChangePlayerButton");
+			ChangePlayerObj l_partner = ChangeRow(typeof(ChangePlayerObj), PositionInMatch.R1, l_prefab);
+			l_prefab.name = "partnerButton";
+			l_partner.gameObject.AddComponent<PersistentClick>().Method = nameof(ChangePlayerObj.OnPlayerBtnClick);
+			Set(l_popup, "_buttonPrefab", l_prefab);
+		}
+
+		/// <summary>
+		/// A substitution row: its player's name and position, and the button that picks the player.
+		/// </summary>
+		private static ChangePlayerObj ChangeRow(Type type, PositionInMatch position, GameObject gameObject = null)
+		{
+			gameObject = gameObject ?? new GameObject("player" + position);
+			gameObject.name = "player" + position;
+			if (gameObject.GetComponent<RectTransform>() == null)
+			{
+				gameObject.AddComponent<RectTransform>();
+			}
+			var l_row = (ChangePlayerObj)gameObject.AddComponent(type);
+			l_row.Position = position;
+			gameObject.AddComponent<Image>();
+			gameObject.AddComponent<Button>().image = gameObject.GetComponent<Image>();
+			SceneObjects.Fill(l_row, 1);
+			return l_row;
+		}
+
+		/// <summary>
+		/// A click the editor set on a prefab's button (a persistent listener): it calls the named handler of a
+		/// game behaviour on the same object, in each copy made from the prefab.
+		/// </summary>
+		internal class PersistentClick : MonoBehaviour
+		{
+			public string Method;
+
+			private void Awake()
+			{
+				Component l_target = GetComponents<Component>().First(c => c.GetType().GetMethod(Method, Type.EmptyTypes) != null);
+				GetComponent<Button>().onClick.AddListener(() => l_target.GetType().GetMethod(Method, Type.EmptyTypes).Invoke(l_target, null));
+			}
 		}
 
 		/// <summary>
@@ -147,6 +246,20 @@ namespace Host
 			Button(debug.gameObject, "lostButton", l_debug.OnLostButtonClick);
 			Button(debug.gameObject, "lost23Button", l_debug.OnLost23ButtonClick);
 			Button(debug.gameObject, "closeButton", l_debug.OnCloseButtonClick);
+		}
+
+		/// <summary>
+		/// The panel of the component holds the objects of its named fields.
+		/// </summary>
+		private static GameObject Panel(Component component, GameObject panel, params string[] fields)
+		{
+			foreach (string l_field in fields)
+			{
+				object l_value = Get<object>(component, l_field);
+				GameObject l_object = l_value as GameObject ?? ((Component)l_value).gameObject;
+				l_object.transform.SetParent(panel.transform, false);
+			}
+			return panel;
 		}
 
 		/// <summary>

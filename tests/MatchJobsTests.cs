@@ -181,6 +181,43 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// J6: from the pause menu play resumes; the coach-time button asks for the player's time-out (it waits
+		/// for the next break) and with none left does nothing; a substitution picked on the panel is queued in
+		/// the saved line-up, and the second libero, who may not come on, gets the warning instead.
+		/// </summary>
+		[Fact]
+		public void PauseMenuResumesAsksForCoachTimeAndQueuesASubstitution()
+		{
+			PlayQuickMatch();
+			MenuWalk.Click("pauseButton");
+			MenuWalk.Click("continueButton");
+			Assert.False(Shown("continueButton"));
+			Assert.Equal(1f, Time.timeScale);
+
+			var l_coachTime = Rules.CoachTimeController.CoachTimeInfo;
+			MenuWalk.Click("pauseButton");
+			MenuWalk.Click("trainerTimeButton");
+			Assert.True(l_coachTime.IsWaitingTeamDown);
+			Assert.False(Shown("continueButton"));
+			l_coachTime.IsWaitingTeamDown = false;
+			l_coachTime.TeamDownCoachTimesLeft = 0;
+			MenuWalk.Click("pauseButton");
+			MenuWalk.Click("trainerTimeButton");
+			Assert.False(l_coachTime.IsWaitingTeamDown);
+			Assert.True(Shown("continueButton"));
+
+			MenuWalk.Click("playerChangeButton");
+			int l_out = Rules.TeamDown.CurrentlyPlayingPlayers[0].ContenderInfo.Id;
+			MenuWalk.Click("playerFL");
+			MenuWalk.Click("partnerButton(Clone)");
+			var l_queued = Assert.Single(Rules.TeamDown.TeamInfo.ChangesInfo.PlayersToChanges);
+			Assert.Equal(l_out, l_queued.PlayerOutId);
+			MenuWalk.Click("playerR6");
+			Assert.True(MenuWalk.RunUntil(() => Shown("positiveButton")));
+			Assert.Single(Rules.TeamDown.TeamInfo.ChangesInfo.PlayersToChanges);
+		}
+
+		/// <summary>
 		/// J6/J7: a match lost from the debug panel opens the summary, which pays the short match's defeat stars
 		/// once; its next button ends the quick match and returns to the menu.
 		/// </summary>
