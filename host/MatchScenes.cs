@@ -106,14 +106,35 @@ namespace Host
 			// The intro's skip button.
 			Get<GameObject>(created["StadiumPresentation"], "_buttonSkip").AddComponent<Button>();
 
-			ArrangePause(created["PauseManager"], created["DebugPanel"]);
+			if (created.ContainsKey("PauseManager"))
+			{
+				ArrangePause(created["PauseManager"], created["DebugPanel"]);
+				ArrangeManagers(created);
+			}
+
+			// The set and match popup, hidden until a set or the match ends, with its confirm button; the point
+			// popup it waits for is the point popup manager's.
+			var l_matchPopup = (Legacy.GameScene.MatchPopupManager)created["MatchPopupManager"];
+			var l_popup = Get<GameObject>(l_matchPopup, "_popupObj");
+			l_popup.SetActive(false);
+			Button(l_popup, "confirmButton", l_matchPopup.OnConfirmButtonClick);
+			Get<GameObject>(l_matchPopup, "_pointPopupObj").SetActive(false);
+			Set(l_matchPopup, "_pointPopupObj", Get<GameObject>(created["PointPopupManager"], "_popupObject"));
+			Get<GameObject>(created["PointPopupManager"], "_popupObject").SetActive(false);
+		}
+
+		/// <summary>
+		/// The single-play match's managers: the shop's and the break's pause button is the pause manager's; their
+		/// popups, each holding its labels and buttons, start hidden (the challenge's canvas is hidden by its own
+		/// Start).
+		/// </summary>
+		private static void ArrangeManagers(Dictionary<string, Component> created)
+		{
 			var l_pauseButton = Get<Button>(created["PauseManager"], "_pauseButton");
 			Get<Button>(created["ShopFromMatchHelper"], "_pauseButton").gameObject.SetActive(false);
 			Set(created["ShopFromMatchHelper"], "_pauseButton", l_pauseButton);
 			Set(created["ShopFromMatchHelper"], "_matchSceneCamera", Get<Camera>(created["CameraOperator"], "_camera"));
 
-			// The managers' popups, each holding its labels and buttons; they start hidden (the challenge's canvas
-			// is hidden by its own Start).
 			Component l_challenge = created["ChallengeScript"];
 			Panel(l_challenge, Get<Canvas>(l_challenge, "_challengeCanvas").gameObject, "_challengeButton", "_challengeInfoCount", "_progressAnimator");
 			Component l_coachTime = created["CoachTimeManager"];
@@ -126,16 +147,6 @@ namespace Host
 			Component l_change = created["ChangePopupManager"];
 			Panel(l_change, Get<GameObject>(l_change, "_popupObject"), "_singleChangePanel", "_multiChangePanel", "_tobBarTitle", "_contenderInName", "_contenderOutName", "_multipleChangeText").SetActive(false);
 			ArrangeSubstitutions(created["PlayerChangesScript"]);
-
-			// The set and match popup, hidden until a set or the match ends, with its confirm button; the point
-			// popup it waits for is the point popup manager's.
-			var l_matchPopup = (Legacy.GameScene.MatchPopupManager)created["MatchPopupManager"];
-			var l_popup = Get<GameObject>(l_matchPopup, "_popupObj");
-			l_popup.SetActive(false);
-			Button(l_popup, "confirmButton", l_matchPopup.OnConfirmButtonClick);
-			Get<GameObject>(l_matchPopup, "_pointPopupObj").SetActive(false);
-			Set(l_matchPopup, "_pointPopupObj", Get<GameObject>(created["PointPopupManager"], "_popupObject"));
-			Get<GameObject>(created["PointPopupManager"], "_popupObject").SetActive(false);
 		}
 
 		/// <summary>
