@@ -34,7 +34,7 @@ namespace Host
 			"Legacy.GameScene.PauseManager", "Legacy.GameScene.MatchPopupManager", "Legacy.GameScene.PointPopupManager",
 			"Legacy.TeamsAndContenders.ChallengeScript", "Legacy.GameScene.CoachTimeManager", "Legacy.GameScene.CoachTimeStartingPopupManager",
 			"Legacy.GameScene.CoachTimeIndicatorManager", "Legacy.GameScene.BreakPopupManager", "Legacy.TeamsAndContenders.PlayerChangesScript",
-			"Legacy.TeamsAndContenders.ChangePopupManager", "Match.ShopFromMatchHelper", "Match.EffectsStoreFromMatchHelper", "UI.DebugUI.DebugPanel", "UI.Controls.TopBarView", "UI.Popups.PopupView",
+			"Legacy.TeamsAndContenders.ChangePopupManager", "Match.ShopFromMatchHelper", "Match.EffectsStoreFromMatchHelper", "UI.DebugUI.DebugPanel", "UI.Popups.PopupView",
 		};
 
 		// A team's play parts: the user's (lower) team and, in single play, the AI's (upper) team.
@@ -139,6 +139,7 @@ namespace Host
 			Panel(l_challenge, Get<Canvas>(l_challenge, "_challengeCanvas").gameObject, "_challengeButton", "_challengeInfoCount", "_progressAnimator");
 			Component l_coachTime = created["CoachTimeManager"];
 			Panel(l_coachTime, Get<GameObject>(l_coachTime, "_viewContent"), "_contenderTeamFlag", "_contenderTeamName", "_leftTrainerTime", "_trainerTalkPrice", "_slotsOverlay").SetActive(false);
+			Button(Get<GameObject>(l_coachTime, "_viewContent"), "backButton", ((Legacy.GameScene.CoachTimeManager)l_coachTime).OnBackBtnClick);
 			var l_break = (Legacy.GameScene.BreakPopupManager)created["BreakPopupManager"];
 			Panel(l_break, l_break.BreakAdsPopup, "BreakSkipPriceText", "BreakTalkAdsRewardsStars", "BreakTalkPriceNewText", "BreakAdsButton", "BreakNoAdsButton", "TrainerExperienceText").SetActive(false);
 			l_break.ExperiencePopup.SetActive(false);
@@ -158,6 +159,7 @@ namespace Host
 		{
 			GameObject l_content = Get<GameObject>(changes, "_content");
 			l_content.SetActive(false);
+			Button(l_content, "backButton", ((PlayerChangesScript)changes).OnBackBtnClick);
 			foreach (var l_rows in new[] { ("_stadiumPlayers", typeof(ChangeStadiumPlayerObj), PositionInMatch.FL), ("_reservePlayers", typeof(ChangePlayerObj), PositionInMatch.R1) })
 			{
 				Get<ChangePlayerObj[]>(changes, l_rows.Item1)[0].gameObject.SetActive(false);

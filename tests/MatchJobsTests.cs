@@ -181,7 +181,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J6: from the pause menu play resumes; the coach-time button asks for the player's time-out (it waits
+		/// J6: the device's back key pauses and the pause menu resumes; the coach-time button asks for the player's time-out (it waits
 		/// for the next break) and with none left does nothing; a substitution picked on the panel is queued in
 		/// the saved line-up, and the second libero, who may not come on, gets the warning instead.
 		/// </summary>
@@ -189,7 +189,9 @@ namespace Tests
 		public void PauseMenuResumesAsksForCoachTimeAndQueuesASubstitution()
 		{
 			PlayQuickMatch();
-			MenuWalk.Click("pauseButton");
+			MenuWalk.Key(KeyCode.Escape);
+			Assert.True(Shown("continueButton"));
+			Assert.Equal(0f, Time.timeScale);
 			MenuWalk.Click("continueButton");
 			Assert.False(Shown("continueButton"));
 			Assert.Equal(1f, Time.timeScale);
