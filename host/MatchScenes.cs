@@ -140,14 +140,71 @@ namespace Host
 			Component l_coachTime = created["CoachTimeManager"];
 			Panel(l_coachTime, Get<GameObject>(l_coachTime, "_viewContent"), "_contenderTeamFlag", "_contenderTeamName", "_leftTrainerTime", "_trainerTalkPrice", "_slotsOverlay").SetActive(false);
 			Button(Get<GameObject>(l_coachTime, "_viewContent"), "backButton", ((Legacy.GameScene.CoachTimeManager)l_coachTime).OnBackBtnClick);
+			ArrangeCoachTime(l_coachTime);
 			var l_break = (Legacy.GameScene.BreakPopupManager)created["BreakPopupManager"];
 			Panel(l_break, l_break.BreakAdsPopup, "BreakSkipPriceText", "BreakTalkAdsRewardsStars", "BreakTalkPriceNewText", "BreakAdsButton", "BreakNoAdsButton", "TrainerExperienceText").SetActive(false);
+			Button(l_break.BreakAdsPopup, "talkButton", l_break.OnNewTalkBtnClick);
+			Button(l_break.BreakAdsPopup, "skipButton", l_break.OnNewSkipBtnClick);
+			l_break.BreakAdsButton.onClick.AddListener(l_break.OnNewAdsBtnClick);
+			l_break.BreakNoAdsButton.onClick.AddListener(l_break.OnNoAdsButtonClick);
+			Button(l_break.BreakAdsPopup, "trainerExperienceButton", l_break.OnTrainerExperienceBarBtnClick);
+			Button(l_break.ExperiencePopup, "shopButton", l_break.OnShopBtnClick);
+			Button(l_break.ExperiencePopup, "experienceAdsButton", l_break.OnExperienceAdsBtnClick);
+			Button(l_break.ExperiencePopup, "closeButton", l_break.OnAdsCloseClicked);
+			l_break.ExperiencePopup.transform.SetParent(l_break.Canvas.transform, false);
+			l_break.BreakAdsPopup.transform.SetParent(l_break.Canvas.transform, false);
 			l_break.ExperiencePopup.SetActive(false);
+			// The extra challenge's popup (bought with stars, an advert or skipped) and its no-advert notice.
+			var l_challengeScript = (ChallengeScript)l_challenge;
+			GameObject l_extra = Get<GameObject>(Get<Component>(l_challenge, "_challengeExperience"), "_extraChallengePopupObject");
+			l_extra.SetActive(false);
+			Button(l_extra, "challengeFromStarsButton", l_challengeScript.OnChallangeFromStarsBtnClick);
+			Button(l_extra, "skipButton", l_challengeScript.OnSkipBtnClick);
+			Button(l_extra, "adsButton", l_challengeScript.OnAdsBtnClick);
+			Button(l_extra, "noAdsButton", l_challengeScript.OnNoAdsBtnClick);
+			Button(l_extra, "academyButton", l_challengeScript.OnAcademyBtnClick);
+			Component l_experience = Get<Component>(l_challenge, "_challengeExperience");
+			GameObject l_noAds = Get<GameObject>(l_experience, "_noAdsPopupObj");
+			Button(l_noAds, "noAdsConfirmButton", l_challengeScript.OnNoAdsConfirmBtnClick);
+			l_noAds.SetActive(false);
+			Panel(l_experience, Get<Canvas>(l_experience, "_challengePopupCanvas").gameObject, "_extraChallengePopupObject", "_noAdsPopupObj").SetActive(false);
 			l_break.PauseButton.SetActive(false);
 			l_break.PauseButton = l_pauseButton.gameObject;
 			Component l_change = created["ChangePopupManager"];
 			Panel(l_change, Get<GameObject>(l_change, "_popupObject"), "_singleChangePanel", "_multiChangePanel", "_tobBarTitle", "_contenderInName", "_contenderOutName", "_multipleChangeText").SetActive(false);
 			ArrangeSubstitutions(created["PlayerChangesScript"]);
+		}
+
+		/// <summary>
+		/// The time-out's panel: four talk slots (each a button, with its icon) and a card per court position.
+		/// </summary>
+		private static void ArrangeCoachTime(Component coachTime)
+		{
+			GameObject l_view = Get<GameObject>(coachTime, "_viewContent");
+			Get<Legacy.GameScene.CoachTimeUISlot[]>(coachTime, "_slots")[0].gameObject.SetActive(false);
+			Get<Legacy.GameScene.CoachTimePlayer[]>(coachTime, "_players")[0].gameObject.SetActive(false);
+			var l_slots = new Legacy.GameScene.CoachTimeUISlot[4];
+			for (int l_index = 0; l_index < l_slots.Length; l_index++)
+			{
+				var l_slotObject = new GameObject("talkSlot" + (l_index + 1), typeof(RectTransform));
+				l_slotObject.transform.SetParent(l_view.transform, false);
+				l_slots[l_index] = l_slotObject.AddComponent<Legacy.GameScene.CoachTimeUISlot>();
+				Set(l_slots[l_index], "_coachTimeManager", coachTime);
+				SceneObjects.Fill(l_slots[l_index], 1);
+				l_slotObject.AddComponent<Button>().onClick.AddListener(l_slots[l_index].OnSlotBtnClick);
+			}
+			Set(coachTime, "_slots", l_slots);
+			Set(coachTime, "_slotsIcon", Enumerable.Range(1, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
+			var l_players = new Legacy.GameScene.CoachTimePlayer[6];
+			for (int l_index = 0; l_index < l_players.Length; l_index++)
+			{
+				var l_playerObject = new GameObject("coachTimePlayer" + (PositionInMatch.FL + l_index), typeof(RectTransform));
+				l_playerObject.transform.SetParent(l_view.transform, false);
+				l_players[l_index] = l_playerObject.AddComponent<Legacy.GameScene.CoachTimePlayer>();
+				l_players[l_index].Position = PositionInMatch.FL + l_index;
+				SceneObjects.Fill(l_players[l_index], 1);
+			}
+			Set(coachTime, "_players", l_players);
 		}
 
 		/// <summary>
