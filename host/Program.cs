@@ -1,8 +1,9 @@
 // The start: a console program that does the Unity player's part around the game's scripts and no more.
 // It sets the engine's stand-in up (data folder, Resources folder, the build's scenes), starts the web-service
-// stand-in on 127.0.0.1 and points the game's server settings at it, creates the objects of each scene being
+// stand-in on 127.0.0.1 and points the game's server settings at it (unless VOLLEYBALL_GAME_SERVER_URL already
+// names a server, which is then used), creates the objects of each scene being
 // loaded from the game's own scene classes (SceneObjects), drives the player loop, and prints the log and the
-// texts and buttons that the screen shows. Typed commands walk through the game (see Help).
+// texts, input fields, buttons and opened addresses that the screen shows. Typed commands walk through the game (see Help).
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -18,8 +19,10 @@ namespace Host
 {
 	public static class Program
 	{
+		private static int s_shownUrls;
+
 		private const string Help =
-			"commands: show | click <button>[#n] | scene <SceneName> | key <KeyCode> | frames <n> | help | quit";
+			"commands: show | click <button>[#n] | type <field>[#n] <text> | scene <SceneName> | key <KeyCode> | frames <n> | help | quit";
 
 		public static int Main(string[] args)
 		{
@@ -27,13 +30,24 @@ namespace Host
 			string l_data = ArgValue(args, "--data") ?? Path.Combine(Directory.GetCurrentDirectory(), "UserData");
 
 			GameServer.Server l_server = null;
-			if (l_withServer)
+			string l_url = Environment.GetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL");
+			if (!string.IsNullOrEmpty(l_url))
+			{
+				// A server already named (e.g. another host's or a standalone stand-in): used, none started.
+				if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL")))
+				{
+					Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", l_url.TrimEnd('/') + "/" + GameServer.Server.FIREBASE_PREFIX);
+				}
+				Console.WriteLine("[host] using the web service at " + l_url + " (VOLLEYBALL_GAME_SERVER_URL), database at "
+					+ Environment.GetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL") + "; no stand-in started");
+			}
+			else if (l_withServer)
 			{
 				l_server = new GameServer.Server();
 				l_server.Start(FreeLoopbackPort(), 0);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL", l_server.BaseUrl);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", l_server.FirebaseUrl);
-				Console.WriteLine("[host] web-service stand-in at " + l_server.BaseUrl);
+				Console.WriteLine("[host] web-service stand-in started at " + l_server.BaseUrl);
 			}
 			else
 			{
@@ -87,6 +101,10 @@ namespace Host
 				case "click":
 					Click(l_argument);
 					return true;
+				case "type":
+					string[] l_typed = l_argument.Split(new[] { ' ' }, 2);
+					Type(l_typed[0], l_typed.Length > 1 ? l_typed[1] : "");
+					return true;
 				case "scene":
 					if (Enum.TryParse(l_argument, true, out SceneName l_scene))
 					{
@@ -119,18 +137,7 @@ namespace Host
 
 		private static void Click(string name)
 		{
-			// "name#n" clicks the n-th active button of that name (rows made from one prefab share their names).
-			int l_skip = 0;
-			int l_hash = name.LastIndexOf('#');
-			if (l_hash > 0 && int.TryParse(name.Substring(l_hash + 1), out int l_n) && l_n > 0)
-			{
-				l_skip = l_n - 1;
-				name = name.Substring(0, l_hash);
-			}
-			GameObject l_target = SceneObjects.ActiveObjects()
-				.Where(o => o.GetComponent<UnityEngine.UI.Selectable>() != null)
-				.Where(o => string.Equals(o.name, name, StringComparison.OrdinalIgnoreCase))
-				.Skip(l_skip).FirstOrDefault();
+			GameObject l_target = Find<UnityEngine.UI.Selectable>(name);
 			if (l_target == null)
 			{
 				Console.WriteLine("[host] no active button named " + name);
@@ -138,6 +145,47 @@ namespace Host
 			}
 			EngineHost.Click(l_target);
 			Settle();
+		}
+
+		/// <summary>
+		/// Types into an input field as a player's keyboard would: selects it, enters the text a character
+		/// at a time (replacing what was there) and ends the edit.
+		/// </summary>
+		private static void Type(string name, string text)
+		{
+			GameObject l_target = Find<UnityEngine.UI.InputField>(name);
+			if (l_target == null)
+			{
+				Console.WriteLine("[host] no active input field named " + name);
+				return;
+			}
+			var l_field = l_target.GetComponent<UnityEngine.UI.InputField>();
+			l_field.Select();
+			l_field.text = "";
+			for (int l_i = 1; l_i <= text.Length; l_i++)
+			{
+				l_field.text = text.Substring(0, l_i);
+			}
+			l_field.DeactivateInputField();
+			Settle();
+		}
+
+		/// <summary>
+		/// The active object of that name with the component; "name#n" is the n-th (rows made from one prefab share their names).
+		/// </summary>
+		private static GameObject Find<T>(string name) where T : Component
+		{
+			int l_skip = 0;
+			int l_hash = name.LastIndexOf('#');
+			if (l_hash > 0 && int.TryParse(name.Substring(l_hash + 1), out int l_n) && l_n > 0)
+			{
+				l_skip = l_n - 1;
+				name = name.Substring(0, l_hash);
+			}
+			return SceneObjects.ActiveObjects()
+				.Where(o => o.GetComponent<T>() != null)
+				.Where(o => string.Equals(o.name, name, StringComparison.OrdinalIgnoreCase))
+				.Skip(l_skip).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -170,17 +218,27 @@ namespace Host
 			Console.WriteLine("==== scene " + SceneManager.GetActiveScene().name + " ====");
 			foreach (GameObject l_object in SceneObjects.ActiveObjects())
 			{
-				var l_text = l_object.GetComponent<UnityEngine.UI.Text>();
-				if (l_text != null && !string.IsNullOrEmpty(l_text.text))
+				string l_shown = l_object.GetComponent<UnityEngine.UI.Text>()?.text ?? l_object.GetComponent<TMPro.TMP_Text>()?.text;
+				var l_field = l_object.GetComponent<UnityEngine.UI.InputField>();
+				if (l_field != null)
 				{
-					Console.WriteLine("  " + l_object.name + ": " + l_text.text.Replace("\n", " / "));
+					Console.WriteLine("  " + l_object.name + " (input field): [" + l_field.text + "]");
+				}
+				else if (!string.IsNullOrEmpty(l_shown))
+				{
+					Console.WriteLine("  " + l_object.name + ": " + l_shown.Replace("\n", " / "));
 				}
 			}
 			var l_buttons = SceneObjects.ActiveObjects()
-				.Where(o => o.GetComponent<UnityEngine.UI.Selectable>() != null)
+				.Where(o => o.GetComponent<UnityEngine.UI.Selectable>() != null && o.GetComponent<UnityEngine.UI.InputField>() == null)
 				.Select(o => o.GetComponent<UnityEngine.UI.Selectable>().IsInteractable() ? o.name : o.name + "(locked)")
 				.ToArray();
 			Console.WriteLine("  buttons: " + (l_buttons.Length == 0 ? "(none)" : string.Join(", ", l_buttons)));
+			foreach (string l_opened in EngineHost.OpenedUrls.Skip(s_shownUrls))
+			{
+				Console.WriteLine("  opened address: " + l_opened);
+			}
+			s_shownUrls = EngineHost.OpenedUrls.Count;
 		}
 
 		private static string ArgValue(string[] args, string name)
