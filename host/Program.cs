@@ -44,10 +44,11 @@ namespace Host
 			else if (l_withServer)
 			{
 				l_server = new GameServer.Server();
+				l_server.State.Load(GameServer.ServiceState.DataFile);
 				l_server.Start(FreeLoopbackPort(), 0);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL", l_server.BaseUrl);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", l_server.FirebaseUrl);
-				Console.WriteLine("[host] web-service stand-in started at " + l_server.BaseUrl);
+				Console.WriteLine("[host] web-service stand-in started at " + l_server.BaseUrl + " with " + GameServer.ServiceState.DataFile);
 			}
 			else
 			{

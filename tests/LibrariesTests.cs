@@ -22,6 +22,7 @@ namespace Tests
             int l_port = ((IPEndPoint)l_probe.LocalEndpoint).Port;
             l_probe.Stop();
             var l_server = new GameServer.Server();
+            l_server.State.Load(GameServer.ServiceState.DataFile);
             l_server.Start(l_port);
             return l_server;
         }

@@ -333,7 +333,7 @@ public class VirtualShopState
         int iVersionCode = VersionInfoHandler.GetLastVersionCode();
 
         // The team list is only extended. Team 17 missing means the batch of teams 17 to 32 was
-        // never added, and team 33 missing means the batch of teams 33 to 36 was never added. Each
+        // never added, team 33 missing the batch of teams 33 to 36, team 101 the women's teams. Each
         // batch is guarded by its first id, so calling this again adds no duplicates.
         if (Pr_Teams.FirstOrDefault(x => x.Pr_Id == 17) == null)
         {
@@ -364,6 +364,15 @@ public class VirtualShopState
             Pr_Teams.Add(new TeamProduct { Pr_Id = 34, Pr_IsLock = true, Pr_Price = 80 });
             Pr_Teams.Add(new TeamProduct { Pr_Id = 35, Pr_IsLock = true, Pr_Price = 100 });
             Pr_Teams.Add(new TeamProduct { Pr_Id = 36, Pr_IsLock = true, Pr_Price = 100 });
+
+            bMigrated = true;
+        }
+
+        // The women's teams 101 to 132 are the nations of the men's teams 1 to 32 (id + 100) and
+        // cost as their men's team; the batch is guarded by team 101 like the ones above.
+        if (Pr_Teams.FirstOrDefault(x => x.Pr_Id == 101) == null)
+        {
+            Pr_Teams.AddRange(Pr_Teams.Where(x => x.Pr_Id <= 32).ToList().Select(x => new TeamProduct { Pr_Id = x.Pr_Id + 100, Pr_IsLock = true, Pr_Price = x.Pr_Price }));
 
             bMigrated = true;
         }

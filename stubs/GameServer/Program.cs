@@ -1,7 +1,8 @@
 // Stand-in for the game's web service and match server (see README, "Stand-ins"): starts the
 // web-service stand-in and the match server stand-in on 127.0.0.1 and runs until Enter is pressed
 // or the input closes. Port: the first argument, else GAME_SERVER_PORT, else 5080. Match server
-// port: the second argument, else MATCH_SERVER_PORT, else 6331.
+// port: the second argument, else MATCH_SERVER_PORT, else 6331. Its data: the third argument, else
+// ServiceData.json beside the program.
 using System;
 using System.Threading;
 
@@ -17,6 +18,7 @@ namespace GameServer
 			string l_port = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable(PORT_VARIABLE);
 			string l_matchPort = args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable(MATCH_PORT_VARIABLE);
 			var l_server = new Server();
+			l_server.State.Load(args.Length > 2 ? args[2] : ServiceState.DataFile);
 			l_server.Start(string.IsNullOrEmpty(l_port) ? 5080 : int.Parse(l_port), string.IsNullOrEmpty(l_matchPort) ? 6331 : int.Parse(l_matchPort));
 			Console.WriteLine("Game server stand-in listening on " + l_server.BaseUrl);
 			Console.WriteLine("Match server stand-in listening on 127.0.0.1:" + l_server.Match.Port + " (TCP)");

@@ -1,7 +1,7 @@
 // Stand-in for the game's web service: the in-memory state behind the endpoints that
 // WebServiceProvider calls (players, shop catalogue, daily rewards, news, published match
-// servers) and the records that FirebaseProvider reads. Every change goes through this class,
-// under one lock.
+// servers) and the records that FirebaseProvider reads. It starts empty (daily rewards aside)
+// or from a data file (Load, ServiceData.json). Every change goes through this class, under one lock.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,15 @@ namespace GameServer
         public int LoggedInRow;
         /// <summary>Reward token -> reward day, for the days the player may still grab.</summary>
         public Dictionary<string, int> RewardTokens = new Dictionary<string, int>();
+    }
+
+    /// <summary>The data file's contents (ServiceData.json).</summary>
+    public class ServiceData
+    {
+        public Dictionary<ItemCategory, Dictionary<int, int>> Catalogue;
+        public List<int> DailyRewards;
+        public Dictionary<string, string> HowTo;
+        public Dictionary<string, int> BonusKeys;
     }
 
     public class ServiceState
@@ -51,21 +60,52 @@ namespace GameServer
         /// <summary>The day the server counts logins by (UTC date unless a test sets it).</summary>
         public Func<DateTime> Today { get; set; } = () => DateTime.UtcNow.Date;
 
+        /// <summary>The data file the host and the standalone stand-in start from (README, "Stand-ins").</summary>
+        public static string DataFile => System.IO.Path.Combine(AppContext.BaseDirectory, "ServiceData.json");
+
         public ServiceState()
         {
-            int id = 1;
-            foreach (var entry in new[] { (ItemCategory.stadium, 6, 1500), (ItemCategory.team, 1, 250), (ItemCategory.team, 2, 280), (ItemCategory.ball, 2, 100), (ItemCategory.ball, 3, 150), (ItemCategory.effect, 1, 1000) })
-            {
-                Catalogue.Add(new Item(id++, entry.Item2, entry.Item1 + entry.Item2.ToString(), new Currency { Quantity = entry.Item3 }, entry.Item1, 1));
-            }
             for (int day = 1; day <= REWARD_DAYS; day++)
             {
                 DailyRewards.Add(new DailyReward { RewardDay = day, Currency = new Currency { Quantity = day * 20 } });
             }
-            HowToTexts[HowToKey.PL.ToString()] = "Zbieraj gwiazdki, wygrywając mecze.";
-            HowToTexts[HowToKey.EN.ToString()] = "Win matches to collect stars.";
-            HowToTexts[HowToKey.RedeemEnglish.ToString()] = "Enter a bonus key to receive stars.";
-            HowToTexts[HowToKey.RedeemGerman.ToString()] = "Gib einen Bonuscode ein, um Sterne zu erhalten.";
+        }
+
+        /// <summary>
+        /// Takes the state from a data file: the catalogue (per category, the game's product id and its price in
+        /// stars; the item's Id is the product id the game matches), the daily rewards, the how-to texts and the
+        /// bonus keys.
+        /// </summary>
+        public void Load(string path)
+        {
+            ServiceData data = Newtonsoft.Json.JsonConvert.DeserializeObject<ServiceData>(System.IO.File.ReadAllText(path));
+            lock (_lock)
+            {
+                Catalogue.Clear();
+                foreach (var category in (data.Catalogue ?? new Dictionary<ItemCategory, Dictionary<int, int>>()).OrderBy(c => c.Key))
+                {
+                    foreach (var price in category.Value)
+                    {
+                        Catalogue.Add(new Item(price.Key, 0, category.Key + "_" + price.Key, Stars(price.Value), category.Key, 1));
+                    }
+                }
+                if (data.DailyRewards != null)
+                {
+                    DailyRewards.Clear();
+                    DailyRewards.AddRange(data.DailyRewards.Select((stars, i) => new DailyReward { RewardDay = i + 1, Currency = Stars(stars) }));
+                }
+                Copy(data.HowTo, HowToTexts);
+                Copy(data.BonusKeys, BonusKeys);
+            }
+        }
+
+        private static void Copy<TKey, TValue>(Dictionary<TKey, TValue> from, Dictionary<TKey, TValue> to)
+        {
+            to.Clear();
+            foreach (var entry in from ?? new Dictionary<TKey, TValue>())
+            {
+                to[entry.Key] = entry.Value;
+            }
         }
 
         public string PublicKeyXml => _rsa.ToXmlString(false);
@@ -172,19 +212,22 @@ namespace GameServer
 
         /// <summary>
         /// Buys a catalogue item for its cost in stars: false when the player has too few stars or
-        /// owns it already, null for an unknown player or item.
+        /// owns it already, null for an unknown player or item. The request names only the id, which
+        /// each category numbers on its own: the first item of that id the player lacks is bought, in the
+        /// catalogue's order (stadiums, teams, balls, effects).
         /// </summary>
         public bool? BuyItem(BuyItemRequest request)
         {
             lock (_lock)
             {
                 Player player = FindPlayer(request?.AuthorizationToken);
-                Item item = Catalogue.FirstOrDefault(i => i.Id == request?.ItemId);
-                if (player == null || item == null)
+                var items = Catalogue.Where(i => i.Id == request?.ItemId).ToList();
+                if (player == null || items.Count == 0)
                 {
                     return null;
                 }
-                if (player.Items.Any(i => i.Id == item.Id) || player.Stars < item.Cost.Quantity)
+                Item item = items.FirstOrDefault(i => !player.Items.Any(o => o.Id == i.Id && o.Category == i.Category));
+                if (item == null || player.Stars < item.Cost.Quantity)
                 {
                     return false;
                 }
