@@ -1,6 +1,7 @@
 // Stands in for the Unity engine (UnityEngine.CoreModule): Resources, loading from the shipped Resources folder
 // (EngineHost.ResourcesFolder). Text files (.txt, .xml, .json, .bytes, ...) load as TextAsset; art, sound and
-// prefabs, which are not shipped, load as blank placeholders of the asked type, one per path.
+// prefabs, which are not shipped, load as blank placeholders of the asked type, one per path. The table of loaded
+// assets is locked: finalizers (the game's SmartAsset) unload assets from their own thread.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +13,7 @@ namespace UnityEngine
 		static readonly string[] s_TextExtensions = { ".txt", ".xml", ".json", ".bytes", ".csv", ".html", ".htm", ".yaml", ".fnt" };
 		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
-		internal static void Unload() { s_Loaded.Clear(); }
+		internal static void Unload() { lock (s_Loaded) s_Loaded.Clear(); }
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
@@ -21,12 +22,15 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string l_key = systemTypeInstance.FullName + "|" + path;
-			if (s_Loaded.TryGetValue(l_key, out Object l_cached) && l_cached)
-				return l_cached;
-			Object l_asset = LoadNew(path, systemTypeInstance);
-			if (l_asset != null)
-				s_Loaded[l_key] = l_asset;
-			return l_asset;
+			lock (s_Loaded)
+			{
+				if (s_Loaded.TryGetValue(l_key, out Object l_cached) && l_cached)
+					return l_cached;
+				Object l_asset = LoadNew(path, systemTypeInstance);
+				if (l_asset != null)
+					s_Loaded[l_key] = l_asset;
+				return l_asset;
+			}
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object
@@ -63,9 +67,10 @@ namespace UnityEngine
 		// The asset is dropped; a later Load gives a new one.
 		public static void UnloadAsset(Object assetToUnload)
 		{
-			foreach (KeyValuePair<string, Object> l_entry in new List<KeyValuePair<string, Object>>(s_Loaded))
-				if (l_entry.Value == assetToUnload)
-					s_Loaded.Remove(l_entry.Key);
+			lock (s_Loaded)
+				foreach (KeyValuePair<string, Object> l_entry in new List<KeyValuePair<string, Object>>(s_Loaded))
+					if (l_entry.Value == assetToUnload)
+						s_Loaded.Remove(l_entry.Key);
 		}
 
 		internal static Object Placeholder(Type type, string name)
