@@ -34,10 +34,8 @@ namespace Host
 			if (!string.IsNullOrEmpty(l_url))
 			{
 				// A server already named (e.g. another host's or a standalone stand-in): used, none started.
-				if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL")))
-				{
-					Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", l_url.TrimEnd('/') + "/" + GameServer.Server.FIREBASE_PREFIX);
-				}
+				Default("VOLLEYBALL_FIREBASE_URL", l_url.TrimEnd('/') + "/" + GameServer.Server.FIREBASE_PREFIX);
+				Default("VOLLEYBALL_REMOTE_CONFIG_URL", l_url.TrimEnd('/') + "/" + GameServer.Server.REMOTE_CONFIG_PATH);
 				Console.WriteLine("[host] using the web service at " + l_url + " (VOLLEYBALL_GAME_SERVER_URL), database at "
 					+ Environment.GetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL") + "; no stand-in started");
 			}
@@ -48,6 +46,7 @@ namespace Host
 				l_server.Start(FreeLoopbackPort(), 0);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL", l_server.BaseUrl);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", l_server.FirebaseUrl);
+				Environment.SetEnvironmentVariable("VOLLEYBALL_REMOTE_CONFIG_URL", l_server.RemoteConfigUrl);
 				Console.WriteLine("[host] web-service stand-in started at " + l_server.BaseUrl + " with " + GameServer.ServiceState.DataFile);
 			}
 			else
@@ -76,7 +75,10 @@ namespace Host
 			return 0;
 		}
 
-		private static bool Execute(string line)
+		/// <summary>
+		/// Runs one typed command; false for quit.
+		/// </summary>
+		public static bool Execute(string line)
 		{
 			if (line.Length == 0)
 			{
@@ -240,6 +242,14 @@ namespace Host
 				Console.WriteLine("  opened address: " + l_opened);
 			}
 			s_shownUrls = EngineHost.OpenedUrls.Count;
+		}
+
+		private static void Default(string variable, string value)
+		{
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(variable)))
+			{
+				Environment.SetEnvironmentVariable(variable, value);
+			}
 		}
 
 		private static string ArgValue(string[] args, string name)

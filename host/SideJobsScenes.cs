@@ -110,14 +110,18 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The message entry prefab: a button showing a message's picture, text and date.
+		/// The message entry prefab (an object in no scene; its copies are the list's rows): a button showing a
+		/// message's picture, text and date.
 		/// </summary>
 		private static void ArrangeMessages()
 		{
 			var l_messages = Find<UI.Messages.MessagesSceneManager>().FirstOrDefault();
-			GameObject l_record = Field<GameObject>(l_messages, "_messagePrefab");
+			Field<GameObject>(l_messages, "_messagePrefab").SetActive(false);
+			GameObject l_record = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>("messagePrefab");
+			l_record.AddComponent<RectTransform>();
 			SceneObjects.Fill(l_record.AddComponent<UI.Messages.MessageRecord>(), 0);
 			l_record.AddComponent<Button>();
+			Field(l_messages, "_messagePrefab", l_record);
 		}
 
 		/// <summary>

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.DI;
+using Firebase.Database;
+using Firebase.RemoteConfig;
 using Saveable;
 using UI;
 using UnityEngine;
@@ -22,6 +24,80 @@ namespace Tests
 			MenuWalk.CloseOpenPopups();
 			EngineHost.Reset();
 			EngineHost.SceneLoading = null;
+		}
+
+		/// <summary>
+		/// J2: with the stand-in's data, the start shows the news once, then the install promo from the database
+		/// (its stars paid on Collect), and the banner whose tap opens the ad's address.
+		/// </summary>
+		[Fact]
+		public void StartFromTheDataShowsTheNewsThePromoAndTheBanner()
+		{
+			WithTheData(() =>
+			{
+				MenuWalk.StartToMainMenu();
+				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("Thanks for installing. Here are 100 stars.")));
+				int l_stars = God.PrayFor<StoreAssets>().Pr_Stars;
+				MenuWalk.Click("positiveButton");
+				Assert.Equal(l_stars + 100, God.PrayFor<StoreAssets>().Pr_Stars);
+				MenuWalk.Click("imageButton");
+				Assert.Contains("https://www.studio.example/contest", EngineHost.OpenedUrls);
+
+				// The menu's step runs once a process (the container's one instance): a new one stands for the next start.
+				new UI.MainMenu.MainMenuOrderedActionWhatsNewPopup(God.PrayFor<VolleyballChampionshipsMultiWebServiceProvider.WebServiceProvider>()).Execute();
+				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Any(t => t.StartsWith("Women's teams are here"))));
+				Assert.Equal(3, PlayerPrefs.GetInt("lastSeenNewsVersion"));
+			});
+		}
+
+		/// <summary>
+		/// J16: the inbox's unread count shows on the menu; the inbox lists the news, opens one with its text, and
+		/// the count is gone once read.
+		/// </summary>
+		[Fact]
+		public void InboxCountsTheUnreadNewsAndOpensOne()
+		{
+			WithTheData(() =>
+			{
+				MenuWalk.StartToMainMenu();
+				MenuWalk.CloseOpenPopups();
+				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("1")));
+				Host.Program.Execute("click messagesButton");
+				Host.Program.Execute("click messagePrefab(Clone)");
+				Assert.Equal(SceneName.SingleMessage.ToString(), MenuWalk.Scene);
+				Assert.Contains(Host.SceneObjects.ActiveObjects(), o => o.GetComponent<TMPro.TMP_Text>()?.text.Contains("Women's teams are here") == true);
+				Host.Program.Execute("key Escape");
+				Host.Program.Execute("key Escape");
+				Assert.Equal(SceneName.MainMenu.ToString(), MenuWalk.Scene);
+				Assert.DoesNotContain("1", MenuWalk.Texts());
+			});
+		}
+
+		/// <summary>
+		/// J12: typed bonus codes: an empty field keeps submit locked; the data's own code and a wrong one both
+		/// reach the failure popup (004's private key is a placeholder), and nothing is paid.
+		/// </summary>
+		[Fact]
+		public void TypedBonusCodesTakeTheFailurePath()
+		{
+			WithTheData(() =>
+			{
+				MenuWalk.StartToMainMenu();
+				MenuWalk.CloseOpenPopups();
+				int l_stars = God.PrayFor<StoreAssets>().Pr_Stars;
+				Host.Program.Execute("scene RedeemBonusKey");
+				Host.Program.Execute("type bonusKeyInputField");
+				Assert.False(Button("submitButton").IsInteractable());
+
+				foreach (string l_code in new[] { "VOLLEY2026", "WRONGCODE1" })
+				{
+					Host.Program.Execute("type bonusKeyInputField " + l_code);
+					Host.Program.Execute("click submitButton");
+					Assert.True(MenuWalk.RunUntil(() => Button("failedPopupButton") != null));
+					Host.Program.Execute("click failedPopupButton");
+				}
+				Assert.Equal(l_stars, God.PrayFor<StoreAssets>().Pr_Stars);
+			});
 		}
 
 		/// <summary>
@@ -56,6 +132,38 @@ namespace Tests
 			// The price is paid; the first unlocked team's achievement pays less back.
 			Assert.True(l_store.Pr_Stars < l_stars);
 			Assert.Equal(l_shop.GetTeam(l_unlocked.Pr_Id - 100).Pr_Price, l_unlocked.Pr_Price);
+		}
+
+		private static UnityEngine.UI.Selectable Button(string name)
+		{
+			return Host.SceneObjects.ActiveObjects().FirstOrDefault(o => o.name == name)?.GetComponent<UnityEngine.UI.Selectable>();
+		}
+
+		/// <summary>
+		/// Runs the walk with the tests' stand-in holding the data file's news, Remote Config, database and bonus
+		/// keys (the game asks Remote Config of the stand-in), and empties them afterwards.
+		/// </summary>
+		private static void WithTheData(Action walk)
+		{
+			var l_state = TestServer.Server.State;
+			string l_previous = Environment.GetEnvironmentVariable(FirebaseRemoteConfig.URL_VARIABLE);
+			l_state.Load(GameServer.ServiceState.DataFile);
+			Environment.SetEnvironmentVariable(FirebaseRemoteConfig.URL_VARIABLE, TestServer.Server.RemoteConfigUrl);
+			try
+			{
+				walk();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable(FirebaseRemoteConfig.URL_VARIABLE, l_previous);
+				l_state.NewsVersion = 0;
+				l_state.NewsText.Clear();
+				l_state.RemoteConfig.Clear();
+				l_state.Database = new Newtonsoft.Json.Linq.JObject();
+				l_state.Catalogue.Clear();
+				FirebaseRemoteConfig.Clear();
+				FirebaseDatabase.Clear();
+			}
 		}
 
 		/// <summary>

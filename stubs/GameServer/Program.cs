@@ -24,6 +24,7 @@ namespace GameServer
 			Console.WriteLine("Match server stand-in listening on 127.0.0.1:" + l_server.Match.Port + " (TCP)");
 			Console.WriteLine("  VOLLEYBALL_GAME_SERVER_URL=" + l_server.BaseUrl);
 			Console.WriteLine("  VOLLEYBALL_FIREBASE_URL=" + l_server.FirebaseUrl);
+			Console.WriteLine("  VOLLEYBALL_REMOTE_CONFIG_URL=" + l_server.RemoteConfigUrl);
 			if (Console.In.ReadLine() == null)
 			{
 				// No console input (started in the background): run until the process is ended.

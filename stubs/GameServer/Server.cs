@@ -1,6 +1,7 @@
 // Stand-in for the game's web service: a plain HTTP server on 127.0.0.1 answering the routes
-// WebServiceProvider calls (under game/) and the Firebase Realtime Database REST reads
-// FirebaseProvider makes (under firebase/), in JSON, from its ServiceState. It can start the
+// WebServiceProvider calls (under game/), the Firebase Realtime Database REST reads that
+// FirebaseProvider and the Firebase stand-in make (under firebase/), the Remote Config fetch
+// (remote_config) and the media files (media/), in JSON, from its ServiceState. It can start the
 // match server stand-in beside it (MatchServer) and hands that one out at game/servers.
 using System;
 using System.IO;
@@ -18,6 +19,8 @@ namespace GameServer
     public class Server
     {
         public const string FIREBASE_PREFIX = "firebase/";
+        public const string REMOTE_CONFIG_PATH = "remote_config";
+        public const string MEDIA_PREFIX = "media/";
 
         private HttpListener _listener;
         private Task _loop;
@@ -30,6 +33,8 @@ namespace GameServer
         public string BaseUrl => "http://127.0.0.1:" + Port + "/";
         /// <summary>The address the Firebase setting points at.</summary>
         public string FirebaseUrl => BaseUrl + FIREBASE_PREFIX;
+        /// <summary>The address the Remote Config setting points at.</summary>
+        public string RemoteConfigUrl => BaseUrl + REMOTE_CONFIG_PATH;
 
         /// <summary>Starts the web service at the port and, when matchPort is 0 or more, a match server there (0: any free port).</summary>
         public void Start(int port, int matchPort = -1)
@@ -92,6 +97,11 @@ namespace GameServer
                     requestBody = reader.ReadToEnd();
                 }
                 string path = context.Request.Url.AbsolutePath.TrimStart('/');
+                if (path.StartsWith(MEDIA_PREFIX) && State.GetMedia(path.Substring(MEDIA_PREFIX.Length)) is byte[] media)
+                {
+                    Send(context, 200, "image/png", media);
+                    return;
+                }
                 object result = Route(context.Request.HttpMethod, path, requestBody, out bool raw);
                 if (result == null)
                 {
@@ -119,11 +129,15 @@ namespace GameServer
                 status = 500;
                 body = string.Empty;
             }
+            Send(context, status, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(body));
+        }
+
+        private static void Send(HttpListenerContext context, int status, string contentType, byte[] bytes)
+        {
             try
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(body);
                 context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json; charset=utf-8";
+                context.Response.ContentType = contentType;
                 context.Response.ContentLength64 = bytes.Length;
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
@@ -173,6 +187,14 @@ namespace GameServer
             {
                 string key = path.Substring((FIREBASE_PREFIX + "how_to/").Length, path.Length - (FIREBASE_PREFIX + "how_to/").Length - ".json".Length);
                 return State.GetHowToRecord(key);
+            }
+            if (get && path == REMOTE_CONFIG_PATH)
+            {
+                return State.GetRemoteConfig(BaseUrl);
+            }
+            if (get && path.StartsWith(FIREBASE_PREFIX) && path.EndsWith(".json"))
+            {
+                return State.GetDatabaseNode(path.Substring(FIREBASE_PREFIX.Length, path.Length - FIREBASE_PREFIX.Length - ".json".Length));
             }
             throw new System.Collections.Generic.KeyNotFoundException(path);
         }

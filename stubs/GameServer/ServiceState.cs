@@ -30,6 +30,11 @@ namespace GameServer
     /// <summary>The data file's contents (ServiceData.json).</summary>
     public class ServiceData
     {
+        public int NewsVersion;
+        public Dictionary<Language, string> News;
+        public Dictionary<string, string> RemoteConfig;
+        public Newtonsoft.Json.Linq.JObject Database;
+        public Dictionary<string, string> Media;
         public Dictionary<ItemCategory, Dictionary<int, int>> Catalogue;
         public List<int> DailyRewards;
         public Dictionary<string, string> HowTo;
@@ -53,6 +58,12 @@ namespace GameServer
         /// <summary>The latest news: its version and its text per language (none: no news).</summary>
         public int NewsVersion { get; set; }
         public Dictionary<Language, string> NewsText { get; } = new Dictionary<Language, string>();
+        /// <summary>The Remote Config values ("{server}" in a value stands for the stand-in's address).</summary>
+        public Dictionary<string, string> RemoteConfig { get; } = new Dictionary<string, string>();
+        /// <summary>The Firebase database tree the game's listeners read (how_to and bonus_keys aside).</summary>
+        public Newtonsoft.Json.Linq.JObject Database { get; set; } = new Newtonsoft.Json.Linq.JObject();
+        /// <summary>Files served under media/ (the banner's image), by name.</summary>
+        public Dictionary<string, byte[]> Media { get; } = new Dictionary<string, byte[]>();
         /// <summary>The Firebase "how_to" records, by HowToKey name.</summary>
         public Dictionary<string, string> HowToTexts { get; } = new Dictionary<string, string>();
         /// <summary>Bonus keys and the stars each gives; the database holds the keys encrypted.</summary>
@@ -72,9 +83,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Takes the state from a data file: the catalogue (per category, the game's product id and its price in
-        /// stars; the item's Id is the product id the game matches), the daily rewards, the how-to texts and the
-        /// bonus keys.
+        /// Takes the state from a data file: the news (its version and its text per language), the Remote Config
+        /// values, the database tree, the media files (base64), the catalogue (per category, the game's product
+        /// id and its price in stars; the item's Id is the product id the game matches), the daily rewards, the
+        /// how-to texts and the bonus keys.
         /// </summary>
         public void Load(string path)
         {
@@ -94,6 +106,11 @@ namespace GameServer
                     DailyRewards.Clear();
                     DailyRewards.AddRange(data.DailyRewards.Select((stars, i) => new DailyReward { RewardDay = i + 1, Currency = Stars(stars) }));
                 }
+                NewsVersion = data.NewsVersion;
+                Copy(data.News, NewsText);
+                Copy(data.RemoteConfig, RemoteConfig);
+                Database = data.Database ?? new Newtonsoft.Json.Linq.JObject();
+                Copy(data.Media?.ToDictionary(m => m.Key, m => Convert.FromBase64String(m.Value)), Media);
                 Copy(data.HowTo, HowToTexts);
                 Copy(data.BonusKeys, BonusKeys);
             }
@@ -288,6 +305,37 @@ namespace GameServer
                     return new WhatsNewResponse(WhatsNewStatus.NotForGivenVersion, null, NewsVersion);
                 }
                 return new WhatsNewResponse(WhatsNewStatus.AvailableNews, text, NewsVersion);
+            }
+        }
+
+        /// <summary>The Remote Config values, "{server}" replaced by the stand-in's address.</summary>
+        public Dictionary<string, string> GetRemoteConfig(string baseUrl)
+        {
+            lock (_lock)
+            {
+                return RemoteConfig.ToDictionary(v => v.Key, v => v.Value.Replace("{server}", baseUrl));
+            }
+        }
+
+        /// <summary>The database node at the path (keys split by '/'), or null when absent.</summary>
+        public Newtonsoft.Json.Linq.JToken GetDatabaseNode(string path)
+        {
+            lock (_lock)
+            {
+                Newtonsoft.Json.Linq.JToken node = Database;
+                foreach (string key in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    node = (node as Newtonsoft.Json.Linq.JObject)?[key];
+                }
+                return node?.DeepClone();
+            }
+        }
+
+        public byte[] GetMedia(string name)
+        {
+            lock (_lock)
+            {
+                return Media.TryGetValue(name, out byte[] bytes) ? bytes : null;
             }
         }
 

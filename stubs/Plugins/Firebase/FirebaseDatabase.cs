@@ -1,6 +1,7 @@
 // Stands in for the Firebase Unity SDK's Realtime Database (Firebase.Database): a tree of values kept in memory.
-// There is no server: the tree holds what the start or a test put in with FirebaseDatabase.SetValue(path, value)
-// (a value: string, bool, long, double, or an IDictionary<string, object> of children); everything else is absent.
+// The tree holds what the start or a test put in with FirebaseDatabase.SetValue(path, value) (a value: string, bool,
+// long, double, or an IDictionary<string, object> of children), and what the database at VOLLEYBALL_FIREBASE_URL (the
+// web-service stand-in) answers for a path when a handler is added there (GET <url><path>.json); all else is absent.
 // A ValueChanged handler is called once with the current value when it is added and again whenever a value at,
 // above or below its path changes (through SetValue or RunTransaction).
 using System;
@@ -91,6 +92,9 @@ namespace Firebase.Database
 
 		internal void AddListener(string path, EventHandler<ValueChangedEventArgs> handler, DatabaseReference sender)
 		{
+			var l_fetched = FetchFromServer(path);
+			if (l_fetched != null)
+				Write(path, l_fetched);
 			lock (m_lock)
 				m_listeners.Add(new KeyValuePair<string, EventHandler<ValueChangedEventArgs>>(path, handler));
 			handler(sender, new ValueChangedEventArgs(new DataSnapshot(path, Read(path))));
@@ -103,6 +107,47 @@ namespace Firebase.Database
 				var l_index = m_listeners.FindLastIndex(l => l.Key == path && l.Value == handler);
 				if (l_index >= 0)
 					m_listeners.RemoveAt(l_index);
+			}
+		}
+
+		/// <summary>The value the database at VOLLEYBALL_FIREBASE_URL holds at the path; null when unset, absent or unreachable.</summary>
+		private static object FetchFromServer(string path)
+		{
+			var l_url = Environment.GetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL");
+			if (string.IsNullOrEmpty(l_url))
+				return null;
+			try
+			{
+				using (var l_client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(8) })
+				{
+					var l_response = l_client.GetAsync(l_url.TrimEnd('/') + "/" + path + ".json").GetAwaiter().GetResult();
+					if (!l_response.IsSuccessStatusCode)
+						return null;
+					using (var l_document = System.Text.Json.JsonDocument.Parse(l_response.Content.ReadAsStringAsync().GetAwaiter().GetResult()))
+						return FromJson(l_document.RootElement);
+				}
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		private static object FromJson(System.Text.Json.JsonElement element)
+		{
+			switch (element.ValueKind)
+			{
+				case System.Text.Json.JsonValueKind.Object:
+					return element.EnumerateObject().ToDictionary(p => p.Name, p => FromJson(p.Value));
+				case System.Text.Json.JsonValueKind.String:
+					return element.GetString();
+				case System.Text.Json.JsonValueKind.Number:
+					return element.TryGetInt64(out var l_long) ? (object)l_long : element.GetDouble();
+				case System.Text.Json.JsonValueKind.True:
+				case System.Text.Json.JsonValueKind.False:
+					return element.GetBoolean();
+				default:
+					return null;
 			}
 		}
 

@@ -1,5 +1,6 @@
-// Stands in for the Firebase Unity SDK's Remote Config (Firebase.RemoteConfig). There is no server: a fetch succeeds
-// when the start or a test has put values in with FirebaseRemoteConfig.SetFetchedValue(key, value) (they become the
+// Stands in for the Firebase Unity SDK's Remote Config (Firebase.RemoteConfig). A fetch asks the web-service stand-in
+// at VOLLEYBALL_REMOTE_CONFIG_URL (when set) for its values (a JSON object of texts), and adds the ones the start or a
+// test put in with FirebaseRemoteConfig.SetFetchedValue(key, value); it succeeds when it brought any (they become the
 // active ones on ActivateFetched), and fails with FetchFailureReason.Error otherwise. GetValue answers the active value,
 // else the default the game set, else an empty value.
 using System;
@@ -105,15 +106,47 @@ namespace Firebase.RemoteConfig
 			}
 		}
 
+		public const string URL_VARIABLE = "VOLLEYBALL_REMOTE_CONFIG_URL";
+
 		public static Task FetchAsync(TimeSpan cacheExpiration)
+		{
+			return Task.Run(() => Fetch(FetchFromServer()));
+		}
+
+		/// <summary>The values the server at VOLLEYBALL_REMOTE_CONFIG_URL answers; none when it is unset or can't answer.</summary>
+		private static Dictionary<string, string> FetchFromServer()
+		{
+			var l_values = new Dictionary<string, string>();
+			var l_url = Environment.GetEnvironmentVariable(URL_VARIABLE);
+			if (string.IsNullOrEmpty(l_url))
+				return l_values;
+			try
+			{
+				using (var l_client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(8) })
+				using (var l_document = System.Text.Json.JsonDocument.Parse(l_client.GetStringAsync(l_url).GetAwaiter().GetResult()))
+				{
+					foreach (var l_property in l_document.RootElement.EnumerateObject())
+						l_values[l_property.Name] = l_property.Value.ValueKind == System.Text.Json.JsonValueKind.String ? l_property.Value.GetString() : l_property.Value.GetRawText();
+				}
+			}
+			catch (Exception)
+			{
+				// No answer: the fetch brings what was put in here only.
+			}
+			return l_values;
+		}
+
+		private static void Fetch(Dictionary<string, string> fromServer)
 		{
 			lock (s_lock)
 			{
+				foreach (var l_value in s_server)
+					fromServer[l_value.Key] = l_value.Value;
 				var l_info = new ConfigInfo { FetchTime = Info.FetchTime };
-				if (s_server.Count > 0)
+				if (fromServer.Count > 0)
 				{
 					s_fetched.Clear();
-					foreach (var l_value in s_server)
+					foreach (var l_value in fromServer)
 						s_fetched[l_value.Key] = l_value.Value;
 					l_info.LastFetchStatus = LastFetchStatus.Success;
 					l_info.FetchTime = DateTime.UtcNow;
@@ -125,7 +158,6 @@ namespace Firebase.RemoteConfig
 				}
 				Info = l_info;
 			}
-			return Task.CompletedTask;
 		}
 
 		/// <summary>Makes the last fetched values the active ones; false when there was nothing to activate.</summary>
