@@ -45,6 +45,8 @@ namespace Host
 			SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[host] scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
 			SceneManager.LoadScene((int)SceneName.Initialization);
 			Run(() => SceneManager.GetActiveScene().name == SceneName.MainMenu.ToString(), 15000);
+			// The menu's first frames load what its panels need (the save list's record prefab) before a command comes.
+			Run(() => false, 500);
 			Show();
 
 			Console.WriteLine(Help);

@@ -133,6 +133,14 @@ namespace Tests
 			MenuWalk.Click(l_locked ? "unlockButton" : "chooseButton");
 		}
 
+		/// <summary>
+		/// The screen's entries of a grid: buttons named the prefix and a number.
+		/// </summary>
+		private static int Entries(string prefix)
+		{
+			return Host.SceneObjects.ActiveObjects().Count(o => o.GetComponent<UnityEngine.UI.Selectable>() != null && System.Text.RegularExpressions.Regex.IsMatch(o.name, "^" + prefix + "[0-9]+$"));
+		}
+
 		private static int SkillSum(TeamStrength strength)
 		{
 			return strength.Defense + strength.Attack + strength.Block + strength.Serve;
@@ -188,6 +196,75 @@ namespace Tests
 			Assert.True(l_stars.Pr_Stars >= 100);
 			Assert.Equal(6, l_strength.Defense);
 			Assert.DoesNotContain(Host.SceneObjects.ActiveObjects(), o => o.name == "stopTrainingFocusButton");
+		}
+
+		/// <summary>
+		/// J5: the ball, effect and stadium screens list one entry per product of the catalogue; a locked ball is
+		/// refused with too few stars and bought with enough, an unlocked stadium is chosen, and the pre-match
+		/// screen shows both choices, which the match save keeps.
+		/// </summary>
+		[Fact]
+		public void BallAndStadiumAreBoughtOrChosenAndShownBeforeTheMatch()
+		{
+			WalkToQuickMatch();
+			var l_store = God.PrayFor<VirtualStoreAssets>();
+			var l_stars = God.PrayFor<StoreAssets>();
+			MenuWalk.Click("effectButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.EffectSelect.ToString()));
+			Assert.Equal(l_store.GetEffects().Count, Entries("effect"));
+			MenuWalk.Key(KeyCode.Escape);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString()));
+
+			MenuWalk.Click("ballButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BallSelect.ToString()));
+			Assert.Equal(l_store.GetBalls().Count, Entries("ball"));
+			l_stars.Pr_Stars = 50;
+			MenuWalk.Click("ball2");
+			Assert.Equal(50, l_stars.Pr_Stars);
+			Assert.Equal(1, MenuWalk.Value(Saves.CurrentGame).BallId);
+			l_stars.Pr_Stars = 150;
+			MenuWalk.Click("ball2");
+			Assert.Equal(150 - l_store.GetBall(2).Pr_Price, l_stars.Pr_Stars);
+			MenuWalk.Click("ball2");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString()));
+
+			MenuWalk.Click("stadiumButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectStadium.ToString()));
+			Assert.Equal(l_store.GetStadiums().Count, Entries("stadium"));
+			MenuWalk.Click("stadium2");
+			MenuWalk.Click("stadium2");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString() && MenuWalk.Texts().Count > 4));
+
+			Assert.Equal(2, MenuWalk.Value(Saves.CurrentGame).BallId);
+			Assert.Equal(2, MenuWalk.Value(Saves.CurrentGame).StadiumId);
+			var l_translator = God.PrayFor<GameTranslator>();
+			Assert.Contains(l_translator.Translate(l_store.GetBall(2).Pr_NameTag), MenuWalk.Texts());
+			Assert.Contains(l_translator.Translate(l_store.GetStadium(2).Pr_NameTag), MenuWalk.Texts());
+		}
+
+		/// <summary>
+		/// J5: the line-up shows the court, reserve and out-of-line slots; a court player is swapped with a bench
+		/// player of his position through the popup, and the match save keeps the new positions.
+		/// </summary>
+		[Fact]
+		public void StartingLineUpSwapsTwoPlayers()
+		{
+			WalkToQuickMatch();
+			MenuWalk.Click("compositionButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.StartingLineUp.ToString()));
+			var l_team = MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo;
+			var l_fl = l_team.FindPlayerWithStartingPositionInList(ContenderStartingPosition.FL);
+			Assert.Contains(l_fl.Info.Name.ToUpper(), MenuWalk.Texts());
+			Assert.Equal(14, Host.SceneObjects.ActiveObjects().Count(o => Enum.TryParse(o.name, out ContenderStartingPosition _)));
+
+			MenuWalk.Click("FL");
+			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "player(Clone)")));
+			MenuWalk.Click("player(Clone)");
+
+			Assert.NotEqual(ContenderStartingPosition.FL, l_fl.StartingPosition);
+			Assert.NotEqual(l_fl.Id, l_team.FindPlayerWithStartingPositionInList(ContenderStartingPosition.FL).Id);
+			Saves.CurrentGame.Load();
+			Assert.Equal(l_fl.StartingPosition, MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo.Contenders.Concat(MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo.NoneStartingPositionContenders).First(c => c.Id == l_fl.Id).StartingPosition);
 		}
 	}
 }
