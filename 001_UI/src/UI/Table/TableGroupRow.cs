@@ -25,7 +25,7 @@ namespace UI.Table
             TeamsDataManager teamsDataManager, AssetBundleManager assetBundleManager,
             ItemEnlarger itemEnlarger)
         {
-            _groupName.text = gameTranslator.Translate("GROUP", " " + groupName).ToUpper();
+            _groupName.text = (gameTranslator.Translate("GROUP") + " " + groupName).ToUpper();
         
             // The group title is set even when the saved data is missing, so the header still
             // shows.
