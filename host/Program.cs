@@ -55,6 +55,7 @@ namespace Host
 			}
 
 			EngineHost.DataFolder = l_data;
+			EngineHost.IsDebugBuild = args.Contains("--development");
 			SceneObjects.Install();
 			SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[host] scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
 			SceneManager.LoadScene((int)SceneName.Initialization);
@@ -213,6 +214,8 @@ namespace Host
 			}
 		}
 
+		private static int s_shownActivities;
+
 		private static void Show()
 		{
 			Console.WriteLine("==== scene " + SceneManager.GetActiveScene().name + " ====");
@@ -239,6 +242,12 @@ namespace Host
 				Console.WriteLine("  opened address: " + l_opened);
 			}
 			s_shownUrls = EngineHost.OpenedUrls.Count;
+			// What the game hands to the Android device (the share chooser's intent, with the shared text).
+			foreach (object l_intent in EngineHost.StartedActivities.Skip(s_shownActivities))
+			{
+				Console.WriteLine("  started on the device: " + l_intent);
+			}
+			s_shownActivities = EngineHost.StartedActivities.Count;
 		}
 
 		private static string ArgValue(string[] args, string name)

@@ -1,9 +1,13 @@
 // The start's stand-in for what the editor wired by hand in the side jobs' scenes (daily rewards, academy, more games,
 // messages, team editor, tutorial): lists of slots and prefabs that the generic fill of SceneObjects can't give, and
-// the buttons whose clicks were set in the editor; and the achievements' icons, whose asset bundles are not in the build.
+// the buttons whose clicks were set in the editor; the views the menus share (the star balance in the top bar, the
+// "not enough stars" popup, the first-time help panels, the sound toggle, the debug tools of a development build); the
+// store's prices; and the achievements' icons, whose asset bundles are not in the build.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UI;
+using UI.EveryDayPoints;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,13 +17,68 @@ namespace Host
 	{
 		private static UnityEngine.SceneManagement.Scene s_Scene;
 
+		// The scenes whose top bar shows the star balance, with the place a click on it reports; in the shop itself
+		// the click is overridden (null).
+		private static readonly Dictionary<SceneName, ExperienceReportPlace?> StarBalances = new Dictionary<SceneName, ExperienceReportPlace?>
+		{
+			{ SceneName.Academy, null },
+			{ SceneName.Achievements, ExperienceReportPlace.Achievements },
+			{ SceneName.SelectTeam, ExperienceReportPlace.Team },
+			{ SceneName.SelectTeamMulti, ExperienceReportPlace.Team },
+			{ SceneName.BeforeMatchSummary, ExperienceReportPlace.BeforeMatch },
+			{ SceneName.Training, ExperienceReportPlace.Training },
+			{ SceneName.SelectStadium, ExperienceReportPlace.Stadium },
+			{ SceneName.StadiumPreview, ExperienceReportPlace.Stadium },
+			{ SceneName.BallSelect, ExperienceReportPlace.Ball },
+			{ SceneName.EffectSelect, ExperienceReportPlace.Effect },
+			{ SceneName.EffectPreview, ExperienceReportPlace.Effect },
+			{ SceneName.AfterMatchSummary, ExperienceReportPlace.AfterMatch },
+			{ SceneName.EveryDayPoints, ExperienceReportPlace.Achievements },
+			{ SceneName.EveryDayPointsLegacy, ExperienceReportPlace.Achievements },
+			{ SceneName.Game, ExperienceReportPlace.MotivationTalk },
+		};
+
+		// The scenes with a help panel, and the one-time help each shows on its first visit (the top bar's help button
+		// shows it again). The match's panel only shows the help its code asks for.
+		private static readonly Dictionary<SceneName, InstructionType> HelpPanels = new Dictionary<SceneName, InstructionType>
+		{
+			{ SceneName.EveryDayPoints, InstructionType.EveryDayPoints },
+			{ SceneName.EveryDayPointsLegacy, InstructionType.EveryDayPoints },
+			{ SceneName.SelectTeam, InstructionType.SelectTeam },
+			{ SceneName.Achievements, InstructionType.Achievement },
+			{ SceneName.Training, InstructionType.Training },
+			{ SceneName.StartingLineUp, InstructionType.StartingLineup },
+			{ SceneName.BeforeMatchSummary, InstructionType.BeforeMatch },
+			{ SceneName.Game, InstructionType.None },
+		};
+
+		// The store's price list (what the store's console holds for the game's products), in US dollars.
+		private static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>
+		{
+			{ Saveable.StoreAssets.STARS_PACKAGE_100_ID, 0.99m },
+			{ Saveable.StoreAssets.STARS_PACKAGE_250_ID, 1.99m },
+			{ Saveable.StoreAssets.STARS_PACKAGE_400_ID, 2.99m },
+			{ Saveable.StoreAssets.STARS_PACKAGE_800_ID, 4.99m },
+			{ Saveable.StoreAssets.STARS_PACKAGE_1700_ID, 9.99m },
+			{ Saveable.StoreAssets.STARS_PACKAGE_3600_ID, 19.99m },
+		};
+
 		internal static void Arrange(UnityEngine.SceneManagement.Scene loading, SceneName scene)
 		{
 			s_Scene = loading;
+			PlaceSharedViews(scene);
 			switch (scene)
 			{
 				case SceneName.Initialization:
 					UnityEngine.SceneManagement.SceneManager.sceneLoaded += SeedAchievementIcons;
+					UnityEngine.SceneManagement.SceneManager.sceneLoaded += KeepSoundManager;
+					foreach (var l_price in Prices)
+					{
+						EngineHost.StorePrices[l_price.Key] = (l_price.Value, "USD", "$" + l_price.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+					}
+					break;
+				case SceneName.MainMenu:
+					ArrangeSoundToggle();
 					break;
 				case SceneName.EveryDayPointsLegacy:
 					ArrangeEveryDayPointsLegacy();
@@ -41,6 +100,101 @@ namespace Host
 					ArrangeTutorial();
 					GiveScrollSnapsAScrollRect();
 					break;
+			}
+		}
+
+		/// <summary>
+		/// The star balance in the top bar (and, in the match, on its own), the "not enough stars" popup beside it,
+		/// and the scene's help panel; the top bar's help button shows that panel's help. In a development build the
+		/// debug tools stand in the match scenes.
+		/// </summary>
+		private static void PlaceSharedViews(SceneName scene)
+		{
+			var l_topBar = Find<UI.Controls.TopBarView>().FirstOrDefault();
+			if (StarBalances.TryGetValue(scene, out ExperienceReportPlace? l_place))
+			{
+				Place<UI.Experience.ExperienceView>(l_topBar?.transform, l_view =>
+				{
+					SetField(l_view, "_experienceReportPlace", l_place ?? default(ExperienceReportPlace));
+					SetField(l_view, "_overrideExperienceBarClick", l_place == null);
+				});
+				if (Find<UI.Popups.ExperiencePopupView>().Length == 0)
+				{
+					Place<UI.Popups.ExperiencePopupView>(null);
+				}
+			}
+			if (HelpPanels.TryGetValue(scene, out InstructionType l_help))
+			{
+				Place<InstructionView>(null, l_view =>
+				{
+					SetField(l_view, "_canvasGroup", l_view.GetComponent<CanvasGroup>());
+					SetField(l_view, "_defaultInstructionType", l_help);
+				});
+				if (l_topBar != null)
+				{
+					SetField(l_topBar, "_instructionType", l_help);
+				}
+			}
+			if (EngineHost.IsDebugBuild && scene == SceneName.Game)
+			{
+				// The frame rate and the event log over the match; R reloads it.
+				Place<FPSHUD>(null);
+				Place<ScreenLogText>(null).GetComponent<Text>().text = "EVENTS: ";
+				Place<ReloadSceneOnKeyDown>(null);
+			}
+			if (EngineHost.IsDebugBuild && scene == SceneName.GameMultiplayer)
+			{
+				// The round-trip time to the match server.
+				Place<Multi.MultiDebug>(null);
+			}
+		}
+
+		/// <summary>
+		/// A filled behaviour on a new object (under the parent, or at the scene's root); what the editor set on it
+		/// is set first.
+		/// </summary>
+		private static T Place<T>(Transform parent, Action<T> set = null) where T : Component
+		{
+			var l_object = new GameObject(char.ToLowerInvariant(typeof(T).Name[0]) + typeof(T).Name.Substring(1), typeof(RectTransform));
+			if (parent != null)
+			{
+				l_object.transform.SetParent(parent, false);
+			}
+			T l_component = l_object.AddComponent<T>();
+			set?.Invoke(l_component);
+			SceneObjects.Fill(l_component, 0);
+			return l_component;
+		}
+
+		/// <summary>
+		/// The sound manager stands in the first scene and is kept through the scene changes (the music goes on).
+		/// </summary>
+		private static void KeepSoundManager(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+		{
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= KeepSoundManager;
+			foreach (var l_sound in scene.GetRootGameObjects().Select(o => o.GetComponent<Sounds.SoundManager>()).Where(s => s != null))
+			{
+				UnityEngine.Object.DontDestroyOnLoad(l_sound.gameObject);
+			}
+		}
+
+		/// <summary>
+		/// The menu's sound button is a toggle whose icon shows the sound setting.
+		/// </summary>
+		private static void ArrangeSoundToggle()
+		{
+			var l_buttons = Find<UI.MainMenu.MainMenuBottomButtonsView>().FirstOrDefault();
+			GameObject l_sound = Field<Button>(l_buttons, "_soundButton").gameObject;
+			if (l_sound.GetComponent<Image>() == null)
+			{
+				l_sound.AddComponent<Image>();
+			}
+			var l_toggle = l_sound.AddComponent<UI.MainMenu.MenuSoundToggleButton>();
+			foreach (string l_icon in new[] { "soundOn", "soundOff" })
+			{
+				Sprite l_sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+				l_sprite.name = l_icon;
+				SetField(l_toggle, l_icon == "soundOn" ? "_positiveSprite" : "_negativeSprite", l_sprite);
 			}
 		}
 
@@ -92,7 +246,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The shop's product entry and redeem-code entry prefabs.
+		/// The shop's product entry (a button that buys its pack) and redeem-code entry prefabs, and the restore
+		/// purchases button.
 		/// </summary>
 		private static void ArrangeAcademy()
 		{
@@ -102,11 +257,16 @@ namespace Host
 				return;
 			}
 			GameObject l_shopItem = Field<GameObject>(l_academy, "_shopItemPrefab");
-			SceneObjects.Fill(l_shopItem.AddComponent<UI.Academy.ShopItem>(), 0);
-			l_shopItem.AddComponent<Button>();
+			var l_item = l_shopItem.AddComponent<UI.Academy.ShopItem>();
+			SceneObjects.Fill(l_item, 0);
+			EditorClick.Wire(l_shopItem.AddComponent<Button>(), l_item, nameof(UI.Academy.ShopItem.OnButtonClick));
 
 			GameObject l_redeem = Field<GameObject>(l_academy, "_redeemBonusCodePrefab");
 			l_redeem.AddComponent<Button>();
+
+			var l_restore = new GameObject("restoreButton");
+			l_restore.transform.SetParent(l_academy.transform, false);
+			l_restore.AddComponent<Button>().onClick.AddListener(l_academy.OnRestoreButtonClick);
 		}
 
 		/// <summary>
@@ -142,7 +302,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The how-to's pages (one per page title) in the content of its page view.
+		/// The how-to's pages (one per page title, each with its text) in the content of its page view, one screen
+		/// wide: only the pages beside the current one are shown.
 		/// </summary>
 		private static void ArrangeTutorial()
 		{
@@ -150,13 +311,20 @@ namespace Host
 			GameObject l_content = Field<Transform>(l_tutorial, "_content").gameObject;
 			var l_pages = (RectTransform)(l_content.GetComponent<RectTransform>() ?? l_content.AddComponent<RectTransform>());
 			SetField(l_tutorial, "_content", l_pages);
-			for (int l_page = 1; l_page <= Field<string[]>(l_tutorial, "_screenTitlesTags").Length; l_page++)
+			foreach (string l_title in Field<string[]>(l_tutorial, "_screenTitlesTags"))
 			{
-				var l_slot = new GameObject("page" + l_page, typeof(RectTransform));
+				var l_slot = new GameObject("page" + (l_pages.childCount + 1), typeof(RectTransform));
 				l_slot.transform.SetParent(l_pages, false);
-				SceneObjects.Fill(l_slot.AddComponent<UI.Tutorial.TutorialSlot>(), 0);
+				var l_page = l_slot.AddComponent<UI.Tutorial.TutorialSlot>();
+				var l_text = new GameObject("pageText");
+				l_text.transform.SetParent(l_slot.transform, false);
+				SetField(l_page, "_texts", new[] { new UI.Tutorial.TutorialText { TextTag = l_title.Replace("_TITLE", "_TEXT"), Text = l_text.AddComponent<Text>() } });
+				SceneObjects.Fill(l_page, 0);
 			}
 			var l_snap = Field<UnityEngine.UI.Extensions.HorizontalScrollSnap>(l_tutorial, "_horizontalScrollSnap");
+			var l_view = (RectTransform)(l_snap.GetComponent<RectTransform>() ?? l_snap.gameObject.AddComponent<RectTransform>());
+			l_view.sizeDelta = new Vector2(EngineHost.ScreenWidth, EngineHost.ScreenHeight);
+			l_snap.MaskArea = l_view;
 			(l_snap.GetComponent<ScrollRect>() ?? l_snap.gameObject.AddComponent<ScrollRect>()).content = l_pages;
 		}
 
@@ -176,14 +344,20 @@ namespace Host
 			{
 				l_row.AddComponent<RectTransform>();
 			}
-			SceneObjects.Fill(l_row.AddComponent<TeamEdit.TeamsEditPlayerEdit>(), 0);
+			var l_edit = l_row.AddComponent<TeamEdit.TeamsEditPlayerEdit>();
+			SceneObjects.Fill(l_edit, 0);
+			EditorClick.Wire(Field<Button>(l_edit, "_editButton"), l_edit, nameof(TeamEdit.TeamsEditPlayerEdit.OnDoneBtnClick));
 
 			var l_restore = Find<TeamEdit.TeamsEditRestoreDefaultsManager>().FirstOrDefault();
 			var l_restoreButton = new GameObject("restoreDefaultsButton");
 			l_restoreButton.transform.SetParent(l_restore.transform, false);
 			l_restoreButton.AddComponent<Button>().onClick.AddListener(l_restore.OnRestoreDefaultClicked);
 
+			// The scene's one page view of the teams: the manager follows the page changes of the view the slots fill.
 			var l_slots = Find<TeamEdit.TeamsEditTeamSlotManager>().FirstOrDefault();
+			var l_manager = Find<TeamEdit.TeamsEditSceneManager>().FirstOrDefault();
+			Field<UI.Controls.HorizontalScrollSnapScaler>(l_manager, "_horizontalScrollSnapScaler").gameObject.SetActive(false);
+			SetField(l_manager, "_horizontalScrollSnapScaler", Field<UI.Controls.HorizontalScrollSnapScaler>(l_slots, "_scrollSnap"));
 			GameObject l_slot = Field<UI.SelectTeam.TeamSlot>(l_slots, "_teamSlotPrefab").gameObject;
 			if (l_slot.GetComponent<RectTransform>() == null)
 			{
@@ -215,9 +389,40 @@ namespace Host
 			return s_Scene.GetRootGameObjects().SelectMany(o => o.GetComponentsInChildren<T>(true)).ToArray();
 		}
 
+		/// <summary>
+		/// A click listener as the editor stores one (a persistent call: target and method name), which a copy of
+		/// the prefab keeps, pointing at the copy's own component.
+		/// </summary>
+		internal sealed class EditorClick : MonoBehaviour
+		{
+			[SerializeField] private Component _target;
+			[SerializeField] private string _method;
+
+			internal static void Wire(Button button, Component target, string method)
+			{
+				var l_click = button.gameObject.AddComponent<EditorClick>();
+				l_click._target = target;
+				l_click._method = method;
+			}
+
+			private void Awake()
+			{
+				GetComponent<Button>().onClick.AddListener(() => _target.GetType().GetMethod(_method).Invoke(_target, null));
+			}
+		}
+
 		private static void SetField(object target, string name, object value)
 		{
-			target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+			// Private fields of a base class are found on that class.
+			for (Type l_type = target.GetType(); l_type != null; l_type = l_type.BaseType)
+			{
+				var l_field = l_type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+				if (l_field != null)
+				{
+					l_field.SetValue(target, value);
+					return;
+				}
+			}
 		}
 
 		private static T Field<T>(object target, string name, T value = null) where T : class

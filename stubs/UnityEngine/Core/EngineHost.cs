@@ -23,11 +23,13 @@
 //                            press or release shows in GetKeyDown/GetKeyUp for that one frame, touches last one frame.
 //   Click(gameObject)        a left click on the object: pointer enter, down, up, click, exit to its handlers
 //                            (Button.onClick, Toggle, the game's IPointerClickHandler ...).
-//   Records                  QuitRequested (Application.Quit), OpenedUrls (Application.OpenURL), Errors (LogError,
+//   Records                  QuitRequested (Application.Quit), OpenedUrls (Application.OpenURL), StartedActivities (the
+//                            intents the Android activity was asked to start, e.g. the share chooser), Errors (LogError,
 //                            LogException, failed asserts, exceptions thrown by messages and coroutines),
 //                            LogToConsole (default true).
 //   Settings                 Version, SystemLanguage, InternetReachability, IsDebugBuild, ScreenWidth/ScreenHeight
-//                            (1080 x 1920), LayerNames (the 32 layer names LayerMask uses).
+//                            (1080 x 1920), LayerNames (the 32 layer names LayerMask uses), StorePrices (the IAP store's
+//                            price list: product id -> price, ISO currency code, price string; a product not listed has none).
 //   CompletePurchaseForTest  only for a test's own call: the IAP store counts the product as paid.
 using System;
 using System.Collections.Generic;
@@ -75,8 +77,11 @@ namespace UnityEngine
 		public static int ScreenHeight = 1920;
 		public static readonly string[] LayerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
 
+		public static readonly Dictionary<string, (decimal Price, string Currency, string PriceString)> StorePrices = new Dictionary<string, (decimal, string, string)>();
+
 		public static bool QuitRequested;
 		public static readonly List<string> OpenedUrls = new List<string>();
+		public static readonly List<object> StartedActivities = new List<object>();
 		public static readonly List<string> Errors = new List<string>();     // locked while written: the game logs from other threads too
 
 		public static void SetBuildScenes(IEnumerable<string> sceneNamesInIndexOrder)
@@ -176,6 +181,7 @@ namespace UnityEngine
 			Resources.Unload();
 			QuitRequested = false;
 			OpenedUrls.Clear();
+			StartedActivities.Clear();
 			lock (Errors)
 				Errors.Clear();
 			Input.Reset();

@@ -1,6 +1,12 @@
 // Stands in for the Unity engine (UnityEngine.IMGUIModule, AndroidJNIModule): the immediate-mode GUI and the
-// Android Java bridge. Nothing is drawn (buttons are never pressed); the platform is not Android, so the Java
-// bridge does nothing and answers default values.
+// Android Java bridge. Nothing is drawn (buttons are never pressed). The Java bridge stands in for the device the
+// game's Android code calls: an Intent keeps its action, type and extras (Intent.createChooser wraps one), the
+// activity's startActivity records the intent in EngineHost.StartedActivities, SystemClock.elapsedRealtime is the
+// machine's uptime; any other class, field or method answers default values.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
 	// The GUI's input event; the game only names it in a using alias.
@@ -65,12 +71,90 @@ namespace UnityEngine
 
 	public class AndroidJavaObject
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
+		const string Intent = "android.content.Intent";
 
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void Call(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public T GetStatic<T>(string fieldName) { return default(T); }
+		// The Intent's constants the game reads.
+		static readonly Dictionary<string, string> s_Statics = new Dictionary<string, string>
+		{
+			{ Intent + ".ACTION_SEND", "android.intent.action.SEND" },
+			{ Intent + ".EXTRA_SUBJECT", "android.intent.extra.SUBJECT" },
+			{ Intent + ".EXTRA_TITLE", "android.intent.extra.TITLE" },
+			{ Intent + ".EXTRA_TEXT", "android.intent.extra.TEXT" },
+		};
+
+		readonly string m_ClassName;
+		string m_Action;
+		string m_Type;
+		readonly List<KeyValuePair<string, object>> m_Extras = new List<KeyValuePair<string, object>>();
+
+		public AndroidJavaObject(string className, params object[] args)
+		{
+			m_ClassName = className;
+		}
+
+		public T Call<T>(string methodName, params object[] args)
+		{
+			if (m_ClassName == Intent)
+			{
+				switch (methodName)
+				{
+					case "setAction":
+						m_Action = (string)args[0];
+						return (T)(object)this;
+					case "setType":
+						m_Type = (string)args[0];
+						return (T)(object)this;
+					case "putExtra":
+						m_Extras.Add(new KeyValuePair<string, object>((string)args[0], args[1]));
+						return (T)(object)this;
+				}
+			}
+			return default(T);
+		}
+
+		public void Call(string methodName, params object[] args)
+		{
+			if (m_ClassName == "android.app.Activity" && methodName == "startActivity")
+			{
+				EngineHost.StartedActivities.Add(args[0]);
+			}
+		}
+
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			if (m_ClassName == Intent && methodName == "createChooser")
+			{
+				var l_chooser = new AndroidJavaObject(Intent) { m_Action = "android.intent.action.CHOOSER" };
+				l_chooser.m_Extras.Add(new KeyValuePair<string, object>("android.intent.extra.INTENT", args[0]));
+				l_chooser.m_Extras.Add(new KeyValuePair<string, object>("android.intent.extra.TITLE", args[1]));
+				return (T)(object)l_chooser;
+			}
+			if (m_ClassName == "android.os.SystemClock" && methodName == "elapsedRealtime")
+			{
+				return (T)(object)Environment.TickCount64;
+			}
+			return default(T);
+		}
+
+		public T GetStatic<T>(string fieldName)
+		{
+			if (m_ClassName == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity")
+			{
+				return (T)(object)new AndroidJavaObject("android.app.Activity");
+			}
+			return s_Statics.TryGetValue(m_ClassName + "." + fieldName, out string l_value) ? (T)(object)l_value : default(T);
+		}
+
+		// An Intent as Android prints one: Intent { act=... typ=... (has extras) }, here with its extras spelled out.
+		public override string ToString()
+		{
+			if (m_ClassName != Intent)
+			{
+				return m_ClassName;
+			}
+			return "Intent { act=" + m_Action + (m_Type != null ? " typ=" + m_Type : "")
+				+ string.Concat(m_Extras.Select(e => " " + e.Key + "=" + e.Value)) + " }";
+		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

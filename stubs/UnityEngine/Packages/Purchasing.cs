@@ -1,5 +1,5 @@
 // Stands in for Unity IAP (package com.unity.purchasing, UnityEngine.Purchasing). The store knows the products the
-// game configures but has no prices and takes no money: every purchase is answered as failed, and a restore finds
+// game configures, with the prices its console holds (EngineHost.StorePrices, set by the start), and takes no money: every purchase is answered as failed, and a restore finds
 // nothing. Only a test's own call to EngineHost.CompletePurchaseForTest makes a product paid.
 using System;
 using System.Collections.Generic;
@@ -169,6 +169,15 @@ namespace UnityEngine.Purchasing
 		{
 			m_Listener = listener;
 			m_Products = new ProductCollection(definitions.ConvertAll(d => new Product(d)));
+			foreach (Product l_product in m_Products.all)
+			{
+				if (EngineHost.StorePrices.TryGetValue(l_product.definition.id, out var l_price))
+				{
+					l_product.metadata.localizedPrice = l_price.Price;
+					l_product.metadata.isoCurrencyCode = l_price.Currency;
+					l_product.metadata.localizedPriceString = l_price.PriceString;
+				}
+			}
 		}
 
 		public ProductCollection products { get { return m_Products; } }
