@@ -282,12 +282,19 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float time { get; set; }
 
-		// Nothing is heard; a source "plays" from Play until Stop or Pause.
+		// Nothing is heard; a source "plays" from Play until Stop or Pause, and says so in the log when it starts or stops.
 		public bool isPlaying { get { return m_Playing; } }
 
-		public void Play() { m_Playing = true; }
-		public void Stop() { m_Playing = false; time = 0f; }
-		public void Pause() { m_Playing = false; }
+		public void Play() { SetPlaying(true); }
+		public void Stop() { SetPlaying(false); time = 0f; }
+		public void Pause() { SetPlaying(false); }
+
+		void SetPlaying(bool playing)
+		{
+			if (playing != m_Playing)
+				Debug.Log("AudioSource " + name + (playing ? ": plays" : ": stops"));
+			m_Playing = playing;
+		}
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
