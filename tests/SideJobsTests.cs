@@ -64,9 +64,9 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The academy opened from the menu lists the six star packs. Tapping a pack asks the store, which
-		/// takes no money here, so nothing is credited; a purchase the store completes (only a test can
-		/// complete one) credits the pack's stars (and, the first time, the in-app purchase achievement's).
+		/// The academy opened from the menu lists the six star packs with their prices. Tapping a pack asks the
+		/// store, which takes no money here, so nothing is credited; restore runs; a purchase the store completes
+		/// (only a test can complete one) credits the pack's stars (and, the first time, the in-app purchase achievement's).
 		/// </summary>
 		[Fact]
 		public void AcademyCreditsStarsOnlyForAPaidPack()
@@ -76,16 +76,20 @@ namespace Tests
 			Assert.Equal(SceneName.Academy.ToString(), SceneManager.GetActiveScene().name);
 			UI.Academy.ShopItem[] l_items = ShopItems();
 			Assert.Equal(StoreAssets.AllShopItems.Length, l_items.Length);
+			Assert.Equal("$1.99", Host.SceneObjects.ActiveObjects().Where(o => o.name == "productPrice").Select(o => o.GetComponent<UnityEngine.UI.Text>().text).ElementAt(1));
 			Saveable.Achievement l_boughtInApp = God.PrayFor<Achievements.AchievementsManager>().AchievementsRoot[22];
 			bool l_paidBefore = Completed(l_boughtInApp);
 			int l_stars = Stars;
 
 			foreach (UI.Academy.ShopItem l_item in l_items)
 			{
-				l_item.OnButtonClick();
+				EngineHost.Click(l_item.gameObject);
 			}
 			RunUntil(() => false, 300);
 			Assert.Equal(l_stars, Stars);
+			Assert.Contains(EngineHost.Errors, e => e.Contains("OnPurchaseFailed") && e.Contains(StoreAssets.STARS_PACKAGE_3600_ID));
+			Click("restoreButton");
+			Assert.Contains(EngineHost.Errors, e => e.Contains("RestorePurchases"));
 
 			Assert.True(EngineHost.CompletePurchaseForTest(StoreAssets.STARS_PACKAGE_250_ID));
 			RunUntil(() => false, 100);
@@ -170,6 +174,7 @@ namespace Tests
 			StartGame();
 			Click("achievementsButton");
 			God.PrayFor<StoreAssets>().ConsumeProduct(Stars);
+			CoreGameEventsManager.Publish(null, new UI.Experience.RefreshExperienceViewEvent());
 			Assert.Equal(0, Stars);
 
 			Click("lockButton");
@@ -182,11 +187,15 @@ namespace Tests
 			Click("noAdsButton");
 			Assert.False(l_adResult);
 			Assert.Equal(0, Stars);
-			Assert.NotNull(Button("lockButton"));
+			Assert.Equal("0", Named("experienceValueLabel").GetComponent<UnityEngine.UI.Text>().text);
+
+			Click("lockButton");
+			Click("academyButton");
+			Assert.Equal(SceneName.Academy.ToString(), SceneManager.GetActiveScene().name);
 		}
 
 		/// <summary>
-		/// The team editor (Teams, then a gender) pages the men's teams from id 1; a renamed player is kept.
+		/// The team editor (Teams, then a gender) pages the men's teams from id 1 and shows each team's players.
 		/// </summary>
 		[Fact]
 		public void TeamEditorRenamesAPlayer()
@@ -198,6 +207,11 @@ namespace Tests
 			Assert.All(l_teams, t => Assert.InRange(t.Id, 1, 100));
 			var l_rows = Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<TeamEdit.TeamsEditPlayerEdit>()).Where(r => r != null && r.name != "prefabRow").ToList();
 			Assert.Equal(14, l_rows.Count);
+
+			// A tap on the second team's slot pages to it and its players are shown.
+			EngineHost.Click(Host.SceneObjects.ActiveObjects().Where(o => o.name == "slotButton").ElementAt(1));
+			RunUntil(() => false, 1500);
+			Assert.Equal(l_teams[1].Contenders.Values.OrderBy(c => c.Id).First().Name, FirstNameField().text);
 		}
 
 		/// <summary>
@@ -287,6 +301,72 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// The how-to's pages show their texts in the chosen language; the daily rewards' help panel comes up on
+		/// the first visit only.
+		/// </summary>
+		[Fact]
+		public void TutorialTextsInBothLanguagesAndHelpShownOnce()
+		{
+			StartGame();
+			Click("tutorialButton");
+			Assert.Contains(Texts("pageText"), t => t.StartsWith("TOUCH THE COURT"));
+			Click("backButton");
+			Click("polishLanguageButton");
+			Click("tutorialButton");
+			Assert.Contains(Texts("pageText"), t => t.StartsWith("DOTKNIJ BOISKA"));
+			Click("backButton");
+			Click("englishLanguageButton"); // the language is the process's
+
+			Click("rewardsButton");
+			Assert.Contains(Texts("content"), t => t.Length > 0);
+			Click("hideButton");
+			RunUntil(() => false, 1000);
+			Assert.Null(Named("hideButton"));
+			Click("backButton");
+			Click("rewardsButton");
+			Assert.Null(Named("hideButton"));
+		}
+
+		/// <summary>
+		/// Share hands Android's share chooser the translated message; the share achievement pays once.
+		/// </summary>
+		[Fact]
+		public void ShareStartsTheChooserAndPaysItsAchievementOnce()
+		{
+			StartGame();
+			Saveable.Achievement l_share = God.PrayFor<Achievements.AchievementsManager>().AchievementsRoot[26];
+			int l_stars = Stars;
+
+			Click("shareButton");
+			Click("shareButton");
+
+			Assert.Equal(2, EngineHost.StartedActivities.Count);
+			Assert.Contains("android.intent.extra.TEXT=" + God.PrayFor<GameTranslator>().Translate("SHARE_MSG"), EngineHost.StartedActivities[0].ToString());
+			Assert.True(Completed(l_share));
+			Assert.Equal(l_stars + l_share.Reward, Stars);
+		}
+
+		/// <summary>
+		/// The sound button turns the sound off: the menu music stops and the icon shows it; again turns it back on.
+		/// </summary>
+		[Fact]
+		public void SoundButtonStopsTheMusicAndSwitchesTheIcon()
+		{
+			StartGame();
+			var l_music = UnityEngine.Object.FindObjectOfType<Sounds.SoundManager>().GetComponentsInChildren<AudioSource>().First(a => a.name == "menuBackgroundAudioSource");
+			Assert.True(l_music.isPlaying);
+
+			Click("soundButton");
+			RunUntil(() => !l_music.isPlaying, 3000);
+			Assert.False(Sounds.SoundManager.SoundIsOn);
+			Assert.False(l_music.isPlaying);
+			Assert.Equal("soundOff", Named("soundButton").GetComponent<UnityEngine.UI.Image>().sprite.name);
+
+			Click("soundButton");
+			Assert.True(l_music.isPlaying);
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
 
 		private static bool Completed(Saveable.Achievement achievement)
@@ -342,6 +422,11 @@ namespace Tests
 		{
 			return Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<UI.Academy.ShopItem>())
 				.Where(i => i != null && i.name != "shopItemPrefab").ToArray();
+		}
+
+		private static string[] Texts(string name)
+		{
+			return Host.SceneObjects.ActiveObjects().Where(o => o.name == name).Select(o => o.GetComponent<UnityEngine.UI.Text>().text).ToArray();
 		}
 
 		private static GameObject Named(string name)

@@ -185,7 +185,7 @@ namespace UnityEngine
 			lock (Errors)
 				Errors.Clear();
 			Input.Reset();
-			UnityEngine.Purchasing.UnityPurchasing.s_Store = null;
+			// The IAP store stays: the game initializes it once per process (its container outlives Reset).
 		}
 	}
 }
