@@ -256,12 +256,12 @@ namespace Host
 			{
 				return;
 			}
-			GameObject l_shopItem = Field<GameObject>(l_academy, "_shopItemPrefab");
+			GameObject l_shopItem = PrefabFor(l_academy, "_shopItemPrefab");
 			var l_item = l_shopItem.AddComponent<UI.Academy.ShopItem>();
 			SceneObjects.Fill(l_item, 0);
 			EditorClick.Wire(l_shopItem.AddComponent<Button>(), l_item, nameof(UI.Academy.ShopItem.OnButtonClick));
 
-			GameObject l_redeem = Field<GameObject>(l_academy, "_redeemBonusCodePrefab");
+			GameObject l_redeem = PrefabFor(l_academy, "_redeemBonusCodePrefab");
 			l_redeem.AddComponent<Button>();
 
 			var l_restore = new GameObject("restoreButton");
@@ -339,11 +339,7 @@ namespace Host
 			{
 				return;
 			}
-			GameObject l_row = Field<GameObject>(l_players, "_prefabRow");
-			if (l_row.GetComponent<RectTransform>() == null)
-			{
-				l_row.AddComponent<RectTransform>();
-			}
+			GameObject l_row = PrefabFor(l_players, "_prefabRow");
 			var l_edit = l_row.AddComponent<TeamEdit.TeamsEditPlayerEdit>();
 			SceneObjects.Fill(l_edit, 0);
 			EditorClick.Wire(Field<Button>(l_edit, "_editButton"), l_edit, nameof(TeamEdit.TeamsEditPlayerEdit.OnDoneBtnClick));
@@ -379,6 +375,19 @@ namespace Host
 				SceneObjects.Fill(l_item, 0);
 				Field<Button>(l_item, "_gameButton").name = l_game.ToString();
 			}
+		}
+
+		/// <summary>
+		/// A prefab (an object in no scene, which wakes only in its copies) in place of the scene object the generic
+		/// fill gave the field, which is put away.
+		/// </summary>
+		private static GameObject PrefabFor(Component owner, string field)
+		{
+			Field<GameObject>(owner, field).SetActive(false);
+			GameObject l_prefab = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>(field.TrimStart('_'));
+			l_prefab.AddComponent<RectTransform>();
+			SetField(owner, field, l_prefab);
+			return l_prefab;
 		}
 
 		/// <summary>
