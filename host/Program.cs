@@ -218,6 +218,8 @@ namespace Host
 			}
 		}
 
+		private static int s_shownActivities;
+
 		private static void Show()
 		{
 			Console.WriteLine("==== scene " + SceneManager.GetActiveScene().name + " ====");
@@ -244,6 +246,12 @@ namespace Host
 				Console.WriteLine("  opened address: " + l_opened);
 			}
 			s_shownUrls = EngineHost.OpenedUrls.Count;
+			// What the game hands to the Android device (the share chooser's intent, with the shared text).
+			foreach (object l_intent in EngineHost.StartedActivities.Skip(s_shownActivities))
+			{
+				Console.WriteLine("  started on the device: " + l_intent);
+			}
+			s_shownActivities = EngineHost.StartedActivities.Count;
 		}
 
 		private static string ArgValue(string[] args, string name)
