@@ -70,6 +70,8 @@ namespace UI.MainMenu
         public override async void Refresh()
         {
             base.Refresh();
+            await RefreshServerInfo();
+            await KeepRefreshing();
         }
 
         /// <summary>
