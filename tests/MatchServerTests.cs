@@ -27,7 +27,7 @@ namespace Tests
     [Collection("Game")]
     public class MatchServerTests
     {
-        private sealed class Player : IDisposable
+        internal sealed class Player : IDisposable
         {
             private readonly List<NetworkRequest> _received = new List<NetworkRequest>();
             public readonly INetworkClient Client;
