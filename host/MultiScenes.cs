@@ -5,11 +5,22 @@ using System;
 using System.Collections.Generic;
 using UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
 	internal static class MultiScenes
 	{
+		/// <summary>
+		/// The networked match scene: the multiplayer mode set first, the match's objects, the pause that goes through
+		/// the match server, the serve countdown and the rotators for the top player.
+		/// </summary>
+		internal static readonly string[] GameMultiplayerClasses =
+		{
+			"Multi.MultiplayerSceneInitializer", "Legacy.GameManager", "Match.MatchRulesInitializer", "UI.InGame.InGameScoresView",
+			"Legacy.GameScene.PauseManagerMulti", "Multi.MultiServeTimeoutDisplay", "Multi.DefaultRotator", "Multi.GameDetailsRotator",
+		};
+
 		internal static void Arrange(SceneName scene, Dictionary<string, Component> created)
 		{
 			try
@@ -18,6 +29,9 @@ namespace Host
 				{
 					case SceneName.SelectTeamMulti:
 						ArrangeSelectTeamMulti(created);
+						break;
+					case SceneName.GameMultiplayer:
+						ArrangeGameMultiplayer(created);
 						break;
 				}
 			}
@@ -58,6 +72,55 @@ namespace Host
 				SceneObjects.Field<Component>(created["SelectedTeamSkillView"], l_button).gameObject.AddComponent<CanvasGroup>();
 			}
 			SceneObjects.Stars(created);
+		}
+
+		/// <summary>
+		/// The networked match: the pause button (wired to OnPauseButtonClick), the player's own pause panel with its
+		/// continue, save-and-close and effects buttons, the panel shown when the other player paused with its continue button;
+		/// the panels, the pending-pause indicator and the serve countdown start hidden. The rotators turn parts of
+		/// the score board for the top player.
+		/// </summary>
+		private static void ArrangeGameMultiplayer(Dictionary<string, Component> created)
+		{
+			Component l_pause = created["PauseManagerMulti"];
+			On(SceneObjects.Field<Button>(l_pause, "_pauseButton"), l_pause, "OnPauseButtonClick");
+			var l_myPanel = SceneObjects.Field<GameObject>(l_pause, "_pausePanel");
+			Button l_continue = NewButton(l_myPanel, "continueButton", l_pause, "ContinueButtonClick");
+			SceneObjects.Field<Text>(l_pause, "_myPauseContinueButtonText").transform.SetParent(l_continue.transform, false);
+			NewButton(l_myPanel, "saveAndCloseButton", l_pause, "OnSaveAndCloseBtnClick");
+			var l_effects = SceneObjects.Field<Button>(l_pause, "_effectsButton");
+			l_effects.image = l_effects.gameObject.AddComponent<Image>();
+			l_effects.transform.SetParent(l_myPanel.transform, false);
+			On(l_effects, l_pause, "OnEffectsButtonClick");
+			var l_otherPanel = SceneObjects.Field<GameObject>(l_pause, "_otherPlayerPausePanel");
+			var l_otherContinue = SceneObjects.Field<Button>(l_pause, "_otherPlayerPauseContinueButton");
+			l_otherContinue.transform.SetParent(l_otherPanel.transform, false);
+			On(l_otherContinue, l_pause, "ContinueButtonClick");
+			SceneObjects.Field<Text>(l_pause, "_otherPlayerPauseContinueButtonText").transform.SetParent(l_otherContinue.transform, false);
+			l_myPanel.SetActive(false);
+			l_otherPanel.SetActive(false);
+			SceneObjects.Field<GameObject>(l_pause, "_pauseRequestedIndicator").SetActive(false);
+			SceneObjects.Field<Canvas>(created["MultiServeTimeoutDisplay"], "_timeCanvas").gameObject.SetActive(false);
+			foreach (string l_rotator in new[] { "DefaultRotator", "GameDetailsRotator" })
+			{
+				created[l_rotator].gameObject.AddComponent<RectTransform>();
+				created[l_rotator].transform.SetParent(created["InGameScoresView"].transform, false);
+			}
+		}
+
+		private static void On(Button button, Component target, string method)
+		{
+			button.onClick.AddListener(() => target.GetType().GetMethod(method).Invoke(target, null));
+		}
+
+		private static Button NewButton(GameObject parent, string name, Component target, string method)
+		{
+			var l_object = new GameObject(name);
+			l_object.transform.SetParent(parent.transform, false);
+			l_object.AddComponent<Image>();
+			var l_button = l_object.AddComponent<Button>();
+			On(l_button, target, method);
+			return l_button;
 		}
 	}
 }
