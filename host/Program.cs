@@ -55,10 +55,14 @@ namespace Host
 			}
 
 			EngineHost.DataFolder = l_data;
+			// The host runs as a development build: the match's pause menu keeps its debug button (README).
+			EngineHost.IsDebugBuild = true;
 			SceneObjects.Install();
 			SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[host] scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
 			SceneManager.LoadScene((int)SceneName.Initialization);
 			Run(() => SceneManager.GetActiveScene().name == SceneName.MainMenu.ToString(), 15000);
+			// The menu's first frames load what its panels need (the save list's record prefab) before a command comes.
+			Run(() => false, 500);
 			Show();
 
 			Console.WriteLine(Help);
@@ -216,6 +220,8 @@ namespace Host
 			}
 		}
 
+		private static int s_shownActivities;
+
 		private static void Show()
 		{
 			Console.WriteLine("==== scene " + SceneManager.GetActiveScene().name + " ====");
@@ -242,6 +248,12 @@ namespace Host
 				Console.WriteLine("  opened address: " + l_opened);
 			}
 			s_shownUrls = EngineHost.OpenedUrls.Count;
+			// What the game hands to the Android device (the share chooser's intent, with the shared text).
+			foreach (object l_intent in EngineHost.StartedActivities.Skip(s_shownActivities))
+			{
+				Console.WriteLine("  started on the device: " + l_intent);
+			}
+			s_shownActivities = EngineHost.StartedActivities.Count;
 		}
 
 		private static void Default(string variable, string value)
