@@ -221,7 +221,7 @@ namespace Host
 			Console.WriteLine("==== scene " + SceneManager.GetActiveScene().name + " ====");
 			foreach (GameObject l_object in SceneObjects.ActiveObjects())
 			{
-				string l_shown = l_object.GetComponent<UnityEngine.UI.Text>()?.text ?? l_object.GetComponent<TMPro.TMP_Text>()?.text;
+				string l_shown = l_object.GetComponent<UnityEngine.UI.Text>()?.text ?? l_object.GetComponent<TMPro.TMP_Text>()?.text ?? l_object.GetComponent<GUIText>()?.text;
 				var l_field = l_object.GetComponent<UnityEngine.UI.InputField>();
 				if (l_field != null)
 				{

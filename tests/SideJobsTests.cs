@@ -367,6 +367,39 @@ namespace Tests
 			Assert.True(l_music.isPlaying);
 		}
 
+		/// <summary>
+		/// In a development build the match scene holds the frame-rate readout, the event log and the reload key,
+		/// which loads the scene again; a player's build has none of them.
+		/// </summary>
+		[Fact]
+		public void DevelopmentBuildHasTheMatchDebugTools()
+		{
+			StartGame();
+			EngineHost.IsDebugBuild = true;
+			try
+			{
+				SceneManager.LoadScene(SceneName.Game.ToString());
+				RunUntil(() => false, 200);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<FPSHUD>());
+				Assert.Equal("EVENTS: ", Named("screenLogText").GetComponent<UnityEngine.UI.Text>().text);
+				int l_loads = 0;
+				UnityEngine.Events.UnityAction<Scene, LoadSceneMode> l_loaded = (s, m) => l_loads++;
+				SceneManager.sceneLoaded += l_loaded;
+				EngineHost.KeyDown(KeyCode.R);
+				RunUntil(() => l_loads > 0, 500);
+				EngineHost.KeyUp(KeyCode.R);
+				Assert.Equal(1, l_loads);
+				SceneManager.sceneLoaded -= l_loaded;
+			}
+			finally
+			{
+				EngineHost.IsDebugBuild = false;
+			}
+			SceneManager.LoadScene(SceneName.Game.ToString());
+			RunUntil(() => false, 200);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<FPSHUD>());
+		}
+
 		// ---- walking the game -----------------------------------------------------------------------------
 
 		private static bool Completed(Saveable.Achievement achievement)
