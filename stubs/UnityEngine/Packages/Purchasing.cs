@@ -1,6 +1,7 @@
 // Stands in for Unity IAP (package com.unity.purchasing, UnityEngine.Purchasing). The store knows the products the
-// game configures, with the prices its console holds (EngineHost.StorePrices, set by the start), and takes no money: every purchase is answered as failed, and a restore finds
-// nothing. Only a test's own call to EngineHost.CompletePurchaseForTest makes a product paid.
+// game configures, with the prices its console holds (EngineHost.StorePrices, set by the start), and takes no money:
+// every purchase is answered as failed, and a restore finds nothing. Only a test's own call to
+// EngineHost.CompletePurchaseForTest makes a product paid.
 using System;
 using System.Collections.Generic;
 
