@@ -38,6 +38,9 @@ namespace Host
 					break;
 				case SceneName.StadiumPreview:
 					var l_preview = Root<UI.SelectStadium.StadiumPreviewSceneManager>();
+					// The top bar stands above the screen, so it wakes first and takes the title the screen sends as it wakes.
+					l_preview.transform.SetParent(Root<UI.Controls.TopBarView>().transform, false);
+					l_preview.transform.SetParent(null, false);
 					Clickable(NewChild(l_preview.gameObject, "unlockButton"), l_preview, "OnStadiumButtonClick");
 					break;
 				case SceneName.StartingLineUp:

@@ -202,7 +202,7 @@ namespace Tests
 
 		/// <summary>
 		/// J5: the ball, effect and stadium screens list one entry per product of the catalogue; a locked ball is
-		/// refused with too few stars and bought with enough, an unlocked stadium is chosen, and the pre-match
+		/// refused with too few stars and bought with enough, a locked stadium is bought from its preview, and the pre-match
 		/// screen shows both choices, which the match save keeps.
 		/// </summary>
 		[Fact]
@@ -233,15 +233,23 @@ namespace Tests
 			MenuWalk.Click("stadiumButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectStadium.ToString()));
 			Assert.Equal(l_store.GetStadiums().Count, Entries("stadium"));
-			MenuWalk.Click("stadium2");
-			MenuWalk.Click("stadium2");
+			var l_locked = l_store.GetStadiums().First(p => p.Pr_IsLock && p.Pr_Price > 0);
+			int l_entry = l_store.GetStadiums().IndexOf(l_locked) + 1;
+			MenuWalk.Click("stadium" + l_entry);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.StadiumPreview.ToString()));
+			l_stars.Pr_Stars = l_locked.Pr_Price;
+			MenuWalk.Click("unlockButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectStadium.ToString()));
+			// The price is paid (an achievement for the new stadium may pay some stars back).
+			Assert.True(l_stars.Pr_Stars < l_locked.Pr_Price && !l_store.GetStadium(l_locked.Pr_Id).Pr_IsLock);
+			MenuWalk.Click("stadium" + l_entry);
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString() && MenuWalk.Texts().Count > 4));
 
 			Assert.Equal(2, MenuWalk.Value(Saves.CurrentGame).BallId);
-			Assert.Equal(2, MenuWalk.Value(Saves.CurrentGame).StadiumId);
+			Assert.Equal(l_locked.Pr_Id, MenuWalk.Value(Saves.CurrentGame).StadiumId);
 			var l_translator = God.PrayFor<GameTranslator>();
 			Assert.Contains(l_translator.Translate(l_store.GetBall(2).Pr_NameTag), MenuWalk.Texts());
-			Assert.Contains(l_translator.Translate(l_store.GetStadium(2).Pr_NameTag), MenuWalk.Texts());
+			Assert.Contains(l_translator.Translate(l_locked.Pr_NameTag), MenuWalk.Texts());
 		}
 
 		/// <summary>
