@@ -3,6 +3,7 @@
 // generic fill of SceneObjects can't give.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,14 +13,15 @@ namespace Host
 	internal static class MultiScenes
 	{
 		/// <summary>
-		/// The networked match scene: the multiplayer mode set first, the match's objects, the pause that goes through
-		/// the match server, the serve countdown and the rotators for the top player.
+		/// The networked match scene: the multiplayer mode set first, then the match scene's objects (MatchScenes) with
+		/// the pause that goes through the match server in place of the single-player pause and its debug panel, the
+		/// serve countdown and the rotators for the top player.
 		/// </summary>
-		internal static readonly string[] GameMultiplayerClasses =
-		{
-			"Multi.MultiplayerSceneInitializer", "Legacy.GameManager", "Match.MatchRulesInitializer", "UI.InGame.InGameScoresView",
-			"Legacy.GameScene.PauseManagerMulti", "Multi.MultiServeTimeoutDisplay", "Multi.DefaultRotator", "Multi.GameDetailsRotator",
-		};
+		internal static readonly string[] GameMultiplayerClasses = new[] { "Multi.MultiplayerSceneInitializer" }
+			.Concat(MatchScenes.GameClasses.Where(c => c != "UI.DebugUI.DebugPanel")
+				.Select(c => c == "Legacy.GameScene.PauseManager" ? "Legacy.GameScene.PauseManagerMulti" : c))
+			.Concat(new[] { "Multi.MultiServeTimeoutDisplay", "Multi.DefaultRotator", "Multi.GameDetailsRotator" })
+			.ToArray();
 
 		internal static void Arrange(SceneName scene, Dictionary<string, Component> created)
 		{
@@ -75,15 +77,18 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The networked match: the pause button (wired to OnPauseButtonClick), the player's own pause panel with its
+		/// The networked match: the rules' initializer set to multiplayer; the pause button (wired to OnPauseButtonClick, shown when the serve is prepared), the player's own pause panel with its
 		/// continue, save-and-close and effects buttons, the panel shown when the other player paused with its continue button;
 		/// the panels, the pending-pause indicator and the serve countdown start hidden. The rotators turn parts of
 		/// the score board for the top player.
 		/// </summary>
 		private static void ArrangeGameMultiplayer(Dictionary<string, Component> created)
 		{
+			SceneObjects.SetField(created["MatchRulesInitializer"], "_isMultiplayer", true);
 			Component l_pause = created["PauseManagerMulti"];
-			On(SceneObjects.Field<Button>(l_pause, "_pauseButton"), l_pause, "OnPauseButtonClick");
+			var l_pauseButton = SceneObjects.Field<Button>(l_pause, "_pauseButton");
+			On(l_pauseButton, l_pause, "OnPauseButtonClick");
+			l_pauseButton.gameObject.SetActive(false);
 			var l_myPanel = SceneObjects.Field<GameObject>(l_pause, "_pausePanel");
 			Button l_continue = NewButton(l_myPanel, "continueButton", l_pause, "ContinueButtonClick");
 			SceneObjects.Field<Text>(l_pause, "_myPauseContinueButtonText").transform.SetParent(l_continue.transform, false);
