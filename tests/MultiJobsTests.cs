@@ -41,10 +41,38 @@ namespace Tests
 
 		/// <summary>
 		/// Multi → a team → the waiting room shows the other player; both ready → GameMultiplayer with the two teams;
-		/// the other player leaves → the main menu.
+		/// a pause asked here stops both and resumes both; the other player leaves → the main menu.
 		/// </summary>
 		[Fact]
-		public void TwoPlayersMeetGetReadyAndPlayUntilOneLeaves()
+		public void TwoPlayersMeetGetReadyPlayPauseAndOneLeaves()
+		{
+			using MatchServerTests.Player l_other = WalkToPause();
+			MenuWalk.Click("continueButton");
+			Assert.False(l_other.WaitFor<PauseStartStopRequest>(NetworkRequestId.PauseStartStop).Active);
+			Assert.True(MenuWalk.RunUntil(() => Time.timeScale == 1f));
+
+			l_other.Dispose();
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString()));
+		}
+
+		/// <summary>
+		/// Save and close in the pause of the networked match (the rules know it is one) closes the connection: the other
+		/// player gets the disconnection, and this one is back in the menu.
+		/// </summary>
+		[Fact]
+		public void LeavingFromThePauseDisconnectsTheOtherPlayer()
+		{
+			using MatchServerTests.Player l_other = WalkToPause();
+			MenuWalk.Click("saveAndCloseButton");
+			l_other.WaitFor<DisconnectionRequest>(NetworkRequestId.Disconnection);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString()));
+		}
+
+		/// <summary>
+		/// The game walks from the menu into the match against the other player (a raw client), and asks for a pause at
+		/// the first serve; both confirm it and it stops the game.
+		/// </summary>
+		private static MatchServerTests.Player WalkToPause()
 		{
 			MenuWalk.StartToMainMenu();
 			God.PrayFor<StoreAssets>().Pr_Stars = 1000;
@@ -57,7 +85,7 @@ namespace Tests
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.WaitingForSecondPlayer.ToString()));
 			int l_myTeam = God.PrayFor<Multi.MultiplayerMatchCache>().ChosenTeamId;
 
-			using var l_other = new MatchServerTests.Player(God.PrayFor<VolleyballChampionshipsMultiWebServiceProvider.WebServiceProvider>().GetServer().Result.Value);
+			var l_other = new MatchServerTests.Player(God.PrayFor<VolleyballChampionshipsMultiWebServiceProvider.WebServiceProvider>().GetServer().Result.Value);
 			Assert.Equal(ConfirmationRequest.ConformationState.ConfirmationAccepted, l_other.Join(5, "Other"));
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("Other")));
 			MenuWalk.Click("readyButton");
@@ -66,8 +94,15 @@ namespace Tests
 			var l_match = MenuWalk.Value(God.PrayFor<GameSaveManager>().CurrentCompetition).MatchData;
 			Assert.Equal((l_myTeam, 5), (l_match.TeamDownId, l_match.TeamUpId));
 
-			l_other.Dispose();
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString()));
+			l_other.Send(new ContendersInitiatedRequest(), ContendersInitiatedRequest.REQUEST_IDENTIFIER);
+			Func<GameObject> l_pauseButton = () => Host.SceneObjects.ActiveObjects().FirstOrDefault(o => o.name == "pauseButton" && o.transform.parent.name == "PauseManagerMulti");
+			Assert.True(MenuWalk.RunUntil(() => l_pauseButton() != null, 10000));
+			EngineHost.Click(l_pauseButton());
+			PauseRequest l_pause = l_other.WaitFor<PauseRequest>(NetworkRequestId.Pause);
+			l_other.Send(new PauseReadyConfirmationRequest(l_pause.PauseId), PauseReadyConfirmationRequest.REQUEST_IDENTIFIER);
+			Assert.True(MenuWalk.RunUntil(() => Time.timeScale == 0f && MenuWalk.Texts().Any(t => t.EndsWith("Continue the match"))));
+			Assert.True(l_other.WaitFor<PauseStartStopRequest>(NetworkRequestId.PauseStartStop).Active);
+			return l_other;
 		}
 	}
 }
