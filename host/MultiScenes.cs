@@ -77,30 +77,31 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The networked match: the rules' initializer set to multiplayer; the pause button (wired to OnPauseButtonClick, shown when the serve is prepared), the player's own pause panel with its
-		/// continue, save-and-close and effects buttons, the panel shown when the other player paused with its continue button;
-		/// the panels, the pending-pause indicator and the serve countdown start hidden. The rotators turn parts of
-		/// the score board for the top player.
+		/// The networked match: the rules' initializer set to multiplayer; the pause button (wired to
+		/// OnPauseButtonClick, shown when the serve is prepared), the player's own pause panel with its continue,
+		/// save-and-close and effects buttons, and the panel shown when the other player paused, with its continue
+		/// button; the panels, the pending-pause indicator and the serve countdown start hidden. The rotators turn
+		/// parts of the score board for the top player.
 		/// </summary>
 		private static void ArrangeGameMultiplayer(Dictionary<string, Component> created)
 		{
 			SceneObjects.SetField(created["MatchRulesInitializer"], "_isMultiplayer", true);
-			Component l_pause = created["PauseManagerMulti"];
+			var l_pause = (Legacy.GameScene.PauseManagerMulti)created["PauseManagerMulti"];
 			var l_pauseButton = SceneObjects.Field<Button>(l_pause, "_pauseButton");
-			On(l_pauseButton, l_pause, "OnPauseButtonClick");
+			l_pauseButton.onClick.AddListener(l_pause.OnPauseButtonClick);
 			l_pauseButton.gameObject.SetActive(false);
 			var l_myPanel = SceneObjects.Field<GameObject>(l_pause, "_pausePanel");
-			Button l_continue = NewButton(l_myPanel, "continueButton", l_pause, "ContinueButtonClick");
+			Button l_continue = NewButton(l_myPanel, "continueButton", l_pause.ContinueButtonClick);
 			SceneObjects.Field<Text>(l_pause, "_myPauseContinueButtonText").transform.SetParent(l_continue.transform, false);
-			NewButton(l_myPanel, "saveAndCloseButton", l_pause, "OnSaveAndCloseBtnClick");
+			NewButton(l_myPanel, "saveAndCloseButton", l_pause.OnSaveAndCloseBtnClick);
 			var l_effects = SceneObjects.Field<Button>(l_pause, "_effectsButton");
 			l_effects.image = l_effects.gameObject.AddComponent<Image>();
 			l_effects.transform.SetParent(l_myPanel.transform, false);
-			On(l_effects, l_pause, "OnEffectsButtonClick");
+			l_effects.onClick.AddListener(l_pause.OnEffectsButtonClick);
 			var l_otherPanel = SceneObjects.Field<GameObject>(l_pause, "_otherPlayerPausePanel");
 			var l_otherContinue = SceneObjects.Field<Button>(l_pause, "_otherPlayerPauseContinueButton");
 			l_otherContinue.transform.SetParent(l_otherPanel.transform, false);
-			On(l_otherContinue, l_pause, "ContinueButtonClick");
+			l_otherContinue.onClick.AddListener(l_pause.ContinueButtonClick);
 			SceneObjects.Field<Text>(l_pause, "_otherPlayerPauseContinueButtonText").transform.SetParent(l_otherContinue.transform, false);
 			l_myPanel.SetActive(false);
 			l_otherPanel.SetActive(false);
@@ -113,18 +114,16 @@ namespace Host
 			}
 		}
 
-		private static void On(Button button, Component target, string method)
+		/// <summary>
+		/// A button on the panel whose click the editor set to the handler.
+		/// </summary>
+		private static Button NewButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
 		{
-			button.onClick.AddListener(() => target.GetType().GetMethod(method).Invoke(target, null));
-		}
-
-		private static Button NewButton(GameObject parent, string name, Component target, string method)
-		{
-			var l_object = new GameObject(name);
+			var l_object = new GameObject(name, typeof(RectTransform));
 			l_object.transform.SetParent(parent.transform, false);
-			l_object.AddComponent<Image>();
 			var l_button = l_object.AddComponent<Button>();
-			On(l_button, target, method);
+			l_button.image = l_object.AddComponent<Image>();
+			l_button.onClick.AddListener(onClick);
 			return l_button;
 		}
 	}
