@@ -34,20 +34,20 @@ namespace Host
 			if (!string.IsNullOrEmpty(l_url))
 			{
 				// A server already named (e.g. another host's or a standalone stand-in): used, none started.
-				if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL")))
-				{
-					Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", l_url.TrimEnd('/') + "/" + GameServer.Server.FIREBASE_PREFIX);
-				}
+				Default("VOLLEYBALL_FIREBASE_URL", l_url.TrimEnd('/') + "/" + GameServer.Server.FIREBASE_PREFIX);
+				Default("VOLLEYBALL_REMOTE_CONFIG_URL", l_url.TrimEnd('/') + "/" + GameServer.Server.REMOTE_CONFIG_PATH);
 				Console.WriteLine("[host] using the web service at " + l_url + " (VOLLEYBALL_GAME_SERVER_URL), database at "
 					+ Environment.GetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL") + "; no stand-in started");
 			}
 			else if (l_withServer)
 			{
 				l_server = new GameServer.Server();
+				l_server.State.Load(GameServer.ServiceState.DataFile);
 				l_server.Start(FreeLoopbackPort(), 0);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL", l_server.BaseUrl);
 				Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", l_server.FirebaseUrl);
-				Console.WriteLine("[host] web-service stand-in started at " + l_server.BaseUrl);
+				Environment.SetEnvironmentVariable("VOLLEYBALL_REMOTE_CONFIG_URL", l_server.RemoteConfigUrl);
+				Console.WriteLine("[host] web-service stand-in started at " + l_server.BaseUrl + " with " + GameServer.ServiceState.DataFile);
 			}
 			else
 			{
@@ -61,6 +61,8 @@ namespace Host
 			SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[host] scene loaded: " + scene.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
 			SceneManager.LoadScene((int)SceneName.Initialization);
 			Run(() => SceneManager.GetActiveScene().name == SceneName.MainMenu.ToString(), 15000);
+			// The menu's first frames load what its panels need (the save list's record prefab) before a command comes.
+			Run(() => false, 500);
 			Show();
 
 			Console.WriteLine(Help);
@@ -77,7 +79,10 @@ namespace Host
 			return 0;
 		}
 
-		private static bool Execute(string line)
+		/// <summary>
+		/// Runs one typed command; false for quit.
+		/// </summary>
+		public static bool Execute(string line)
 		{
 			if (line.Length == 0)
 			{
@@ -215,12 +220,14 @@ namespace Host
 			}
 		}
 
+		private static int s_shownActivities;
+
 		private static void Show()
 		{
 			Console.WriteLine("==== scene " + SceneManager.GetActiveScene().name + " ====");
 			foreach (GameObject l_object in SceneObjects.ActiveObjects())
 			{
-				string l_shown = l_object.GetComponent<UnityEngine.UI.Text>()?.text ?? l_object.GetComponent<TMPro.TMP_Text>()?.text;
+				string l_shown = l_object.GetComponent<UnityEngine.UI.Text>()?.text ?? l_object.GetComponent<TMPro.TMP_Text>()?.text ?? l_object.GetComponent<GUIText>()?.text;
 				var l_field = l_object.GetComponent<UnityEngine.UI.InputField>();
 				if (l_field != null)
 				{
@@ -241,6 +248,20 @@ namespace Host
 				Console.WriteLine("  opened address: " + l_opened);
 			}
 			s_shownUrls = EngineHost.OpenedUrls.Count;
+			// What the game hands to the Android device (the share chooser's intent, with the shared text).
+			foreach (object l_intent in EngineHost.StartedActivities.Skip(s_shownActivities))
+			{
+				Console.WriteLine("  started on the device: " + l_intent);
+			}
+			s_shownActivities = EngineHost.StartedActivities.Count;
+		}
+
+		private static void Default(string variable, string value)
+		{
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(variable)))
+			{
+				Environment.SetEnvironmentVariable(variable, value);
+			}
 		}
 
 		private static string ArgValue(string[] args, string name)
