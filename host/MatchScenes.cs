@@ -55,6 +55,7 @@ namespace Host
 			switch (scene)
 			{
 				case SceneName.Game:
+				case SceneName.GameMultiplayer:
 					Link(created);
 					ArrangeGame(created);
 					break;
@@ -106,8 +107,12 @@ namespace Host
 			// The intro's skip button.
 			Get<GameObject>(created["StadiumPresentation"], "_buttonSkip").AddComponent<Button>();
 
-			ArrangePause(created["PauseManager"], created["DebugPanel"]);
-			var l_pauseButton = Get<Button>(created["PauseManager"], "_pauseButton");
+			// The multiplayer match has its own pause (MultiScenes), and no debug panel.
+			if (created.ContainsKey("PauseManager"))
+			{
+				ArrangePause(created["PauseManager"], created["DebugPanel"]);
+			}
+			var l_pauseButton = Get<Button>(created.ContainsKey("PauseManager") ? created["PauseManager"] : created["PauseManagerMulti"], "_pauseButton");
 			Get<Button>(created["ShopFromMatchHelper"], "_pauseButton").gameObject.SetActive(false);
 			Set(created["ShopFromMatchHelper"], "_pauseButton", l_pauseButton);
 			Set(created["ShopFromMatchHelper"], "_matchSceneCamera", Get<Camera>(created["CameraOperator"], "_camera"));

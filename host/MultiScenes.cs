@@ -3,6 +3,7 @@
 // generic fill of SceneObjects can't give.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,14 +13,15 @@ namespace Host
 	internal static class MultiScenes
 	{
 		/// <summary>
-		/// The networked match scene: the multiplayer mode set first, the match's objects, the pause that goes through
-		/// the match server, the serve countdown and the rotators for the top player.
+		/// The networked match scene: the multiplayer mode set first, then the match scene's objects (MatchScenes) with
+		/// the pause that goes through the match server in place of the single-player pause and its debug panel, the
+		/// serve countdown and the rotators for the top player.
 		/// </summary>
-		internal static readonly string[] GameMultiplayerClasses =
-		{
-			"Multi.MultiplayerSceneInitializer", "Legacy.GameManager", "Match.MatchRulesInitializer", "UI.InGame.InGameScoresView",
-			"Legacy.GameScene.PauseManagerMulti", "Multi.MultiServeTimeoutDisplay", "Multi.DefaultRotator", "Multi.GameDetailsRotator",
-		};
+		internal static readonly string[] GameMultiplayerClasses = new[] { "Multi.MultiplayerSceneInitializer" }
+			.Concat(MatchScenes.GameClasses.Where(c => c != "UI.DebugUI.DebugPanel")
+				.Select(c => c == "Legacy.GameScene.PauseManager" ? "Legacy.GameScene.PauseManagerMulti" : c))
+			.Concat(new[] { "Multi.MultiServeTimeoutDisplay", "Multi.DefaultRotator", "Multi.GameDetailsRotator" })
+			.ToArray();
 
 		internal static void Arrange(SceneName scene, Dictionary<string, Component> created)
 		{
@@ -75,27 +77,31 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The networked match: the pause button (wired to OnPauseButtonClick), the player's own pause panel with its
-		/// continue, save-and-close and effects buttons, the panel shown when the other player paused with its continue button;
-		/// the panels, the pending-pause indicator and the serve countdown start hidden. The rotators turn parts of
-		/// the score board for the top player.
+		/// The networked match: the rules' initializer set to multiplayer; the pause button (wired to
+		/// OnPauseButtonClick, shown when the serve is prepared), the player's own pause panel with its continue,
+		/// save-and-close and effects buttons, and the panel shown when the other player paused, with its continue
+		/// button; the panels, the pending-pause indicator and the serve countdown start hidden. The rotators turn
+		/// parts of the score board for the top player.
 		/// </summary>
 		private static void ArrangeGameMultiplayer(Dictionary<string, Component> created)
 		{
-			Component l_pause = created["PauseManagerMulti"];
-			On(SceneObjects.Field<Button>(l_pause, "_pauseButton"), l_pause, "OnPauseButtonClick");
+			SceneObjects.SetField(created["MatchRulesInitializer"], "_isMultiplayer", true);
+			var l_pause = (Legacy.GameScene.PauseManagerMulti)created["PauseManagerMulti"];
+			var l_pauseButton = SceneObjects.Field<Button>(l_pause, "_pauseButton");
+			l_pauseButton.onClick.AddListener(l_pause.OnPauseButtonClick);
+			l_pauseButton.gameObject.SetActive(false);
 			var l_myPanel = SceneObjects.Field<GameObject>(l_pause, "_pausePanel");
-			Button l_continue = NewButton(l_myPanel, "continueButton", l_pause, "ContinueButtonClick");
+			Button l_continue = NewButton(l_myPanel, "continueButton", l_pause.ContinueButtonClick);
 			SceneObjects.Field<Text>(l_pause, "_myPauseContinueButtonText").transform.SetParent(l_continue.transform, false);
-			NewButton(l_myPanel, "saveAndCloseButton", l_pause, "OnSaveAndCloseBtnClick");
+			NewButton(l_myPanel, "saveAndCloseButton", l_pause.OnSaveAndCloseBtnClick);
 			var l_effects = SceneObjects.Field<Button>(l_pause, "_effectsButton");
 			l_effects.image = l_effects.gameObject.AddComponent<Image>();
 			l_effects.transform.SetParent(l_myPanel.transform, false);
-			On(l_effects, l_pause, "OnEffectsButtonClick");
+			l_effects.onClick.AddListener(l_pause.OnEffectsButtonClick);
 			var l_otherPanel = SceneObjects.Field<GameObject>(l_pause, "_otherPlayerPausePanel");
 			var l_otherContinue = SceneObjects.Field<Button>(l_pause, "_otherPlayerPauseContinueButton");
 			l_otherContinue.transform.SetParent(l_otherPanel.transform, false);
-			On(l_otherContinue, l_pause, "ContinueButtonClick");
+			l_otherContinue.onClick.AddListener(l_pause.ContinueButtonClick);
 			SceneObjects.Field<Text>(l_pause, "_otherPlayerPauseContinueButtonText").transform.SetParent(l_otherContinue.transform, false);
 			l_myPanel.SetActive(false);
 			l_otherPanel.SetActive(false);
@@ -108,18 +114,16 @@ namespace Host
 			}
 		}
 
-		private static void On(Button button, Component target, string method)
+		/// <summary>
+		/// A button on the panel whose click the editor set to the handler.
+		/// </summary>
+		private static Button NewButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
 		{
-			button.onClick.AddListener(() => target.GetType().GetMethod(method).Invoke(target, null));
-		}
-
-		private static Button NewButton(GameObject parent, string name, Component target, string method)
-		{
-			var l_object = new GameObject(name);
+			var l_object = new GameObject(name, typeof(RectTransform));
 			l_object.transform.SetParent(parent.transform, false);
-			l_object.AddComponent<Image>();
 			var l_button = l_object.AddComponent<Button>();
-			On(l_button, target, method);
+			l_button.image = l_object.AddComponent<Image>();
+			l_button.onClick.AddListener(onClick);
 			return l_button;
 		}
 	}
