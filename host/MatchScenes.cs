@@ -55,6 +55,7 @@ namespace Host
 			switch (scene)
 			{
 				case SceneName.Game:
+				case SceneName.GameMultiplayer:
 					Link(created);
 					ArrangeGame(created);
 					break;
@@ -106,11 +107,12 @@ namespace Host
 			// The intro's skip button.
 			Get<GameObject>(created["StadiumPresentation"], "_buttonSkip").AddComponent<Button>();
 
+			// The multiplayer match has its own pause (MultiScenes), and no debug panel.
 			if (created.ContainsKey("PauseManager"))
 			{
 				ArrangePause(created["PauseManager"], created["DebugPanel"]);
-				ArrangeManagers(created);
 			}
+			ArrangeManagers(created);
 
 			// The set and match popup, hidden until a set or the match ends, with its confirm button; the point
 			// popup it waits for is the point popup manager's.
@@ -124,13 +126,13 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The single-play match's managers: the shop's and the break's pause button is the pause manager's; their
+		/// The match's managers: the shop's and the break's pause button is the pause manager's; their
 		/// popups, each holding its labels and buttons, start hidden (the challenge's canvas is hidden by its own
 		/// Start).
 		/// </summary>
 		private static void ArrangeManagers(Dictionary<string, Component> created)
 		{
-			var l_pauseButton = Get<Button>(created["PauseManager"], "_pauseButton");
+			var l_pauseButton = Get<Button>(created.ContainsKey("PauseManager") ? created["PauseManager"] : created["PauseManagerMulti"], "_pauseButton");
 			Get<Button>(created["ShopFromMatchHelper"], "_pauseButton").gameObject.SetActive(false);
 			Set(created["ShopFromMatchHelper"], "_pauseButton", l_pauseButton);
 			Set(created["ShopFromMatchHelper"], "_matchSceneCamera", Get<Camera>(created["CameraOperator"], "_camera"));

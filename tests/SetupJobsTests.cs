@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Core.DI;
 using Gender;
+using Localization;
 using Rules;
 using Saveable;
 using TeamsAndContenders.Single;
@@ -62,6 +63,7 @@ namespace Tests
 			MenuWalk.Click("predefinedButton");
 
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Table.ToString()));
+			Assert.Contains("GROUP A", MenuWalk.Texts());
 			Assert.Equal(CompetitionType.CEV, Competition.CompetitionType);
 			Assert.Equal(DifficultyLevel.NORMAL, Competition.DifficultyLevel);
 			Assert.Equal(12, Competition.SetLength);
@@ -133,6 +135,14 @@ namespace Tests
 			MenuWalk.Click(l_locked ? "unlockButton" : "chooseButton");
 		}
 
+		/// <summary>
+		/// The screen's entries of a grid: buttons named the prefix and a number.
+		/// </summary>
+		private static int Entries(string prefix)
+		{
+			return Host.SceneObjects.ActiveObjects().Count(o => o.GetComponent<UnityEngine.UI.Selectable>() != null && System.Text.RegularExpressions.Regex.IsMatch(o.name, "^" + prefix + "[0-9]+$"));
+		}
+
 		private static int SkillSum(TeamStrength strength)
 		{
 			return strength.Defense + strength.Attack + strength.Block + strength.Serve;
@@ -188,6 +198,123 @@ namespace Tests
 			Assert.True(l_stars.Pr_Stars >= 100);
 			Assert.Equal(6, l_strength.Defense);
 			Assert.DoesNotContain(Host.SceneObjects.ActiveObjects(), o => o.name == "stopTrainingFocusButton");
+		}
+
+		/// <summary>
+		/// J5: the ball, effect and stadium screens list one entry per product of the catalogue; a locked ball is
+		/// refused with too few stars and bought with enough, a locked stadium is bought from its preview, and the pre-match
+		/// screen shows both choices, which the match save keeps.
+		/// </summary>
+		[Fact]
+		public void BallAndStadiumAreBoughtOrChosenAndShownBeforeTheMatch()
+		{
+			WalkToQuickMatch();
+			var l_store = God.PrayFor<VirtualStoreAssets>();
+			var l_stars = God.PrayFor<StoreAssets>();
+			MenuWalk.Click("effectButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.EffectSelect.ToString()));
+			Assert.Equal(l_store.GetEffects().Count, Entries("effect"));
+			MenuWalk.Key(KeyCode.Escape);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString()));
+
+			MenuWalk.Click("ballButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BallSelect.ToString()));
+			Assert.Equal(l_store.GetBalls().Count, Entries("ball"));
+			l_stars.Pr_Stars = 50;
+			MenuWalk.Click("ball2");
+			Assert.Equal(50, l_stars.Pr_Stars);
+			Assert.Equal(1, MenuWalk.Value(Saves.CurrentGame).BallId);
+			l_stars.Pr_Stars = 150;
+			MenuWalk.Click("ball2");
+			Assert.Equal(150 - l_store.GetBall(2).Pr_Price, l_stars.Pr_Stars);
+			MenuWalk.Click("ball2");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString()));
+
+			MenuWalk.Click("stadiumButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectStadium.ToString()));
+			Assert.Equal(l_store.GetStadiums().Count, Entries("stadium"));
+			var l_locked = l_store.GetStadiums().First(p => p.Pr_IsLock && p.Pr_Price > 0);
+			int l_entry = l_store.GetStadiums().IndexOf(l_locked) + 1;
+			MenuWalk.Click("stadium" + l_entry);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.StadiumPreview.ToString()));
+			l_stars.Pr_Stars = l_locked.Pr_Price;
+			MenuWalk.Click("unlockButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectStadium.ToString()));
+			// The price is paid (an achievement for the new stadium may pay some stars back).
+			Assert.True(l_stars.Pr_Stars < l_locked.Pr_Price && !l_store.GetStadium(l_locked.Pr_Id).Pr_IsLock);
+			MenuWalk.Click("stadium" + l_entry);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString() && MenuWalk.Texts().Count > 4));
+
+			Assert.Equal(2, MenuWalk.Value(Saves.CurrentGame).BallId);
+			Assert.Equal(l_locked.Pr_Id, MenuWalk.Value(Saves.CurrentGame).StadiumId);
+			var l_translator = God.PrayFor<GameTranslator>();
+			Assert.Contains(l_translator.Translate(l_store.GetBall(2).Pr_NameTag), MenuWalk.Texts());
+			Assert.Contains(l_translator.Translate(l_locked.Pr_NameTag), MenuWalk.Texts());
+		}
+
+		/// <summary>
+		/// J5: the line-up shows the court, reserve and out-of-line slots; a court player is swapped with a bench
+		/// player of his position through the popup, and the match save keeps the new positions.
+		/// </summary>
+		[Fact]
+		public void StartingLineUpSwapsTwoPlayers()
+		{
+			WalkToQuickMatch();
+			MenuWalk.Click("compositionButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.StartingLineUp.ToString()));
+			var l_team = MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo;
+			var l_fl = l_team.FindPlayerWithStartingPositionInList(ContenderStartingPosition.FL);
+			Assert.Contains(l_fl.Info.Name.ToUpper(), MenuWalk.Texts());
+			Assert.Equal(14, Host.SceneObjects.ActiveObjects().Count(o => Enum.TryParse(o.name, out ContenderStartingPosition _)));
+
+			MenuWalk.Click("FL");
+			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "player(Clone)")));
+			MenuWalk.Click("player(Clone)");
+
+			Assert.NotEqual(ContenderStartingPosition.FL, l_fl.StartingPosition);
+			Assert.NotEqual(l_fl.Id, l_team.FindPlayerWithStartingPositionInList(ContenderStartingPosition.FL).Id);
+			Saves.CurrentGame.Load();
+			Assert.Equal(l_fl.StartingPosition, MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo.Contenders.Concat(MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo.NoneStartingPositionContenders).First(c => c.Id == l_fl.Id).StartingPosition);
+		}
+
+		/// <summary>
+		/// J8: a new Nations Cup opens on its bracket, whose first round shows its 16 matches with both teams.
+		/// </summary>
+		[Fact]
+		public void NationsCupBracketShowsTheFirstRoundsMatches()
+		{
+			WalkToGender("tournamentButton");
+			MenuWalk.ClickRow("Nations Cup");
+			ChooseLevelAndLength("easyButton", "shortButton");
+			BuyOrChooseTeam();
+
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.TournamentBracket.ToString()));
+			MenuWalk.Run(300);
+			var l_names = Host.SceneObjects.ActiveObjects().Where(o => o.name == "teamFirstName" || o.name == "teamSecondName")
+				.Select(o => o.GetComponent<UnityEngine.UI.Text>().text).Where(t => !string.IsNullOrEmpty(t)).ToList();
+			Assert.Equal(32, l_names.Count);
+			Assert.Contains(God.PrayFor<TeamsDataManager>().GetTeam(Competition.PlayerTeamId).TeamTranslatedName().ToUpper(), l_names);
+			Assert.DoesNotContain(EngineHost.Errors, e => e.StartsWith("Exception"));
+		}
+
+		/// <summary>
+		/// The dictionary loads whole (a repeated key would empty it) and names every product of the catalogue and
+		/// the team screen's buttons in Polish and English.
+		/// </summary>
+		[Fact]
+		public void DictionaryNamesTheCatalogueInBothLanguages()
+		{
+			MenuWalk.StartToMainMenu();
+			var l_store = God.PrayFor<VirtualStoreAssets>();
+			var l_keys = l_store.GetBalls().Select(p => p.Pr_NameTag).Concat(l_store.GetEffects().Select(p => p.Pr_NameTag))
+				.Concat(l_store.GetStadiums().Select(p => p.Pr_NameTag)).Concat(new[] { "WYBIERZ", "PLAYER1", "P (2:3)" }).Distinct().ToList();
+			var l_dictionary = UnityEngine.ScriptableObject.CreateInstance<Localization.ScriptableLanguageDictionary>();
+			l_dictionary.LoadFromResources();
+			foreach (Localization.GameLanguage l_language in new[] { Localization.GameLanguage.PL, Localization.GameLanguage.ENG })
+			{
+				var l_texts = l_dictionary.GetDictionary(l_language);
+				Assert.All(l_keys, k => Assert.False(string.IsNullOrEmpty(l_texts.TryGetValue(k, out string l_text) ? l_text : null), l_language + " " + k));
+			}
 		}
 	}
 }

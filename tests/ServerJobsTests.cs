@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core.DI;
+using Firebase.Database;
+using Firebase.RemoteConfig;
+using Saveable;
+using UI;
+using UnityEngine;
+using VolleyballChampionshipsMultiWebServiceProvider.Types;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The jobs that rest on the web-service stand-in's data and on the host's typing: the catalogue (women's teams),
+	/// the news and the CMS popups, the inbox, the bonus code.
+	/// </summary>
+	[Collection("Game")]
+	public class ServerJobsTests : IDisposable
+	{
+		public void Dispose()
+		{
+			MenuWalk.CloseOpenPopups();
+			EngineHost.Reset();
+			EngineHost.SceneLoading = null;
+		}
+
+		/// <summary>
+		/// J2: with the stand-in's data, the start shows the news once, then the install promo from the database
+		/// (its stars paid on Collect), and the banner whose tap opens the ad's address.
+		/// </summary>
+		[Fact]
+		public void StartFromTheDataShowsTheNewsThePromoAndTheBanner()
+		{
+			WithTheData(() =>
+			{
+				MenuWalk.StartToMainMenu();
+				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("Thanks for installing. Here are 100 stars.")));
+				int l_stars = God.PrayFor<StoreAssets>().Pr_Stars;
+				MenuWalk.Click("positiveButton");
+				Assert.Equal(l_stars + 100, God.PrayFor<StoreAssets>().Pr_Stars);
+				MenuWalk.Click("imageButton");
+				Assert.Contains("https://www.studio.example/contest", EngineHost.OpenedUrls);
+
+				// The menu's step runs once a process (the container's one instance): a new one stands for the next start.
+				new UI.MainMenu.MainMenuOrderedActionWhatsNewPopup(God.PrayFor<VolleyballChampionshipsMultiWebServiceProvider.WebServiceProvider>()).Execute();
+				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Any(t => t.StartsWith("Women's teams are here"))));
+				Assert.Equal(3, PlayerPrefs.GetInt("lastSeenNewsVersion"));
+			});
+		}
+
+		/// <summary>
+		/// J16: the inbox's unread count shows on the menu; the inbox lists the news, opens one with its text, and
+		/// the count is gone once read.
+		/// </summary>
+		[Fact]
+		public void InboxCountsTheUnreadNewsAndOpensOne()
+		{
+			WithTheData(() =>
+			{
+				MenuWalk.StartToMainMenu();
+				MenuWalk.CloseOpenPopups();
+				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("1")));
+				Host.Program.Execute("click messagesButton");
+				Host.Program.Execute("click messagePrefab(Clone)");
+				Assert.Equal(SceneName.SingleMessage.ToString(), MenuWalk.Scene);
+				Assert.Contains(Host.SceneObjects.ActiveObjects(), o => o.GetComponent<TMPro.TMP_Text>()?.text.Contains("Women's teams are here") == true);
+				Host.Program.Execute("key Escape");
+				Host.Program.Execute("key Escape");
+				Assert.Equal(SceneName.MainMenu.ToString(), MenuWalk.Scene);
+				Assert.DoesNotContain("1", MenuWalk.Texts());
+			});
+		}
+
+		/// <summary>
+		/// J12: typed bonus codes: an empty field keeps submit locked; the data's own code and a wrong one both
+		/// reach the failure popup (004's private key is a placeholder), and nothing is paid.
+		/// </summary>
+		[Fact]
+		public void TypedBonusCodesTakeTheFailurePath()
+		{
+			WithTheData(() =>
+			{
+				MenuWalk.StartToMainMenu();
+				MenuWalk.CloseOpenPopups();
+				int l_stars = God.PrayFor<StoreAssets>().Pr_Stars;
+				Host.Program.Execute("scene RedeemBonusKey");
+				Host.Program.Execute("type bonusKeyInputField");
+				Assert.False(Button("submitButton").IsInteractable());
+
+				foreach (string l_code in new[] { "VOLLEY2026", "WRONGCODE1" })
+				{
+					Host.Program.Execute("type bonusKeyInputField " + l_code);
+					Host.Program.Execute("click submitButton");
+					Assert.True(MenuWalk.RunUntil(() => Button("failedPopupButton") != null));
+					Host.Program.Execute("click failedPopupButton");
+				}
+				Assert.Equal(l_stars, God.PrayFor<StoreAssets>().Pr_Stars);
+			});
+		}
+
+		/// <summary>
+		/// J14: Women → the women's Nations Cup → the team screen lists the 32 women's teams; Unlock pays the
+		/// current team's price (its men's team's) in stars and unlocks it.
+		/// </summary>
+		[Fact]
+		public void WomensTeamsShowOnTheTeamScreenAndUnlockWithStars()
+		{
+			MenuWalk.StartToMainMenu();
+			MenuWalk.Click("tournamentButton");
+			if (MenuWalk.Texts().Contains("This is your first tournament. Would you like to see how to play first?"))
+			{
+				MenuWalk.Click("negativeButton");
+			}
+			MenuWalk.Click("button", 3);
+			MenuWalk.Click("button", 2);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Difficulty.ToString()));
+			MenuWalk.Click("easyButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MatchLength.ToString()));
+			MenuWalk.Click("shortButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectTeam.ToString()));
+			Assert.Equal(32, Host.SceneObjects.ActiveObjects().Count(o => o.name == "slotButton"));
+
+			var l_store = God.PrayFor<StoreAssets>();
+			var l_shop = God.PrayFor<VirtualStoreAssets>();
+			int l_stars = l_store.Pr_Stars;
+			List<int> l_locked = l_shop.GetTeams().Where(t => t.Pr_Id > 100 && t.Pr_IsLock).Select(t => t.Pr_Id).ToList();
+			MenuWalk.Click("unlockButton");
+
+			TeamProduct l_unlocked = l_shop.GetTeams().Single(t => l_locked.Contains(t.Pr_Id) && !t.Pr_IsLock);
+			// The price is paid; the first unlocked team's achievement pays less back.
+			Assert.True(l_store.Pr_Stars < l_stars);
+			Assert.Equal(l_shop.GetTeam(l_unlocked.Pr_Id - 100).Pr_Price, l_unlocked.Pr_Price);
+		}
+
+		private static UnityEngine.UI.Selectable Button(string name)
+		{
+			return Host.SceneObjects.ActiveObjects().FirstOrDefault(o => o.name == name)?.GetComponent<UnityEngine.UI.Selectable>();
+		}
+
+		/// <summary>
+		/// Runs the walk with the tests' stand-in holding the data file's news, Remote Config, database and bonus
+		/// keys (the game asks Remote Config of the stand-in), and empties them afterwards.
+		/// </summary>
+		private static void WithTheData(Action walk)
+		{
+			var l_state = TestServer.Server.State;
+			string l_previous = Environment.GetEnvironmentVariable(FirebaseRemoteConfig.URL_VARIABLE);
+			l_state.Load(GameServer.ServiceState.DataFile);
+			Environment.SetEnvironmentVariable(FirebaseRemoteConfig.URL_VARIABLE, TestServer.Server.RemoteConfigUrl);
+			try
+			{
+				walk();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable(FirebaseRemoteConfig.URL_VARIABLE, l_previous);
+				l_state.NewsVersion = 0;
+				l_state.NewsText.Clear();
+				l_state.RemoteConfig.Clear();
+				l_state.Database = new Newtonsoft.Json.Linq.JObject();
+				l_state.Catalogue.Clear();
+				FirebaseRemoteConfig.Clear();
+				FirebaseDatabase.Clear();
+			}
+		}
+
+		/// <summary>
+		/// The server's price and the player's items reach a women's team product as they do a men's.
+		/// </summary>
+		[Fact]
+		public void ServerPriceAndOwnedItemReachAWomensTeam()
+		{
+			var l_owned = new Item(105, 0, "team_105", new Currency { Quantity = 333 }, ItemCategory.team, 1);
+
+			VirtualShopState l_state = new VirtualShopState().InitShopItems(new List<Item> { l_owned }, new List<Item> { l_owned });
+
+			TeamProduct l_team = l_state.Pr_Teams.Single(t => t.Pr_Id == 105);
+			Assert.Equal(333, l_team.Pr_Price);
+			Assert.False(l_team.Pr_IsLock);
+			Assert.Equal(l_state.Pr_Teams.Single(t => t.Pr_Id == 6).Pr_Price, l_state.Pr_Teams.Single(t => t.Pr_Id == 106).Pr_Price);
+		}
+	}
+}
