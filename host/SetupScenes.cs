@@ -178,11 +178,25 @@ namespace Host
 				("_quarterFinalMatches", Tournament.TournamentPhase.Quarterfinals), ("_semiFinalMatches", Tournament.TournamentPhase.Semifinals),
 				("_finalMatches", Tournament.TournamentPhase.Final),
 			};
+			// The slots' backgrounds: a won, a lost and a current one, and the plain one each slot starts with.
+			Sprite l_win = NewSprite("bracket_win"), l_lost = NewSprite("bracket_lost"), l_current = NewSprite("bracket_current"), l_plain = NewSprite("bracket_plain");
 			foreach (var (l_field, l_phase) in l_rounds)
 			{
 				var l_stage = l_data?.GetStageByPhase(l_phase);
-				Grid<UI.Table.TournamentBracketMatch>(l_bracket, l_field, l_phase.ToString(), l_stage == null ? 0 : l_stage.GetAllMatchesInStage().Count);
+				foreach (var l_match in Grid<UI.Table.TournamentBracketMatch>(l_bracket, l_field, l_phase.ToString(), l_stage == null ? 0 : l_stage.GetAllMatchesInStage().Count))
+				{
+					SetField(l_match, "_winBackground", l_win);
+					SetField(l_match, "_lostBackground", l_lost);
+					SetField(l_match, "_currentBackground", l_current);
+					Field<Image>(l_match, "_backgroundFirstTeamImage").sprite = l_plain;
+					Field<Image>(l_match, "_backgroundSecondTeamImage").sprite = l_plain;
+				}
 			}
+		}
+
+		private static Sprite NewSprite(string name)
+		{
+			return Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0, 0, 4, 4), Vector2.zero);
 		}
 
 		/// <summary>

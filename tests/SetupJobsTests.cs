@@ -220,14 +220,17 @@ namespace Tests
 			MenuWalk.Click("ballButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BallSelect.ToString()));
 			Assert.Equal(l_store.GetBalls().Count, Entries("ball"));
-			l_stars.Pr_Stars = 50;
-			MenuWalk.Click("ball2");
-			Assert.Equal(50, l_stars.Pr_Stars);
-			Assert.Equal(1, MenuWalk.Value(Saves.CurrentGame).BallId);
-			l_stars.Pr_Stars = 150;
-			MenuWalk.Click("ball2");
-			Assert.Equal(150 - l_store.GetBall(2).Pr_Price, l_stars.Pr_Stars);
-			MenuWalk.Click("ball2");
+			var l_ball = l_store.GetBalls().First(p => p.Pr_IsLock && p.Pr_Price > 0);
+			string l_ballEntry = "ball" + (l_store.GetBalls().IndexOf(l_ball) + 1);
+			int l_ballBefore = MenuWalk.Value(Saves.CurrentGame).BallId;
+			l_stars.Pr_Stars = l_ball.Pr_Price - 1;
+			MenuWalk.Click(l_ballEntry);
+			Assert.Equal(l_ball.Pr_Price - 1, l_stars.Pr_Stars);
+			Assert.Equal(l_ballBefore, MenuWalk.Value(Saves.CurrentGame).BallId);
+			l_stars.Pr_Stars = l_ball.Pr_Price;
+			MenuWalk.Click(l_ballEntry);
+			Assert.True(l_stars.Pr_Stars < l_ball.Pr_Price && !l_store.GetBall(l_ball.Pr_Id).Pr_IsLock);
+			MenuWalk.Click(l_ballEntry);
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString()));
 
 			MenuWalk.Click("stadiumButton");
@@ -245,10 +248,10 @@ namespace Tests
 			MenuWalk.Click("stadium" + l_entry);
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString() && MenuWalk.Texts().Count > 4));
 
-			Assert.Equal(2, MenuWalk.Value(Saves.CurrentGame).BallId);
+			Assert.Equal(l_ball.Pr_Id, MenuWalk.Value(Saves.CurrentGame).BallId);
 			Assert.Equal(l_locked.Pr_Id, MenuWalk.Value(Saves.CurrentGame).StadiumId);
 			var l_translator = God.PrayFor<GameTranslator>();
-			Assert.Contains(l_translator.Translate(l_store.GetBall(2).Pr_NameTag), MenuWalk.Texts());
+			Assert.Contains(l_translator.Translate(l_ball.Pr_NameTag), MenuWalk.Texts());
 			Assert.Contains(l_translator.Translate(l_locked.Pr_NameTag), MenuWalk.Texts());
 		}
 

@@ -159,6 +159,10 @@ namespace Tests
 			m_teams = Core.DI.God.PrayFor<TeamsDataManager>();
 			m_tournament = Core.DI.God.PrayFor<TournamentManager>();
 			m_saves = Core.DI.God.PrayFor<GameSaveManager>();
+			// The container, and so the achievements' progress, lives as long as the process: the progress is read
+			// again from the fresh data folder, as a first start reads it.
+			typeof(Achievements.AchievementsManager).GetMethod("LoadSavedData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(Core.DI.God.PrayFor<Achievements.AchievementsManager>(), null);
 		}
 
 		/// <summary>
@@ -178,6 +182,84 @@ namespace Tests
 		private static string ShownText(string objectName)
 		{
 			return Host.SceneObjects.ActiveObjects().First(o => o.name == objectName).GetComponent<UnityEngine.UI.Text>().text;
+		}
+
+		private static bool HasButton(string name)
+		{
+			return Host.SceneObjects.ActiveObjects().Any(o => o.name == name && o.GetComponent<UnityEngine.UI.Selectable>() != null);
+		}
+
+		/// <summary>
+		/// J8: a tournament of each format (groups, bracket, a women's one), set up from the menu, is carried match
+		/// after match through its screens to the victory screen: each of the player's matches is won from the
+		/// development build's debug panel, the others are simulated as the screens' green buttons go on.
+		/// </summary>
+		[Theory]
+		[InlineData("Men", "World Championship", new[] { "Table", "TimeTable", "RoundSummary", "SemiFinal", "Final" })]
+		[InlineData("Men", "Nations Cup", new[] { "TournamentBracket" })]
+		[InlineData("Women", "Women's European Championship", new[] { "Table", "TimeTable", "WomenPlayoffs", "MatchList", "SemiFinal", "Final" })]
+		public void TournamentIsPlayedThroughItsScreensToTheVictory(string gender, string competition, string[] screens)
+		{
+			MenuWalk.StartToMainMenu();
+			UnityEngine.EngineHost.IsDebugBuild = true;
+			Core.DI.God.PrayFor<StoreAssets>().Pr_Stars = 1000;
+			while (HasButton("positiveButton"))
+			{
+				MenuWalk.Click("positiveButton");
+			}
+			MenuWalk.Click("tournamentButton");
+			MenuWalk.Click("negativeButton");
+			MenuWalk.ClickRow(gender);
+			MenuWalk.ClickRow(competition);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Difficulty.ToString()));
+			MenuWalk.Click("normalButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MatchLength.ToString()));
+			MenuWalk.Click("shortButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectTeam.ToString() && HasButton("unlockButton")));
+			MenuWalk.Click("unlockButton");
+			if (MenuWalk.RunUntil(() => HasButton("predefinedButton"), 1500))
+			{
+				MenuWalk.Click("predefinedButton");
+			}
+
+			var l_seen = new HashSet<string>();
+			for (int l_matches = 0; l_matches < 20 && MenuWalk.Scene != SceneName.FinalVictory.ToString(); )
+			{
+				string l_scene = MenuWalk.Scene;
+				l_seen.Add(l_scene);
+				UnityEngine.EngineHost.Errors.Clear();
+				if (l_scene == SceneName.Game.ToString())
+				{
+					// The pause opens once the stadium's intro is over.
+					for (int l_try = 0; l_try < 10 && !HasButton("debugButton"); l_try++)
+					{
+						Assert.True(MenuWalk.RunUntil(() => HasButton("pauseButton")));
+						MenuWalk.Click("pauseButton");
+						MenuWalk.RunUntil(() => HasButton("debugButton"), 1000);
+					}
+					MenuWalk.Click("debugButton");
+					MenuWalk.Click("winButton");
+					Assert.True(MenuWalk.RunUntil(() => HasButton("confirmButton"), 8000));
+					MenuWalk.Click("confirmButton");
+					Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.AfterMatchSummary.ToString(), 8000));
+					l_matches++;
+					continue;
+				}
+				// The green button (the top bar's, or the screen's own) goes on: the next match, day or round.
+				Assert.True(MenuWalk.RunUntil(() => HasButton("greenButton")), l_scene);
+				UnityEngine.EngineHost.Click(Host.SceneObjects.ActiveObjects().Last(o => o.name == "greenButton" && o.GetComponent<UnityEngine.UI.Selectable>() != null));
+				MenuWalk.RunUntil(() => MenuWalk.Scene != l_scene, 1200);
+				if (MenuWalk.Scene != SceneName.Game.ToString())
+				{
+					Assert.DoesNotContain(UnityEngine.EngineHost.Errors, e => e.StartsWith("Exception"));
+				}
+			}
+
+			Assert.Equal(SceneName.FinalVictory.ToString(), MenuWalk.Scene);
+			Assert.Subset(l_seen, new HashSet<string>(screens));
+			var l_tournament = Core.DI.God.PrayFor<TournamentManager>();
+			Assert.True(l_tournament.FinalMatch.IsTheWinner(l_tournament.CompetitionInfo.PlayerTeamId));
+			MenuWalk.CloseOpenPopups();
 		}
 
 		[Fact]
