@@ -51,6 +51,8 @@ namespace Host
 			}
 			else
 			{
+				// The game's own address is not called: the setting points at a free port of this machine.
+				Environment.SetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL", "http://127.0.0.1:" + FreeLoopbackPort() + "/");
 				Console.WriteLine("[host] no web service: the game logs in offline");
 			}
 
