@@ -38,17 +38,30 @@ namespace Host
 					break;
 				case SceneName.StadiumPreview:
 					var l_preview = Root<UI.SelectStadium.StadiumPreviewSceneManager>();
-					// The top bar stands above the screen, so it wakes first and takes the title the screen sends as it wakes.
-					l_preview.transform.SetParent(Root<UI.Controls.TopBarView>().transform, false);
-					l_preview.transform.SetParent(null, false);
+					TopBarFirst();
 					Clickable(NewChild(l_preview.gameObject, "unlockButton"), l_preview, "OnStadiumButtonClick");
 					break;
 				case SceneName.StartingLineUp:
+					TopBarFirst();
 					ArrangeLineUp();
 					break;
 				case SceneName.TournamentBracket:
 					ArrangeBracket();
 					break;
+			}
+		}
+
+		/// <summary>
+		/// The top bar stands above the screen: it wakes first, so it takes the title the screen sends as it wakes,
+		/// and the screen's own back-key handlers (a popup's) come after it and so are asked first.
+		/// </summary>
+		private static void TopBarFirst()
+		{
+			Transform l_bar = Root<UI.Controls.TopBarView>().transform;
+			foreach (GameObject l_root in s_Scene.GetRootGameObjects().Where(o => o.transform != l_bar))
+			{
+				l_root.transform.SetParent(l_bar, false);
+				l_root.transform.SetParent(null, false);
 			}
 		}
 

@@ -257,7 +257,8 @@ namespace Tests
 
 		/// <summary>
 		/// J5: the line-up shows the court, reserve and out-of-line slots; a court player is swapped with a bench
-		/// player of his position through the popup, and the match save keeps the new positions.
+		/// player of his position through the popup (the back key first closes the popup without a swap), and the match
+		/// save keeps the new positions.
 		/// </summary>
 		[Fact]
 		public void StartingLineUpSwapsTwoPlayers()
@@ -269,6 +270,14 @@ namespace Tests
 			var l_fl = l_team.FindPlayerWithStartingPositionInList(ContenderStartingPosition.FL);
 			Assert.Contains(l_fl.Info.Name.ToUpper(), MenuWalk.Texts());
 			Assert.Equal(14, Host.SceneObjects.ActiveObjects().Count(o => Enum.TryParse(o.name, out ContenderStartingPosition _)));
+
+			// The back key closes the swap popup and nothing else.
+			MenuWalk.Click("FL");
+			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "player(Clone)")));
+			MenuWalk.Key(KeyCode.Escape);
+			Assert.Equal(SceneName.StartingLineUp.ToString(), MenuWalk.Scene);
+			Assert.DoesNotContain(Host.SceneObjects.ActiveObjects(), o => o.name == "player(Clone)");
+			Assert.Equal(ContenderStartingPosition.FL, l_fl.StartingPosition);
 
 			MenuWalk.Click("FL");
 			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "player(Clone)")));
