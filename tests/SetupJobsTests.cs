@@ -202,11 +202,11 @@ namespace Tests
 
 		/// <summary>
 		/// J5: the ball, effect and stadium screens list one entry per product of the catalogue; a locked ball is
-		/// refused with too few stars and bought with enough, a locked stadium is bought from its preview, and the pre-match
-		/// screen shows both choices, which the match save keeps.
+		/// refused with too few stars and bought with enough, a locked effect and a locked stadium are bought from
+		/// their previews, and the pre-match screen shows the choices, which the saves keep.
 		/// </summary>
 		[Fact]
-		public void BallAndStadiumAreBoughtOrChosenAndShownBeforeTheMatch()
+		public void BallEffectAndStadiumAreBoughtAndShownBeforeTheMatch()
 		{
 			WalkToQuickMatch();
 			var l_store = God.PrayFor<VirtualStoreAssets>();
@@ -214,6 +214,14 @@ namespace Tests
 			MenuWalk.Click("effectButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.EffectSelect.ToString()));
 			Assert.Equal(l_store.GetEffects().Count, Entries("effect"));
+			var l_effect = l_store.GetEffects().First(p => p.Pr_IsLock && p.Pr_Price > 0);
+			MenuWalk.Click("effect" + (l_store.GetEffects().IndexOf(l_effect) + 1));
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.EffectPreview.ToString()));
+			l_stars.Pr_Stars = l_effect.Pr_Price;
+			MenuWalk.Click("unlockButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.EffectSelect.ToString()));
+			Assert.True(l_stars.Pr_Stars < l_effect.Pr_Price && !l_store.GetEffect(l_effect.Pr_Id).Pr_IsLock);
+			Assert.Equal(l_effect.Pr_Id, MenuWalk.Value(Saves.CurrentCompetition).LastEffectId);
 			MenuWalk.Key(KeyCode.Escape);
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString()));
 
