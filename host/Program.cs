@@ -220,12 +220,14 @@ namespace Host
 			}
 		}
 
+		private static int s_shownActivities;
+
 		private static void Show()
 		{
 			Console.WriteLine("==== scene " + SceneManager.GetActiveScene().name + " ====");
 			foreach (GameObject l_object in SceneObjects.ActiveObjects())
 			{
-				string l_shown = l_object.GetComponent<UnityEngine.UI.Text>()?.text ?? l_object.GetComponent<TMPro.TMP_Text>()?.text;
+				string l_shown = l_object.GetComponent<UnityEngine.UI.Text>()?.text ?? l_object.GetComponent<TMPro.TMP_Text>()?.text ?? l_object.GetComponent<GUIText>()?.text;
 				var l_field = l_object.GetComponent<UnityEngine.UI.InputField>();
 				if (l_field != null)
 				{
@@ -246,6 +248,12 @@ namespace Host
 				Console.WriteLine("  opened address: " + l_opened);
 			}
 			s_shownUrls = EngineHost.OpenedUrls.Count;
+			// What the game hands to the Android device (the share chooser's intent, with the shared text).
+			foreach (object l_intent in EngineHost.StartedActivities.Skip(s_shownActivities))
+			{
+				Console.WriteLine("  started on the device: " + l_intent);
+			}
+			s_shownActivities = EngineHost.StartedActivities.Count;
 		}
 
 		private static void Default(string variable, string value)
