@@ -234,6 +234,9 @@ namespace Tests
 			l_stars.Pr_Stars = l_ball.Pr_Price - 1;
 			MenuWalk.Click(l_ballEntry);
 			Assert.Equal(l_ball.Pr_Price - 1, l_stars.Pr_Stars);
+			// The "not enough stars" popup offers the academy; the player cancels it.
+			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "academyButton")));
+			MenuWalk.Click("backgroundCancelButton");
 			Assert.Equal(l_ballBefore, MenuWalk.Value(Saves.CurrentGame).BallId);
 			l_stars.Pr_Stars = l_ball.Pr_Price;
 			MenuWalk.Click(l_ballEntry);
@@ -274,6 +277,11 @@ namespace Tests
 			WalkToQuickMatch();
 			MenuWalk.Click("compositionButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.StartingLineUp.ToString()));
+			// The first visit shows the screen's help, which the player hides.
+			if (MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "hideButton"), 500))
+			{
+				MenuWalk.Click("hideButton");
+			}
 			var l_team = MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo;
 			var l_fl = l_team.FindPlayerWithStartingPositionInList(ContenderStartingPosition.FL);
 			Assert.Contains(l_fl.Info.Name.ToUpper(), MenuWalk.Texts());
