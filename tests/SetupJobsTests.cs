@@ -202,11 +202,11 @@ namespace Tests
 
 		/// <summary>
 		/// J5: the ball, effect and stadium screens list one entry per product of the catalogue; a locked ball is
-		/// refused with too few stars and bought with enough, a locked stadium is bought from its preview, and the pre-match
-		/// screen shows both choices, which the match save keeps.
+		/// refused with too few stars and bought with enough, a locked effect and a locked stadium are bought from
+		/// their previews, and the pre-match screen shows the choices, which the saves keep.
 		/// </summary>
 		[Fact]
-		public void BallAndStadiumAreBoughtOrChosenAndShownBeforeTheMatch()
+		public void BallEffectAndStadiumAreBoughtAndShownBeforeTheMatch()
 		{
 			WalkToQuickMatch();
 			var l_store = God.PrayFor<VirtualStoreAssets>();
@@ -214,6 +214,14 @@ namespace Tests
 			MenuWalk.Click("effectButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.EffectSelect.ToString()));
 			Assert.Equal(l_store.GetEffects().Count, Entries("effect"));
+			var l_effect = l_store.GetEffects().First(p => p.Pr_IsLock && p.Pr_Price > 0);
+			MenuWalk.Click("effect" + (l_store.GetEffects().IndexOf(l_effect) + 1));
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.EffectPreview.ToString()));
+			l_stars.Pr_Stars = l_effect.Pr_Price;
+			MenuWalk.Click("unlockButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.EffectSelect.ToString()));
+			Assert.True(l_stars.Pr_Stars < l_effect.Pr_Price && !l_store.GetEffect(l_effect.Pr_Id).Pr_IsLock);
+			Assert.Equal(l_effect.Pr_Id, MenuWalk.Value(Saves.CurrentCompetition).LastEffectId);
 			MenuWalk.Key(KeyCode.Escape);
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString()));
 
@@ -226,6 +234,9 @@ namespace Tests
 			l_stars.Pr_Stars = l_ball.Pr_Price - 1;
 			MenuWalk.Click(l_ballEntry);
 			Assert.Equal(l_ball.Pr_Price - 1, l_stars.Pr_Stars);
+			// The "not enough stars" popup offers the academy; the player cancels it.
+			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "academyButton")));
+			MenuWalk.Click("backgroundCancelButton");
 			Assert.Equal(l_ballBefore, MenuWalk.Value(Saves.CurrentGame).BallId);
 			l_stars.Pr_Stars = l_ball.Pr_Price;
 			MenuWalk.Click(l_ballEntry);
@@ -257,7 +268,8 @@ namespace Tests
 
 		/// <summary>
 		/// J5: the line-up shows the court, reserve and out-of-line slots; a court player is swapped with a bench
-		/// player of his position through the popup, and the match save keeps the new positions.
+		/// player of his position through the popup (the back key first closes the popup without a swap), and the match
+		/// save keeps the new positions.
 		/// </summary>
 		[Fact]
 		public void StartingLineUpSwapsTwoPlayers()
@@ -265,10 +277,23 @@ namespace Tests
 			WalkToQuickMatch();
 			MenuWalk.Click("compositionButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.StartingLineUp.ToString()));
+			// The first visit shows the screen's help, which the player hides.
+			if (MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "hideButton"), 500))
+			{
+				MenuWalk.Click("hideButton");
+			}
 			var l_team = MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo;
 			var l_fl = l_team.FindPlayerWithStartingPositionInList(ContenderStartingPosition.FL);
 			Assert.Contains(l_fl.Info.Name.ToUpper(), MenuWalk.Texts());
 			Assert.Equal(14, Host.SceneObjects.ActiveObjects().Count(o => Enum.TryParse(o.name, out ContenderStartingPosition _)));
+
+			// The back key closes the swap popup and nothing else.
+			MenuWalk.Click("FL");
+			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "player(Clone)")));
+			MenuWalk.Key(KeyCode.Escape);
+			Assert.Equal(SceneName.StartingLineUp.ToString(), MenuWalk.Scene);
+			Assert.DoesNotContain(Host.SceneObjects.ActiveObjects(), o => o.name == "player(Clone)");
+			Assert.Equal(ContenderStartingPosition.FL, l_fl.StartingPosition);
 
 			MenuWalk.Click("FL");
 			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "player(Clone)")));
