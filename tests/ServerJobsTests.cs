@@ -36,6 +36,13 @@ namespace Tests
 			WithTheData(() =>
 			{
 				MenuWalk.StartToMainMenu();
+				// The menu's step runs once a process (the container's one instance): on the process's first start
+				// the news come before the promo; later a new step stands for the next start.
+				bool l_newsFirst = MenuWalk.RunUntil(() => MenuWalk.Texts().Any(t => t.StartsWith("Women's teams are here")), 1500);
+				if (l_newsFirst)
+				{
+					MenuWalk.Click("positiveButton");
+				}
 				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("Thanks for installing. Here are 100 stars.")));
 				int l_stars = God.PrayFor<StoreAssets>().Pr_Stars;
 				MenuWalk.Click("positiveButton");
@@ -43,9 +50,11 @@ namespace Tests
 				MenuWalk.Click("imageButton");
 				Assert.Contains("https://www.studio.example/contest", EngineHost.OpenedUrls);
 
-				// The menu's step runs once a process (the container's one instance): a new one stands for the next start.
-				new UI.MainMenu.MainMenuOrderedActionWhatsNewPopup(God.PrayFor<VolleyballChampionshipsMultiWebServiceProvider.WebServiceProvider>()).Execute();
-				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Any(t => t.StartsWith("Women's teams are here"))));
+				if (!l_newsFirst)
+				{
+					new UI.MainMenu.MainMenuOrderedActionWhatsNewPopup(God.PrayFor<VolleyballChampionshipsMultiWebServiceProvider.WebServiceProvider>()).Execute();
+					Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Any(t => t.StartsWith("Women's teams are here"))));
+				}
 				Assert.Equal(3, PlayerPrefs.GetInt("lastSeenNewsVersion"));
 			});
 		}

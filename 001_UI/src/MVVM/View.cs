@@ -12,8 +12,9 @@ namespace MVVM
 	/// A screen part bound to its view model, which is resolved from the Core container on awake. Members marked with
 	/// [ButtonBind], [TextBind] and [PropertyBind] are bound by name to the view model's members: a bound button calls
 	/// the named view-model method, and every FireOnPropertyChanged of the view model writes the member's value into the
-	/// bound Text / property / button's interactable flag. Bindings are made on the first enable, which then (like every
-	/// enable) marks the view model active and refreshes it; a disable marks it inactive.
+	/// bound Text / property / button's interactable flag. Bindings are made on awake, once the view model is initialized,
+	/// so a view that starts hidden takes what its view model changes before showing it; every enable marks the view
+	/// model active and refreshes it; a disable marks it inactive.
 	/// </summary>
 	public abstract class View<TViewModel> : CoreBehaviour where TViewModel : ViewModelBase
 	{
@@ -21,7 +22,6 @@ namespace MVVM
 
 		private readonly Dictionary<string, List<Action<object>>> _bindings = new Dictionary<string, List<Action<object>>>();
 		private readonly List<KeyValuePair<Button, UnityEngine.Events.UnityAction>> _buttonListeners = new List<KeyValuePair<Button, UnityEngine.Events.UnityAction>>();
-		private bool _bound;
 
 		public TViewModel ViewModel { get; private set; }
 
@@ -33,16 +33,11 @@ namespace MVVM
 			ViewModel.BindView(OnEnableDisable, OnViewModelPropertyChanged);
 			RuntimeDependencyProvider.SubscribeMyEventHandlers(ViewModel);
 			ViewModel.Initialize();
+			Bind();
 		}
 
 		protected virtual void OnEnable()
 		{
-			if (!_bound)
-			{
-				_bound = true;
-				Bind();
-			}
-
 			ViewModel.SetIsActiveIndicator(true);
 			ViewModel.Refresh();
 		}
