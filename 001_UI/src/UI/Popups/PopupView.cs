@@ -93,6 +93,7 @@ namespace UI.Popups
 			base.OnAwake();
 			_neverShowAgainToggle.onValueChanged.AddListener(ViewModel.SetNeverShowAgain);
 			gameObject.SetActive(false);
+			ViewModel.ShowWaiting();
 		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core.Attributes;
 using Core.InternalCommunication;
+using UnityEngine.SceneManagement;
 
 namespace UI.Popups
 {
@@ -13,6 +14,8 @@ namespace UI.Popups
 	public class PopupViewModel : LocaleViewModel
 	{
 		private readonly Queue<ShowPopupEvent> _waiting = new Queue<ShowPopupEvent>();
+		private readonly Queue<ShowPopupEvent> _nextScene = new Queue<ShowPopupEvent>();
+		private bool _leavingScene;
 		private ShowPopupEvent _current;
 		private bool _neverShowAgain;
 
@@ -32,8 +35,34 @@ namespace UI.Popups
 		[CoreRegisterEventHandler(typeof(ShowPopupEvent))]
 		private void OnShowPopupEvent(object sender, EventArgs arg)
 		{
+			if (_leavingScene)
+			{
+				_nextScene.Enqueue((ShowPopupEvent)arg);
+				return;
+			}
 			_waiting.Enqueue((ShowPopupEvent)arg);
 			if (_current == null)
+			{
+				ShowNext();
+			}
+		}
+
+		/// <summary>
+		/// Once the scene asked to be left (not for a scene loaded over it), the popups asked for are meant for the next
+		/// scene: they wait for its view.
+		/// </summary>
+		[CoreRegisterEventHandler(typeof(SceneChangeEvent))]
+		private void OnSceneChangeEvent(object sender, EventArgs arg)
+		{
+			_leavingScene = ((SceneChangeEvent)arg).Mode == LoadSceneMode.Single;
+		}
+
+		/// <summary>
+		/// The next scene's view shows the popups asked for while the scene before was being left.
+		/// </summary>
+		internal void ShowWaiting()
+		{
+			if (_current == null && _waiting.Count > 0)
 			{
 				ShowNext();
 			}
@@ -73,13 +102,18 @@ namespace UI.Popups
 
 		/// <summary>
 		/// A popup lives in its scene: when the scene's view goes, the popups it showed or had waiting go too, so
-		/// the next scene's view starts with none.
+		/// the next scene's view starts with only those asked for after the scene asked to be left.
 		/// </summary>
 		protected override void OnDestroy()
 		{
 			CoreGameEventsManager.Unsubscribe<HardwareBackButtonEvent>(OnHardwareBackButtonEvent);
 			_current = null;
 			_waiting.Clear();
+			while (_nextScene.Count > 0)
+			{
+				_waiting.Enqueue(_nextScene.Dequeue());
+			}
+			_leavingScene = false;
 		}
 
 		public override void Refresh()
