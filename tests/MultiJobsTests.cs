@@ -40,8 +40,9 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Multi → a team → the waiting room shows the other player; both ready → GameMultiplayer with the two teams;
-		/// a pause asked here stops both and resumes both; the other player leaves → the main menu.
+		/// Multi → the team in front → the waiting room shows the other player; both ready → GameMultiplayer with the two teams;
+		/// a pause asked here stops both and resumes both; the other player leaves → the main menu, which shows the
+		/// disconnection popup asked for on the way.
 		/// </summary>
 		[Fact]
 		public void TwoPlayersMeetGetReadyPlayPauseAndOneLeaves()
@@ -52,7 +53,7 @@ namespace Tests
 			Assert.True(MenuWalk.RunUntil(() => Time.timeScale == 1f));
 
 			l_other.Dispose();
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString()));
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString() && MenuWalk.Texts().Contains("Server disconnected")));
 		}
 
 		/// <summary>
@@ -79,8 +80,6 @@ namespace Tests
 			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "multiButton" && o.GetComponent<UnityEngine.UI.Button>().interactable)));
 			MenuWalk.Click("multiButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectTeamMulti.ToString() && MenuWalk.Texts().Count > 3));
-			MenuWalk.Click("slotButton", 2);
-			MenuWalk.Run(500);
 			MenuWalk.Click(Host.SceneObjects.ActiveObjects().Any(o => o.name == "unlockButton") ? "unlockButton" : "chooseButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.WaitingForSecondPlayer.ToString()));
 			int l_myTeam = God.PrayFor<Multi.MultiplayerMatchCache>().ChosenTeamId;

@@ -83,7 +83,7 @@ namespace UI.SelectTeam
         // Start is called before the first frame update
         void Start()
         {
-            ViewModel.RefreshTopBar();
+            ViewModel.ReloadStartPositions();
         }
     }
 }

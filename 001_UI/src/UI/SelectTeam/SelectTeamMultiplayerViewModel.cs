@@ -108,7 +108,7 @@ namespace UI.SelectTeam
             Core.InternalCommunication.CoreGameEventsManager.Publish(this, new TeamChangedEvent(team));
         }
 
-        private void ReloadStartPositions()
+        internal void ReloadStartPositions()
         {
             RefreshTopBar();
             FireOnPropertyChanged(() => this._setNextHorizontalScrollElement);
