@@ -48,13 +48,15 @@ namespace UI.Popups
 		}
 
 		/// <summary>
-		/// Once the scene asked to be left (not for a scene loaded over it), the popups asked for are meant for the next
-		/// scene: they wait for its view.
+		/// Once the scene asked to be left (not for a scene loaded over it, nor Back with no scene to go back to), the
+		/// popups asked for are meant for the next scene: they wait for its view. This runs before CoreSceneManager's
+		/// handler (the later subscriber is called first), so the history is the one the change will walk.
 		/// </summary>
 		[CoreRegisterEventHandler(typeof(SceneChangeEvent))]
 		private void OnSceneChangeEvent(object sender, EventArgs arg)
 		{
-			_leavingScene = ((SceneChangeEvent)arg).Mode == LoadSceneMode.Single;
+			var l_event = (SceneChangeEvent)arg;
+			_leavingScene = l_event.Mode == LoadSceneMode.Single && (l_event.SceneName != SceneName.Back || CoreSceneManager.HaveScenesHistory);
 		}
 
 		/// <summary>
