@@ -95,12 +95,20 @@ namespace Host
 			SceneObjects.Fill(l_arrow.AddComponent<ContenderArrow>(), 1);
 			Set(created["PlayerArrowPool"], "_arrowPrefab", l_arrow);
 			Get<Camera>(created["CameraOperator"], "_camera").gameObject.tag = "MainCamera";
-			// The crosshairs' prefabs: the one the player drags and the one that only shows.
+			// The crosshairs' prefabs: the one the player drags (its touch, on its collider, drives its drag; the
+			// networked match tells it whose it is) and the one that only shows.
 			Component l_crosshairs = created["CrosshairsManager"];
 			foreach (var l_prefab in new[] { ("_prefabCrosshairDrag", typeof(CrosshairDragController)), ("_rotatedPrefabCrosshairDrag", typeof(CrosshairDragController)), ("_prefabCrosshairRenderer", typeof(CrosshairRendererBase)) })
 			{
 				Get<GameObject>(l_crosshairs, l_prefab.Item1).SetActive(false);
 				GameObject l_crosshair = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>(l_prefab.Item2.Name);
+				if (l_prefab.Item2 == typeof(CrosshairDragController))
+				{
+					var l_touch = l_crosshair.AddComponent<TouchUserInfo>();
+					Set(l_touch, "_collider", l_crosshair.AddComponent<SphereCollider>());
+					l_touch.IsTeamDown = true;
+					SceneObjects.Fill(Part(l_crosshair, typeof(Drag)), 1);
+				}
 				SceneObjects.Fill(Part(l_crosshair, l_prefab.Item2), 1);
 				Set(l_crosshairs, l_prefab.Item1, l_crosshair);
 			}

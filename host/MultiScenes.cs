@@ -77,7 +77,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The networked match: the rules' initializer set to multiplayer; the pause button (wired to
+		/// The networked match: the rules' initializer and the crosshairs (each told whose it is) set to multiplayer; the pause button (wired to
 		/// OnPauseButtonClick, shown when the serve is prepared), the player's own pause panel with its continue,
 		/// save-and-close and effects buttons, and the panel shown when the other player paused, with its continue
 		/// button; the panels, the pending-pause indicator and the serve countdown start hidden. The rotators turn
@@ -86,6 +86,7 @@ namespace Host
 		private static void ArrangeGameMultiplayer(Dictionary<string, Component> created)
 		{
 			SceneObjects.SetField(created["MatchRulesInitializer"], "_isMultiplayer", true);
+			SceneObjects.SetField(created["CrosshairsManager"], "_isMultiplayer", true);
 			var l_pause = (Legacy.GameScene.PauseManagerMulti)created["PauseManagerMulti"];
 			var l_pauseButton = SceneObjects.Field<Button>(l_pause, "_pauseButton");
 			l_pauseButton.onClick.AddListener(l_pause.OnPauseButtonClick);

@@ -122,6 +122,7 @@ namespace Tests
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Game.ToString()));
 			MenuWalk.Click("buttonSkip");
 			Assert.True(MenuWalk.RunUntil(() => Shown("pauseButton")));
+			Assert.DoesNotContain(EngineHost.Errors, e => e.StartsWith("Exception"));
 		}
 
 		private static void ChooseTeam()

@@ -97,6 +97,10 @@ namespace Tests
 			l_other.Send(new ContendersInitiatedRequest(), ContendersInitiatedRequest.REQUEST_IDENTIFIER);
 			Func<GameObject> l_pauseButton = () => Host.SceneObjects.ActiveObjects().FirstOrDefault(o => o.name == "pauseButton" && o.transform.parent.name == "PauseManagerMulti");
 			Assert.True(MenuWalk.RunUntil(() => l_pauseButton() != null, 10000));
+			// Once a team's serve starts (the game's own when the match's seed makes it serve first), its crosshair is made.
+			var l_rules = God.PrayFor<Rules.GameRules>();
+			MenuWalk.RunUntil(() => l_rules.TeamDown.GamePlayController.Serve.Working || l_rules.TeamUp.GamePlayController.Serve.Working, 2000);
+			Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("NullReferenceException"));
 			EngineHost.Click(l_pauseButton());
 			PauseRequest l_pause = l_other.WaitFor<PauseRequest>(NetworkRequestId.Pause);
 			l_other.Send(new PauseReadyConfirmationRequest(l_pause.PauseId), PauseReadyConfirmationRequest.REQUEST_IDENTIFIER);
