@@ -73,7 +73,7 @@ namespace Host
 					break;
 				case SceneName.IndividualStats:
 					// A row per player of the team's line-up (its twelve players).
-					Component l_content = Get<Component>(created["IndividualStatsSceneManager"], "_individualStatsContentManager");
+					Component l_content = SceneObjects.Field<Component>(created["IndividualStatsSceneManager"], "_individualStatsContentManager");
 					var l_rows = new UI.Stats.StatsRow[ContendersPerTeam];
 					for (int l_row = 0; l_row < l_rows.Length; l_row++)
 					{
@@ -82,8 +82,8 @@ namespace Host
 						l_rows[l_row] = l_rowObject.AddComponent<UI.Stats.StatsRow>();
 						SceneObjects.Fill(l_rows[l_row], 1);
 					}
-					Get<UI.Stats.StatsRow[]>(l_content, "_statsRows")[0].gameObject.SetActive(false);
-					Set(l_content, "_statsRows", l_rows);
+					SceneObjects.Field<UI.Stats.StatsRow[]>(l_content, "_statsRows")[0].gameObject.SetActive(false);
+					SceneObjects.SetField(l_content, "_statsRows", l_rows);
 					break;
 			}
 		}
@@ -93,27 +93,27 @@ namespace Host
 			// The arrow pool's prefab: an object in no scene carrying the arrow.
 			GameObject l_arrow = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>("ContenderArrow");
 			SceneObjects.Fill(l_arrow.AddComponent<ContenderArrow>(), 1);
-			Set(created["PlayerArrowPool"], "_arrowPrefab", l_arrow);
-			Get<Camera>(created["CameraOperator"], "_camera").gameObject.tag = "MainCamera";
+			SceneObjects.SetField(created["PlayerArrowPool"], "_arrowPrefab", l_arrow);
+			SceneObjects.Field<Camera>(created["CameraOperator"], "_camera").gameObject.tag = "MainCamera";
 			// The crosshairs' prefabs: the one the player drags (its touch, on its collider, drives its drag; the
 			// networked match tells it whose it is) and the one that only shows.
 			Component l_crosshairs = created["CrosshairsManager"];
 			foreach (var l_prefab in new[] { ("_prefabCrosshairDrag", typeof(CrosshairDragController)), ("_rotatedPrefabCrosshairDrag", typeof(CrosshairDragController)), ("_prefabCrosshairRenderer", typeof(CrosshairRendererBase)) })
 			{
-				Get<GameObject>(l_crosshairs, l_prefab.Item1).SetActive(false);
+				SceneObjects.Field<GameObject>(l_crosshairs, l_prefab.Item1).SetActive(false);
 				GameObject l_crosshair = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>(l_prefab.Item2.Name);
 				if (l_prefab.Item2 == typeof(CrosshairDragController))
 				{
 					var l_touch = l_crosshair.AddComponent<TouchUserInfo>();
-					Set(l_touch, "_collider", l_crosshair.AddComponent<SphereCollider>());
+					SceneObjects.SetField(l_touch, "_collider", l_crosshair.AddComponent<SphereCollider>());
 					l_touch.IsTeamDown = true;
 					SceneObjects.Fill(Part(l_crosshair, typeof(Drag)), 1);
 				}
 				SceneObjects.Fill(Part(l_crosshair, l_prefab.Item2), 1);
-				Set(l_crosshairs, l_prefab.Item1, l_crosshair);
+				SceneObjects.SetField(l_crosshairs, l_prefab.Item1, l_crosshair);
 			}
 			// The intro's skip button.
-			Get<GameObject>(created["StadiumPresentation"], "_buttonSkip").AddComponent<Button>();
+			SceneObjects.Field<GameObject>(created["StadiumPresentation"], "_buttonSkip").AddComponent<Button>();
 
 			// The multiplayer match has its own pause (MultiScenes), and no debug panel.
 			if (created.ContainsKey("PauseManager"))
@@ -125,12 +125,12 @@ namespace Host
 			// The set and match popup, hidden until a set or the match ends, with its confirm button; the point
 			// popup it waits for is the point popup manager's.
 			var l_matchPopup = (Legacy.GameScene.MatchPopupManager)created["MatchPopupManager"];
-			var l_popup = Get<GameObject>(l_matchPopup, "_popupObj");
+			var l_popup = SceneObjects.Field<GameObject>(l_matchPopup, "_popupObj");
 			l_popup.SetActive(false);
 			Button(l_popup, "confirmButton", l_matchPopup.OnConfirmButtonClick);
-			Get<GameObject>(l_matchPopup, "_pointPopupObj").SetActive(false);
-			Set(l_matchPopup, "_pointPopupObj", Get<GameObject>(created["PointPopupManager"], "_popupObject"));
-			Get<GameObject>(created["PointPopupManager"], "_popupObject").SetActive(false);
+			SceneObjects.Field<GameObject>(l_matchPopup, "_pointPopupObj").SetActive(false);
+			SceneObjects.SetField(l_matchPopup, "_pointPopupObj", SceneObjects.Field<GameObject>(created["PointPopupManager"], "_popupObject"));
+			SceneObjects.Field<GameObject>(created["PointPopupManager"], "_popupObject").SetActive(false);
 		}
 
 		/// <summary>
@@ -140,16 +140,16 @@ namespace Host
 		/// </summary>
 		private static void ArrangeManagers(Dictionary<string, Component> created)
 		{
-			var l_pauseButton = Get<Button>(created.ContainsKey("PauseManager") ? created["PauseManager"] : created["PauseManagerMulti"], "_pauseButton");
-			Get<Button>(created["ShopFromMatchHelper"], "_pauseButton").gameObject.SetActive(false);
-			Set(created["ShopFromMatchHelper"], "_pauseButton", l_pauseButton);
-			Set(created["ShopFromMatchHelper"], "_matchSceneCamera", Get<Camera>(created["CameraOperator"], "_camera"));
+			var l_pauseButton = SceneObjects.Field<Button>(created.ContainsKey("PauseManager") ? created["PauseManager"] : created["PauseManagerMulti"], "_pauseButton");
+			SceneObjects.Field<Button>(created["ShopFromMatchHelper"], "_pauseButton").gameObject.SetActive(false);
+			SceneObjects.SetField(created["ShopFromMatchHelper"], "_pauseButton", l_pauseButton);
+			SceneObjects.SetField(created["ShopFromMatchHelper"], "_matchSceneCamera", SceneObjects.Field<Camera>(created["CameraOperator"], "_camera"));
 
 			Component l_challenge = created["ChallengeScript"];
-			Panel(l_challenge, Get<Canvas>(l_challenge, "_challengeCanvas").gameObject, "_challengeButton", "_challengeInfoCount", "_progressAnimator");
+			Panel(l_challenge, SceneObjects.Field<Canvas>(l_challenge, "_challengeCanvas").gameObject, "_challengeButton", "_challengeInfoCount", "_progressAnimator");
 			Component l_coachTime = created["CoachTimeManager"];
-			Panel(l_coachTime, Get<GameObject>(l_coachTime, "_viewContent"), "_contenderTeamFlag", "_contenderTeamName", "_leftTrainerTime", "_trainerTalkPrice", "_slotsOverlay").SetActive(false);
-			Button(Get<GameObject>(l_coachTime, "_viewContent"), "backButton", ((Legacy.GameScene.CoachTimeManager)l_coachTime).OnBackBtnClick);
+			Panel(l_coachTime, SceneObjects.Field<GameObject>(l_coachTime, "_viewContent"), "_contenderTeamFlag", "_contenderTeamName", "_leftTrainerTime", "_trainerTalkPrice", "_slotsOverlay").SetActive(false);
+			Button(SceneObjects.Field<GameObject>(l_coachTime, "_viewContent"), "backButton", ((Legacy.GameScene.CoachTimeManager)l_coachTime).OnBackBtnClick);
 			ArrangeCoachTime(l_coachTime);
 			var l_break = (Legacy.GameScene.BreakPopupManager)created["BreakPopupManager"];
 			Panel(l_break, l_break.BreakAdsPopup, "BreakSkipPriceText", "BreakTalkAdsRewardsStars", "BreakTalkPriceNewText", "BreakAdsButton", "BreakNoAdsButton", "TrainerExperienceText").SetActive(false);
@@ -166,22 +166,22 @@ namespace Host
 			l_break.ExperiencePopup.SetActive(false);
 			// The extra challenge's popup (bought with stars, an advert or skipped) and its no-advert notice.
 			var l_challengeScript = (ChallengeScript)l_challenge;
-			GameObject l_extra = Get<GameObject>(Get<Component>(l_challenge, "_challengeExperience"), "_extraChallengePopupObject");
+			GameObject l_extra = SceneObjects.Field<GameObject>(SceneObjects.Field<Component>(l_challenge, "_challengeExperience"), "_extraChallengePopupObject");
 			l_extra.SetActive(false);
 			Button(l_extra, "challengeFromStarsButton", l_challengeScript.OnChallangeFromStarsBtnClick);
 			Button(l_extra, "skipButton", l_challengeScript.OnSkipBtnClick);
 			Button(l_extra, "adsButton", l_challengeScript.OnAdsBtnClick);
 			Button(l_extra, "noAdsButton", l_challengeScript.OnNoAdsBtnClick);
 			Button(l_extra, "academyButton", l_challengeScript.OnAcademyBtnClick);
-			Component l_experience = Get<Component>(l_challenge, "_challengeExperience");
-			GameObject l_noAds = Get<GameObject>(l_experience, "_noAdsPopupObj");
+			Component l_experience = SceneObjects.Field<Component>(l_challenge, "_challengeExperience");
+			GameObject l_noAds = SceneObjects.Field<GameObject>(l_experience, "_noAdsPopupObj");
 			Button(l_noAds, "noAdsConfirmButton", l_challengeScript.OnNoAdsConfirmBtnClick);
 			l_noAds.SetActive(false);
-			Panel(l_experience, Get<Canvas>(l_experience, "_challengePopupCanvas").gameObject, "_extraChallengePopupObject", "_noAdsPopupObj").SetActive(false);
+			Panel(l_experience, SceneObjects.Field<Canvas>(l_experience, "_challengePopupCanvas").gameObject, "_extraChallengePopupObject", "_noAdsPopupObj").SetActive(false);
 			l_break.PauseButton.SetActive(false);
 			l_break.PauseButton = l_pauseButton.gameObject;
 			Component l_change = created["ChangePopupManager"];
-			Panel(l_change, Get<GameObject>(l_change, "_popupObject"), "_singleChangePanel", "_multiChangePanel", "_tobBarTitle", "_contenderInName", "_contenderOutName", "_multipleChangeText").SetActive(false);
+			Panel(l_change, SceneObjects.Field<GameObject>(l_change, "_popupObject"), "_singleChangePanel", "_multiChangePanel", "_tobBarTitle", "_contenderInName", "_contenderOutName", "_multipleChangeText").SetActive(false);
 			ArrangeSubstitutions(created["PlayerChangesScript"]);
 		}
 
@@ -190,21 +190,21 @@ namespace Host
 		/// </summary>
 		private static void ArrangeCoachTime(Component coachTime)
 		{
-			GameObject l_view = Get<GameObject>(coachTime, "_viewContent");
-			Get<Legacy.GameScene.CoachTimeUISlot[]>(coachTime, "_slots")[0].gameObject.SetActive(false);
-			Get<Legacy.GameScene.CoachTimePlayer[]>(coachTime, "_players")[0].gameObject.SetActive(false);
+			GameObject l_view = SceneObjects.Field<GameObject>(coachTime, "_viewContent");
+			SceneObjects.Field<Legacy.GameScene.CoachTimeUISlot[]>(coachTime, "_slots")[0].gameObject.SetActive(false);
+			SceneObjects.Field<Legacy.GameScene.CoachTimePlayer[]>(coachTime, "_players")[0].gameObject.SetActive(false);
 			var l_slots = new Legacy.GameScene.CoachTimeUISlot[4];
 			for (int l_index = 0; l_index < l_slots.Length; l_index++)
 			{
 				var l_slotObject = new GameObject("talkSlot" + (l_index + 1), typeof(RectTransform));
 				l_slotObject.transform.SetParent(l_view.transform, false);
 				l_slots[l_index] = l_slotObject.AddComponent<Legacy.GameScene.CoachTimeUISlot>();
-				Set(l_slots[l_index], "_coachTimeManager", coachTime);
+				SceneObjects.SetField(l_slots[l_index], "_coachTimeManager", coachTime);
 				SceneObjects.Fill(l_slots[l_index], 1);
 				l_slotObject.AddComponent<Button>().onClick.AddListener(l_slots[l_index].OnSlotBtnClick);
 			}
-			Set(coachTime, "_slots", l_slots);
-			Set(coachTime, "_slotsIcon", Enumerable.Range(1, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
+			SceneObjects.SetField(coachTime, "_slots", l_slots);
+			SceneObjects.SetField(coachTime, "_slotsIcon", Enumerable.Range(1, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
 			var l_players = new Legacy.GameScene.CoachTimePlayer[6];
 			for (int l_index = 0; l_index < l_players.Length; l_index++)
 			{
@@ -214,7 +214,7 @@ namespace Host
 				l_players[l_index].Position = PositionInMatch.FL + l_index;
 				SceneObjects.Fill(l_players[l_index], 1);
 			}
-			Set(coachTime, "_players", l_players);
+			SceneObjects.SetField(coachTime, "_players", l_players);
 		}
 
 		/// <summary>
@@ -224,12 +224,12 @@ namespace Host
 		/// </summary>
 		private static void ArrangeSubstitutions(Component changes)
 		{
-			GameObject l_content = Get<GameObject>(changes, "_content");
+			GameObject l_content = SceneObjects.Field<GameObject>(changes, "_content");
 			l_content.SetActive(false);
 			Button(l_content, "backButton", ((PlayerChangesScript)changes).OnBackBtnClick);
 			foreach (var l_rows in new[] { ("_stadiumPlayers", typeof(ChangeStadiumPlayerObj), PositionInMatch.FL), ("_reservePlayers", typeof(ChangePlayerObj), PositionInMatch.R1) })
 			{
-				Get<ChangePlayerObj[]>(changes, l_rows.Item1)[0].gameObject.SetActive(false);
+				SceneObjects.Field<ChangePlayerObj[]>(changes, l_rows.Item1)[0].gameObject.SetActive(false);
 				var l_objects = (ChangePlayerObj[])Array.CreateInstance(l_rows.Item2, 6);
 				for (int l_index = 0; l_index < l_objects.Length; l_index++)
 				{
@@ -238,21 +238,21 @@ namespace Host
 					var l_row = l_objects[l_index];
 					l_row.GetComponent<Button>().onClick.AddListener(l_row.OnPlayerBtnClick);
 				}
-				Set(changes, l_rows.Item1, l_objects);
+				SceneObjects.SetField(changes, l_rows.Item1, l_objects);
 			}
-			Component l_popup = Get<Component>(changes, "_changePopupController");
-			GameObject l_popupContent = Get<GameObject>(l_popup, "_popupContent");
+			Component l_popup = SceneObjects.Field<Component>(changes, "_changePopupController");
+			GameObject l_popupContent = SceneObjects.Field<GameObject>(l_popup, "_popupContent");
 			l_popupContent.transform.SetParent(l_content.transform, false);
-			Get<GameObject>(l_popup, "_buttonContent").transform.SetParent(l_popupContent.transform, false);
-			Get<Text>(l_popup, "_titleText").transform.SetParent(l_popupContent.transform, false);
+			SceneObjects.Field<GameObject>(l_popup, "_buttonContent").transform.SetParent(l_popupContent.transform, false);
+			SceneObjects.Field<Text>(l_popup, "_titleText").transform.SetParent(l_popupContent.transform, false);
 			Button(l_popupContent, "closeButton", ((ChangePopupController)l_popup).OnCloseBtnClick);
 			l_popupContent.SetActive(false);
-			Get<GameObject>(l_popup, "_buttonPrefab").SetActive(false);
+			SceneObjects.Field<GameObject>(l_popup, "_buttonPrefab").SetActive(false);
 			GameObject l_prefab = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>("ChangePlayerButton");
 			ChangePlayerObj l_partner = ChangeRow(typeof(ChangePlayerObj), PositionInMatch.R1, l_prefab);
 			l_prefab.name = "partnerButton";
 			l_partner.gameObject.AddComponent<PersistentClick>().Method = nameof(ChangePlayerObj.OnPlayerBtnClick);
-			Set(l_popup, "_buttonPrefab", l_prefab);
+			SceneObjects.SetField(l_popup, "_buttonPrefab", l_prefab);
 		}
 
 		/// <summary>
@@ -296,30 +296,30 @@ namespace Host
 		private static void ArrangePause(Component pause, Component debug)
 		{
 			var l_pause = (Legacy.GameScene.PauseManager)pause;
-			var l_pauseButton = Get<Button>(pause, "_pauseButton");
+			var l_pauseButton = SceneObjects.Field<Button>(pause, "_pauseButton");
 			l_pauseButton.onClick.AddListener(l_pause.OnPauseButtonClick);
 			l_pauseButton.gameObject.SetActive(false);
-			var l_panel = Get<GameObject>(pause, "_pausePanel");
+			var l_panel = SceneObjects.Field<GameObject>(pause, "_pausePanel");
 			l_panel.SetActive(false);
 			Button(l_panel, "continueButton", l_pause.OnContinueButtonClick);
 			Button(l_panel, "saveAndCloseButton", l_pause.OnSaveAndCloseBtnClick);
 			Button(l_panel, "trainerTimeButton", l_pause.OnTrainerTimeBtnClick);
 			Button(l_panel, "playerChangeButton", l_pause.OnPlayerChangeButtonClick);
 			Button(l_panel, "statsButton", l_pause.OnStatsButtonClick);
-			var l_sound = Get<Image>(pause, "_soundButton");
+			var l_sound = SceneObjects.Field<Image>(pause, "_soundButton");
 			l_sound.transform.SetParent(l_panel.transform, false);
 			l_sound.gameObject.AddComponent<Button>().onClick.AddListener(l_pause.OnSoundButtonClick);
-			var l_effects = Get<Button>(pause, "_effectsButton");
+			var l_effects = SceneObjects.Field<Button>(pause, "_effectsButton");
 			l_effects.transform.SetParent(l_panel.transform, false);
 			l_effects.image = l_effects.gameObject.AddComponent<Image>();
 			l_effects.onClick.AddListener(l_pause.OnEffectsButtonClick);
-			var l_debugButton = Get<Button>(pause, "_debugButton");
+			var l_debugButton = SceneObjects.Field<Button>(pause, "_debugButton");
 			l_debugButton.transform.SetParent(l_panel.transform, false);
 			l_debugButton.onClick.AddListener(l_pause.OnDebugButtonClick);
 
 			var l_debug = (UI.DebugUI.DebugPanel)debug;
-			Get<GameObject>(pause, "_debugPanel").SetActive(false);
-			Set(pause, "_debugPanel", debug.gameObject);
+			SceneObjects.Field<GameObject>(pause, "_debugPanel").SetActive(false);
+			SceneObjects.SetField(pause, "_debugPanel", debug.gameObject);
 			debug.gameObject.SetActive(false);
 			Button(debug.gameObject, "winButton", l_debug.OnWinButtonClick);
 			Button(debug.gameObject, "win32Button", l_debug.OnWin32ButtonClick);
@@ -335,7 +335,7 @@ namespace Host
 		{
 			foreach (string l_field in fields)
 			{
-				object l_value = Get<object>(component, l_field);
+				object l_value = SceneObjects.Field<object>(component, l_field);
 				GameObject l_object = l_value as GameObject ?? ((Component)l_value).gameObject;
 				l_object.transform.SetParent(panel.transform, false);
 			}
@@ -354,8 +354,8 @@ namespace Host
 				l_label.transform.SetParent(component.transform, false);
 				l_labels[l_index] = l_label.AddComponent<Text>();
 			}
-			Get<Text[]>(component, field)[0].gameObject.SetActive(false);
-			Set(component, field, l_labels);
+			SceneObjects.Field<Text[]>(component, field)[0].gameObject.SetActive(false);
+			SceneObjects.SetField(component, field, l_labels);
 		}
 
 		/// <summary>
@@ -395,16 +395,6 @@ namespace Host
 					}
 				}
 			}
-		}
-
-		private static T Get<T>(Component component, string name)
-		{
-			return (T)component.GetType().GetField(name, Fields).GetValue(component);
-		}
-
-		private static void Set(Component component, string name, object value)
-		{
-			component.GetType().GetField(name, Fields).SetValue(component, value);
 		}
 
 		/// <summary>
@@ -502,7 +492,7 @@ namespace Host
 				var l_globalZone = l_zoneObject.AddComponent<BoxCollider>();
 				l_globalZone.center = new Vector3(0f, 0f, l_up ? 7f : -7f);
 				l_globalZone.size = new Vector3(24f, 4f, 14f);
-				Set(l_team, "_globalZoneCollider", l_globalZone);
+				SceneObjects.SetField(l_team, "_globalZoneCollider", l_globalZone);
 				foreach (Component l_component in l_object.GetComponents<Component>())
 				{
 					SceneObjects.Fill(l_component, 1);
@@ -531,7 +521,7 @@ namespace Host
 			{
 				var l_colliderObject = new GameObject(l_collider.TrimStart('_'));
 				l_colliderObject.transform.SetParent(l_object.transform, false);
-				Set(l_object.GetComponent<ContenderColliderArea>(), l_collider, l_colliderObject.AddComponent<BoxCollider>());
+				SceneObjects.SetField(l_object.GetComponent<ContenderColliderArea>(), l_collider, l_colliderObject.AddComponent<BoxCollider>());
 				SceneObjects.Fill(l_colliderObject.AddComponent<Collisions.ColliderSettings>(), 2);
 			}
 			// The Spine animations the editor picked for the player's skeleton.
@@ -551,9 +541,9 @@ namespace Host
 			l_skeletonObject.transform.SetParent(l_object.transform, false);
 			var l_skeleton = l_skeletonObject.AddComponent<Spine.Unity.SkeletonAnimation>();
 			l_skeleton.AnimationName = "idle";
-			Set(l_animation, "_skeletonAnimation", l_skeleton);
-			Set(l_object.GetComponent<ContenderCostume>(), "_skeletonAnimation", l_skeleton);
-			Set(l_object.GetComponent<ContenderSkeleton>(), "_skeleton", l_skeleton);
+			SceneObjects.SetField(l_animation, "_skeletonAnimation", l_skeleton);
+			SceneObjects.SetField(l_object.GetComponent<ContenderCostume>(), "_skeletonAnimation", l_skeleton);
+			SceneObjects.SetField(l_object.GetComponent<ContenderSkeleton>(), "_skeleton", l_skeleton);
 			foreach (Component l_component in l_object.GetComponents<Component>())
 			{
 				SceneObjects.Fill(l_component, 1);

@@ -70,8 +70,8 @@ namespace Host
 		/// </summary>
 		private static void NameOptionButtons()
 		{
-			Field<Button>(Root<UI.BeforeMatchSummary.EffectOptionManager>(), "_thisButton").name = "effectButton";
-			Field<Button>(Root<UI.BeforeMatchSummary.StadiumOptionManager>(), "_button").name = "stadiumButton";
+			SceneObjects.Field<Button>(Root<UI.BeforeMatchSummary.EffectOptionManager>(), "_thisButton").name = "effectButton";
+			SceneObjects.Field<Button>(Root<UI.BeforeMatchSummary.StadiumOptionManager>(), "_button").name = "stadiumButton";
 		}
 
 		/// <summary>
@@ -84,7 +84,7 @@ namespace Host
 			var l_items = Grid<UI.SelectStadium.BallGridItem>(l_manager, "_ballGridItems", "ball", l_count);
 			for (int l_index = 0; l_index < l_count; l_index++)
 			{
-				Field<Button>(l_items[l_index], "_thisBallButton").name = "ball" + (l_index + 1);
+				SceneObjects.Field<Button>(l_items[l_index], "_thisBallButton").name = "ball" + (l_index + 1);
 			}
 		}
 
@@ -96,13 +96,13 @@ namespace Host
 		{
 			var l_manager = Root<UI.Effects.ChangeEffectSceneManager>();
 			// Its top bar is the scene's own.
-			UnityEngine.Object.DestroyImmediate(Field<Component>(l_manager, "_topBarView").gameObject);
-			SetField(l_manager, "_topBarView", Root<UI.Controls.TopBarView>());
+			UnityEngine.Object.DestroyImmediate(SceneObjects.Field<Component>(l_manager, "_topBarView").gameObject);
+			SceneObjects.SetField(l_manager, "_topBarView", Root<UI.Controls.TopBarView>());
 			int l_count = Core.DI.God.PrayFor<Saveable.VirtualStoreAssets>().GetEffects().Count;
 			var l_items = Grid<UI.Controls.EffectGridItem>(l_manager, "_effectGridItems", "effect", l_count);
 			for (int l_index = 0; l_index < l_count; l_index++)
 			{
-				var l_button = Field<Button>(l_items[l_index], "_scrollButton");
+				var l_button = SceneObjects.Field<Button>(l_items[l_index], "_scrollButton");
 				l_button.name = "effect" + (l_index + 1);
 				Clickable(l_button.gameObject, l_items[l_index], "OnEffectBtnClick");
 			}
@@ -141,27 +141,27 @@ namespace Host
 		{
 			var l_exchange = Root<UI.StartingLineUp.LineUpExchangeManager>();
 			var l_scene = Root<UI.StartingLineUp.LineUpSceneManager>();
-			var l_popup = Field<UI.StartingLineUp.LineUpExchangePopupManager>(l_scene, "_lineUpExchangePopupManager");
-			UnityEngine.Object.DestroyImmediate(Field<Component>(l_exchange, "_choosePopupManager").gameObject);
-			UnityEngine.Object.DestroyImmediate(Field<Component>(l_popup, "_manager").gameObject);
-			SetField(l_exchange, "_choosePopupManager", l_popup);
-			SetField(l_popup, "_manager", l_exchange);
+			var l_popup = SceneObjects.Field<UI.StartingLineUp.LineUpExchangePopupManager>(l_scene, "_lineUpExchangePopupManager");
+			UnityEngine.Object.DestroyImmediate(SceneObjects.Field<Component>(l_exchange, "_choosePopupManager").gameObject);
+			UnityEngine.Object.DestroyImmediate(SceneObjects.Field<Component>(l_popup, "_manager").gameObject);
+			SceneObjects.SetField(l_exchange, "_choosePopupManager", l_popup);
+			SceneObjects.SetField(l_popup, "_manager", l_exchange);
 
 			var l_positions = Enum.GetValues(typeof(ContenderStartingPosition)).Cast<ContenderStartingPosition>().ToArray();
 			Slots<UI.StartingLineUp.LineUpStadiumPlayerObj>(l_exchange, "_stadiumPlayers", l_positions.Where(p => p <= ContenderStartingPosition.BD).ToArray());
 			Slots<UI.StartingLineUp.LineUpPlayerObj>(l_exchange, "_reservePlayers", l_positions.Where(p => p >= ContenderStartingPosition.R1 && p <= ContenderStartingPosition.R5).ToArray());
 			Slots<UI.StartingLineUp.LineUpOutOfLinePlayerObj>(l_exchange, "_outOfLinePlayers", l_positions.Where(p => p >= ContenderStartingPosition.NONE1).ToArray());
 
-			var l_content = Field<GameObject>(l_popup, "_popupContent");
-			Field<GameObject>(l_popup, "_buttonContent").transform.SetParent(l_content.transform, false);
-			Field<Text>(l_popup, "_title").transform.SetParent(l_content.transform, false);
+			var l_content = SceneObjects.Field<GameObject>(l_popup, "_popupContent");
+			SceneObjects.Field<GameObject>(l_popup, "_buttonContent").transform.SetParent(l_content.transform, false);
+			SceneObjects.Field<Text>(l_popup, "_title").transform.SetParent(l_content.transform, false);
 			Clickable(NewChild(l_content, "closeButton"), l_popup, "OnCloseBtnClick");
 			l_content.SetActive(false);
 			// The player button prefab (an object in no scene, which wakes only in its copies).
-			UnityEngine.Object.DestroyImmediate(Field<GameObject>(l_popup, "_buttonPrefab"));
+			UnityEngine.Object.DestroyImmediate(SceneObjects.Field<GameObject>(l_popup, "_buttonPrefab"));
 			GameObject l_prefab = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>("player");
 			l_prefab.AddComponent<RectTransform>();
-			SetField(l_popup, "_buttonPrefab", l_prefab);
+			SceneObjects.SetField(l_popup, "_buttonPrefab", l_prefab);
 			var l_player = l_prefab.AddComponent<UI.StartingLineUp.LineUpPlayerObj>();
 			SceneObjects.Fill(l_player, 0);
 			Clickable(l_prefab, l_player, "OnPlayerBtnClick");
@@ -198,11 +198,11 @@ namespace Host
 				var l_stage = l_data?.GetStageByPhase(l_phase);
 				foreach (var l_match in Grid<UI.Table.TournamentBracketMatch>(l_bracket, l_field, l_phase.ToString(), l_stage == null ? 0 : l_stage.GetAllMatchesInStage().Count))
 				{
-					SetField(l_match, "_winBackground", l_win);
-					SetField(l_match, "_lostBackground", l_lost);
-					SetField(l_match, "_currentBackground", l_current);
-					Field<Image>(l_match, "_backgroundFirstTeamImage").sprite = l_plain;
-					Field<Image>(l_match, "_backgroundSecondTeamImage").sprite = l_plain;
+					SceneObjects.SetField(l_match, "_winBackground", l_win);
+					SceneObjects.SetField(l_match, "_lostBackground", l_lost);
+					SceneObjects.SetField(l_match, "_currentBackground", l_current);
+					SceneObjects.Field<Image>(l_match, "_backgroundFirstTeamImage").sprite = l_plain;
+					SceneObjects.Field<Image>(l_match, "_backgroundSecondTeamImage").sprite = l_plain;
 				}
 			}
 		}
@@ -218,7 +218,7 @@ namespace Host
 		/// </summary>
 		private static T[] Grid<T>(Component owner, string field, string entryName, int count, params Type[] alongside) where T : Component
 		{
-			foreach (Component l_blank in Field<Component[]>(owner, field) ?? new Component[0])
+			foreach (Component l_blank in SceneObjects.Field<Component[]>(owner, field) ?? new Component[0])
 			{
 				UnityEngine.Object.DestroyImmediate(l_blank.gameObject);
 			}
@@ -235,7 +235,7 @@ namespace Host
 				l_items[l_index] = l_entry.AddComponent<T>();
 				SceneObjects.Fill(l_items[l_index], 0);
 			}
-			SetField(owner, field, l_items);
+			SceneObjects.SetField(owner, field, l_items);
 			return l_items;
 		}
 
@@ -271,16 +271,6 @@ namespace Host
 		private static T Root<T>() where T : Component
 		{
 			return s_Scene.GetRootGameObjects().Select(o => o.GetComponent<T>()).First(c => c != null);
-		}
-
-		private static T Field<T>(object target, string name)
-		{
-			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-		}
-
-		private static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 		}
 	}
 

@@ -115,8 +115,8 @@ namespace Host
 			{
 				Place<UI.Experience.ExperienceView>(l_topBar?.transform, l_view =>
 				{
-					SetField(l_view, "_experienceReportPlace", l_place ?? default(ExperienceReportPlace));
-					SetField(l_view, "_overrideExperienceBarClick", l_place == null);
+					SceneObjects.SetField(l_view, "_experienceReportPlace", l_place ?? default(ExperienceReportPlace));
+					SceneObjects.SetField(l_view, "_overrideExperienceBarClick", l_place == null);
 				});
 				if (Find<UI.Popups.ExperiencePopupView>().Length == 0)
 				{
@@ -127,12 +127,12 @@ namespace Host
 			{
 				Place<InstructionView>(null, l_view =>
 				{
-					SetField(l_view, "_canvasGroup", l_view.GetComponent<CanvasGroup>());
-					SetField(l_view, "_defaultInstructionType", l_help);
+					SceneObjects.SetField(l_view, "_canvasGroup", l_view.GetComponent<CanvasGroup>());
+					SceneObjects.SetField(l_view, "_defaultInstructionType", l_help);
 				});
 				if (l_topBar != null)
 				{
-					SetField(l_topBar, "_instructionType", l_help);
+					SceneObjects.SetField(l_topBar, "_instructionType", l_help);
 				}
 			}
 			if (EngineHost.IsDebugBuild && scene == SceneName.Game)
@@ -194,7 +194,7 @@ namespace Host
 			{
 				Sprite l_sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 				l_sprite.name = l_icon;
-				SetField(l_toggle, l_icon == "soundOn" ? "_positiveSprite" : "_negativeSprite", l_sprite);
+				SceneObjects.SetField(l_toggle, l_icon == "soundOn" ? "_positiveSprite" : "_negativeSprite", l_sprite);
 			}
 		}
 
@@ -314,7 +314,7 @@ namespace Host
 			var l_tutorial = Find<UI.Tutorial.TutorialSceneManager>().FirstOrDefault();
 			GameObject l_content = Field<Transform>(l_tutorial, "_content").gameObject;
 			var l_pages = (RectTransform)(l_content.GetComponent<RectTransform>() ?? l_content.AddComponent<RectTransform>());
-			SetField(l_tutorial, "_content", l_pages);
+			SceneObjects.SetField(l_tutorial, "_content", l_pages);
 			foreach (string l_title in Field<string[]>(l_tutorial, "_screenTitlesTags"))
 			{
 				var l_slot = new GameObject("page" + (l_pages.childCount + 1), typeof(RectTransform));
@@ -322,7 +322,7 @@ namespace Host
 				var l_page = l_slot.AddComponent<UI.Tutorial.TutorialSlot>();
 				var l_text = new GameObject("pageText");
 				l_text.transform.SetParent(l_slot.transform, false);
-				SetField(l_page, "_texts", new[] { new UI.Tutorial.TutorialText { TextTag = l_title.Replace("_TITLE", "_TEXT"), Text = l_text.AddComponent<Text>() } });
+				SceneObjects.SetField(l_page, "_texts", new[] { new UI.Tutorial.TutorialText { TextTag = l_title.Replace("_TITLE", "_TEXT"), Text = l_text.AddComponent<Text>() } });
 				SceneObjects.Fill(l_page, 0);
 			}
 			var l_snap = Field<UnityEngine.UI.Extensions.HorizontalScrollSnap>(l_tutorial, "_horizontalScrollSnap");
@@ -357,7 +357,7 @@ namespace Host
 			var l_slots = Find<TeamEdit.TeamsEditTeamSlotManager>().FirstOrDefault();
 			var l_manager = Find<TeamEdit.TeamsEditSceneManager>().FirstOrDefault();
 			Field<UI.Controls.HorizontalScrollSnapScaler>(l_manager, "_horizontalScrollSnapScaler").gameObject.SetActive(false);
-			SetField(l_manager, "_horizontalScrollSnapScaler", Field<UI.Controls.HorizontalScrollSnapScaler>(l_slots, "_scrollSnap"));
+			SceneObjects.SetField(l_manager, "_horizontalScrollSnapScaler", Field<UI.Controls.HorizontalScrollSnapScaler>(l_slots, "_scrollSnap"));
 			GameObject l_slot = Field<UI.SelectTeam.TeamSlot>(l_slots, "_teamSlotPrefab").gameObject;
 			if (l_slot.GetComponent<RectTransform>() == null)
 			{
@@ -374,8 +374,8 @@ namespace Host
 			{
 				var l_entry = new GameObject("moreGames" + l_game);
 				UI.MoreGames.MoreGamesItem l_item = l_entry.AddComponent<UI.MoreGames.MoreGamesItem>();
-				SetField(l_item, "_onAndroid", true);
-				SetField(l_item, "_moreGames", l_game);
+				SceneObjects.SetField(l_item, "_onAndroid", true);
+				SceneObjects.SetField(l_item, "_moreGames", l_game);
 				SceneObjects.Fill(l_item, 0);
 				Field<Button>(l_item, "_gameButton").name = l_game.ToString();
 			}
@@ -390,7 +390,7 @@ namespace Host
 			Field<GameObject>(owner, field).SetActive(false);
 			GameObject l_prefab = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>(field.TrimStart('_'));
 			l_prefab.AddComponent<RectTransform>();
-			SetField(owner, field, l_prefab);
+			SceneObjects.SetField(owner, field, l_prefab);
 			return l_prefab;
 		}
 
@@ -421,20 +421,6 @@ namespace Host
 			private void Awake()
 			{
 				GetComponent<Button>().onClick.AddListener(() => _target.GetType().GetMethod(_method).Invoke(_target, null));
-			}
-		}
-
-		private static void SetField(object target, string name, object value)
-		{
-			// Private fields of a base class are found on that class.
-			for (Type l_type = target.GetType(); l_type != null; l_type = l_type.BaseType)
-			{
-				var l_field = l_type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-				if (l_field != null)
-				{
-					l_field.SetValue(target, value);
-					return;
-				}
 			}
 		}
 
