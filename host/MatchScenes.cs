@@ -361,7 +361,7 @@ namespace Host
 		/// <summary>
 		/// A button on the panel whose click the editor set to the handler.
 		/// </summary>
-		private static Button Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+		internal static Button Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
 		{
 			var l_object = new GameObject(name, typeof(RectTransform));
 			l_object.transform.SetParent(parent.transform, false);

@@ -92,9 +92,9 @@ namespace Host
 			l_pauseButton.onClick.AddListener(l_pause.OnPauseButtonClick);
 			l_pauseButton.gameObject.SetActive(false);
 			var l_myPanel = SceneObjects.Field<GameObject>(l_pause, "_pausePanel");
-			Button l_continue = NewButton(l_myPanel, "continueButton", l_pause.ContinueButtonClick);
+			Button l_continue = MatchScenes.Button(l_myPanel, "continueButton", l_pause.ContinueButtonClick);
 			SceneObjects.Field<Text>(l_pause, "_myPauseContinueButtonText").transform.SetParent(l_continue.transform, false);
-			NewButton(l_myPanel, "saveAndCloseButton", l_pause.OnSaveAndCloseBtnClick);
+			MatchScenes.Button(l_myPanel, "saveAndCloseButton", l_pause.OnSaveAndCloseBtnClick);
 			var l_effects = SceneObjects.Field<Button>(l_pause, "_effectsButton");
 			l_effects.image = l_effects.gameObject.AddComponent<Image>();
 			l_effects.transform.SetParent(l_myPanel.transform, false);
@@ -113,19 +113,6 @@ namespace Host
 				created[l_rotator].gameObject.AddComponent<RectTransform>();
 				created[l_rotator].transform.SetParent(created["InGameScoresView"].transform, false);
 			}
-		}
-
-		/// <summary>
-		/// A button on the panel whose click the editor set to the handler.
-		/// </summary>
-		private static Button NewButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
-		{
-			var l_object = new GameObject(name, typeof(RectTransform));
-			l_object.transform.SetParent(parent.transform, false);
-			var l_button = l_object.AddComponent<Button>();
-			l_button.image = l_object.AddComponent<Image>();
-			l_button.onClick.AddListener(onClick);
-			return l_button;
 		}
 	}
 }
