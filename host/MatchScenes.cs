@@ -166,14 +166,14 @@ namespace Host
 			l_break.ExperiencePopup.SetActive(false);
 			// The extra challenge's popup (bought with stars, an advert or skipped) and its no-advert notice.
 			var l_challengeScript = (ChallengeScript)l_challenge;
-			GameObject l_extra = SceneObjects.Field<GameObject>(SceneObjects.Field<Component>(l_challenge, "_challengeExperience"), "_extraChallengePopupObject");
+			Component l_experience = SceneObjects.Field<Component>(l_challenge, "_challengeExperience");
+			GameObject l_extra = SceneObjects.Field<GameObject>(l_experience, "_extraChallengePopupObject");
 			l_extra.SetActive(false);
 			Button(l_extra, "challengeFromStarsButton", l_challengeScript.OnChallangeFromStarsBtnClick);
 			Button(l_extra, "skipButton", l_challengeScript.OnSkipBtnClick);
 			Button(l_extra, "adsButton", l_challengeScript.OnAdsBtnClick);
 			Button(l_extra, "noAdsButton", l_challengeScript.OnNoAdsBtnClick);
 			Button(l_extra, "academyButton", l_challengeScript.OnAcademyBtnClick);
-			Component l_experience = SceneObjects.Field<Component>(l_challenge, "_challengeExperience");
 			GameObject l_noAds = SceneObjects.Field<GameObject>(l_experience, "_noAdsPopupObj");
 			Button(l_noAds, "noAdsConfirmButton", l_challengeScript.OnNoAdsConfirmBtnClick);
 			l_noAds.SetActive(false);
