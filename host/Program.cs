@@ -56,6 +56,7 @@ namespace Host
 				Console.WriteLine("[host] no web service: the game logs in offline");
 			}
 
+			Default("VOLLEYBALL_CMS_URL", Environment.GetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL").TrimEnd('/') + "/" + GameServer.Server.CMS_PATH);
 			EngineHost.DataFolder = l_data;
 			// The host runs as a development build: the match's pause menu keeps its debug button (README).
 			EngineHost.IsDebugBuild = true;

@@ -271,7 +271,7 @@ namespace Host
 
 		/// <summary>
 		/// The message entry prefab (an object in no scene; its copies are the list's rows): a button showing a
-		/// message's picture, text and date.
+		/// message's picture, text and date; the failure popup's button.
 		/// </summary>
 		private static void ArrangeMessages()
 		{
@@ -282,6 +282,12 @@ namespace Host
 			SceneObjects.Fill(l_record.AddComponent<UI.Messages.MessageRecord>(), 0);
 			l_record.AddComponent<Button>();
 			Field(l_messages, "_messagePrefab", l_record);
+			// The failure popup starts hidden; its button goes back to the menu.
+			GameObject l_failed = Field<GameObject>(l_messages, "_failedPopup");
+			l_failed.SetActive(false);
+			var l_failedButton = new GameObject("failedPopupButton");
+			l_failedButton.transform.SetParent(l_failed.transform, false);
+			l_failedButton.AddComponent<Button>().onClick.AddListener(l_messages.OnBackButtonClick);
 		}
 
 		/// <summary>

@@ -169,6 +169,7 @@ namespace Tests
 				l_state.NewsText.Clear();
 				l_state.RemoteConfig.Clear();
 				l_state.Database = new Newtonsoft.Json.Linq.JObject();
+				l_state.Posts.Clear();
 				l_state.Catalogue.Clear();
 				FirebaseRemoteConfig.Clear();
 				FirebaseDatabase.Clear();

@@ -276,28 +276,49 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The news the web service holds for the player's language are listed in Messages; tapping one
-		/// opens it.
+		/// The CMS posts of the player's language are listed in Messages (title, text, date, the picture from its
+		/// address), their count shows on the menu until they are read, and tapping one opens it; with no CMS to
+		/// reach the inbox shows its failure popup.
 		/// </summary>
 		[Fact]
 		public void MessagesListTheServersNewsAndOpenOne()
 		{
-			TestServer.Server.State.NewsText[VolleyballChampionshipsMultiWebServiceProvider.Requests.Language.EN] = "New stadiums [n]to play in";
-			TestServer.Server.State.NewsVersion = 7;
+			var l_state = TestServer.Server.State;
+			l_state.Media["post.png"] = new Texture2D(4, 2).EncodeToPNG();
+			l_state.Posts = Newtonsoft.Json.Linq.JArray.Parse(@"[
+				{ 'id': 2, 'title': 'New stadiums', 'body': 'Three courts [n]to play in', 'media': '{server}media/post.png', 'category': [ { 'name': 'EN' } ], 'modified': '2026-06-01T09:30:00' },
+				{ 'id': 1, 'title': 'Beach', 'body': 'Sand', 'media': '', 'category': [ { 'name': 'EN' } ], 'modified': '2026-05-01T09:00:00' },
+				{ 'id': 3, 'title': 'Plaża', 'body': 'Piasek', 'media': '', 'category': [ { 'name': 'PL' } ], 'modified': '2026-05-01T09:00:00' } ]");
+			string l_cms = Environment.GetEnvironmentVariable("VOLLEYBALL_CMS_URL");
+			string Amount() => Named("amount")?.GetComponent<UnityEngine.UI.Text>().text;
 			try
 			{
 				StartGame();
-				RunUntil(() => UI.Messages.NewsHolder.News != null && UI.Messages.NewsHolder.News.news.Length > 0, 5000);
+				Assert.True(RunUntil(() => Amount() == "2", 5000));
 				Click("messagesButton");
 				Assert.Equal(SceneName.Messages.ToString(), SceneManager.GetActiveScene().name);
-				Assert.Contains(Host.SceneObjects.ActiveObjects(), o => o.GetComponent<TMPro.TextMeshProUGUI>()?.text == "<b></b>\n\nNew stadiums \nto play in");
+				string[] l_contents = Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<TMPro.TextMeshProUGUI>()?.text).Where(t => t != null).ToArray();
+				Assert.Equal(new[] { "<b>NEW STADIUMS</b>\n\nThree courts \nto play in", "<b>BEACH</b>\n\nSand" }, l_contents);
+				Assert.Contains("09:30, 01.06.2026", Texts("date"));
+				Assert.Contains(Host.SceneObjects.ActiveObjects(), o => o.name == "image" && o.GetComponent<UnityEngine.UI.Image>().sprite?.rect.width == 4);
 
 				Click("messagePrefab(Clone)");
 				Assert.Equal(SceneName.SingleMessage.ToString(), SceneManager.GetActiveScene().name);
+				Click("backButton");
+				Click("backButton");
+				Assert.True(string.IsNullOrEmpty(Amount()));
+
+				// A start with no CMS to reach: the news stay unassigned and the inbox shows its failure popup.
+				Environment.SetEnvironmentVariable("VOLLEYBALL_CMS_URL", "http://127.0.0.1:" + TestServer.FreePort() + "/");
+				typeof(UI.Messages.NewsHolder).GetField("_news", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+				StartGame();
+				Click("messagesButton");
+				Assert.True(RunUntil(() => Button("failedPopupButton") != null, 5000));
 			}
 			finally
 			{
-				TestServer.Server.State.NewsVersion = 0;
+				Environment.SetEnvironmentVariable("VOLLEYBALL_CMS_URL", l_cms);
+				l_state.Posts.Clear();
 			}
 		}
 

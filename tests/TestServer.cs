@@ -20,6 +20,7 @@ namespace Tests
 			Server.Start(FreePort());
 			Environment.SetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL", Server.BaseUrl);
 			Environment.SetEnvironmentVariable("VOLLEYBALL_FIREBASE_URL", Server.FirebaseUrl);
+			Environment.SetEnvironmentVariable("VOLLEYBALL_CMS_URL", Server.CmsUrl);
 		}
 
 		public static int FreePort()

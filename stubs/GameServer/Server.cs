@@ -1,8 +1,8 @@
 // Stand-in for the game's web service: a plain HTTP server on 127.0.0.1 answering the routes
 // WebServiceProvider calls (under game/), the Firebase Realtime Database REST reads that
 // FirebaseProvider and the Firebase stand-in make (under firebase/), the Remote Config fetch
-// (remote_config) and the media files (media/), in JSON, from its ServiceState. It can start the
-// match server stand-in beside it (MatchServer) and hands that one out at game/servers.
+// (remote_config), the inbox's CMS (cms) and the media files (media/), in JSON, from its ServiceState.
+// It can start the match server stand-in beside it (MatchServer) and hands that one out at game/servers.
 using System;
 using System.IO;
 using System.Net;
@@ -21,6 +21,7 @@ namespace GameServer
         public const string FIREBASE_PREFIX = "firebase/";
         public const string REMOTE_CONFIG_PATH = "remote_config";
         public const string MEDIA_PREFIX = "media/";
+        public const string CMS_PATH = "cms";
 
         private HttpListener _listener;
         private Task _loop;
@@ -35,6 +36,8 @@ namespace GameServer
         public string FirebaseUrl => BaseUrl + FIREBASE_PREFIX;
         /// <summary>The address the Remote Config setting points at.</summary>
         public string RemoteConfigUrl => BaseUrl + REMOTE_CONFIG_PATH;
+        /// <summary>The address the CMS setting points at.</summary>
+        public string CmsUrl => BaseUrl + CMS_PATH;
 
         /// <summary>Starts the web service at the port and, when matchPort is 0 or more, a match server there (0: any free port).</summary>
         public void Start(int port, int matchPort = -1)
@@ -191,6 +194,10 @@ namespace GameServer
             if (get && path == REMOTE_CONFIG_PATH)
             {
                 return State.GetRemoteConfig(BaseUrl);
+            }
+            if (get && path == CMS_PATH)
+            {
+                return new { news = State.GetPosts(BaseUrl) };
             }
             if (get && path.StartsWith(FIREBASE_PREFIX) && path.EndsWith(".json"))
             {

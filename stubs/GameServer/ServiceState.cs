@@ -1,7 +1,7 @@
 // Stand-in for the game's web service: the in-memory state behind the endpoints that
 // WebServiceProvider calls (players, shop catalogue, daily rewards, news, published match
-// servers) and the records that FirebaseProvider reads. It starts empty (daily rewards aside)
-// or from a data file (Load, ServiceData.json). Every change goes through this class, under one lock.
+// servers), the records that FirebaseProvider reads and the inbox's CMS posts. It starts empty (daily
+// rewards aside) or from a data file (Load, ServiceData.json). Every change goes through this class, under one lock.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +35,7 @@ namespace GameServer
         public Dictionary<string, string> RemoteConfig;
         public Newtonsoft.Json.Linq.JObject Database;
         public Dictionary<string, string> Media;
+        public Newtonsoft.Json.Linq.JArray Cms;
         public Dictionary<ItemCategory, Dictionary<int, int>> Catalogue;
         public List<int> DailyRewards;
         public Dictionary<string, string> HowTo;
@@ -62,7 +63,9 @@ namespace GameServer
         public Dictionary<string, string> RemoteConfig { get; } = new Dictionary<string, string>();
         /// <summary>The Firebase database tree the game's listeners read (how_to and bonus_keys aside).</summary>
         public Newtonsoft.Json.Linq.JObject Database { get; set; } = new Newtonsoft.Json.Linq.JObject();
-        /// <summary>Files served under media/ (the banner's image), by name.</summary>
+        /// <summary>The inbox's CMS posts (VolleyballCMSProvider's fields; "{server}" in one stands for the stand-in's address).</summary>
+        public Newtonsoft.Json.Linq.JArray Posts { get; set; } = new Newtonsoft.Json.Linq.JArray();
+        /// <summary>Files served under media/ (the banner's image, a post's picture), by name.</summary>
         public Dictionary<string, byte[]> Media { get; } = new Dictionary<string, byte[]>();
         /// <summary>The Firebase "how_to" records, by HowToKey name.</summary>
         public Dictionary<string, string> HowToTexts { get; } = new Dictionary<string, string>();
@@ -84,7 +87,7 @@ namespace GameServer
 
         /// <summary>
         /// Takes the state from a data file: the news (its version and its text per language), the Remote Config
-        /// values, the database tree, the media files (base64), the catalogue (per category, the game's product
+        /// values, the database tree, the CMS posts, the media files (base64), the catalogue (per category, the game's product
         /// id and its price in stars; the item's Id is the product id the game matches), the daily rewards, the
         /// how-to texts and the bonus keys.
         /// </summary>
@@ -110,6 +113,7 @@ namespace GameServer
                 Copy(data.News, NewsText);
                 Copy(data.RemoteConfig, RemoteConfig);
                 Database = data.Database ?? new Newtonsoft.Json.Linq.JObject();
+                Posts = data.Cms ?? new Newtonsoft.Json.Linq.JArray();
                 Copy(data.Media?.ToDictionary(m => m.Key, m => Convert.FromBase64String(m.Value)), Media);
                 Copy(data.HowTo, HowToTexts);
                 Copy(data.BonusKeys, BonusKeys);
@@ -314,6 +318,15 @@ namespace GameServer
             lock (_lock)
             {
                 return RemoteConfig.ToDictionary(v => v.Key, v => v.Value.Replace("{server}", baseUrl));
+            }
+        }
+
+        /// <summary>The CMS posts, "{server}" replaced by the stand-in's address.</summary>
+        public Newtonsoft.Json.Linq.JArray GetPosts(string baseUrl)
+        {
+            lock (_lock)
+            {
+                return Newtonsoft.Json.Linq.JArray.Parse(Posts.ToString().Replace("{server}", baseUrl));
             }
         }
 

@@ -1,56 +1,37 @@
 using System;
-using System.Collections.Generic;
+using System.Net.Http;
 using System.Threading.Tasks;
-using Core.DI;
-using VolleyballChampionshipsMultiWebServiceProvider;
-using VolleyballChampionshipsMultiWebServiceProvider.Requests;
-using VolleyballChampionshipsMultiWebServiceProvider.Responses;
+using Newtonsoft.Json;
 
 namespace VolleyballCMSProvider
 {
     /// <summary>
-    /// Reads the inbox news from the game's web service (its what's-new answer), one message per
-    /// language.
+    /// Reads the inbox news from the CMS at VOLLEYBALL_CMS_URL: a GET answered with the News as JSON
+    /// ({"news": [{"id", "title", "body", "media", "category": [{"name"}], "modified"}]}).
     /// </summary>
     public static class CmsProvider
     {
+        public const string URL_VARIABLE = "VOLLEYBALL_CMS_URL";
+
+        private static readonly HttpClient Client = new HttpClient();
+
         /// <summary>
-        /// Asks for every news since version 0 in each language; a language without news, or whose
-        /// request fails, adds no message. The service sends no date, so a message carries the time
-        /// it was fetched.
+        /// A failure (no address, no CMS, a bad answer) is logged and the task never completes, so the
+        /// news stay unassigned and the inbox shows its failure popup: the game's player logs the
+        /// worker's exception and goes on, where this process would end on it.
         /// </summary>
         public static async Task<News> GetNews()
         {
-            WebServiceProvider webServiceProvider = God.PrayFor<WebServiceProvider>();
-            List<New> news = new List<New>();
-
-            foreach (Language language in Enum.GetValues(typeof(Language)))
+            try
             {
-                WebServiceResponse<WhatsNewResponse> response;
-                try
-                {
-                    response = await webServiceProvider.GetsNews(new GetWhatsNewRequest(0, language)).ConfigureAwait(false);
-                }
-                catch (Exception)
-                {
-                    continue;
-                }
-
-                if (response.IsSuccessful && response.Value.Status == WhatsNewStatus.AvailableNews)
-                {
-                    news.Add(new New
-                    {
-                        id = response.Value.NewsVersion,
-                        title = string.Empty,
-                        body = response.Value.NewsText,
-                        media = string.Empty,
-                        category = new[] {new Category {name = language.ToString()}},
-                        modified = DateTime.Now
-                    });
-                }
+                string json = await Client.GetStringAsync(Environment.GetEnvironmentVariable(URL_VARIABLE)).ConfigureAwait(false);
+                return JsonConvert.DeserializeObject<News>(json);
             }
-
-            return new News {news = news.ToArray()};
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogWarning("CMS news not read: " + e.Message);
+                return await new TaskCompletionSource<News>().Task.ConfigureAwait(false);
+            }
         }
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace VolleyballCMSProvider
 {
     /// <summary>
-    /// The news of the messages inbox; field names follow the inbox's readers.
+    /// The news of the messages inbox, as the CMS sends them; field names follow the inbox's readers.
     /// </summary>
     public class News
     {
@@ -20,7 +20,7 @@ namespace VolleyballCMSProvider
         /// </summary>
         public string media;
         /// <summary>
-        /// The first category names the language of the message ("pl" or "en").
+        /// The first category names the language of the message ("PL" or "EN", as the inbox asks).
         /// </summary>
         public Category[] category;
         public DateTime modified;
