@@ -251,7 +251,7 @@ namespace Host
 			GameObject l_prefab = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>("ChangePlayerButton");
 			ChangePlayerObj l_partner = ChangeRow(typeof(ChangePlayerObj), PositionInMatch.R1, l_prefab);
 			l_prefab.name = "partnerButton";
-			l_partner.gameObject.AddComponent<PersistentClick>().Method = nameof(ChangePlayerObj.OnPlayerBtnClick);
+			EditorClick.Wire(l_partner.gameObject, l_partner, nameof(ChangePlayerObj.OnPlayerBtnClick));
 			SceneObjects.SetField(l_popup, "_buttonPrefab", l_prefab);
 		}
 
@@ -272,21 +272,6 @@ namespace Host
 			gameObject.AddComponent<Button>().image = gameObject.GetComponent<Image>();
 			SceneObjects.Fill(l_row, 1);
 			return l_row;
-		}
-
-		/// <summary>
-		/// A click the editor set on a prefab's button (a persistent listener): it calls the named handler of a
-		/// game behaviour on the same object, in each copy made from the prefab.
-		/// </summary>
-		internal class PersistentClick : MonoBehaviour
-		{
-			public string Method;
-
-			private void Awake()
-			{
-				Component l_target = GetComponents<Component>().First(c => c.GetType().GetMethod(Method, Type.EmptyTypes) != null);
-				GetComponent<Button>().onClick.AddListener(() => l_target.GetType().GetMethod(Method, Type.EmptyTypes).Invoke(l_target, null));
-			}
 		}
 
 		/// <summary>

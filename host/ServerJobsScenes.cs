@@ -21,9 +21,8 @@ namespace Host
 			{
 				return;
 			}
-			var l_flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-			var l_failed = (GameObject)typeof(UI.Bonuses.RedeemBonusKeySceneManager).GetField("_submitFailedPopup", l_flags).GetValue(l_redeem);
-			var l_confirmed = (Component)typeof(UI.Bonuses.RedeemBonusKeySceneManager).GetField("_confirmedPopup", l_flags).GetValue(l_redeem);
+			var l_failed = SceneObjects.Field<GameObject>(l_redeem, "_submitFailedPopup");
+			var l_confirmed = SceneObjects.Field<Component>(l_redeem, "_confirmedPopup");
 			PopupButton(l_failed, "failedPopupButton").onClick.AddListener(l_redeem.OnFailedPopupButtonClick);
 			PopupButton(l_confirmed.gameObject, "confirmedPopupButton").onClick.AddListener(l_redeem.OnConfirmedPopupButtonClick);
 		}

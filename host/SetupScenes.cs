@@ -4,7 +4,6 @@
 // (one per match of each knockout round of the competition), and the buttons whose clicks were set in the editor.
 using System;
 using System.Linq;
-using System.Reflection;
 using TeamsAndContenders.Single;
 using UI;
 using UnityEngine;
@@ -39,7 +38,7 @@ namespace Host
 				case SceneName.StadiumPreview:
 					var l_preview = Root<UI.SelectStadium.StadiumPreviewSceneManager>();
 					TopBarFirst();
-					Clickable(NewChild(l_preview.gameObject, "unlockButton"), l_preview, "OnStadiumButtonClick");
+					EditorClick.Wire(NewChild(l_preview.gameObject, "unlockButton"), l_preview, "OnStadiumButtonClick");
 					break;
 				case SceneName.StartingLineUp:
 					TopBarFirst();
@@ -104,7 +103,7 @@ namespace Host
 			{
 				var l_button = SceneObjects.Field<Button>(l_items[l_index], "_scrollButton");
 				l_button.name = "effect" + (l_index + 1);
-				Clickable(l_button.gameObject, l_items[l_index], "OnEffectBtnClick");
+				EditorClick.Wire(l_button.gameObject, l_items[l_index], "OnEffectBtnClick");
 			}
 		}
 
@@ -114,7 +113,7 @@ namespace Host
 		private static void ArrangeEffectPreview()
 		{
 			var l_preview = Root<UI.Effects.EffectPreviewSceneManager>();
-			Clickable(NewChild(l_preview.gameObject, "unlockButton"), l_preview, "OnEffectButtonClick");
+			EditorClick.Wire(NewChild(l_preview.gameObject, "unlockButton"), l_preview, "OnEffectButtonClick");
 		}
 
 		/// <summary>
@@ -128,7 +127,7 @@ namespace Host
 			var l_items = Grid<UI.SelectStadium.StadiumGridItem>(l_manager, "_stadiumGridItems", "stadium", l_count, typeof(UI.Controls.ScrollButton));
 			foreach (var l_item in l_items)
 			{
-				Clickable(l_item.gameObject, l_item, "OnStadiumButtonClick");
+				EditorClick.Wire(l_item.gameObject, l_item, "OnStadiumButtonClick");
 			}
 		}
 
@@ -155,7 +154,7 @@ namespace Host
 			var l_content = SceneObjects.Field<GameObject>(l_popup, "_popupContent");
 			SceneObjects.Field<GameObject>(l_popup, "_buttonContent").transform.SetParent(l_content.transform, false);
 			SceneObjects.Field<Text>(l_popup, "_title").transform.SetParent(l_content.transform, false);
-			Clickable(NewChild(l_content, "closeButton"), l_popup, "OnCloseBtnClick");
+			EditorClick.Wire(NewChild(l_content, "closeButton"), l_popup, "OnCloseBtnClick");
 			l_content.SetActive(false);
 			// The player button prefab (an object in no scene, which wakes only in its copies).
 			UnityEngine.Object.DestroyImmediate(SceneObjects.Field<GameObject>(l_popup, "_buttonPrefab"));
@@ -164,7 +163,7 @@ namespace Host
 			SceneObjects.SetField(l_popup, "_buttonPrefab", l_prefab);
 			var l_player = l_prefab.AddComponent<UI.StartingLineUp.LineUpPlayerObj>();
 			SceneObjects.Fill(l_player, 0);
-			Clickable(l_prefab, l_player, "OnPlayerBtnClick");
+			EditorClick.Wire(l_prefab, l_player, "OnPlayerBtnClick");
 		}
 
 		private static void Slots<T>(Component exchange, string field, ContenderStartingPosition[] positions) where T : UI.StartingLineUp.LineUpPlayerObj
@@ -173,8 +172,8 @@ namespace Host
 			for (int l_index = 0; l_index < positions.Length; l_index++)
 			{
 				l_slots[l_index].name = positions[l_index].ToString();
-				typeof(UI.StartingLineUp.LineUpPlayerObj).GetField("Position", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(l_slots[l_index], positions[l_index]);
-				Clickable(l_slots[l_index].gameObject, l_slots[l_index], "OnPlayerBtnClick");
+				SceneObjects.SetField(l_slots[l_index], "Position", positions[l_index]);
+				EditorClick.Wire(l_slots[l_index].gameObject, l_slots[l_index], "OnPlayerBtnClick");
 			}
 		}
 
@@ -251,43 +250,11 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The object's button (one is added where there is none) calls the method, as the editor's persistent call
-		/// did.
-		/// </summary>
-		private static void Clickable(GameObject button, Component target, string method)
-		{
-			if (button.GetComponent<Button>() == null)
-			{
-				button.AddComponent<Button>();
-			}
-			EditorClick l_click = button.AddComponent<EditorClick>();
-			l_click.Target = target;
-			l_click.Method = method;
-		}
-
-		/// <summary>
 		/// The scene object (not yet live) of one of the scene's classes.
 		/// </summary>
 		private static T Root<T>() where T : Component
 		{
 			return s_Scene.GetRootGameObjects().Select(o => o.GetComponent<T>()).First(c => c != null);
-		}
-	}
-
-	/// <summary>
-	/// A click call set in the editor (a persistent listener of the button's onClick): kept by the object's copies,
-	/// as a prefab's button keeps it in the player. A method with an int parameter gets 0.
-	/// </summary>
-	public class EditorClick : MonoBehaviour
-	{
-		public Component Target;
-		public string Method;
-
-		private void Awake()
-		{
-			MethodInfo l_method = Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			object[] l_arguments = l_method.GetParameters().Length == 0 ? null : new object[] { 0 };
-			GetComponent<Button>().onClick.AddListener(() => l_method.Invoke(Target, l_arguments));
 		}
 	}
 }

@@ -184,7 +184,7 @@ namespace Host
 		private static void ArrangeSoundToggle()
 		{
 			var l_buttons = Find<UI.MainMenu.MainMenuBottomButtonsView>().FirstOrDefault();
-			GameObject l_sound = Field<Button>(l_buttons, "_soundButton").gameObject;
+			GameObject l_sound = SceneObjects.Field<Button>(l_buttons, "_soundButton").gameObject;
 			if (l_sound.GetComponent<Image>() == null)
 			{
 				l_sound.AddComponent<Image>();
@@ -259,7 +259,7 @@ namespace Host
 			GameObject l_shopItem = PrefabFor(l_academy, "_shopItemPrefab");
 			var l_item = l_shopItem.AddComponent<UI.Academy.ShopItem>();
 			SceneObjects.Fill(l_item, 0);
-			EditorClick.Wire(l_shopItem.AddComponent<Button>(), l_item, nameof(UI.Academy.ShopItem.OnButtonClick));
+			EditorClick.Wire(l_shopItem, l_item, nameof(UI.Academy.ShopItem.OnButtonClick));
 
 			GameObject l_redeem = PrefabFor(l_academy, "_redeemBonusCodePrefab");
 			l_redeem.AddComponent<Button>();
@@ -276,12 +276,12 @@ namespace Host
 		private static void ArrangeMessages()
 		{
 			var l_messages = Find<UI.Messages.MessagesSceneManager>().FirstOrDefault();
-			Field<GameObject>(l_messages, "_messagePrefab").SetActive(false);
+			SceneObjects.Field<GameObject>(l_messages, "_messagePrefab").SetActive(false);
 			GameObject l_record = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>("messagePrefab");
 			l_record.AddComponent<RectTransform>();
 			SceneObjects.Fill(l_record.AddComponent<UI.Messages.MessageRecord>(), 0);
 			l_record.AddComponent<Button>();
-			Field(l_messages, "_messagePrefab", l_record);
+			SceneObjects.SetField(l_messages, "_messagePrefab", l_record);
 		}
 
 		/// <summary>
@@ -312,10 +312,10 @@ namespace Host
 		private static void ArrangeTutorial()
 		{
 			var l_tutorial = Find<UI.Tutorial.TutorialSceneManager>().FirstOrDefault();
-			GameObject l_content = Field<Transform>(l_tutorial, "_content").gameObject;
+			GameObject l_content = SceneObjects.Field<Transform>(l_tutorial, "_content").gameObject;
 			var l_pages = (RectTransform)(l_content.GetComponent<RectTransform>() ?? l_content.AddComponent<RectTransform>());
 			SceneObjects.SetField(l_tutorial, "_content", l_pages);
-			foreach (string l_title in Field<string[]>(l_tutorial, "_screenTitlesTags"))
+			foreach (string l_title in SceneObjects.Field<string[]>(l_tutorial, "_screenTitlesTags"))
 			{
 				var l_slot = new GameObject("page" + (l_pages.childCount + 1), typeof(RectTransform));
 				l_slot.transform.SetParent(l_pages, false);
@@ -325,7 +325,7 @@ namespace Host
 				SceneObjects.SetField(l_page, "_texts", new[] { new UI.Tutorial.TutorialText { TextTag = l_title.Replace("_TITLE", "_TEXT"), Text = l_text.AddComponent<Text>() } });
 				SceneObjects.Fill(l_page, 0);
 			}
-			var l_snap = Field<UnityEngine.UI.Extensions.HorizontalScrollSnap>(l_tutorial, "_horizontalScrollSnap");
+			var l_snap = SceneObjects.Field<UnityEngine.UI.Extensions.HorizontalScrollSnap>(l_tutorial, "_horizontalScrollSnap");
 			var l_view = (RectTransform)(l_snap.GetComponent<RectTransform>() ?? l_snap.gameObject.AddComponent<RectTransform>());
 			l_view.sizeDelta = new Vector2(EngineHost.ScreenWidth, EngineHost.ScreenHeight);
 			l_snap.MaskArea = l_view;
@@ -346,7 +346,7 @@ namespace Host
 			GameObject l_row = PrefabFor(l_players, "_prefabRow");
 			var l_edit = l_row.AddComponent<TeamEdit.TeamsEditPlayerEdit>();
 			SceneObjects.Fill(l_edit, 0);
-			EditorClick.Wire(Field<Button>(l_edit, "_editButton"), l_edit, nameof(TeamEdit.TeamsEditPlayerEdit.OnDoneBtnClick));
+			EditorClick.Wire(SceneObjects.Field<Button>(l_edit, "_editButton").gameObject, l_edit, nameof(TeamEdit.TeamsEditPlayerEdit.OnDoneBtnClick));
 
 			var l_restore = Find<TeamEdit.TeamsEditRestoreDefaultsManager>().FirstOrDefault();
 			var l_restoreButton = new GameObject("restoreDefaultsButton");
@@ -356,9 +356,9 @@ namespace Host
 			// The scene's one page view of the teams: the manager follows the page changes of the view the slots fill.
 			var l_slots = Find<TeamEdit.TeamsEditTeamSlotManager>().FirstOrDefault();
 			var l_manager = Find<TeamEdit.TeamsEditSceneManager>().FirstOrDefault();
-			Field<UI.Controls.HorizontalScrollSnapScaler>(l_manager, "_horizontalScrollSnapScaler").gameObject.SetActive(false);
-			SceneObjects.SetField(l_manager, "_horizontalScrollSnapScaler", Field<UI.Controls.HorizontalScrollSnapScaler>(l_slots, "_scrollSnap"));
-			GameObject l_slot = Field<UI.SelectTeam.TeamSlot>(l_slots, "_teamSlotPrefab").gameObject;
+			SceneObjects.Field<UI.Controls.HorizontalScrollSnapScaler>(l_manager, "_horizontalScrollSnapScaler").gameObject.SetActive(false);
+			SceneObjects.SetField(l_manager, "_horizontalScrollSnapScaler", SceneObjects.Field<UI.Controls.HorizontalScrollSnapScaler>(l_slots, "_scrollSnap"));
+			GameObject l_slot = SceneObjects.Field<UI.SelectTeam.TeamSlot>(l_slots, "_teamSlotPrefab").gameObject;
 			if (l_slot.GetComponent<RectTransform>() == null)
 			{
 				l_slot.AddComponent<RectTransform>();
@@ -377,7 +377,7 @@ namespace Host
 				SceneObjects.SetField(l_item, "_onAndroid", true);
 				SceneObjects.SetField(l_item, "_moreGames", l_game);
 				SceneObjects.Fill(l_item, 0);
-				Field<Button>(l_item, "_gameButton").name = l_game.ToString();
+				SceneObjects.Field<Button>(l_item, "_gameButton").name = l_game.ToString();
 			}
 		}
 
@@ -387,7 +387,7 @@ namespace Host
 		/// </summary>
 		private static GameObject PrefabFor(Component owner, string field)
 		{
-			Field<GameObject>(owner, field).SetActive(false);
+			SceneObjects.Field<GameObject>(owner, field).SetActive(false);
 			GameObject l_prefab = AssetBundle.LoadFromFile("prefabs").LoadAsset<GameObject>(field.TrimStart('_'));
 			l_prefab.AddComponent<RectTransform>();
 			SceneObjects.SetField(owner, field, l_prefab);
@@ -400,38 +400,6 @@ namespace Host
 		private static T[] Find<T>() where T : Component
 		{
 			return s_Scene.GetRootGameObjects().SelectMany(o => o.GetComponentsInChildren<T>(true)).ToArray();
-		}
-
-		/// <summary>
-		/// A click listener as the editor stores one (a persistent call: target and method name), which a copy of
-		/// the prefab keeps, pointing at the copy's own component.
-		/// </summary>
-		internal sealed class EditorClick : MonoBehaviour
-		{
-			[SerializeField] private Component _target;
-			[SerializeField] private string _method;
-
-			internal static void Wire(Button button, Component target, string method)
-			{
-				var l_click = button.gameObject.AddComponent<EditorClick>();
-				l_click._target = target;
-				l_click._method = method;
-			}
-
-			private void Awake()
-			{
-				GetComponent<Button>().onClick.AddListener(() => _target.GetType().GetMethod(_method).Invoke(_target, null));
-			}
-		}
-
-		private static T Field<T>(object target, string name, T value = null) where T : class
-		{
-			var l_field = target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
-			if (value != null)
-			{
-				l_field.SetValue(target, value);
-			}
-			return (T)l_field.GetValue(target);
 		}
 	}
 }
