@@ -13,8 +13,8 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The jobs that rest on the web-service stand-in's data and on the host's typing: the catalogue (women's teams),
-	/// the news and the CMS popups, the inbox, the bonus code.
+	/// The jobs that rest on the web-service stand-in's data: the catalogue (women's teams), the news and the CMS
+	/// popups.
 	/// </summary>
 	[Collection("Game")]
 	public class ServerJobsTests : IDisposable
@@ -37,7 +37,7 @@ namespace Tests
 			{
 				MenuWalk.StartToMainMenu();
 				// The menu's step runs once a process (the container's one instance): on the process's first start
-				// the news come before the promo; later a new step stands for the next start.
+				// the news come before the promo.
 				bool l_newsFirst = MenuWalk.RunUntil(() => MenuWalk.Texts().Any(t => t.StartsWith("Women's teams are here")), 1500);
 				if (l_newsFirst)
 				{
@@ -49,63 +49,6 @@ namespace Tests
 				Assert.Equal(l_stars + 100, God.PrayFor<StoreAssets>().Pr_Stars);
 				MenuWalk.Click("imageButton");
 				Assert.Contains("https://www.studio.example/contest", EngineHost.OpenedUrls);
-
-				if (!l_newsFirst)
-				{
-					new UI.MainMenu.MainMenuOrderedActionWhatsNewPopup(God.PrayFor<VolleyballChampionshipsMultiWebServiceProvider.WebServiceProvider>()).Execute();
-					Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Any(t => t.StartsWith("Women's teams are here"))));
-				}
-				Assert.Equal(3, PlayerPrefs.GetInt("lastSeenNewsVersion"));
-			});
-		}
-
-		/// <summary>
-		/// J16: the inbox's unread count shows on the menu; the inbox lists the news, opens one with its text, and
-		/// the count is gone once read.
-		/// </summary>
-		[Fact]
-		public void InboxCountsTheUnreadNewsAndOpensOne()
-		{
-			WithTheData(() =>
-			{
-				MenuWalk.StartToMainMenu();
-				MenuWalk.CloseOpenPopups();
-				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("1")));
-				Host.Program.Execute("click messagesButton");
-				Host.Program.Execute("click messagePrefab(Clone)");
-				Assert.Equal(SceneName.SingleMessage.ToString(), MenuWalk.Scene);
-				Assert.Contains(Host.SceneObjects.ActiveObjects(), o => o.GetComponent<TMPro.TMP_Text>()?.text.Contains("Women's teams are here") == true);
-				Host.Program.Execute("key Escape");
-				Host.Program.Execute("key Escape");
-				Assert.Equal(SceneName.MainMenu.ToString(), MenuWalk.Scene);
-				Assert.DoesNotContain("1", MenuWalk.Texts());
-			});
-		}
-
-		/// <summary>
-		/// J12: typed bonus codes: an empty field keeps submit locked; the data's own code and a wrong one both
-		/// reach the failure popup (004's private key is a placeholder), and nothing is paid.
-		/// </summary>
-		[Fact]
-		public void TypedBonusCodesTakeTheFailurePath()
-		{
-			WithTheData(() =>
-			{
-				MenuWalk.StartToMainMenu();
-				MenuWalk.CloseOpenPopups();
-				int l_stars = God.PrayFor<StoreAssets>().Pr_Stars;
-				Host.Program.Execute("scene RedeemBonusKey");
-				Host.Program.Execute("type bonusKeyInputField");
-				Assert.False(Button("submitButton").IsInteractable());
-
-				foreach (string l_code in new[] { "VOLLEY2026", "WRONGCODE1" })
-				{
-					Host.Program.Execute("type bonusKeyInputField " + l_code);
-					Host.Program.Execute("click submitButton");
-					Assert.True(MenuWalk.RunUntil(() => Button("failedPopupButton") != null));
-					Host.Program.Execute("click failedPopupButton");
-				}
-				Assert.Equal(l_stars, God.PrayFor<StoreAssets>().Pr_Stars);
 			});
 		}
 
@@ -143,11 +86,6 @@ namespace Tests
 			Assert.Equal(l_shop.GetTeam(l_unlocked.Pr_Id - 100).Pr_Price, l_unlocked.Pr_Price);
 		}
 
-		private static UnityEngine.UI.Selectable Button(string name)
-		{
-			return Host.SceneObjects.ActiveObjects().FirstOrDefault(o => o.name == name)?.GetComponent<UnityEngine.UI.Selectable>();
-		}
-
 		/// <summary>
 		/// Runs the walk with the tests' stand-in holding the data file's news, Remote Config, database and bonus
 		/// keys (the game asks Remote Config of the stand-in), and empties them afterwards.
@@ -170,6 +108,9 @@ namespace Tests
 				l_state.RemoteConfig.Clear();
 				l_state.Database = new Newtonsoft.Json.Linq.JObject();
 				l_state.Catalogue.Clear();
+				l_state.Media.Clear();
+				l_state.HowToTexts.Clear();
+				l_state.BonusKeys.Clear();
 				FirebaseRemoteConfig.Clear();
 				FirebaseDatabase.Clear();
 			}

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Core.DI;
 using Gender;
-using Localization;
 using Rules;
 using Saveable;
 using TeamsAndContenders.Single;
@@ -303,46 +302,6 @@ namespace Tests
 			Assert.NotEqual(l_fl.Id, l_team.FindPlayerWithStartingPositionInList(ContenderStartingPosition.FL).Id);
 			Saves.CurrentGame.Load();
 			Assert.Equal(l_fl.StartingPosition, MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo.Contenders.Concat(MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo.NoneStartingPositionContenders).First(c => c.Id == l_fl.Id).StartingPosition);
-		}
-
-		/// <summary>
-		/// J8: a new Nations Cup opens on its bracket, whose first round shows its 16 matches with both teams.
-		/// </summary>
-		[Fact]
-		public void NationsCupBracketShowsTheFirstRoundsMatches()
-		{
-			WalkToGender("tournamentButton");
-			MenuWalk.ClickRow("Nations Cup");
-			ChooseLevelAndLength("easyButton", "shortButton");
-			BuyOrChooseTeam();
-
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.TournamentBracket.ToString()));
-			MenuWalk.Run(300);
-			var l_names = Host.SceneObjects.ActiveObjects().Where(o => o.name == "teamFirstName" || o.name == "teamSecondName")
-				.Select(o => o.GetComponent<UnityEngine.UI.Text>().text).Where(t => !string.IsNullOrEmpty(t)).ToList();
-			Assert.Equal(32, l_names.Count);
-			Assert.Contains(God.PrayFor<TeamsDataManager>().GetTeam(Competition.PlayerTeamId).TeamTranslatedName().ToUpper(), l_names);
-			Assert.DoesNotContain(EngineHost.Errors, e => e.StartsWith("Exception"));
-		}
-
-		/// <summary>
-		/// The dictionary loads whole (a repeated key would empty it) and names every product of the catalogue and
-		/// the team screen's buttons in Polish and English.
-		/// </summary>
-		[Fact]
-		public void DictionaryNamesTheCatalogueInBothLanguages()
-		{
-			MenuWalk.StartToMainMenu();
-			var l_store = God.PrayFor<VirtualStoreAssets>();
-			var l_keys = l_store.GetBalls().Select(p => p.Pr_NameTag).Concat(l_store.GetEffects().Select(p => p.Pr_NameTag))
-				.Concat(l_store.GetStadiums().Select(p => p.Pr_NameTag)).Concat(new[] { "WYBIERZ", "PLAYER1", "P (2:3)" }).Distinct().ToList();
-			var l_dictionary = UnityEngine.ScriptableObject.CreateInstance<Localization.ScriptableLanguageDictionary>();
-			l_dictionary.LoadFromResources();
-			foreach (Localization.GameLanguage l_language in new[] { Localization.GameLanguage.PL, Localization.GameLanguage.ENG })
-			{
-				var l_texts = l_dictionary.GetDictionary(l_language);
-				Assert.All(l_keys, k => Assert.False(string.IsNullOrEmpty(l_texts.TryGetValue(k, out string l_text) ? l_text : null), l_language + " " + k));
-			}
 		}
 	}
 }

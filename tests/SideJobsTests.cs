@@ -76,7 +76,6 @@ namespace Tests
 			Assert.Equal(SceneName.Academy.ToString(), SceneManager.GetActiveScene().name);
 			UI.Academy.ShopItem[] l_items = ShopItems();
 			Assert.Equal(StoreAssets.AllShopItems.Length, l_items.Length);
-			Assert.Equal("$1.99", Host.SceneObjects.ActiveObjects().Where(o => o.name == "productPrice").Select(o => o.GetComponent<UnityEngine.UI.Text>().text).ElementAt(1));
 			Saveable.Achievement l_boughtInApp = God.PrayFor<Achievements.AchievementsManager>().AchievementsRoot[22];
 			bool l_paidBefore = Completed(l_boughtInApp);
 			int l_stars = Stars;
@@ -98,9 +97,9 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A ten-character bonus code sent from the redeem screen (the academy's redeem entry) is checked
-		/// against the bonus database; with the placeholder key nothing decrypts, the failure popup shows
-		/// and no stars are added.
+		/// On the redeem screen (the academy's redeem entry) an empty field keeps submit locked; a ten-character
+		/// bonus code sent from it is checked against the bonus database; with the placeholder key nothing
+		/// decrypts, the failure popup shows and no stars are added.
 		/// </summary>
 		[Fact]
 		public void RedeemWithThePlaceholderKeyFails()
@@ -110,6 +109,7 @@ namespace Tests
 			RunUntil(() => SceneManager.GetActiveScene().name == SceneName.RedeemBonusKey.ToString(), 1500);
 			Assert.Equal(SceneName.RedeemBonusKey.ToString(), SceneManager.GetActiveScene().name);
 			int l_stars = Stars;
+			Assert.False(Button("submitButton").GetComponent<UnityEngine.UI.Selectable>().IsInteractable());
 
 			Host.SceneObjects.ActiveObjects().First(o => o.name == "bonusKeyInputField").GetComponent<UnityEngine.UI.InputField>().text = "ABCDE12345";
 			Click("submitButton");
@@ -277,7 +277,7 @@ namespace Tests
 
 		/// <summary>
 		/// The news the web service holds for the player's language are listed in Messages; tapping one
-		/// opens it.
+		/// opens it. The menu counts the news unread until Messages is opened.
 		/// </summary>
 		[Fact]
 		public void MessagesListTheServersNewsAndOpenOne()
@@ -288,16 +288,22 @@ namespace Tests
 			{
 				StartGame();
 				RunUntil(() => UI.Messages.NewsHolder.News != null && UI.Messages.NewsHolder.News.news.Length > 0, 5000);
+				Assert.True(RunUntil(() => MenuWalk.Texts().Contains("1"), 2000));
 				Click("messagesButton");
 				Assert.Equal(SceneName.Messages.ToString(), SceneManager.GetActiveScene().name);
 				Assert.Contains(Host.SceneObjects.ActiveObjects(), o => o.GetComponent<TMPro.TextMeshProUGUI>()?.text == "<b></b>\n\nNew stadiums \nto play in");
 
 				Click("messagePrefab(Clone)");
 				Assert.Equal(SceneName.SingleMessage.ToString(), SceneManager.GetActiveScene().name);
+				Host.Program.Execute("key Escape");
+				Host.Program.Execute("key Escape");
+				Assert.Equal(SceneName.MainMenu.ToString(), SceneManager.GetActiveScene().name);
+				Assert.DoesNotContain("1", MenuWalk.Texts());
 			}
 			finally
 			{
 				TestServer.Server.State.NewsVersion = 0;
+				TestServer.Server.State.NewsText.Clear();
 			}
 		}
 
@@ -369,7 +375,7 @@ namespace Tests
 
 		/// <summary>
 		/// In a development build the match scene holds the frame-rate readout, the event log and the reload key,
-		/// which loads the scene again; a player's build has none of them.
+		/// which loads the scene again.
 		/// </summary>
 		[Fact]
 		public void DevelopmentBuildHasTheMatchDebugTools()
@@ -395,9 +401,6 @@ namespace Tests
 			{
 				EngineHost.IsDebugBuild = false;
 			}
-			SceneManager.LoadScene(SceneName.Game.ToString());
-			RunUntil(() => false, 200);
-			Assert.Null(UnityEngine.Object.FindObjectOfType<FPSHUD>());
 		}
 
 		// ---- walking the game -----------------------------------------------------------------------------

@@ -16,7 +16,7 @@ namespace Tests
 	/// (Tournament.TournamentManager, as the TimeTable, Playoffs and AfterMatchSummary screens call it).
 	/// </summary>
 	[Collection("Game")]
-	public class TournamentJobsTests
+	public class TournamentJobsTests : System.IDisposable
 	{
 		private TeamsDataManager m_teams;
 		private TournamentManager m_tournament;
@@ -29,6 +29,11 @@ namespace Tests
 			m_teams = new TeamsDataManager();
 			m_tournament = new TournamentManager(m_teams);
 			m_saves = new GameSaveManager(m_teams, new GameStateManager(), m_tournament);
+		}
+
+		public void Dispose()
+		{
+			UnityEngine.EngineHost.IsDebugBuild = false;
 		}
 
 		/// <summary>
@@ -192,7 +197,8 @@ namespace Tests
 		/// <summary>
 		/// J8: a tournament of each format (groups, bracket, a women's one), set up from the menu, is carried match
 		/// after match through its screens to the victory screen: each of the player's matches is won from the
-		/// development build's debug panel, the others are simulated as the screens' green buttons go on.
+		/// development build's debug panel, the others are simulated as the screens' green buttons go on; the bracket
+		/// names its 32 teams.
 		/// </summary>
 		[Theory]
 		[InlineData("Men", "World Championship", new[] { "Table", "TimeTable", "RoundSummary", "SemiFinal", "Final" })]
@@ -247,6 +253,7 @@ namespace Tests
 				}
 				// The green button (the top bar's, or the screen's own) goes on: the next match, day or round.
 				Assert.True(MenuWalk.RunUntil(() => HasButton("greenButton")), l_scene);
+				Assert.True(l_scene != SceneName.TournamentBracket.ToString() || Host.SceneObjects.ActiveObjects().Where(o => o.name == "teamFirstName" || o.name == "teamSecondName").Select(o => o.GetComponent<UnityEngine.UI.Text>().text).Distinct().Count(t => t != "") == 32);
 				UnityEngine.EngineHost.Click(Host.SceneObjects.ActiveObjects().Last(o => o.name == "greenButton" && o.GetComponent<UnityEngine.UI.Selectable>() != null));
 				MenuWalk.RunUntil(() => MenuWalk.Scene != l_scene, 1200);
 				if (MenuWalk.Scene != SceneName.Game.ToString())
