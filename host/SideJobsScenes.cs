@@ -219,7 +219,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Five day tiles (days 1 to 5), each with a pick-up button that claims its day.
+		/// Five day tiles (days 1 to 5), each with a pick-up button that claims its day; the timer's text in the time bar.
 		/// </summary>
 		private static void ArrangeEveryDayPointsLegacy()
 		{
@@ -229,6 +229,7 @@ namespace Host
 				return;
 			}
 			SceneObjects.Fill(l_grid.GetComponent<EveryDayPointsTimer>(), 0);
+			l_grid.GetComponent<EveryDayPointsTimer>().TimeText.transform.SetParent(l_grid.GetComponent<UI.EveryDayPointsLegacy.EveryDayPointsSceneManagerLegacy>().TimeBar.transform, false);
 			l_grid.Items = new EveryDayPointsGridItemLegacy[5];
 			for (int l_day = 1; l_day <= 5; l_day++)
 			{

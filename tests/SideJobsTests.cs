@@ -26,7 +26,7 @@ namespace Tests
 
 		/// <summary>
 		/// The menu's rewards button opens the daily rewards; collecting day 1 pays its stars and the tile
-		/// can't be collected again.
+		/// can't be collected again (its "Collect" and the reward bar's text go with their panels).
 		/// </summary>
 		[Fact]
 		public void DailyRewardFromTheMenuPaysDayOneOnce()
@@ -36,10 +36,12 @@ namespace Tests
 
 			Click("rewardsButton");
 			Assert.Equal(SceneName.EveryDayPointsLegacy.ToString(), SceneManager.GetActiveScene().name);
+			Assert.Single(Texts("PickUpText"));
 			Click("pickUpDay1");
 
 			Assert.Equal(l_stars + VirtualStoreAssets.GetVirtualCurrencyAmountFromAction("currency_from_every_day_points_day_1"), Stars);
 			Assert.Null(Button("pickUpDay1"));
+			Assert.Empty(Texts("PickUpText").Concat(Texts("RewardBarText")));
 		}
 
 		/// <summary>
