@@ -365,7 +365,8 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine l_c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+			// Not ready for the player loop until its first step has yielded (the game starts some from worker threads).
+			Coroutine l_c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName, m_WaitFrame = int.MaxValue };
 			l_c.m_Stack.Push(routine);
 			s_Coroutines.Add(l_c);
 			Advance(l_c);
