@@ -1,7 +1,7 @@
 // The start: a console program that does the Unity player's part around the game's scripts and no more.
 // It sets the engine's stand-in up (data folder, Resources folder, the build's scenes), starts the web-service
 // stand-in on 127.0.0.1 and points the game's server settings at it (unless VOLLEYBALL_GAME_SERVER_URL already
-// names a server, which is then used), creates the objects of each scene being
+// names a server, which is then used; with --offline at a closed port), creates the objects of each scene being
 // loaded from the game's own scene classes (SceneObjects), drives the player loop, and prints the log and the
 // texts, input fields, buttons and opened addresses that the screen shows. Typed commands walk through the game (see Help).
 using System;
@@ -31,7 +31,7 @@ namespace Host
 
 			GameServer.Server l_server = null;
 			string l_url = Environment.GetEnvironmentVariable("VOLLEYBALL_GAME_SERVER_URL");
-			if (!string.IsNullOrEmpty(l_url))
+			if (l_withServer && !string.IsNullOrEmpty(l_url))
 			{
 				// A server already named (e.g. another host's or a standalone stand-in): used, none started.
 				Default("VOLLEYBALL_FIREBASE_URL", l_url.TrimEnd('/') + "/" + GameServer.Server.FIREBASE_PREFIX);

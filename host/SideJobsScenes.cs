@@ -139,7 +139,7 @@ namespace Host
 			{
 				// The frame rate and the event log over the match; R reloads it.
 				Place<FPSHUD>(null);
-				Place<ScreenLogText>(null).GetComponent<Text>().text = "EVENTS: ";
+				Place<ScreenLogText>(null);
 				Place<ReloadSceneOnKeyDown>(null);
 			}
 			if (EngineHost.IsDebugBuild && scene == SceneName.GameMultiplayer)

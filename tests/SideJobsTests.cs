@@ -381,7 +381,7 @@ namespace Tests
 				SceneManager.LoadScene(SceneName.Game.ToString());
 				RunUntil(() => false, 200);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<FPSHUD>());
-				Assert.Equal("EVENTS: ", Named("screenLogText").GetComponent<UnityEngine.UI.Text>().text);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<ScreenLogText>());
 				int l_loads = 0;
 				UnityEngine.Events.UnityAction<Scene, LoadSceneMode> l_loaded = (s, m) => l_loads++;
 				SceneManager.sceneLoaded += l_loaded;

@@ -12,7 +12,8 @@ namespace MVVM
 	/// A screen part bound to its view model, which is resolved from the Core container on awake. Members marked with
 	/// [ButtonBind], [TextBind] and [PropertyBind] are bound by name to the view model's members: a bound button calls
 	/// the named view-model method, and every FireOnPropertyChanged of the view model writes the member's value into the
-	/// bound Text / property / button's interactable flag. Bindings are made on awake, once the view model is initialized,
+	/// bound Text / property / button's interactable flag; a Text's or a button's binding also writes the value the view
+	/// model holds when it is made. Bindings are made on awake, once the view model is initialized,
 	/// so a view that starts hidden takes what its view model changes before showing it; every enable marks the view
 	/// model active and refreshes it; a disable marks it inactive.
 	/// </summary>
@@ -129,7 +130,8 @@ namespace MVVM
 
 			if (member.GetCustomAttribute<PropertyBindAttribute>() != null && setter != null)
 			{
-				AddBinding(member.Name, setter);
+				// A bound property acts as a trigger (the game's getters return constants): only later changes are written.
+				AddBinding(member.Name, setter, false);
 			}
 		}
 
@@ -170,7 +172,7 @@ namespace MVVM
 			return null;
 		}
 
-		private void AddBinding(string name, Action<object> setter)
+		private void AddBinding(string name, Action<object> setter, bool writeNow = true)
 		{
 			List<Action<object>> l_setters;
 			if (!_bindings.TryGetValue(name, out l_setters))
@@ -179,6 +181,18 @@ namespace MVVM
 				_bindings.Add(name, l_setters);
 			}
 			l_setters.Add(setter);
+
+			// The binding starts from the value the view model holds now, as a later FireOnPropertyChanged would write it.
+			for (Type l_type = ViewModel.GetType(); writeNow && l_type != null; l_type = l_type.BaseType)
+			{
+				FieldInfo l_field = l_type.GetField(name, MEMBERS);
+				PropertyInfo l_property = l_field == null ? l_type.GetProperty(name, MEMBERS) : null;
+				if (l_field != null || (l_property != null && l_property.CanRead))
+				{
+					setter(l_field != null ? l_field.GetValue(ViewModel) : l_property.GetValue(ViewModel));
+					return;
+				}
+			}
 		}
 	}
 }

@@ -146,22 +146,29 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] touches) { Input.FeedTouches(touches); }
 
 		// A left click on the object, as the event system sends it: pointer enter, down, up, click, exit, to every
-		// handler on the object. Nothing happens if the object is not active.
+		// handler on the object; a handler's exception is logged. Nothing happens if the object is not active.
 		public static void Click(GameObject target)
 		{
 			if (target == null || !target.activeInHierarchy)
 				return;
 			PointerEventData l_data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = Input.s_MousePosition };
 			foreach (IPointerEnterHandler l_h in target.GetComponents<IPointerEnterHandler>())
-				l_h.OnPointerEnter(l_data);
+				Send(() => l_h.OnPointerEnter(l_data));
 			foreach (IPointerDownHandler l_h in target.GetComponents<IPointerDownHandler>())
-				l_h.OnPointerDown(l_data);
+				Send(() => l_h.OnPointerDown(l_data));
 			foreach (IPointerUpHandler l_h in target.GetComponents<IPointerUpHandler>())
-				l_h.OnPointerUp(l_data);
+				Send(() => l_h.OnPointerUp(l_data));
 			foreach (IPointerClickHandler l_h in target.GetComponents<IPointerClickHandler>())
-				l_h.OnPointerClick(l_data);
+				Send(() => l_h.OnPointerClick(l_data));
 			foreach (IPointerExitHandler l_h in target.GetComponents<IPointerExitHandler>())
-				l_h.OnPointerExit(l_data);
+				Send(() => l_h.OnPointerExit(l_data));
+		}
+
+		// As the event system does: a handler's exception is logged and the next handler still runs.
+		private static void Send(Action handler)
+		{
+			try { handler(); }
+			catch (Exception l_e) { Debug.LogException(l_e); }
 		}
 
 		// Only for tests: the store counts the product as paid and hands the purchase to the game's listener.

@@ -46,7 +46,8 @@ namespace UI.Table
                     (
                         _gameTranslator.Translate(_tournamentManager.GetTopBarGroupPhaseTitleTag(_gameTranslator)),
                         backButtonToMainMenu: false,
-                        greenButtonAction: OnPlayButtonClick
+                        greenButtonAction: OnPlayButtonClick,
+                        backButtonAction: OnBackButtonClick
                     )
                 );
 
