@@ -49,7 +49,8 @@ namespace Tests
 
 		/// <summary>
 		/// J3: a new tournament from an empty slot: men, the European Championship, normal, short sets, the first
-		/// team (unlocked with stars), the official draw; the tournament's table opens and the save holds the choices.
+		/// team (unlocked with stars), the official draw; the tournament's table opens and the save holds the choices;
+		/// its back leads to the main menu.
 		/// </summary>
 		[Fact]
 		public void NewTournamentIsSetUpStepByStep()
@@ -69,11 +70,15 @@ namespace Tests
 			Assert.Equal(12, Competition.SetLength);
 			Assert.NotEqual(0, Competition.PlayerTeamId);
 			Assert.True(Saves.CurrentGameSaveInfo.DontRequireInit);
+
+			// The table's back goes to the main menu.
+			MenuWalk.Key(KeyCode.Escape);
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString()));
 		}
 
 		/// <summary>
 		/// J3: resuming a slot whose tournament has its difficulty but no match length goes straight to the match
-		/// length screen.
+		/// length screen; a click's exception on the team screen is logged.
 		/// </summary>
 		[Fact]
 		public void ResumeJumpsToTheFirstMissingStep()
@@ -92,6 +97,19 @@ namespace Tests
 			MenuWalk.ClickRow("SLOT 3", "thisSlotButton");
 
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MatchLength.ToString()));
+
+			// On the team screen, back (the first closes the help panel) under the draw's popup cancels the team: the
+			// random draw's exception is logged and the screen stays.
+			God.PrayFor<StoreAssets>().Pr_Stars = 1000;
+			MenuWalk.Click("shortButton");
+			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectTeam.ToString() && MenuWalk.Texts().Count > 3));
+			BuyOrChooseTeam();
+			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "randomButton")));
+			MenuWalk.Key(KeyCode.Escape);
+			MenuWalk.Key(KeyCode.Escape);
+			MenuWalk.Click("randomButton");
+			Assert.Contains(EngineHost.Errors, e => e.Contains("Player's team doesn't involved in this tournament!"));
+			Assert.Equal(SceneName.SelectTeam.ToString(), MenuWalk.Scene);
 		}
 
 		/// <summary>

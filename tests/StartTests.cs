@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using ClientNetworkLayer.Logic;
 using UI;
 using UnityEngine;
@@ -13,7 +14,7 @@ namespace Tests
 	{
 		/// <summary>
 		/// Scene 0 builds the container, logs in and opens the main menu: online against the stand-in (the
-		/// server hands out the player's id), then offline when the service can't be reached.
+		/// server hands out the player's id), then offline when the service can't be reached (no multiplayer then).
 		/// </summary>
 		[Fact]
 		public void TheStartReachesTheMainMenuOnlineAndOffline()
@@ -33,8 +34,11 @@ namespace Tests
 			try
 			{
 				ClientCache.MyNetworkId = 0;
+				UI.MainMenu.ServerInfoHolder.Info = null;
 				Assert.True(StartsToMainMenu());
 				Assert.Equal(0, ClientCache.MyNetworkId);
+				// No server known: the menu's multiplayer button is locked.
+				Assert.False(Host.SceneObjects.ActiveObjects().First(o => o.name == "multiButton").GetComponent<UnityEngine.UI.Button>().interactable);
 			}
 			finally
 			{
