@@ -22,13 +22,14 @@ namespace Host
 		private const int ContendersPerTeam = 12;
 
 		/// <summary>
-		/// The match scene's objects, in the order they wake: the rules' initializer (with the two teams) first.
+		/// The match scene's objects, in the order they wake: the ball before the rules' initializer (with the two
+		/// teams), whose Awake loads a saved match.
 		/// </summary>
 		internal static readonly string[] GameClasses =
 		{
-			"Legacy.GameManager", "Legacy.TeamsAndContenders.SkeletonObjects", "Match.MatchRulesInitializer", "Match.StadiumPresentation",
+			"Legacy.GameManager", "Legacy.TeamsAndContenders.SkeletonObjects", "Legacy.TeamsAndContenders.BallScript", "Match.MatchRulesInitializer", "Match.StadiumPresentation",
 			"Legacy.TeamsAndContenders.MatchDetailsScript", "UI.InGame.InGameScoresView",
-			"Legacy.TeamsAndContenders.BallScript", "BallShadowScript", "BallPhysics.BallPhysicsUnity", "Legacy.TeamsAndContenders.BallMaterial", "Arrow.PlayerArrowPool",
+			"BallShadowScript", "BallPhysics.BallPhysicsUnity", "Legacy.TeamsAndContenders.BallMaterial", "Arrow.PlayerArrowPool",
 			"Legacy.TeamsAndContenders.NetScript", "Legacy.TeamsAndContenders.ArenaScript", "Legacy.TeamsAndContenders.AntennaScript",
 			"Stadium.Stadium", "CameraUtils.CameraOperator", "Legacy.TeamsAndContenders.CrosshairsManager",
 			"Legacy.GameScene.PauseManager", "Legacy.GameScene.MatchPopupManager", "Legacy.GameScene.PointPopupManager",
@@ -60,11 +61,12 @@ namespace Host
 					ArrangeGame(created);
 					break;
 				case SceneName.AfterMatchSummary:
-					// The stats button; a score label per set for each team.
+					// The stats button; a score label per set for each team; the skill rows' stars.
 					var l_summary = (UI.AfterMatchSummary.AfterMatchSummaryManager)created["AfterMatchSummaryManager"];
 					Button(l_summary.gameObject, "statsButton", l_summary.OnStatsButtonClick);
 					Labels(created["AfterMatchSummarySetTable"], "_setsTeamA", 5);
 					Labels(created["AfterMatchSummarySetTable"], "_SetsTeamB", 5);
+					SceneObjects.Stars(created);
 					break;
 				case SceneName.Stats:
 					var l_stats = (UI.Stats.StatsSceneManager)created["StatsSceneManager"];
@@ -291,7 +293,7 @@ namespace Host
 
 		/// <summary>
 		/// The pause button (shown when the serve is prepared) and the pause panel's buttons, each wired to its
-		/// handler; the debug button opens the debug panel, whose buttons end the match.
+		/// handler; the debug button opens the debug panel, whose buttons end the match or set the time scale.
 		/// </summary>
 		private static void ArrangePause(Component pause, Component debug)
 		{
@@ -303,7 +305,12 @@ namespace Host
 			l_panel.SetActive(false);
 			Button(l_panel, "continueButton", l_pause.OnContinueButtonClick);
 			Button(l_panel, "saveAndCloseButton", l_pause.OnSaveAndCloseBtnClick);
-			Button(l_panel, "trainerTimeButton", l_pause.OnTrainerTimeBtnClick);
+			// The time-out's button carries its option: the time-outs left and the overlay while one is asked for
+			// (hidden until then); its click goes to both.
+			var l_coachTime = Button(l_panel, "trainerTimeButton", l_pause.OnTrainerTimeBtnClick).gameObject.AddComponent<Legacy.GameScene.CoachTimePauseOptionController>();
+			SceneObjects.Fill(l_coachTime, 1);
+			SceneObjects.Field<GameObject>(l_coachTime, "_waitingOverlay").SetActive(false);
+			l_coachTime.GetComponent<Button>().onClick.AddListener(l_coachTime.OnTrainerTimeBtnClick);
 			Button(l_panel, "playerChangeButton", l_pause.OnPlayerChangeButtonClick);
 			Button(l_panel, "statsButton", l_pause.OnStatsButtonClick);
 			var l_sound = SceneObjects.Field<Image>(pause, "_soundButton");
@@ -325,6 +332,8 @@ namespace Host
 			Button(debug.gameObject, "win32Button", l_debug.OnWin32ButtonClick);
 			Button(debug.gameObject, "lostButton", l_debug.OnLostButtonClick);
 			Button(debug.gameObject, "lost23Button", l_debug.OnLost23ButtonClick);
+			Button(debug.gameObject, "timeScale1Button", () => l_debug.OnTimeScaleButtonClick(1));
+			Button(debug.gameObject, "timeScale3Button", () => l_debug.OnTimeScaleButtonClick(3));
 			Button(debug.gameObject, "closeButton", l_debug.OnCloseButtonClick);
 		}
 

@@ -94,18 +94,18 @@ namespace Tests
 		private static GameRules Rules => God.PrayFor<GameRules>();
 
 		/// <summary>
-		/// A new user's quick match from the menu (men, easy, short sets, the first team and the second as the
-		/// opponent, bought with stars), Play on the pre-match screen, the intro skipped; returns once the match
-		/// has loaded and its serve is being prepared (the pause button shows).
+		/// A new user's quick match from the menu (men unless told, easy, short sets, the first team and the second
+		/// as the opponent, bought with stars), Play on the pre-match screen, the intro skipped; returns once the
+		/// match has loaded and its serve is being prepared (the pause button shows), no player's animation failing.
 		/// </summary>
-		private static void PlayQuickMatch()
+		private static void PlayQuickMatch(string gender = "Men")
 		{
 			MenuWalk.StartToMainMenu();
 			EngineHost.IsDebugBuild = true;
 			God.PrayFor<StoreAssets>().Pr_Stars = 1000;
 			MenuWalk.Click("quickMatchButton");
 			MenuWalk.Click("negativeButton");
-			MenuWalk.ClickRow("Men");
+			MenuWalk.ClickRow(gender);
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Difficulty.ToString()));
 			MenuWalk.Click("easyButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MatchLength.ToString()));
@@ -122,7 +122,7 @@ namespace Tests
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Game.ToString()));
 			MenuWalk.Click("buttonSkip");
 			Assert.True(MenuWalk.RunUntil(() => Shown("pauseButton")));
-			Assert.DoesNotContain(EngineHost.Errors, e => e.StartsWith("Exception"));
+			Assert.DoesNotContain(EngineHost.Errors, e => e.StartsWith("Exception") || e.Contains("ArgumentNullException"));
 		}
 
 		private static void ChooseTeam()
@@ -151,13 +151,14 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J6: the match loads with both teams, the serve phase begins and the match is saved; save and leave
-		/// from the pause menu goes to the menu, and after a restart the match resumes from its save slot.
+		/// J6: a women's match loads with both teams, the serve phase begins and the match is saved; save and leave
+		/// from the pause menu goes to the menu, and after a restart the match resumes from its save slot, its ball
+		/// awake when the saved match loads.
 		/// </summary>
 		[Fact]
 		public void QuickMatchStartsIsSavedAndResumesFromItsSlot()
 		{
-			PlayQuickMatch();
+			PlayQuickMatch("Women");
 			Assert.True(Rules.TeamUp.TeamInitiated && Rules.TeamDown.TeamInitiated && Rules.TeamUp.IsBotAI);
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Value(Rules.SavedGame).MatchStarted && Rules.GameState != GameState.GamePrepare));
 			int l_player = MenuWalk.Value(Rules.SavedGame).PlayerTeamId;
@@ -168,22 +169,29 @@ namespace Tests
 			string l_data = EngineHost.DataFolder;
 			EngineHost.Reset();
 			EngineHost.DataFolder = l_data;
+			typeof(Legacy.TeamsAndContenders.BallScript).GetProperty("Instance").SetValue(null, null); // no ball yet, as in a new process
 			SceneObjects.Install();
 			SceneManager.LoadScene((int)SceneName.Initialization);
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString(), 20000));
 			MenuWalk.Run(1000);
 			MenuWalk.Click("quickMatchButton");
 			Assert.True(MenuWalk.RunUntil(() => Shown("thisSlotButton")));
+			object l_ball = null;
+			EventHandler l_loaded = (s, e) => l_ball = Legacy.TeamsAndContenders.BallScript.Instance;
+			CoreGameEventsManager.Subscribe<Match.InGameEvents.GameLoadedEvent>(l_loaded);
 			MenuWalk.Click("thisSlotButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Game.ToString() && Rules.GameLoaded));
 			Assert.True(MenuWalk.Value(Rules.SavedGame).MatchStarted);
 			Assert.Equal(l_player, Rules.TeamDown.TeamId);
 			Assert.True(MenuWalk.RunUntil(() => Rules.IsGameServing || Rules.IsGamePlaying));
+			CoreGameEventsManager.Unsubscribe<Match.InGameEvents.GameLoadedEvent>(l_loaded);
+			Assert.NotNull(l_ball);
 		}
 
 		/// <summary>
-		/// J6: the device's back key pauses and the pause menu resumes; the coach-time button asks for the player's time-out (it waits
-		/// for the next break) and with none left does nothing; a substitution picked on the panel is queued in
+		/// J6: the device's back key pauses and the pause menu resumes, the debug panel at three times the speed; the
+		/// coach-time button asks for the player's time-out (it waits for the next break: the pause shows the overlay
+		/// and the time-outs left) and with none left says so; a substitution picked on the panel is queued in
 		/// the saved line-up, and the second libero, who may not come on, gets the warning instead.
 		/// </summary>
 		[Fact]
@@ -196,18 +204,25 @@ namespace Tests
 			MenuWalk.Click("continueButton");
 			Assert.False(Shown("continueButton"));
 			Assert.Equal(1f, Time.timeScale);
+			MenuWalk.Click("pauseButton");
+			MenuWalk.Click("debugButton");
+			MenuWalk.Click("timeScale3Button");
+			Assert.Equal(3f, Time.timeScale);
 
 			var l_coachTime = Rules.CoachTimeController.CoachTimeInfo;
 			MenuWalk.Click("pauseButton");
 			MenuWalk.Click("trainerTimeButton");
 			Assert.True(l_coachTime.IsWaitingTeamDown);
 			Assert.False(Shown("continueButton"));
-			l_coachTime.IsWaitingTeamDown = false;
 			l_coachTime.TeamDownCoachTimesLeft = 0;
 			MenuWalk.Click("pauseButton");
+			Assert.True(Shown("waitingOverlay") && MenuWalk.Texts().Contains("0 <color=#55C7F0>/</color> 2"));
+			l_coachTime.IsWaitingTeamDown = false;
 			MenuWalk.Click("trainerTimeButton");
 			Assert.False(l_coachTime.IsWaitingTeamDown);
 			Assert.True(Shown("continueButton"));
+			Assert.Contains("No time-outs are left in this set.", MenuWalk.Texts());
+			MenuWalk.Click("positiveButton");
 
 			MenuWalk.Click("playerChangeButton");
 			int l_out = Rules.TeamDown.CurrentlyPlayingPlayers[0].ContenderInfo.Id;
@@ -221,13 +236,14 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J6/J7: a match lost from the debug panel opens the summary, which pays the short match's defeat stars
-		/// once; its next button ends the quick match and returns to the menu.
+		/// J6/J7: a match of a trained team lost from the debug panel opens the summary, which pays the short match's
+		/// defeat stars once; its next button ends the quick match and returns to the menu.
 		/// </summary>
 		[Fact]
 		public void LostMatchPaysDefeatStarsAndGoesBackToTheMenu()
 		{
 			PlayQuickMatch();
+			MenuWalk.Value(God.PrayFor<GameSaveManager>().CurrentGame).PlayerTeamInfo.TeamStrength.Attack++;
 			StoreAssets l_store = God.PrayFor<StoreAssets>();
 			int l_stars = -1;
 			SceneManager.sceneLoaded += (scene, mode) => l_stars = scene.name == "AfterMatchSummary" ? l_store.Pr_Stars : l_stars;

@@ -29,6 +29,7 @@ namespace Spine.Unity
 
 		private Skeleton m_skeleton;
 		private AnimationState m_state;
+		private string m_animationName;
 
 		public Skeleton skeleton
 		{
@@ -60,18 +61,22 @@ namespace Spine.Unity
 			get { return AnimationState; }
 		}
 
-		/// <summary>The animation on track 0; setting it starts that animation, looping.</summary>
+		/// <summary>The animation on track 0; setting it starts that animation, looping (and Initialize starts it again).</summary>
 		public string AnimationName
 		{
 			get { return AnimationState.GetCurrent(0)?.Animation.Name; }
 			set
 			{
 				if (value != AnimationName)
+				{
+					m_animationName = value;
 					AnimationState.SetAnimation(0, value, true);
+				}
 			}
 		}
 
-		/// <summary>Builds the skeleton and its animation state from the data asset (again, when overwrite is true).</summary>
+		/// <summary>Builds the skeleton and its animation state from the data asset (again, when overwrite is true),
+		/// playing the animation it was given.</summary>
 		public void Initialize(bool overwrite)
 		{
 			if (m_skeleton != null && !overwrite)
@@ -81,6 +86,8 @@ namespace Spine.Unity
 			var l_data = skeletonDataAsset.GetSkeletonData(false);
 			m_skeleton = new Skeleton(l_data) { SkinName = initialSkinName };
 			m_state = new AnimationState(l_data);
+			if (!string.IsNullOrEmpty(m_animationName))
+				m_state.SetAnimation(0, m_animationName, true);
 		}
 
 		protected virtual void Awake()
