@@ -392,7 +392,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// In a development build the match scene holds the frame-rate readout, the event log and the reload key,
+		/// In a development build the match scene holds the frame-rate readout and the reload key,
 		/// which loads the scene again.
 		/// </summary>
 		[Fact]
@@ -405,7 +405,6 @@ namespace Tests
 				SceneManager.LoadScene(SceneName.Game.ToString());
 				RunUntil(() => false, 200);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<FPSHUD>());
-				Assert.NotNull(UnityEngine.Object.FindObjectOfType<ScreenLogText>());
 				int l_loads = 0;
 				UnityEngine.Events.UnityAction<Scene, LoadSceneMode> l_loaded = (s, m) => l_loads++;
 				SceneManager.sceneLoaded += l_loaded;

@@ -37,7 +37,6 @@ namespace Tests
 				UI.MainMenu.ServerInfoHolder.Info = null;
 				Assert.True(StartsToMainMenu());
 				Assert.Equal(0, ClientCache.MyNetworkId);
-				// No server known: the menu's multiplayer button is locked.
 				Assert.False(Host.SceneObjects.ActiveObjects().First(o => o.name == "multiButton").GetComponent<UnityEngine.UI.Button>().interactable);
 			}
 			finally
