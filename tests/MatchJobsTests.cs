@@ -100,34 +100,13 @@ namespace Tests
 		/// </summary>
 		private static void PlayQuickMatch(string gender = "Men")
 		{
-			MenuWalk.StartToMainMenu();
+			MenuWalk.WalkToQuickMatch("easyButton", "shortButton", gender);
 			EngineHost.IsDebugBuild = true;
-			God.PrayFor<StoreAssets>().Pr_Stars = 1000;
-			MenuWalk.Click("quickMatchButton");
-			MenuWalk.Click("negativeButton");
-			MenuWalk.ClickRow(gender);
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Difficulty.ToString()));
-			MenuWalk.Click("easyButton");
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MatchLength.ToString()));
-			MenuWalk.Click("shortButton");
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectTeam.ToString() && MenuWalk.Texts().Count > 3));
-			ChooseTeam();
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("Now choose the team you want to play against.")));
-			MenuWalk.Click("positiveButton");
-			MenuWalk.Click("slotButton", 2);
-			MenuWalk.Run(1000);
-			ChooseTeam();
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString() && MenuWalk.Texts().Count > 4));
 			MenuWalk.Click("greenButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Game.ToString()));
 			MenuWalk.Click("buttonSkip");
 			Assert.True(MenuWalk.RunUntil(() => Shown("pauseButton")));
 			Assert.DoesNotContain(EngineHost.Errors, e => e.StartsWith("Exception") || e.Contains("ArgumentNullException"));
-		}
-
-		private static void ChooseTeam()
-		{
-			MenuWalk.Click(Shown("unlockButton") ? "unlockButton" : "chooseButton");
 		}
 
 		private static bool Shown(string name)

@@ -41,6 +41,52 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// Menu → the mode's button → no tutorial → the gender (men unless told), with stars enough to buy teams.
+		/// </summary>
+		public static void WalkToGender(string modeButton, string gender = "Men")
+		{
+			StartToMainMenu();
+			God.PrayFor<StoreAssets>().Pr_Stars = 1000;
+			Click(modeButton);
+			Click("negativeButton");
+			ClickRow(gender);
+		}
+
+		public static void ChooseLevelAndLength(string difficultyButton, string lengthButton)
+		{
+			Assert.True(RunUntil(() => Scene == SceneName.Difficulty.ToString()), Scene + ": " + string.Join(" | ", Texts()));
+			Click(difficultyButton);
+			Assert.True(RunUntil(() => Scene == SceneName.MatchLength.ToString()));
+			Click(lengthButton);
+			Assert.True(RunUntil(() => Scene == SceneName.SelectTeam.ToString() && Texts().Count > 3), string.Join("\n", EngineHost.Errors.Skip(EngineHost.Errors.Count - 2)));
+		}
+
+		/// <summary>
+		/// A quick match up to its pre-match screen: the player's team, then the second team as the opponent.
+		/// </summary>
+		public static void WalkToQuickMatch(string difficultyButton, string lengthButton, string gender = "Men")
+		{
+			WalkToGender("quickMatchButton", gender);
+			ChooseLevelAndLength(difficultyButton, lengthButton);
+			BuyOrChooseTeam();
+			Assert.True(RunUntil(() => Texts().Contains("Now choose the team you want to play against.")));
+			Click("positiveButton");
+			Click("slotButton", 2);
+			Run(1000);
+			BuyOrChooseTeam();
+			Assert.True(RunUntil(() => Scene == SceneName.BeforeMatchSummary.ToString() && Texts().Count > 4));
+		}
+
+		/// <summary>
+		/// Unlocks the team shown (with stars) or, when an earlier walk in this process bought it already, chooses it.
+		/// </summary>
+		public static void BuyOrChooseTeam()
+		{
+			bool l_locked = Host.SceneObjects.ActiveObjects().Any(o => o.name == "unlockButton");
+			Click(l_locked ? "unlockButton" : "chooseButton");
+		}
+
+		/// <summary>
 		/// Closes (as cancelled) the popups a walk left open: the popup view model is shared by the whole process, and
 		/// an open popup would hold back every later one and take the back key.
 		/// </summary>

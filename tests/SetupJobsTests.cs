@@ -26,27 +26,6 @@ namespace Tests
 		private static GameSaveCompetitionInfo Competition => MenuWalk.Value(Saves.CurrentCompetition);
 
 		/// <summary>
-		/// Menu → the mode's button → no tutorial → men, with stars enough to buy teams.
-		/// </summary>
-		private static void WalkToGender(string modeButton)
-		{
-			MenuWalk.StartToMainMenu();
-			God.PrayFor<StoreAssets>().Pr_Stars = 1000;
-			MenuWalk.Click(modeButton);
-			MenuWalk.Click("negativeButton");
-			MenuWalk.ClickRow("Men");
-		}
-
-		private static void ChooseLevelAndLength(string difficultyButton, string lengthButton)
-		{
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Difficulty.ToString()), MenuWalk.Scene + ": " + string.Join(" | ", MenuWalk.Texts()));
-			MenuWalk.Click(difficultyButton);
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MatchLength.ToString()));
-			MenuWalk.Click(lengthButton);
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectTeam.ToString() && MenuWalk.Texts().Count > 3), string.Join("\n", EngineHost.Errors.Skip(EngineHost.Errors.Count - 2)));
-		}
-
-		/// <summary>
 		/// J3: a new tournament from an empty slot: men, the European Championship, normal, short sets, the first
 		/// team (unlocked with stars), the official draw; the tournament's table opens and the save holds the choices;
 		/// its back leads to the main menu.
@@ -54,11 +33,11 @@ namespace Tests
 		[Fact]
 		public void NewTournamentIsSetUpStepByStep()
 		{
-			WalkToGender("tournamentButton");
+			MenuWalk.WalkToGender("tournamentButton");
 			MenuWalk.ClickRow("European Championship");
-			ChooseLevelAndLength("normalButton", "shortButton");
+			MenuWalk.ChooseLevelAndLength("normalButton", "shortButton");
 
-			BuyOrChooseTeam();
+			MenuWalk.BuyOrChooseTeam();
 			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "predefinedButton")));
 			MenuWalk.Click("predefinedButton");
 
@@ -102,7 +81,7 @@ namespace Tests
 			God.PrayFor<StoreAssets>().Pr_Stars = 1000;
 			MenuWalk.Click("shortButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.SelectTeam.ToString() && MenuWalk.Texts().Count > 3));
-			BuyOrChooseTeam();
+			MenuWalk.BuyOrChooseTeam();
 			Assert.True(MenuWalk.RunUntil(() => Host.SceneObjects.ActiveObjects().Any(o => o.name == "randomButton")));
 			MenuWalk.Key(KeyCode.Escape);
 			MenuWalk.Key(KeyCode.Escape);
@@ -118,7 +97,7 @@ namespace Tests
 		[Fact]
 		public void QuickMatchIsSetUpWithTwoTeamChoices()
 		{
-			WalkToQuickMatch();
+			MenuWalk.WalkToQuickMatch("hardButton", "mediumButton");
 
 			Assert.Equal(SceneName.BeforeMatchSummary.ToString(), MenuWalk.Scene);
 			Assert.Equal(DifficultyLevel.HARD, Competition.DifficultyLevel);
@@ -128,28 +107,6 @@ namespace Tests
 			var l_game = MenuWalk.Value(Saves.CurrentGame);
 			Assert.Equal(Competition.PlayerTeamId, l_game.PlayerTeamInfo.Team.Id);
 			Assert.Equal(Competition.OpponentTeamId.Value, l_game.OpponentTeamInfo.Team.Id);
-		}
-
-		private static void WalkToQuickMatch()
-		{
-			WalkToGender("quickMatchButton");
-			ChooseLevelAndLength("hardButton", "mediumButton");
-			BuyOrChooseTeam();
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("Now choose the team you want to play against.")));
-			MenuWalk.Click("positiveButton");
-			MenuWalk.Click("slotButton", 2);
-			MenuWalk.Run(1000);
-			BuyOrChooseTeam();
-			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.BeforeMatchSummary.ToString() && MenuWalk.Texts().Count > 4));
-		}
-
-		/// <summary>
-		/// Unlocks the team shown (with stars) or, when an earlier walk in this process bought it already, chooses it.
-		/// </summary>
-		private static void BuyOrChooseTeam()
-		{
-			bool l_locked = Host.SceneObjects.ActiveObjects().Any(o => o.name == "unlockButton");
-			MenuWalk.Click(l_locked ? "unlockButton" : "chooseButton");
 		}
 
 		/// <summary>
@@ -172,7 +129,7 @@ namespace Tests
 		[Fact]
 		public void TrainingBoughtBeforeTheMatchRaisesOneSkill()
 		{
-			WalkToQuickMatch();
+			MenuWalk.WalkToQuickMatch("hardButton", "mediumButton");
 			var l_team = MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo;
 			int l_before = SkillSum(l_team.TeamStrength);
 			int l_stars = God.PrayFor<StoreAssets>().Pr_Stars;
@@ -196,7 +153,7 @@ namespace Tests
 		[Fact]
 		public void TrainingIsNotSoldAtTheCapNorWithoutStars()
 		{
-			WalkToQuickMatch();
+			MenuWalk.WalkToQuickMatch("hardButton", "mediumButton");
 			var l_strength = MenuWalk.Value(Saves.CurrentGame).PlayerTeamInfo.TeamStrength;
 			var l_stars = God.PrayFor<StoreAssets>();
 			MenuWalk.Click("trainingButton");
@@ -225,7 +182,7 @@ namespace Tests
 		[Fact]
 		public void BallEffectAndStadiumAreBoughtAndShownBeforeTheMatch()
 		{
-			WalkToQuickMatch();
+			MenuWalk.WalkToQuickMatch("hardButton", "mediumButton");
 			var l_store = God.PrayFor<VirtualStoreAssets>();
 			var l_stars = God.PrayFor<StoreAssets>();
 			MenuWalk.Click("effectButton");
@@ -291,7 +248,7 @@ namespace Tests
 		[Fact]
 		public void StartingLineUpSwapsTwoPlayers()
 		{
-			WalkToQuickMatch();
+			MenuWalk.WalkToQuickMatch("hardButton", "mediumButton");
 			MenuWalk.Click("compositionButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.StartingLineUp.ToString()));
 			// The first visit shows the screen's help, which the player hides.
