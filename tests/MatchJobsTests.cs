@@ -115,6 +115,15 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The short match's defeat and victory rewards whose amounts the screen shows.
+		/// </summary>
+		private static string[] ShownRewards()
+		{
+			return new[] { VirtualStoreAssets.CURRENCY_FROM_DEFEAT_SHORT, VirtualStoreAssets.CURRENCY_FROM_VICTORY_SHORT }
+				.Where(a => MenuWalk.Texts().Contains(VirtualStoreAssets.GetVirtualCurrencyAmountFromAction(a).ToString())).ToArray();
+		}
+
+		/// <summary>
 		/// The development build's way to end a match: pause, the debug button, a win or lose button of the
 		/// debug panel, then the match popup's confirm.
 		/// </summary>
@@ -231,6 +240,7 @@ namespace Tests
 			int l_reward = VirtualStoreAssets.GetVirtualCurrencyAmountFromAction(VirtualStoreAssets.CURRENCY_FROM_DEFEAT_SHORT);
 			Assert.True(l_reward > 0);
 			Assert.Equal(l_stars + l_reward, l_store.Pr_Stars);
+			Assert.Equal(new[] { VirtualStoreAssets.CURRENCY_FROM_DEFEAT_SHORT }, ShownRewards());
 
 			MenuWalk.Click("greenButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.MainMenu.ToString()));
@@ -250,6 +260,7 @@ namespace Tests
 			Assert.Equal(3, l_match.RulesPoints.TeamDownSets);
 			string l_winnerPoints = l_match.RulesPoints.MaxPointsInSet.ToString();
 			Assert.Equal(3, MenuWalk.Texts().Count(t => t == l_winnerPoints));
+			Assert.Equal(new[] { VirtualStoreAssets.CURRENCY_FROM_VICTORY_SHORT }, ShownRewards());
 
 			MenuWalk.Click("statsButton");
 			Assert.True(MenuWalk.RunUntil(() => MenuWalk.Scene == SceneName.Stats.ToString()));
