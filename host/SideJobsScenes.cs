@@ -2,7 +2,8 @@
 // messages, team editor, tutorial): lists of slots and prefabs that the generic fill of SceneObjects can't give, and
 // the buttons whose clicks were set in the editor; the views the menus share (the star balance in the top bar, the
 // "not enough stars" popup, the first-time help panels, the sound toggle, the debug tools of a development build); the
-// store's prices; and the achievements' icons, whose asset bundles are not in the build.
+// store's prices; the achievement info panel (hidden) with its close button; and the achievements' icons, whose asset
+// bundles are not in the build.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,6 +86,15 @@ namespace Host
 					break;
 				case SceneName.Academy:
 					ArrangeAcademy();
+					break;
+				case SceneName.Achievements:
+					// The achievement info panel starts hidden; its close button.
+					var l_info = Find<UI.Achievements.AchievementsGridActionController>().First().InfoPanel;
+					GameObject l_panel = SceneObjects.Field<GameObject>(l_info, "_panel");
+					l_panel.SetActive(false);
+					var l_close = new GameObject("closeButton");
+					l_close.transform.SetParent(l_panel.transform, false);
+					EditorClick.Wire(l_close, l_info, nameof(UI.Achievements.AchievementsInfoPanel.OnCloseButtonClicked));
 					break;
 				case SceneName.MoreGames:
 					ArrangeMoreGames();

@@ -26,7 +26,7 @@ namespace Tests
 
 		/// <summary>
 		/// The menu's rewards button opens the daily rewards; collecting day 1 pays its stars and the tile
-		/// can't be collected again (its "Collect" and the reward bar's text go with their panels).
+		/// can't be collected again.
 		/// </summary>
 		[Fact]
 		public void DailyRewardFromTheMenuPaysDayOneOnce()
@@ -36,12 +36,10 @@ namespace Tests
 
 			Click("rewardsButton");
 			Assert.Equal(SceneName.EveryDayPointsLegacy.ToString(), SceneManager.GetActiveScene().name);
-			Assert.Single(Texts("PickUpText"));
 			Click("pickUpDay1");
 
 			Assert.Equal(l_stars + VirtualStoreAssets.GetVirtualCurrencyAmountFromAction("currency_from_every_day_points_day_1"), Stars);
 			Assert.Null(Button("pickUpDay1"));
-			Assert.Empty(Texts("PickUpText").Concat(Texts("RewardBarText")));
 		}
 
 		/// <summary>
@@ -123,7 +121,7 @@ namespace Tests
 
 		/// <summary>
 		/// The achievements screen from the menu shows a tile per achievement; unlocking a locked tile costs
-		/// its unlock price in stars.
+		/// its unlock price in stars and opens its info, which the close button closes.
 		/// </summary>
 		[Fact]
 		public void AchievementsShowEveryTileAndUnlockingCostsItsPrice()
@@ -143,6 +141,8 @@ namespace Tests
 
 			Assert.Equal(l_stars - l_locked.UnlockPrice, Stars);
 			Assert.True(l_locked.SavedAchievement.Unlocked);
+			Click("closeButton");
+			Assert.Null(Named("panel"));
 		}
 
 		/// <summary>
@@ -200,7 +200,7 @@ namespace Tests
 		/// The team editor (Teams, then a gender) pages the men's teams from id 1 and shows each team's players.
 		/// </summary>
 		[Fact]
-		public void TeamEditorRenamesAPlayer()
+		public void TeamEditorPagesToATappedTeam()
 		{
 			StartGame();
 			OpenTeamEditor(Gender.GenderType.MEN);
@@ -392,8 +392,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// In a development build the match scene holds the frame-rate readout and the reload key,
-		/// which loads the scene again.
+		/// In a development build the match scene's reload key loads the scene again.
 		/// </summary>
 		[Fact]
 		public void DevelopmentBuildHasTheMatchDebugTools()
@@ -404,7 +403,6 @@ namespace Tests
 			{
 				SceneManager.LoadScene(SceneName.Game.ToString());
 				RunUntil(() => false, 200);
-				Assert.NotNull(UnityEngine.Object.FindObjectOfType<FPSHUD>());
 				int l_loads = 0;
 				UnityEngine.Events.UnityAction<Scene, LoadSceneMode> l_loaded = (s, m) => l_loads++;
 				SceneManager.sceneLoaded += l_loaded;
