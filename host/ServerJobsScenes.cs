@@ -1,6 +1,8 @@
-// The start's stand-in for what the editor wired by hand in the bonus code's scene (RedeemBonusKey): its two popups
-// start hidden, as the code shows them when a code is answered, and each has the button whose click was set in the
-// editor (failedPopupButton closes the failure popup, confirmedPopupButton the confirmation).
+// The start's stand-in for what the editor set by hand in two scenes. The bonus code's (RedeemBonusKey): its two
+// popups start hidden, as the code shows them when a code is answered, and each has the button whose click was set in
+// the editor (failedPopupButton closes the failure popup, confirmedPopupButton the confirmation). A single message's
+// (SingleMessage): the full-screen picture starts hidden; SetImage shows it (its Awake sets its button's click then)
+// and its fade hides it again.
 using System.Linq;
 using UI;
 using UnityEngine;
@@ -12,6 +14,12 @@ namespace Host
 	{
 		internal static void Arrange(UnityEngine.SceneManagement.Scene loading, SceneName scene)
 		{
+			if (scene == SceneName.SingleMessage)
+			{
+				var l_message = loading.GetRootGameObjects().SelectMany(o => o.GetComponentsInChildren<UI.Messages.SingleMessageSceneManager>(true)).FirstOrDefault();
+				l_message?.GetComponentInChildren<UI.Messages.FullScreenImage>(true).gameObject.SetActive(false);
+				return;
+			}
 			if (scene != SceneName.RedeemBonusKey)
 			{
 				return;

@@ -27,11 +27,11 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J2: with the stand-in's data, the start shows the news once, then the install promo from the database
-		/// (its stars paid on Collect), and the banner whose tap opens the ad's address.
+		/// J2: with the stand-in's data, the start shows the install promo from the database (its stars paid on
+		/// Collect) and the banner whose tap opens the ad's address.
 		/// </summary>
 		[Fact]
-		public void StartFromTheDataShowsTheNewsThePromoAndTheBanner()
+		public void StartFromTheDataShowsThePromoAndTheBanner()
 		{
 			WithTheData(() =>
 			{

@@ -293,6 +293,7 @@ namespace Tests
 				{ 'id': 3, 'title': 'Plaża', 'body': 'Piasek', 'media': '', 'category': [ { 'name': 'PL' } ], 'modified': '2026-05-01T09:00:00' } ]");
 			string l_cms = Environment.GetEnvironmentVariable("VOLLEYBALL_CMS_URL");
 			string Amount() => Named("amount")?.GetComponent<UnityEngine.UI.Text>().text;
+			bool Shown() => UnityEngine.Object.FindObjectOfType<UI.Messages.FullScreenImage>() != null;
 			try
 			{
 				StartGame();
@@ -306,6 +307,8 @@ namespace Tests
 
 				Click("messagePrefab(Clone)");
 				Assert.Equal(SceneName.SingleMessage.ToString(), SceneManager.GetActiveScene().name);
+				Assert.False(Shown()); Click("imageButton"); Assert.True(Shown());
+				Click("button"); Assert.True(RunUntil(() => !Shown(), 3000));
 				Click("backButton");
 				Click("backButton");
 				Assert.True(string.IsNullOrEmpty(Amount()));
