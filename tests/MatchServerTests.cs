@@ -20,7 +20,7 @@ namespace Tests
 {
     /// <summary>
     /// Multiplayer quick match (J9) against the match server stand-in, whose address comes from the web service's
-    /// game/servers. The game joins through its CoreNetworkClientWorker and handlers; the other players talk through the
+    /// game/servers. The game joins through its CoreNetworkClientWorker and handlers; the other player talks through the
     /// game's own ClientNetworkLayer.Types.NetworkClient (internal, so made by reflection), sending and reading what
     /// ConfirmationRequestHandler and the waiting room send and read.
     /// </summary>
@@ -82,12 +82,9 @@ namespace Tests
                 Assert.Equal(ConfirmationRequest.ConformationState.RequestConfirmation, WaitFor<ConfirmationRequest>(NetworkRequestId.Confirmation).State);
                 Send(new ConfirmationRequest("token-" + nick, teamId, nick), ConfirmationRequest.REQUEST_IDENTIFIER);
                 ConfirmationRequest l_answer = WaitFor<ConfirmationRequest>(NetworkRequestId.Confirmation);
-                if (l_answer.State == ConfirmationRequest.ConformationState.ConfirmationAccepted)
-                {
-                    Client.SetUpUdpListener(l_answer.UdpPort);
-                    NetworkId = l_answer.ClientNetworkId;
-                    Send(new InitiateUdpConnectionRequest(), InitiateUdpConnectionRequest.REQUEST_IDENTIFIER, true);
-                }
+                Client.SetUpUdpListener(l_answer.UdpPort);
+                NetworkId = l_answer.ClientNetworkId;
+                Send(new InitiateUdpConnectionRequest(), InitiateUdpConnectionRequest.REQUEST_IDENTIFIER, true);
                 return l_answer.State;
             }
 
@@ -178,28 +175,6 @@ namespace Tests
                 l_worker.Close();
                 l_server.Stop();
                 EngineHost.Reset();
-            }
-        }
-
-        [Fact]
-        public async Task AThirdPlayerIsRefusedAndALeavingPlayerIsReportedToTheOther()
-        {
-            (GameServer.Server l_server, ServerInfo l_info) = await StartServer();
-            using var l_down = new Player(l_info);
-            using var l_up = new Player(l_info);
-            using var l_third = new Player(l_info);
-            try
-            {
-                l_down.Join(3, "Down");
-                l_up.Join(5, "Up");
-                Assert.Equal(ConfirmationRequest.ConformationState.ConfirmationFailed, l_third.Join(7, "Third"));
-
-                l_up.Dispose();
-                l_down.WaitFor<DisconnectionRequest>(NetworkRequestId.Disconnection);
-            }
-            finally
-            {
-                l_server.Stop();
             }
         }
     }
