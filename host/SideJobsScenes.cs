@@ -92,9 +92,7 @@ namespace Host
 					var l_info = Find<UI.Achievements.AchievementsGridActionController>().First().InfoPanel;
 					GameObject l_panel = SceneObjects.Field<GameObject>(l_info, "_panel");
 					l_panel.SetActive(false);
-					var l_close = new GameObject("closeButton");
-					l_close.transform.SetParent(l_panel.transform, false);
-					EditorClick.Wire(l_close, l_info, nameof(UI.Achievements.AchievementsInfoPanel.OnCloseButtonClicked));
+					MatchScenes.Button(l_panel, "closeButton", l_info.OnCloseButtonClicked);
 					break;
 				case SceneName.MoreGames:
 					ArrangeMoreGames();
@@ -296,9 +294,7 @@ namespace Host
 			// The failure popup starts hidden; its button goes back to the menu.
 			GameObject l_failed = SceneObjects.Field<GameObject>(l_messages, "_failedPopup");
 			l_failed.SetActive(false);
-			var l_failedButton = new GameObject("failedPopupButton");
-			l_failedButton.transform.SetParent(l_failed.transform, false);
-			l_failedButton.AddComponent<Button>().onClick.AddListener(l_messages.OnBackButtonClick);
+			MatchScenes.Button(l_failed, "failedPopupButton", l_messages.OnBackButtonClick);
 		}
 
 		/// <summary>
