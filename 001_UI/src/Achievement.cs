@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -14,8 +15,15 @@ public class Achievement
     [XmlAttribute("unlocked")]
     public bool Pr_Unlocked { get; set; }
 
-    [XmlAttribute("position")]
+    [XmlIgnore]
     public int? Pr_Position { get; set; }
+
+    [XmlAttribute("position")]
+    public string Pr_PositionXml
+    {
+        get { return Pr_Position.HasValue ? XmlConvert.ToString(Pr_Position.Value) : null; }
+        set { Pr_Position = string.IsNullOrEmpty(value) ? (int?)null : XmlConvert.ToInt32(value); }
+    }
 
     [XmlAttribute("value")]
     public int Pr_Value { get; set; }
