@@ -20,9 +20,8 @@ namespace Ads
             _banner.Hide();
             _banner.OnAdLoaded += OnAdLoaded;
 
-            // Only forwards the event when a handler is subscribed at construction time, since the
-            // delegate value is copied here.
-            _banner.OnAdOpening += OnAdOpeningEvent;
+            // Forwards the event to the handlers that are subscribed when the banner opens.
+            _banner.OnAdOpening += OnAdOpening;
         }
 
         public bool IsLoaded { get; private set; }
@@ -41,6 +40,11 @@ namespace Ads
             }
         }
 
+        private void OnAdOpening(object sender, EventArgs args)
+        {
+            OnAdOpeningEvent?.Invoke(this, args);
+        }
+
         /// <summary>
         /// Never attached in the constructor, so IsLoaded is not reset by a failed load.
         /// </summary>
@@ -54,7 +58,7 @@ namespace Ads
             _banner.OnAdFailedToLoad -= OnAdFailedToLoad;
             _banner.OnAdLoaded -= OnAdLoaded;
 
-            _banner.OnAdOpening -= OnAdOpeningEvent;
+            _banner.OnAdOpening -= OnAdOpening;
             _banner.Destroy();
         }
 
