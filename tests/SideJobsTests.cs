@@ -187,7 +187,7 @@ namespace Tests
 			bool l_adResult = false;
 			God.PrayFor<Ads.AdsManager>().ShowAd(r => l_adResult = true);
 			Click("noAdsButton");
-			Assert.False(l_adResult);
+			Assert.True(l_adResult);
 			Assert.Equal(0, Stars);
 			Assert.Equal("0", Named("experienceValueLabel").GetComponent<UnityEngine.UI.Text>().text);
 

@@ -207,6 +207,9 @@ namespace Ads
                 case AdsProvider.AdMoba:
                     ShowAdMobaAds(onResult);
                     break;
+                default:
+                    onResult?.Invoke(ShowResult.Failed);
+                    break;
             }
         }
 
@@ -225,6 +228,10 @@ namespace Ads
                     };
                 Advertisement.Show(REWARDER_VIDEO_ZONE, options);
             }
+            else
+            {
+                onResult?.Invoke(ShowResult.Failed);
+            }
         }
 
         private void ShowAdMobaAds(Action<ShowResult> onResult)
@@ -236,6 +243,10 @@ namespace Ads
                 _advertisementShownResult = onResult;
 
                 RewardBasedVideoAd.Instance.Show();
+            }
+            else
+            {
+                onResult?.Invoke(ShowResult.Failed);
             }
         }
     }
