@@ -89,9 +89,12 @@ namespace Ads
 
         public AdsKeyProvider()
         {
-            // Only the Android providers are chosen, on every platform. Debug builds get the
-            // sample AdMob ids.
-            _provider = !Debug.isDebugBuild ? new AdsAndroidProvider() : (IAdsKeyProvider) new AdsAndroidProviderDebug();
+            // iOS devices get the iOS providers; every other platform gets the Android providers.
+            // Debug builds get the sample AdMob ids.
+            if (Application.platform == RuntimePlatform.IPhonePlayer)
+                _provider = !Debug.isDebugBuild ? new AdsIosProvider() : (IAdsKeyProvider) new AdsIosProviderDebug();
+            else
+                _provider = !Debug.isDebugBuild ? new AdsAndroidProvider() : (IAdsKeyProvider) new AdsAndroidProviderDebug();
         }
         
         public string AdMobGameId => _provider.AdMobGameId;
