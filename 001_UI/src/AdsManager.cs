@@ -291,10 +291,7 @@ public class AdsManager : MonoBehaviour
         {
             vrcInstance.vrcProcessing = false;
 
-            if(vrcInstance.vrcReferencedCallback != null)
-            {
-                vrcInstance.vrcCallCallback = true;
-            }            
+            vrcInstance.vrcCallCallback = true;
         }
 
         vrsIsShowing = false;
