@@ -126,9 +126,8 @@ namespace ArenaZones
 
             var zoneSize = 9f / ZonesCountIn9Meters;
 
-            // The array must hold exactly count by count cells. Float stepping in the loops below
-            // can yield one extra step for sizes that do not divide 9 exactly, which would overrun
-            // the index.
+            // The array must hold exactly count by count cells, so the loops below step by integer
+            // row and column and derive the float positions from them.
             SmallZones = new SmallZone[ZonesCountIn9Meters * ZonesCountIn9Meters];
 
             var halfSizeOfZone = zoneSize / 2;
@@ -141,10 +140,12 @@ namespace ArenaZones
 
             var zStop = Team.IsTeamUp ? 0 : -9;
 
-            for (float z = zStart; z > zStop; z -= zoneSize)
+            for (var row = 0; row < ZonesCountIn9Meters; row++)
             {
-                for (var x = -4.5f; x < 4.5; x += zoneSize)
+                float z = zStart - row * zoneSize;
+                for (var col = 0; col < ZonesCountIn9Meters; col++)
                 {
+                    var x = -4.5f + col * zoneSize;
                     var zoneType = ZoneType.Normal;
 
                     // Size stores half the cell edge, so the cell is 2 * Size wide.
