@@ -251,6 +251,7 @@ namespace ArenaZones
             // One pixel per zone. Because zones are stored from the top row first, rows are
             // written from the highest y down to match.
             Texture2D heatMap = new Texture2D(zone.ZonesCountIn9Meters, zone.ZonesCountIn9Meters);
+            heatMap.name = "ZonesHeatMap";
             var zonesIndex = 0;
             for (var z = zone.ZonesCountIn9Meters - 1; z >= 0; z--)
             {
@@ -267,9 +268,14 @@ namespace ArenaZones
             }
 
             heatMap.Apply();
-            // A new texture is allocated on every call, and the previous one is not destroyed
-            // here.
+            // A new texture is allocated on every call, and the previous heat map texture is
+            // destroyed once replaced.
+            var previousHeatMap = zone.Renderer.material.GetTexture("_MainTex");
             zone.Renderer.material.SetTexture("_MainTex", heatMap);
+            if (previousHeatMap != null && previousHeatMap.name == heatMap.name)
+            {
+                UnityEngine.Object.Destroy(previousHeatMap);
+            }
         }
     }
 }
