@@ -8,6 +8,7 @@ using Development.Logging;
 using Firebase;
 using Firebase.Database;
 using Firebase.DynamicLinks;
+using Firebase.Extensions;
 using Firebase.Messaging;
 using Firebase.RemoteConfig;
 using Localization;
@@ -113,7 +114,7 @@ namespace BririTor
         
         private void FetchData()
         {
-            FirebaseRemoteConfig.FetchAsync(new TimeSpan(0, 12, 0)).ContinueWith(task =>
+            FirebaseRemoteConfig.FetchAsync(new TimeSpan(0, 12, 0)).ContinueWithOnMainThread(task =>
             {
                 var info = FirebaseRemoteConfig.Info;
                 var fetchStatus = info.LastFetchStatus;
@@ -255,6 +256,7 @@ namespace BririTor
             if (e.DatabaseError != null)
             {
                 CoreLogger.Log(this, "Firebase DB value changed err : " + e.DatabaseError.Message, LogLevel.Error);
+                return;
             }
 
             ShowCmsMsgPopup(e.Snapshot, force: true);
