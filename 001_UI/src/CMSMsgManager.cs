@@ -69,6 +69,7 @@ public class CMSMsgManager : MonoBehaviour
     DependencyStatus vrcDependencyStatus = DependencyStatus.UnavailableOther;
     bool vrcForceUpdate;    //Block close popup if true;
     bool vrcSceneLoaded;
+    bool vrcBonusHandlerAdded;
 
     #endregion
     #region INTERNAL_METHODS
@@ -143,7 +144,7 @@ public class CMSMsgManager : MonoBehaviour
                         Debug.LogError("Could not resolve all Firebase dependencies: " + vrcDependencyStatus);
                     }
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         else
         {
@@ -207,7 +208,7 @@ public class CMSMsgManager : MonoBehaviour
     {
         System.TimeSpan cacheTime = ShowDebug ? System.TimeSpan.Zero : new System.TimeSpan(0, 12, 0);
         var fetchTask = FirebaseRemoteConfig.FetchAsync(cacheTime);
-        fetchTask.ContinueWith(OnFetchDataComplete);
+        fetchTask.ContinueWith(OnFetchDataComplete, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     void OnFetchDataComplete(Task vrpFetchTask)
@@ -366,18 +367,18 @@ public class CMSMsgManager : MonoBehaviour
         string vrcButton1Action = vrpSnapshot.Child(CHILD_BUTTON1_ACTION).Value.ToString();
         string vrcButton1Extra = string.Empty;
 #if UNITY_IPHONE
-        vrcButton1Extra = vrpSnapshot.Child(CHILD_BUTTON1_EXTRA_IOS).Value.ToString(); 
+        vrcButton1Extra = Convert.ToString(vrpSnapshot.Child(CHILD_BUTTON1_EXTRA_IOS).Value); 
 #else
-        vrcButton1Extra = vrpSnapshot.Child(CHILD_BUTTON1_EXTRA_ANDROID).Value.ToString();
+        vrcButton1Extra = Convert.ToString(vrpSnapshot.Child(CHILD_BUTTON1_EXTRA_ANDROID).Value);
 #endif
 
-        string vrcButton2Text = vrpSnapshot.Child(CHILD_BUTTON2_TEXT).Value.ToString();
-        string vrcButton2Action = vrpSnapshot.Child(CHILD_BUTTON2_ACTION).Value.ToString();
+        string vrcButton2Text = Convert.ToString(vrpSnapshot.Child(CHILD_BUTTON2_TEXT).Value);
+        string vrcButton2Action = Convert.ToString(vrpSnapshot.Child(CHILD_BUTTON2_ACTION).Value);
         string vrcButton2Extra = string.Empty;
 #if UNITY_IPHONE
-        vrcButton2Extra = vrpSnapshot.Child(CHILD_BUTTON2_EXTRA_IOS).Value.ToString();
+        vrcButton2Extra = Convert.ToString(vrpSnapshot.Child(CHILD_BUTTON2_EXTRA_IOS).Value);
 #else
-        vrcButton2Extra = vrpSnapshot.Child(CHILD_BUTTON2_EXTRA_ANDROID).Value.ToString();
+        vrcButton2Extra = Convert.ToString(vrpSnapshot.Child(CHILD_BUTTON2_EXTRA_ANDROID).Value);
 #endif
 
 
@@ -390,12 +391,13 @@ public class CMSMsgManager : MonoBehaviour
         if(ShowDebug)
             Debug.Log("FIREBASE CMS MSG : TITLE " + vrcTitle + " MSG : " + vrcMsg + " BUTTON1 TEXT: " + vrcButton1Text + " BUTTON2TEXT: " + vrcButton2Text);
 
-        if (string.IsNullOrEmpty(vrcButton2Action) || !string.IsNullOrEmpty(vrcButton2Text))
+        if (!string.IsNullOrEmpty(vrcButton2Text))
         {
             CmsMsgPopup2ButtonsController.SetTitleText(vrcTitle.ToUpper());
             CmsMsgPopup2ButtonsController.SetContentTranslationText(vrcMsg);
             CmsMsgPopup2ButtonsController.SetPositiveButtonText(vrcButton1Text.ToUpper());
             CmsMsgPopup2ButtonsController.SetNegativeButtonTranslation(vrcButton2Text.ToUpper());
+            CmsMsgPopup2ButtonsController.Ev_Buttons -= OnCmsMsgPopupBtnClick;
             CmsMsgPopup2ButtonsController.Ev_Buttons += OnCmsMsgPopupBtnClick;
             CmsMsgPopup2ButtonsController.SetDialogVisible(true);
         }
@@ -404,6 +406,7 @@ public class CMSMsgManager : MonoBehaviour
             CmsMsgPopup1ButtonController.SetTitleText(vrcTitle.ToUpper());
             CmsMsgPopup1ButtonController.SetContentText(vrcMsg);
             CmsMsgPopup1ButtonController.SetButtonOkText(vrcButton1Text.ToUpper());
+            CmsMsgPopup1ButtonController.Ev_Buttons -= OnCmsMsgPopupBtnClick;
             CmsMsgPopup1ButtonController.Ev_Buttons += OnCmsMsgPopupBtnClick;
             CmsMsgPopup1ButtonController.SetDialogVisible(true);
         }
@@ -414,7 +417,7 @@ public class CMSMsgManager : MonoBehaviour
         switch(vrpButtons)
         {
             case En_DialogButtons.CANCELED:
-            OnCmsMsgPositiveBtnClick();
+            OnCmsMsgNegativeBtnClick();
             break;
             case En_DialogButtons.POSITIVE:
             OnCmsMsgPositiveBtnClick();
@@ -565,9 +568,13 @@ public class CMSMsgManager : MonoBehaviour
         BonusPopupController.SetTitleTranslation(vrcTitle);
         BonusPopupController.SetContentTranslationText(vrcMsg);
         BonusPopupController.SetButtonOkTranslation(vrcButtonText);
-        BonusPopupController.Ev_Buttons += delegate {
-            OnConfirmBonusBtnClick();
-        };
+        if (!vrcBonusHandlerAdded)
+        {
+            BonusPopupController.Ev_Buttons += delegate {
+                OnConfirmBonusBtnClick();
+            };
+            vrcBonusHandlerAdded = true;
+        }
         BonusPopupController.SetDialogVisible(true);
     }
 
