@@ -63,8 +63,8 @@ public class ChangePlayerObj : MonoBehaviour {
     InitInternal(vrlInfo);
     // This is the first paint, so the indicators are toggled directly with no fade.
     SetIndicatorsVisible(false);
-    // The subscription is never removed in this class, so a destroyed object stays on the
-    // manager's event. Calling Init twice subscribes twice, and each swap then animates twice.
+    // The subscription is removed in OnDispose. Calling Init twice subscribes twice, and each
+    // swap then animates twice.
     vrcManager.Ev_PlayerChange += OnPlayerChange;
 
     return vrlInfo;
@@ -299,6 +299,9 @@ public class ChangePlayerObj : MonoBehaviour {
     // longer exist.
     StopPlayerAnim();
     StopIndicatorAnim();
+    if (vrcManager != null) {
+      vrcManager.Ev_PlayerChange -= OnPlayerChange;
+    }
   }
 
   private void StopPlayerAnim() {
