@@ -109,8 +109,9 @@ public class ChangeStadiumPlayerObj : ChangePlayerObj {
     Color vrlArmsColor = vrlTeamInfo.GetPlayerArmsColor(vrpPlayerInfo.Pr_NominalPosition);
     Color vrlShirtColor = vrlTeamInfo.GetPlayerShirtColor(vrpPlayerInfo.Pr_NominalPosition);
     // The background returns to the colour it has at this moment. The fade-in sets its target
-    // alpha explicitly, but this target keeps whatever alpha the background has now.
+    // alpha explicitly to full opacity.
     Color vrlBackgroundColor = PlayerBackground.color;
+    vrlBackgroundColor.a = 1;
 
     GoTween vrlWinnerPantsColorAnimationIn = new GoTween(PlayerPants, 0.2f, new GoTweenConfig().colorProp("color", vrlPantsColor).setEaseType(GoEaseType.QuintOut));
     GoTween vrlWinnerArmsColorAnimationIn = new GoTween(PlayerArms, 0.2f, new GoTweenConfig().colorProp("color", vrlArmsColor).setEaseType(GoEaseType.QuintOut));
