@@ -75,12 +75,12 @@ namespace ClientNetworkLayer
 				// The provider is initialized once; later logins reuse it.
 				if (!_webServiceProvider.Initialized)
 				{
-					await _webServiceProvider.Initialize().ConfigureAwait(false);   
+					await WithToken(_webServiceProvider.Initialize(), token).ConfigureAwait(false);   
 				}
 				
 				var loginRequest = _webServiceProvider.GetLoginRequest(LoginType.Firebase, authToken);
 
-				var firebaseLoginResponse = await _webServiceProvider.Login(loginRequest).ConfigureAwait(false);
+				var firebaseLoginResponse = await WithToken(_webServiceProvider.Login(loginRequest), token).ConfigureAwait(false);
 
 				if (!firebaseLoginResponse.IsSuccessful)
 				{
@@ -94,7 +94,7 @@ namespace ClientNetworkLayer
 				
 				_clientCache.MyNick = firebaseLoginResponse.Value.UserInfo.Name;
 
-				var gameItemsAndCurrencyResponse = await _webServiceProvider.GetAllItemsAndCurrencies().ConfigureAwait(false);
+				var gameItemsAndCurrencyResponse = await WithToken(_webServiceProvider.GetAllItemsAndCurrencies(), token).ConfigureAwait(false);
 
 				if (!gameItemsAndCurrencyResponse.IsSuccessful)
 				{
@@ -106,7 +106,7 @@ namespace ClientNetworkLayer
 				// first currency entry is used, and an empty list gives its default.
 				_virtualStoreAssets.InitVirtualShopState(gameItemsAndCurrencyResponse.Value.Items, firebaseLoginResponse.Value.UserInfo.UserItems);
 				_storeAssets.Init(firebaseLoginResponse.Value.UserInfo.Currency.FirstOrDefault());
-				await _everyDayPointsManager.AssertAppropriateRewardsStates(firebaseLoginResponse.Value).ConfigureAwait(false);
+				await WithToken(_everyDayPointsManager.AssertAppropriateRewardsStates(firebaseLoginResponse.Value), token).ConfigureAwait(false);
 				// After ConfigureAwait(false) this code runs off the main thread, so the event is
 				// published through the main-thread queue.
 				_mainThreadActionsQueue.Enqueue(() =>
@@ -121,6 +121,22 @@ namespace ClientNetworkLayer
 			}
 		}
 		
+		/// <summary>
+		/// Waits for the task, but stops waiting with OperationCanceledException once the token is cancelled.
+		/// </summary>
+		private static async Task WithToken(Task task, CancellationToken token)
+		{
+			await Task.WhenAny(task, Task.Delay(Timeout.Infinite, token)).ConfigureAwait(false);
+			token.ThrowIfCancellationRequested();
+			await task.ConfigureAwait(false);
+		}
+
+		private static async Task<T> WithToken<T>(Task<T> task, CancellationToken token)
+		{
+			await WithToken((Task)task, token).ConfigureAwait(false);
+			return await task.ConfigureAwait(false);
+		}
+
 		/// <summary>
 		/// Offline-only login that publishes directly, unlike LoginOffline, which queues its work.
 		/// </summary>
