@@ -19,7 +19,7 @@ namespace ClientNetworkLayer.Types
 	public class CoreNetworkClientWorker : INetworkClientWorker
 	{
 		private int _errorCount;
-		private bool _isActive;
+		private volatile bool _isActive;
 		private INetworkClient _client;
 		
 		private readonly GenericClientRequestHandler _genericClientRequestHandler;
@@ -42,6 +42,11 @@ namespace ClientNetworkLayer.Types
 		{
 			try
 			{
+				if (!_isActive)
+				{
+					WaitForNetworkThread();
+				}
+				
 				// Reset so the silence check and the error count start fresh for this connection.
 				_lastReceivedRequest = DateTime.Now;
 				_errorCount = 0;
@@ -87,6 +92,7 @@ namespace ClientNetworkLayer.Types
 			await Task.Delay(delay);
 			_errorCount = 0;
 			_isActive = false;
+			WaitForNetworkThread();
 			_client?.Dispose();
 			_client = null;
 		}
@@ -160,6 +166,13 @@ namespace ClientNetworkLayer.Types
 				}
 				catch (Exception e)
 				{
+					// A Close from a handler on this thread (a disconnection, a failed handshake) has
+					// already cleared the client: the loop ends, and that is no transport error.
+					if (!_isActive)
+					{
+						break;
+					}
+
 					CoreLogger.Log(this, "WaitForMessages(tcp) exception occur: " + e, LogLevel.Error);
 
 					// The fourth caught exception since Open or Close stops the loop, because
@@ -194,14 +207,25 @@ namespace ClientNetworkLayer.Types
 							                                                                                  new DisconnectionRequest()))
 				                                                               }));
 				_isActive = false;
+				WaitForNetworkThread();
 				_client?.Dispose();
 				_client = null;
 			}
 			catch
 			{
 				_isActive = false;
+				WaitForNetworkThread();
 				_client?.Dispose();
 				_client = null;
+			}
+		}
+
+		private void WaitForNetworkThread()
+		{
+			var thread = _networkThread;
+			if (thread != null && thread != Thread.CurrentThread)
+			{
+				thread.Join();
 			}
 		}
 
