@@ -54,7 +54,7 @@ namespace ClientNetworkLayer.Types
 			
 			result = _tcpClient.ReceiveFromTcp();
 			// An empty read counts as no data and ends the caller's receive loop.
-			return result?.Length != 0;
+			return result != null && result.Length != 0;
 		}
 
 		void INetworkClient.SendThroughTcp(byte[] data)
