@@ -90,7 +90,7 @@ public class CrosshairDragController : CrosshairRendererBase {
 		Pr_Drag = GetComponent<Drag>();
 		// events
 		Pr_Drag.Ev_Drag += OnDrag;
-		// Subscribes to the shared events manager; nothing here removes this handler.
+		// Subscribes to the shared events manager; DestroyNow removes this handler.
 		Pr_EventsManager.Ev_SwipeIntention += OnSwipeIntention;
 		vrcTrailRenderer = GetComponent<TrailRenderer>();
 	}
@@ -225,7 +225,7 @@ public class CrosshairDragController : CrosshairRendererBase {
 			OnTargetUpdated( vrcGameObjectToFollow.transform.position );
 		}
 		// if the trail renderer is blocked, turn it off
-		if(Pr_CrosshairController.Pr_BlockTrailRenderer && vrcTrailRenderer.enabled) {
+		if(Pr_CrosshairController.Pr_BlockTrailRenderer && vrcTrailRenderer != null && vrcTrailRenderer.enabled) {
 			vrcTrailRenderer.enabled = false;
 		}
 	}
@@ -292,7 +292,12 @@ public class CrosshairDragController : CrosshairRendererBase {
 	/// Destroys this instance and the force renderer, if any exists.
 	/// </summary>
 	public override void DestroyNow() {
+		Pr_EventsManager.Ev_SwipeIntention -= OnSwipeIntention;
 		base.DestroyNow();
+		if(vrcParticleTrail != null) {
+			// Left set: a trail routine resuming before the end of the frame still moves it.
+			Destroy(vrcParticleTrail);
+		}
 		if(vrcForceRenderer != null) {
 			// Only the component is destroyed here, not its GameObject.
 			Destroy(vrcForceRenderer);
