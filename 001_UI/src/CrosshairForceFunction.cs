@@ -158,9 +158,9 @@ public class CrosshairForceFunction {
 		if(Pr_InitData.Pr_UseSecondFunction) {
 			// before the intersection
 			if(vrpTime < Pr_InitData.Pr_TimeSecondFunctionOn) {
-				// Linear from the worst value at 0 with a slope equal to the start-value gap; for
-				// example worst 0, start 0.8 and time 0.5 gives 0.4.
-				return (Pr_InitData.Pr_ValueSecondFunctionStart - Pr_InitData.Pr_WorstValue) * vrpTime + Pr_InitData.Pr_WorstValue;
+				// Linear from the worst value at 0 to the start value at the switch time; for
+				// example worst 0, start 0.8, switch 0.5 and time 0.25 gives 0.4.
+				return (Pr_InitData.Pr_ValueSecondFunctionStart - Pr_InitData.Pr_WorstValue) / Pr_InitData.Pr_TimeSecondFunctionOn * vrpTime + Pr_InitData.Pr_WorstValue;
 			}	
 			// after the intersection
 			float vrlA = (Pr_InitData.Pr_BestValue - Pr_InitData.Pr_ValueSecondFunctionStart) / (1 - Pr_InitData.Pr_TimeSecondFunctionOn);
