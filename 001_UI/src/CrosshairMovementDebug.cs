@@ -160,6 +160,15 @@ public class CrosshairMovementDebug : MonoBehaviour
     private IEnumerator CoroutineUploadFile(string vrpPath)
     {
         vrcUploadDone = 0;
+        if (!File.Exists(vrpPath))
+        {
+            vrcUploadDone = 1;
+            Debug.Log("File not found: " + vrpPath);
+            yield return new WaitForSecondsRealtime(3f);
+            vrcUploadingFile = false;
+            Time.timeScale = 1f;
+            yield break;
+        }
         var vrlFile = File.ReadAllText(vrpPath);
         WWWForm formData = new WWWForm();
         formData.AddField("file", vrlFile);
