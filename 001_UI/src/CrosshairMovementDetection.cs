@@ -122,9 +122,9 @@ public class CrosshairMovementDetection
         {
             float average = GetAverage(vrcData.Count);
             float standardDeviation = GetStandardDeviation(average, vrcData.Count);
-            // This is true when the dot product falls inside the usual band. The batch check
-            // negates the same call, so there a true value means an outlier.
-            bool directionChanged = CheckIsSameDirectionDotProduct(average, standardDeviation, vrpData.Pr_DotProduct);
+            // This is true when the dot product falls outside the usual band, as in the batch
+            // check, so a true value means an outlier.
+            bool directionChanged = !CheckIsSameDirectionDotProduct(average, standardDeviation, vrpData.Pr_DotProduct);
             float distance = Vector3.Distance(vrpData.Pr_Position, Pr_LastDataItem.Pr_Position);
             if (IsCorrectSwipePositionChange(directionChanged, vrpData, distance))
             {
