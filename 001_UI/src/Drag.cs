@@ -25,7 +25,7 @@ public class Drag : MonoBehaviour {
     /// Measures from the last time the finger moved far enough back to when the drag ended.
     /// </summary>
     public float Pr_TimeInOnePosition {
-        get { return this.vrcTimeInOnePositionStart - this.vrcTimeInOnePositionEnd; }
+        get { return this.vrcTimeInOnePositionEnd - this.vrcTimeInOnePositionStart; }
     }
 
     /// <summary>
