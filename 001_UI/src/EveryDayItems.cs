@@ -34,8 +34,8 @@ public class EveryDayItems
             return true;
         }
         var ddm = DateTime.UtcNow;
-        // Stored ticks minus current UtcNow ticks must reach 86,400,000.
-        return Pr_LastLocalDateCheck - ddm.Ticks >= 1000 * 60 * 60 * 24;
+        // Current UtcNow ticks minus stored ticks must reach one day.
+        return ddm.Ticks - Pr_LastLocalDateCheck >= TimeSpan.TicksPerDay;
     }
 
     public void SetRewardForDay(int vrpDay, int vrpStars, int vrpTotalDaysSequence)
@@ -44,14 +44,18 @@ public class EveryDayItems
         // 7, index 6.
         var lvlRep = (vrpTotalDaysSequence - 1) / 5;
         var dayGlob = vrpDay + lvlRep * 5;
-        // Within range, Insert shifts later entries up; otherwise the value is appended whatever
-        // the index.
+        // Within range, the entry is replaced; otherwise the list is padded with zeros up to the
+        // index and the value appended.
         if (Pr_StarsRewardPerDay.Count > dayGlob - 1)
         {
-            Pr_StarsRewardPerDay.Insert(dayGlob - 1, vrpStars);
+            Pr_StarsRewardPerDay[dayGlob - 1] = vrpStars;
         }
         else
         {
+            while (Pr_StarsRewardPerDay.Count < dayGlob - 1)
+            {
+                Pr_StarsRewardPerDay.Add(0);
+            }
             Pr_StarsRewardPerDay.Add(vrpStars);
         }
     }
