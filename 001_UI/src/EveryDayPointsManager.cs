@@ -216,6 +216,7 @@ public class EveryDayPointsManager : MonoBehaviour
         else
         {
             this.ResetDatesAndRewards(false);
+            this.OnCheckSequence(tmpCurrentTimeItem, true);
 
             if (this.ShowDebug)
             {
