@@ -69,6 +69,11 @@ public class ExperienceBarAnim : MonoBehaviour {
 
         // An unchanged value starts no animation, so the color and icon stay as they are.
         if (vrlDelta == 0) {
+            if (vrcStarsQueue.Count > 0) {
+                int vrlNextStars = vrcStarsQueue[0];
+                vrcStarsQueue.RemoveAt(0);
+                AnimateExperienceValue(vrlNextStars);
+            }
             return;
         }
 
