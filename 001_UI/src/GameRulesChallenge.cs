@@ -136,7 +136,7 @@ public class GameRulesChallenge : EventsBase, I_GameRules
             {
                 yield return new WaitForSeconds(Random.Range(0.5f, 2f));
 
-                if (lrlTeam.ChallengeDecision.AcceptJudgeDecision())
+                if (lrlTeam.ChallengeDecision.AcceptJudgeDecision() || (Pr_GameRules.IsTeamIdTeamUp(vrpTeamId) ? Pr_ChallengeInfo.Pr_TeamUpChallengesLeft : Pr_ChallengeInfo.Pr_TeamDownChallengesLeft) <= 0)
                 {
                     OnPointAccepted();
                 }
