@@ -17,6 +17,7 @@ public class GameRulesMotivationTalkController : EventsBase, I_GameRules
 	private int vrcPlayersTeamUpGotToTargetPoint = 0;
 	private int vrcPlayersTeamDownGotToTargetPoint = 0;
 	private bool vrcSetFinished = false;//when team ended set we set this flag. after finish motivation talk we should call ScoredSet from here
+	private bool vrcTalkStartedAfterSetFinished = false;
 	
 	void Awake()
 	{
@@ -25,7 +26,10 @@ public class GameRulesMotivationTalkController : EventsBase, I_GameRules
 		if(Pr_MotivationTalkInfo == null)
 		{
 			Pr_MotivationTalkInfo = new GameRulesMotivationTalkInfo();
-			PrepareAvailableBreakOnPointsForSet();
+			if(Pr_GameRules != null)
+			{
+				PrepareAvailableBreakOnPointsForSet();
+			}
 		}
 	}
     void Start()
@@ -120,6 +124,7 @@ public class GameRulesMotivationTalkController : EventsBase, I_GameRules
 	private void MovePlayersToBullpen()
 	{
 		vrcPlayersTeamUpGotToTargetPoint = 0;
+		vrcPlayersTeamDownGotToTargetPoint = 0;
 		var vrlListTeamUp = BullpenHelper.GetRandomPlayersPositionOnBullpen(true, Pr_GameRules.Pr_TeamUp.Pr_CurrentlyPlayingPlayers.Length);
 		var vrlListTeamDown = BullpenHelper.GetRandomPlayersPositionOnBullpen(false, Pr_GameRules.Pr_TeamUp.Pr_CurrentlyPlayingPlayers.Length);
 		for (int i = 0; i < vrlListTeamUp.Count; i++)
@@ -141,7 +146,7 @@ public class GameRulesMotivationTalkController : EventsBase, I_GameRules
 	{
 		vrpPlayer.Pr_Movement.Ev_OnPlayerGotToPosition -= OnPlayerFromTeamDownGotToPosition;
 		vrcPlayersTeamDownGotToTargetPoint ++;
-		if(vrcPlayersTeamDownGotToTargetPoint == Pr_GameRules.Pr_TeamDown.Pr_CurrentlyPlayingPlayers.Length && vrcPlayersTeamDownGotToTargetPoint == Pr_GameRules.Pr_TeamDown.Pr_CurrentlyPlayingPlayers.Length)
+		if(vrcPlayersTeamDownGotToTargetPoint == Pr_GameRules.Pr_TeamDown.Pr_CurrentlyPlayingPlayers.Length && vrcPlayersTeamUpGotToTargetPoint == Pr_GameRules.Pr_TeamUp.Pr_CurrentlyPlayingPlayers.Length)
 		{
 			vrcPlayersTeamDownGotToTargetPoint = 0;
 			// The duration is between 2.2 and 3.0 s. The same value times both the star animation
@@ -153,6 +158,7 @@ public class GameRulesMotivationTalkController : EventsBase, I_GameRules
 	}
 	private void StartMotivationTalk(float vrpMotivationTalkDuration)
 	{
+		vrcTalkStartedAfterSetFinished = vrcSetFinished;
 		AnimateStars(vrpMotivationTalkDuration);
 	}
 	private void MotivatePlayers(List<PlayerScript> vrpPlayers, List<PlayerMotivationTalkInfo> vrpStarsDisplayPerPlayersIndex)
@@ -170,7 +176,7 @@ public class GameRulesMotivationTalkController : EventsBase, I_GameRules
             vrlPlayer.Pr_Strength.SetBoostLength(vrlBoostLengths[i]);
             vrlPlayer.Pr_Strength.Pr_IsMotivated = true;
             // Boosts given during a set-end break are kept across the set change.
-            vrlPlayer.Pr_Strength.Pr_DontResetAfterSetChanged = vrcSetFinished;
+            vrlPlayer.Pr_Strength.Pr_DontResetAfterSetChanged = vrcTalkStartedAfterSetFinished;
         }
 	}
 	private int[] GetBoostLengthOnPlayers(int vrpBoostPlayers)
