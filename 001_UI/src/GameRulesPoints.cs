@@ -376,7 +376,7 @@ public class GameRulesPoints :EventsBase,I_GameRules{
     public bool IsSetPoint()
     {
 
-        if (GetMaxPointsInCurrentSet() >= Pr_PointsInfo.Pr_PointsTeamUp-1 || GetMaxPointsInCurrentSet() >= Pr_PointsInfo.Pr_PointsTeamDown - 1  && Mathf.Abs(Pr_PointsInfo.Pr_PointsTeamDown - Pr_PointsInfo.Pr_PointsTeamUp) == 1)
+        if ((Pr_PointsInfo.Pr_PointsTeamUp >= GetMaxPointsInCurrentSet() - 1 || Pr_PointsInfo.Pr_PointsTeamDown >= GetMaxPointsInCurrentSet() - 1) && Mathf.Abs(Pr_PointsInfo.Pr_PointsTeamDown - Pr_PointsInfo.Pr_PointsTeamUp) == 1)
         {
             return true;
         }
