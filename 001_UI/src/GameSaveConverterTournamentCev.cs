@@ -292,6 +292,12 @@ public class GameSaveConverterTournamentCev {
 		}
 		if(vrlMatchesFinded.Count == 1)
 		{
+			// A single record for a knockout pair that shared a group is the group meeting, so
+			// the knockout match has not been played yet.
+			if(!vrpFirst && AreTeamsInSameGroup(vrpTeamAId, vrpTeamBId, vrpOldGame))
+			{
+				return null;
+			}
 			return vrlMatchesFinded[0];
 		}else{
 			// When two teams met twice, vrpFirst picks the first record and false picks the
@@ -339,6 +345,19 @@ public class GameSaveConverterTournamentCev {
         }
         vrlStageStart.Pr_Groups.AddRange(vrlGroups);
 		TournamentTeamsFiller.FillMatchesOnGroup(vrpData, vrlStage0, vrlGroups);
+	}
+
+	private static bool AreTeamsInSameGroup(long vrpTeamAId, long vrpTeamBId, GameStateData vrpOldGame)
+	{
+		for(int vrlGroupId = 0; vrlGroupId <= 3; vrlGroupId++)
+		{
+			List<TournamentParticipant> vrlGroup = GetTeamsForGroupId(vrlGroupId, vrpOldGame);
+			if(vrlGroup.Exists(vrlP => vrlP.Pr_TeamId == vrpTeamAId) && vrlGroup.Exists(vrlP => vrlP.Pr_TeamId == vrpTeamBId))
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	private static List<TournamentParticipant> GetTeamsForGroupId(int vrpId, GameStateData vrpOldGame)
