@@ -160,7 +160,7 @@ public class GameSaveManager : MonoBehaviour
         // Always load competition
         Pr_CurrentCompetition = LoadCompetition(vrpGame);
         // Check if saved game
-        if(!string.IsNullOrEmpty(Pr_CurrentCompetition.Pr_Result.Pr_CurrentGameSavedFileName))
+        if((Pr_CurrentCompetition.Pr_Result != null) && !string.IsNullOrEmpty(Pr_CurrentCompetition.Pr_Result.Pr_CurrentGameSavedFileName))
         {
             // Create save game data
             Pr_CurrentGame = new SaveDataXml<GameSaveMatchData>(Pr_CurrentCompetition.Pr_Result.Pr_CurrentGameSavedFileName);
