@@ -54,7 +54,20 @@ public class ItemEnlarger : EventsBase
             vrcEnlargementBlockedBySafeArea = false;
             // Unsubscribes before re-running so the retry happens at most once per subscription.
             Pr_EventsManager.Ev_UseSafeArea -= OnUseSafeArea;
-            EnlargeIfPossible();
+            foreach (EnlargementObject vrlEnlargementObject in this.EnlargementObjects)
+            {
+                this.EnlargementObject = vrlEnlargementObject;
+                if ((this.EnlargementObject.Element() != null || this.EnlargementObject.ElementRectTransform() != null) && this.EnlargementObject.EnlargementParameters != null)
+                {
+                    foreach (EnlargementParameters vrlEnlargementParameters in this.EnlargementObject.EnlargementParameters)
+                    {
+                        if (vrlEnlargementParameters.OnlyWhenSafeAreaLayout && AreEnlargementParametersCorrect(vrlEnlargementParameters))
+                        {
+                            PerformEnlargementIfPossible(vrlEnlargementParameters);
+                        }
+                    }
+                }
+            }
         }
     }
 
@@ -111,8 +124,7 @@ public class ItemEnlarger : EventsBase
         if (vrpEnlargementParameters.OnlyWhenSafeAreaLayout && !SafeAreaManager.UseSafeAreaLayout)
         {
             // Any parameter set needing the safe-area layout marks the whole component as blocked,
-            // and a later safe-area event reruns EnlargeIfPossible over every object, so sets
-            // already applied are applied again.
+            // and a later safe-area event reapplies only the sets that need the safe-area layout.
             vrcEnlargementBlockedBySafeArea = true;
             return;
         }
