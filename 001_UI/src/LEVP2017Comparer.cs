@@ -52,11 +52,11 @@ public class LEVP2017Comparer : IComparer<TournamentGroupTeamInfo>
         }
         else if (vrlMatchDay != null && vrlMatchDay.Pr_MatchCompleted)
         {
-            if (vrlMatchDay.Pr_TeamFirstWon && vrlMatchDay.Pr_TeamFirstId == vrpTeamFirstInfo.Pr_TeamId)
+            if (vrlMatchDay.Pr_TeamFirstWon == (vrlMatchDay.Pr_TeamFirstId == vrpTeamFirstInfo.Pr_TeamId))
             {
                 return -1;
             }
-            else if (!vrlMatchDay.Pr_TeamFirstWon && vrlMatchDay.Pr_TeamSecondId == vrpTeamSecondInfo.Pr_TeamId)
+            else
             {
                 return 1;
             }
