@@ -65,6 +65,7 @@ namespace Legacy.GameScene
 		private const string PAUSE_CONTINUE_MATCH = "PAUSE_CONTINUE_MATCH";
 		bool _lockCloseButton = false;
 		string _translatedContinueText;
+		Coroutine _decreasePauseTimeCoroutine;
 
 		void SetEffectButtonIcon()
 		{
@@ -278,7 +279,9 @@ namespace Legacy.GameScene
 			// Both panels count down from the same 30 seconds, so both clients unlock continue at
 			// the same moment.
 			_pauseRequestHolder.RemainingPauseTime = 30;
-			StartCoroutine(DecreasePauseTime());
+			if (_decreasePauseTimeCoroutine != null)
+				StopCoroutine(_decreasePauseTimeCoroutine);
+			_decreasePauseTimeCoroutine = StartCoroutine(DecreasePauseTime());
 			// Stops the game clock after the countdown has started; the countdown runs on real
 			// time and is not affected.
 			Time.timeScale = 0f;
@@ -293,7 +296,9 @@ namespace Legacy.GameScene
 			_pauseRequestHolder.PauseRequested = false;
 			_pauseRequestedIndicator.gameObject.SetActive(false);
 			_pauseRequestHolder.RemainingPauseTime = 30;
-			StartCoroutine(DecreasePauseTime());
+			if (_decreasePauseTimeCoroutine != null)
+				StopCoroutine(_decreasePauseTimeCoroutine);
+			_decreasePauseTimeCoroutine = StartCoroutine(DecreasePauseTime());
 			Time.timeScale = 0f;
 			Publish(new GamePausedEvent());
 			_otherPlayerPausePanel.SetActive(true);
