@@ -257,6 +257,7 @@ namespace Legacy.TeamsAndContenders
             }
             else
             {
+                _challengeExperience.HidePopup();
                 _challengeRules.OnChallengeNotTaken();
             }
         }
