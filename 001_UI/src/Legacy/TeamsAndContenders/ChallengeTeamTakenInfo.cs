@@ -146,9 +146,10 @@ namespace Legacy.TeamsAndContenders
                     contender.Movement.StopMovement();
                     // Keeps the player's own x and steps 3 units from the ball along z, away
                     // toward its side depending on team.
-                    position.x = contender.transform.position.x;
+                    Vector3 target = position;
+                    target.x = contender.transform.position.x;
                     Vector3 direction = team.IsTeamUp ? Vector3.forward : Vector3.back;
-                    contender.Movement.MoveContenderToPosition(position.MoveVectorInDirection(direction, 3.0f), ContenderMovementType.Normal, false, false);
+                    contender.Movement.MoveContenderToPosition(target.MoveVectorInDirection(direction, 3.0f), ContenderMovementType.Normal, false, false);
                 }
             }
         }
