@@ -298,6 +298,8 @@ namespace Legacy.TeamsAndContenders
                 _contender.TeamScript.GamePlayController.Serve.Reset();
             }
 
+            _servePositionSet = false;
+
             // Collisions are enabled again once the ball has left.
             _contender.ContenderColliderActions.IgnoreAll = false;
         }
