@@ -82,7 +82,7 @@ namespace Legacy.TeamsAndContenders
 
         /// <summary>
         /// Received strike preparation. The target is mirrored unless the request came from this
-        /// client.
+        /// client; a request from this client was already prepared locally when it was sent.
         /// </summary>
         private void OnPrepareForStrikeOnPositionRequestEvent(object sender, EventArgs arg)
         {
@@ -94,6 +94,8 @@ namespace Legacy.TeamsAndContenders
             // force.
             BallScript.Instance.MultiplayerBallAddedForce = true;
             typedArgs.Consumed = true;
+            if (typedArgs.MyRequest)
+                return;
 
             PrepareForStrikeOnPositionInternal(
                 typedArgs.MyRequest
