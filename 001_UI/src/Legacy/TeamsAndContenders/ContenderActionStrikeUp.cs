@@ -192,12 +192,12 @@ namespace Legacy.TeamsAndContenders
 
         /// <summary>
         /// Returns the point where the line through both points meets z = 0. When x is equal the
-        /// line has no slope, and the start is returned unchanged.
+        /// line runs straight along z, and it meets z = 0 at the start's x.
         /// </summary>
         private Vector3 MoveTowardsNet(Vector3 startingPosition, Vector3 endingPosition)
         {
             if (Mathf.Approximately(startingPosition.x, endingPosition.x))
-                return startingPosition;
+                return new Vector3(startingPosition.x, 0.0f, 0.0f);
 
             float slope = (endingPosition.z - startingPosition.z) / (endingPosition.x - startingPosition.x);
             // A zero slope (equal z) would divide by zero here.
