@@ -234,7 +234,9 @@ namespace Legacy.TeamsAndContenders
                 e.Consumed = true;
                 // Snaps straight to the position, cancels any lerp and queued command, and fires
                 // reached and finished events, as a teleport does.
-                var newPosition = e.Request.NewPosition.ToRevertVectorWithoutY();
+                var newPosition = _contenderScript.IsOurContender
+                    ? e.Request.NewPosition.ToVector()
+                    : e.Request.NewPosition.ToRevertVectorWithoutY();
                 _endPosition = newPosition;
                 transform.position = _endPosition;
                 _positionLerp.Lerping = false;
