@@ -91,7 +91,7 @@ namespace Legacy.TeamsAndContenders
 
         private void StopAndCalculateCurrentValue()
         {
-            _accuracyInfo.Stop();
+            _accuracyInfo?.Stop();
             CalculateCurrentValues();
         }
 
