@@ -199,6 +199,11 @@ namespace Legacy.TeamsAndContenders
                 Destroy(_forceRenderer);
                 _forceRenderer = null;
             }
+            if (_particleTrail != null)
+            {
+                // Left set: a trail routine resuming before the end of the frame still moves it.
+                Destroy(_particleTrail);
+            }
         }
 
         /// <summary>
