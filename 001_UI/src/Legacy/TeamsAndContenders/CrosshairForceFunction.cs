@@ -123,9 +123,9 @@ namespace Legacy.TeamsAndContenders
             {
                 if (time < _initData.TimeSecondFunctionOn)
                 {
-                    // First segment scales by time alone, so it reaches ValueSecondFunctionStart
-                    // only when TimeSecondFunctionOn is 1.
-                    return (_initData.ValueSecondFunctionStart - _initData.WorstValue) * time + _initData.WorstValue;
+                    // First segment scales by time over TimeSecondFunctionOn, so it reaches
+                    // ValueSecondFunctionStart at the switch point.
+                    return (_initData.ValueSecondFunctionStart - _initData.WorstValue) * (time / _initData.TimeSecondFunctionOn) + _initData.WorstValue;
                 }
                 
                 // Second segment passes through (TimeSecondFunctionOn, ValueSecondFunctionStart)
