@@ -299,7 +299,7 @@ namespace Legacy.TeamsAndContenders
 			}
 			float average = GetAverage(_data.Count);
 			float standardDeviation = GetStandardDeviation(average, _data.Count);
-			bool flag = CheckIsSameDirectionDotProduct(average, standardDeviation, data.DotProduct);
+			bool flag = !CheckIsSameDirectionDotProduct(average, standardDeviation, data.DotProduct);
 			float num = Vector3.Distance(data.Position, LastDataItem.Position);
 			if (IsCorrectSwipePositionChange(flag, data, num))
 			{
