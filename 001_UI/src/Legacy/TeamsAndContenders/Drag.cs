@@ -84,9 +84,9 @@ namespace Legacy.TeamsAndContenders
 
 		public void MoveDrag(Vector3 position)
 		{
-			// Moving from Started is ignored, so the first move is dropped. A move with no Began
+			// Moving from Started or Dragging moves the object. A move with no Began
 			// starts dragging directly.
-			if (DragState == DragState.None || DragState == DragState.Dragging)
+			if (DragState == DragState.None || DragState == DragState.Started || DragState == DragState.Dragging)
 			{
 				base.transform.position = position;
 				DragState = DragState.Dragging;
