@@ -218,7 +218,7 @@ namespace Legacy.TeamsAndContenders
         private void TeamScoredSetEvent(object sender, EventArgs arg)
         {
             // Each set starts with refilled challenge counters.
-            _challengeInfo.ResetChallenges();
+            _challengeInfo?.ResetChallenges();
         }
 
         private bool CanDecisionBeChallenged()
