@@ -225,7 +225,7 @@ namespace Legacy.TeamsAndContenders
         public bool CheckIfCanShowWaitingChangesIndicatorOnPosition(PositionInMatch position)
         {
             var info = _currentPlayerChangeInfo.Find(i => i.CurrentPosition == position);
-            return info.IsWaitingForChange;
+            return info != null && info.IsWaitingForChange;
         }
 
         /// <summary>
