@@ -46,7 +46,7 @@ namespace Legacy.TeamsAndContenders
 
             // This failsafe releases the drag when the ball is within 0.08 s of its target. It
             // does not apply to serves.
-            if (!IsDragForServe && _startTime + time - TimeBallGetToTarget <= 0.08f)
+            if (!IsDragForServe && TimeBallGetToTarget - (Time.time - _startTime) <= 0.08f)
             {
                 MakeActionNow();
                 return true;
