@@ -235,9 +235,11 @@ namespace Legacy.TeamsAndContenders
             Info.CelebrationFinished = false;
             Info.Confirm = false;
 
-            // Assumes every entry is non-null, unlike the loops that check for null.
+            // Empty slots are skipped, as in the other loops.
             foreach (var contender in _team.CurrentlyPlayingPlayers)
             {
+                if (contender == null)
+                    continue;
                 contender.Movement.OnPlayerGotToPosition -= OnEventPlayerIsOnPositionCelebratePoint;
                 contender.Movement.OnPlayerGotToPosition -= OnEventPlayerIsOnPosition;
                 contender.Movement.StopMovement();
