@@ -798,6 +798,7 @@ namespace Legacy.TeamsAndContenders
         {
             ChangeInfo.PlayersToChanges.Clear();
             ChangeInfo.PlayersAfterChanges.Clear();
+            _setFinished = false;
             
             var idStarting = GetPlayersIdStartingMatch(false);
             var benchLibero = Team.TeamInfo.FindPlayerWithStartingPositionInList(ContenderStartingPosition.BD).Id;
