@@ -253,8 +253,8 @@ namespace Legacy.TeamsAndContenders
         }
 
         /// <summary>
-        /// With BestTimeIsMin the best value is the raw MinTimeOnAction with no difficulty shift,
-        /// while the worst value is shifted.
+        /// With BestTimeIsMin the best value is the MinTimeOnAction with its difficulty shift,
+        /// like the worst value.
         /// </summary>
         public float BestTimeValue(DifficultyLevel difficultyLevel)
         {
@@ -262,7 +262,7 @@ namespace Legacy.TeamsAndContenders
             {
                 return GetMaxTimeOnAction(difficultyLevel);
             }
-            return MinTimeOnAction;
+            return GetMinTimeOnAction(difficultyLevel);
         }
 
         public float WorstTimeValue(DifficultyLevel difficultyLevel)
