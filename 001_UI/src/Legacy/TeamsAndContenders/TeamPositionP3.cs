@@ -111,7 +111,7 @@ namespace Legacy.TeamsAndContenders {
         }
 
         public override global::TeamsAndContenders.TeamPosition GetTeamPositionSet() {
-            return global::TeamsAndContenders.TeamPosition.Pos5;
+            return global::TeamsAndContenders.TeamPosition.Pos3;
         }
 
         /// <summary>
