@@ -42,9 +42,13 @@ namespace Legacy.TeamsAndContenders
                 // Clamped at zero so a non-increasing clock never yields a negative step.
                 DeltaTime = Mathf.Max(currentTimeSinceStartup - _previousTimeScaleSinceStartup, 0);
                 _previousTimeScaleSinceStartup = currentTimeSinceStartup;
-                // The reference time updates only in this branch, so the first frozen frame gets
-                // the full gap since Awake or the last frozen frame.
+                // The reference time also updates while unpaused, so the first frozen frame gets
+                // only the gap since the previous frame.
                 _particleSystem?.Simulate(DeltaTime, false, false);
+            }
+            else
+            {
+                _previousTimeScaleSinceStartup = Time.realtimeSinceStartup;
             }
         }
 
