@@ -245,7 +245,9 @@ public class LoadingSaveItem : MonoBehaviour
                         TeamInfoScript tsA = vrcManager.Pr_Teams.GetTeamViaId(tsIdA);
                         TeamInfoScript tsB = vrcManager.Pr_Teams.GetTeamViaId((long)tsIdB);
 
-                        val = tsA.GetTeamNameForCurrentLanguage() + " - " + tsB.GetTeamNameForCurrentLanguage();
+                        val = (tsA != null && tsB != null)
+                            ? tsA.GetTeamNameForCurrentLanguage() + " - " + tsB.GetTeamNameForCurrentLanguage()
+                            : vrpTextManager.Get(vrpSaveInfo.Pr_CompetitionType.GetCompetitionDisplayTag());
                     }
                 }
                 break;
