@@ -374,9 +374,9 @@ public class LoadingSaveManager : MonoBehaviour, I_BaseUI
         }
 
         Hide();
-        // Every new game goes to DifficultyScene with the TOURNAMENT game type as parameter, quick
-        // matches included.
-        SceneLoader.LoadScene("DifficultyScene", "keyGameType", En_GameType.TOURNAMENT);
+        // Every new game goes to DifficultyScene with its game type as parameter: QUICK_MATCH for
+        // quick matches, TOURNAMENT otherwise.
+        SceneLoader.LoadScene("DifficultyScene", "keyGameType", vrpType == En_TeamCompetitionType.QuickMatch ? En_GameType.QUICK_MATCH : En_GameType.TOURNAMENT);
     }
     /// <summary>
     /// Method to resume a save game
