@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Linq;
 
 /// <summary>
 /// Per-player statistics for one team, switchable between the whole match and single sets.
@@ -109,8 +110,9 @@ public class MatchSummaryIndividualStatsManager : MonoBehaviour {
 
         for (int i = 0; i < count; i++) {
             PlayerStateData psd = vrcTeamData.Pr_PlayersData[i];
-            // This index assumes the player has a stats entry for that set, so a set that was not
-            // played would be out of range.
+            // A player with no stats entry for that set (a set that was not played) is skipped.
+            if (vrpCurrentSet >= psd.Pr_Stats.Pr_StatsInSet.Count())
+                continue;
             StatisticsSetData stats = psd.Pr_Stats.Pr_StatsInSet[vrpCurrentSet];
             string playerName = psd.Pr_PlayerName;
             StatsRow row = StatsRow[i];
