@@ -500,6 +500,12 @@ public class MatchSummarySceneManager : MonoBehaviour {
                     case En_TournamentPhase.Semifinals:
                         SceneLoader.LoadScene("SemiFinalsScene", null, null, LoadSceneMode.Single);
                         break;
+                    case En_TournamentPhase.RoundFirst:
+                    case En_TournamentPhase.RoundSecond:
+                    case En_TournamentPhase.RoundThird:
+                        // The rounds are played on the table, as the groups are.
+                        SceneLoader.LoadScene("TableScene", null, null, LoadSceneMode.Single);
+                        break;
                     case En_TournamentPhase.Final:
                         // The player's own final win goes to the victory scene; otherwise the
                         // final screen shows until the phase is finished, then the main menu.
