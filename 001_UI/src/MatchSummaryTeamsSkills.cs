@@ -16,10 +16,6 @@ public class MatchSummaryTeamsSkills : MonoBehaviour {
         #region Initialize team data
 
         MatchStateData mtsd = (MatchStateData)SceneLoader.GetParams("keyMatchState");
-        // Skills are shown only before the match; afterwards the skill widgets keep whatever they
-        // held in the scene.
-        if (mtsd.Pr_Match.IsMatchEnded())
-            return;
         // Maps match sides A and B onto the up and down court data: the side whose id equals
         // TEAM_UP_ID uses the up data, and the other side uses the down data.
         TeamStateData tsda = mtsd.Pr_Match.Pr_MatchTeamAId != GameHelper.TEAM_UP_ID
