@@ -21,7 +21,7 @@ public class MoreGamesItem : MonoBehaviour {
     /// </summary>
     private void Awake()
     {
-        if (Platforms != null)
+        if (Platforms != null && Platforms.Length > 0)
         {
             RuntimePlatform vrlPlatform = Application.platform;
 
