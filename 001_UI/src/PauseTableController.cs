@@ -85,8 +85,8 @@ public class PauseTableController : EventsBase {
 	/// </summary>
 	void ReloadDataOnSet(int vrpSet) {
 		int vrlCurrentSet = this.Pr_MatchData.Pr_RulesPoints.GetCurrentSet();
-		// From set index 5 on nothing is redrawn, so the table stays as it was.
-		if (vrlCurrentSet >= 5) {
+		// A set index past the last column has nothing to redraw.
+		if (vrpSet >= this.HeaderSet.Length) {
 			return;
 		}
 
