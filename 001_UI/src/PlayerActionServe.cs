@@ -382,10 +382,10 @@ public class PlayerActionServe : EventsBase, I_Player
 		if (vrpLong == true)
 			_TimeLerping 														= GetLongThrowBallTime ();
 		
-		// The animation starts this many seconds before the toss ends, so the strike lands at the
-		// top of the toss. If the result is zero, the animation starts when the lerp starts
-		// instead.
-		vrcTimeStartAnimationServe 												= _TimeLerping - Pr_Player.Pr_ActionStrikeNew.Pr_TimeStrike;
+		// The animation starts the strike time before the toss ends, stored as a fraction of the
+		// toss, so the strike lands at the top of the toss. If the result is zero, the animation
+		// starts when the lerp starts instead.
+		vrcTimeStartAnimationServe 												= (_TimeLerping - Pr_Player.Pr_ActionStrikeNew.Pr_TimeStrike) / _TimeLerping;
 		vrcBallPositionLerp.StartLerp (_TimeLerping);
 	}
     
