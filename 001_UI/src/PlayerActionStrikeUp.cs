@@ -117,10 +117,10 @@ public class PlayerActionStrikeUp : PlayerActionBase
     /// </summary>
     Vector3 MoveTowardsNet(Vector3 vrpStartingPos, Vector3 vrpEndingPos)
     {
-        // Equal x means a vertical line, whose slope would divide by zero, so the start point is
-        // kept.
+        // Equal x means a vertical line, whose slope would divide by zero, so the crossing is
+        // taken directly at that x.
         if (Mathf.Approximately(vrpStartingPos.x, vrpEndingPos.x))
-            return vrpStartingPos;
+            return new Vector3(vrpStartingPos.x, 0, 0);
 
         float a = (vrpEndingPos.z - vrpStartingPos.z) / (vrpEndingPos.x - vrpStartingPos.x);
         float b = vrpStartingPos.z - a * vrpStartingPos.x;
