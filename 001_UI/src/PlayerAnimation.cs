@@ -59,7 +59,7 @@ public class PlayerAnimation : EventsBase {
 	public En_PlayerAnimationType Pr_CurrentAnimation {
         get {
 			TrackEntry vrlTrackEntry = SkeletonAnimation.AnimationState.GetCurrent(0);
-            if (!vrlTrackEntry.IsComplete) {
+            if (vrlTrackEntry.Loop || !vrlTrackEntry.IsComplete) {
                 return GetAnimationTypeFromName(vrlTrackEntry.Animation.name);
 			}
 
@@ -95,6 +95,7 @@ public class PlayerAnimation : EventsBase {
 	private Vector3 vrcLookStartPosition;
 
 	private Coroutine vrcLastDelayedCorountine;
+	private int vrcDelayedCorountineCounter;
 
     /// <summary>
     /// The strike point sits 60% of the way through the scaled Attack duration. For example, a 1.1
@@ -323,11 +324,13 @@ public class PlayerAnimation : EventsBase {
     }
 
     private IEnumerator StartAnimationWithDelay(string vrpAnimName, bool vrpLoop, float vrpDelayTime, float vrpBaseTimeScale, bool vrpForceReset = false) {
+        int vrlCorountineId = ++vrcDelayedCorountineCounter;
         yield return new WaitForSeconds(vrpDelayTime);
 
-        // Cleared before starting, so ForceStopLastDelayedAnimation does not stop a coroutine that
-        // has already finished.
-        vrcLastDelayedCorountine = null;
+        // Cleared before starting when this is the latest delayed start, so
+        // ForceStopLastDelayedAnimation does not stop a coroutine that has already finished.
+        if (vrlCorountineId == vrcDelayedCorountineCounter)
+            vrcLastDelayedCorountine = null;
         StartAnimation(vrpAnimName, vrpLoop, vrpBaseTimeScale, vrpForceReset);
     }
 
