@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Firebase;
 using Firebase.Database;
+using Firebase.Extensions;
 using System;
 
 
@@ -177,7 +178,7 @@ public class PromoCodePopupManager : MonoBehaviour
 
         // Run a transaction on the database.
         dbRef.RunTransaction(x => UsePromoCodeTransaction(x))
-        .ContinueWith(task =>
+        .ContinueWithOnMainThread(task =>
         {
             //Sprawdzenie czy po próbie resetu kodu - kod promo został pomyślenie użyty
             if (task.Exception != null)
