@@ -447,6 +447,7 @@ namespace Rules
             if (lastJudgeDecision == null)
             {
                 Debug.Log("Last judge decision is null..");
+                return JudgeDecisionPointType.JUDGE_DECISION_ERROR;
             }
             JudgeDecision decision = lastJudgeDecision.DecisionMade;
             if (useAfterChallenge)
