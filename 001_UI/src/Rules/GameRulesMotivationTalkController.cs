@@ -36,6 +36,7 @@ namespace Rules
         private int _playersTeamUpGotToTargetPoint;
         private int _playersTeamDownGotToTargetPoint;
         private bool _setFinished;
+        private bool _talkAfterSetFinished;
 
         public GameRulesMotivationTalkController(CoreMainThreadActionsQueue coreMainThreadActionsQueue)
         {
@@ -141,6 +142,7 @@ namespace Rules
         private void MovePlayersToBullpen()
         {
             _playersTeamUpGotToTargetPoint = 0;
+            _playersTeamDownGotToTargetPoint = 0;
             var playerPositionsTeamUp = BullpenHelper.GetRandomPlayersPositionOnBullpen(true, _gameRules.TeamUp.CurrentlyPlayingPlayers.Length);
             Development.Logging.CoreLogger.Log(this, "Team down player positions are retrieved from TeamUp. Isn't is mistake?", Development.Logging.LogLevel.Warning);
             var playerPositionsTeamDown = BullpenHelper.GetRandomPlayersPositionOnBullpen(false, _gameRules.TeamUp.CurrentlyPlayingPlayers.Length);
@@ -169,7 +171,7 @@ namespace Rules
         {
             contender.Movement.OnPlayerGotToPosition -= OnPlayerFromTeamDownGotToPosition;
             _playersTeamDownGotToTargetPoint++;
-            if (_playersTeamDownGotToTargetPoint == _gameRules.TeamDown.CurrentlyPlayingPlayers.Length && _playersTeamDownGotToTargetPoint == _gameRules.TeamDown.CurrentlyPlayingPlayers.Length)
+            if (_playersTeamUpGotToTargetPoint == _gameRules.TeamUp.CurrentlyPlayingPlayers.Length && _playersTeamDownGotToTargetPoint == _gameRules.TeamDown.CurrentlyPlayingPlayers.Length)
             {
                 _playersTeamDownGotToTargetPoint = 0;
                 // The duration is 2 + 0.2..1, so 2.2 to 3.0 seconds. The same value drives the
@@ -182,6 +184,7 @@ namespace Rules
         }
         private void StartMotivationTalk(float motivationTalkDuration)
         {
+            _talkAfterSetFinished = _setFinished;
             AnimateStars(motivationTalkDuration);
         }
 
@@ -208,7 +211,7 @@ namespace Rules
                 contender.Strength.BoostLength = boostLengthOnPlayers[i];
                 contender.Strength.IsMotivated = true;
                 // The boost outlives the set change only when the talk followed a finished set.
-                contender.Strength.DontResetAfterSetChanged = _setFinished;
+                contender.Strength.DontResetAfterSetChanged = _talkAfterSetFinished;
 
             }
         }
