@@ -268,8 +268,8 @@ namespace Rules
         public bool IsSetPoint()
         {
             int maxPointsInCurrentSet = GetMaxPointsInCurrentSet();
-            return maxPointsInCurrentSet >= PointsInfo.TeamUpPoints - 1 ||
-              (maxPointsInCurrentSet >= PointsInfo.TeamDownPoints - 1 && Math.Abs(PointsInfo.TeamDownPoints - PointsInfo.TeamUpPoints) == 1);
+            return PointsInfo.TeamUpPoints >= maxPointsInCurrentSet - 1 ||
+              (PointsInfo.TeamDownPoints >= maxPointsInCurrentSet - 1 && Math.Abs(PointsInfo.TeamDownPoints - PointsInfo.TeamUpPoints) == 1);
         }
 
         public bool IsMatchPoint()
