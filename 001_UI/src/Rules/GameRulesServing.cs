@@ -170,6 +170,8 @@ namespace Rules
         public void Dispose()
         {
             RuntimeDependencyProvider.UnSubscribeMyEventHandlers(this);
+            CoreGameEventsManager.Unsubscribe<GameServingOnPositionsEvent>(OnGameServingOnPositionsEvent);
+            CoreGameEventsManager.Unsubscribe<ContenderTouchBallEvent>(OnContenderTouchBallEvent);
         }
     }
 }
