@@ -35,11 +35,11 @@ namespace Saveable
                 var messageListSize = MessageList.Count;
                 CoachTimeMessage msg;
                 // Redraws until the id differs from the excluded one. If every message in the list
-                // has that id, this never terminates.
+                // has that id, the first drawn message is returned.
                 do
                 {
                     msg = MessageList[CollectionsExtension.Random.Range(0, messageListSize)];
-                } while (withoutMessageId == msg.Id);
+                } while (withoutMessageId == msg.Id && MessageList.Exists(m => m.Id != withoutMessageId));
 
                 return msg;
             }
