@@ -41,9 +41,9 @@ namespace Saveable
         {
             if (LastLocalDateCheck > 0)
             {
-                // Last check minus now is only positive when the stored time lies in the future.
-                long timeSpan = LastLocalDateCheck - System.DateTime.UtcNow.Ticks;
-                return timeSpan >= 86400000;
+                // Now minus last check is the time elapsed since the stored check.
+                long timeSpan = System.DateTime.UtcNow.Ticks - LastLocalDateCheck;
+                return timeSpan >= TimeSpan.TicksPerDay;
             }
 
             return true;
@@ -62,15 +62,19 @@ namespace Saveable
             int cycleNumber = (totalDaysSequence - 1) / 5;
             int rewardIndexToUpdate = day + cycleNumber * 5 - 1;
 
-            // Insert shifts the later entries up instead of overwriting the entry at this index.
+            // An existing entry at this index is overwritten.
             if (StarsRewardPerDay.Count > rewardIndexToUpdate)
             {
-                StarsRewardPerDay.Insert(rewardIndexToUpdate, stars);
+                StarsRewardPerDay[rewardIndexToUpdate] = stars;
             }
             else
             {
-                // Past the end of the list the value is appended, so it can land before the
-                // computed index.
+                // Past the end of the list, missing days are filled with zero so the value
+                // lands at the computed index.
+                while (StarsRewardPerDay.Count < rewardIndexToUpdate)
+                {
+                    StarsRewardPerDay.Add(0);
+                }
                 StarsRewardPerDay.Add(stars);
             }
         }
