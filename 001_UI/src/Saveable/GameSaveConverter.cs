@@ -246,7 +246,11 @@ namespace Saveable
             foreach(ContenderStateData oldContender in teamStateData.ContendersData)
             {
                 // Find returns null when the new team has no player with that id.
-                ConvertPlayerStateData(team.Contenders.Find((GameSaveContenderInfo c) => { return c.Id == oldContender.Id; }), oldContender, team.Team.Id);
+                GameSaveContenderInfo newContender = team.Contenders.Find((GameSaveContenderInfo c) => { return c.Id == oldContender.Id; });
+                if (newContender != null)
+                {
+                    ConvertPlayerStateData(newContender, oldContender, team.Team.Id);
+                }
             }
 
 
