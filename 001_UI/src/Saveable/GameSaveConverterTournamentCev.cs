@@ -325,9 +325,14 @@ namespace Saveable
             {
                 return null;
             }
-            else if (matches.Count == 1 || first)
+            else if (first)
             {
                 return matches[0];
+            }
+            else if (matches.Count == 1)
+            {
+                // A single meeting of two teams from the same group is their group match.
+                return AreTeamsInSameGroup(teamAId, teamBId, oldGame) ? null : matches[0];
             }
             else
             {
@@ -377,6 +382,19 @@ namespace Saveable
             }
             stageZero.Groups.AddRange(groups);
             savedTournament.FillMatchesOnGroup(groupStage, groups);
+        }
+
+        private static bool AreTeamsInSameGroup(int teamAId, int teamBId, TournamentState oldGame)
+        {
+            for (var id = 0; id < 4; id++)
+            {
+                var teams = GetTeamsForGroupId(id, oldGame);
+                if (teams.Exists((t) => t.TeamId == teamAId) && teams.Exists((t) => t.TeamId == teamBId))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static System.Collections.Generic.List<TournamentParticipant> GetTeamsForGroupId(int id, TournamentState oldGame)
