@@ -538,6 +538,7 @@ namespace Saveable
             }
             
             if (_gameSaveManager.CurrentCompetition.Value.CompetitionType == CompetitionType.QuickMatch
+                && _gameSaveManager.CurrentCompetition.Value.MatchData != null
                 && _gameSaveManager.CurrentCompetition.Value.MatchData.IsOpponentTeamSelectionStage)
             {
                 Publish(new SceneChangeEvent(SceneName.SelectTeam));
