@@ -292,12 +292,12 @@ namespace Saveable
         }
 
         /// <summary>
-        /// OpenOrCreate does not truncate, so a shorter payload leaves trailing bytes from the old
-        /// file. This path neither takes the lock nor makes a backup.
+        /// Create truncates, so no bytes from a previous longer file remain. This path neither
+        /// takes the lock nor makes a backup.
         /// </summary>
         private static void InternalSaveBinary<T>(this SaveRecord<T> record)
         {
-            using (var file = File.Open(record.GetPath(false), FileMode.OpenOrCreate))
+            using (var file = File.Open(record.GetPath(false), FileMode.Create))
                 _sharpSerializer.Serialize(record.Value, file);
         }
 
