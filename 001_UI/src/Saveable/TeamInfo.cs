@@ -212,6 +212,7 @@ namespace Saveable
 		{
 			Version = 2000000;
 			Contenders.Clear();
+			ContendersDictionary.Clear();
 		}
 		
 		void InitDictionary()
