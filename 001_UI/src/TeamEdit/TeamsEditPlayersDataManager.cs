@@ -61,10 +61,9 @@ namespace TeamEdit
 
         void OnTeamsEditPlayerNameEdited(TeamsEditPlayerEdit editPlayerEdit, string newTeam)
         {
-            // A row that is not in the list is ignored. Rows beyond the team size still raise
-            // edits and would index past _contenders.
+            // A row that is not in the list, or that lies beyond the team size, is ignored.
             var index = _namesSlots.IndexOf(editPlayerEdit);
-            if (index != -1)
+            if (index != -1 && index < _contenders.Count)
             {
                 var contender = _contenders[index];
                 contender.Name = newTeam;
@@ -83,13 +82,18 @@ namespace TeamEdit
             contenders.Sort((x, y) => x.Id.CompareTo(y.Id));
 
             this._contenders = contenders;
-            // Rows past the team's size keep the text they showed for the previous team.
+            // Rows past the team's size are hidden.
             for (int i = 0; i < contenders.Count; i++)
             {
                 ContenderInfo contender = contenders[i];
                 TeamsEditPlayerEdit namesSlot = _namesSlots[i];
+                namesSlot.gameObject.SetActive(true);
                 namesSlot.SetText(contender.Name);
                 namesSlot.SetPosition(_gameTranslator.Translate(contender.GetDisplayShortPositionTag()));
+            }
+            for (int i = contenders.Count; i < _namesSlots.Count; i++)
+            {
+                _namesSlots[i].gameObject.SetActive(false);
             }
         }
     }
