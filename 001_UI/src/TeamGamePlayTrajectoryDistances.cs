@@ -144,7 +144,8 @@ public class TeamGamePlayTrajectoryDistances
 
 			// A player with BEST time priority never replaces the current choice by receiving
 			// priority. Since the list is sorted by distance, a nearer player keeps the spot.
-			if (vrlInfo.Pr_TimePriority != En_SelectRecivingPlayerTimePriority.BEST)
+			if (vrlInfo.Pr_TimePriority != En_SelectRecivingPlayerTimePriority.BEST &&
+			    vrlInfo.Pr_TimePriority != En_SelectRecivingPlayerTimePriority.DONT_HAVE_TIME)
 			{
 				var vrlResult = TeamGamePlayTrajectoryDistancePlayerInfo.CompareReceivingPriority(vrlReturnInfo, vrlInfo);
 
