@@ -75,12 +75,14 @@ public class TeamInfoScript {
     }
 
     /// <summary>
-    /// This is a reference comparison: the dictionary holds copies built from the bundled players,
-    /// so a team that has been loaded compares unequal here.
+    /// The dictionary holds copies built from the bundled players, so the editable values are
+    /// compared rather than the references.
     /// </summary>
     public bool WasModified() {
         foreach (var xPlayer in Pr_PlayersListOrig) {
-            if (GetPlayerWithId(xPlayer.Pr_Id) != xPlayer) {
+            var xMemoryPlayer = GetPlayerWithId(xPlayer.Pr_Id);
+            if (xMemoryPlayer == null || xMemoryPlayer.Pr_Name != xPlayer.Pr_Name
+                || !Equals(xMemoryPlayer.Pr_StartingPosition, xPlayer.Pr_StartingPosition)) {
                 return true;
             }
         }
@@ -95,11 +97,14 @@ public class TeamInfoScript {
 
     /// <summary>
     /// Only fields flagged as modified overwrite the in-memory player; a saved id with no matching
-    /// player gives null here.
+    /// player gives null here and is skipped.
     /// </summary>
     private void OnSavedDataLoaded() {
         foreach (var xPlayer in Pr_Saving.Pr_Result.Pr_Players) {
             var xMemoryPlayer = GetPlayerWithId(xPlayer.Pr_Id);
+            if (xMemoryPlayer == null) {
+                continue;
+            }
             if (xPlayer.Pr_NameModified) {
                 xMemoryPlayer.Pr_Name = xPlayer.Pr_Name;
             }
