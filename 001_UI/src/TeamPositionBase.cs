@@ -211,10 +211,11 @@ public abstract class TeamPositionBase
     {
         List<En_PlayerPositionName> vloPositionNames = new List<En_PlayerPositionName>(6);
 
-        // Null slots are not skipped here, unlike the other loops, so every playing slot must be
-        // filled.
+        // Null slots are skipped here, as in the other loops.
         foreach (PlayerScript vlpPlayer in Pr_Team.Pr_CurrentlyPlayingPlayers)
         {
+            if (vlpPlayer == null)
+                continue;
             vloPositionNames.Add(vlpPlayer.Pr_PlayerInfo.Pr_Info.Pr_NominalPosition);
         }
 
