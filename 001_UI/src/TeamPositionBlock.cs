@@ -591,11 +591,11 @@ public class TeamPositionBlock
 			players.Remove(vrpPlayerCurrentlyInBlock);
 		}
 
-		// A centred target picks one of the first two remaining players at random, so the list
-		// needs at least two entries here.
+		// A centred target picks one of the first two remaining players at random, or the only
+		// one when just one remains.
 		if(Mathf.Approximately(vrpPosition.x, 0.0f))
 		{
-			return players[UnityEngine.Random.Range(0, 2)];
+			return players[UnityEngine.Random.Range(0, Mathf.Min(2, players.Count))];
 		}
 
 		if(vrpPosition.x > 0.0f)
