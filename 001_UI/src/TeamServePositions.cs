@@ -54,11 +54,11 @@ public class TeamServePositions : EventsBase, I_Team {
     }
 
     /// <summary>
-    /// The expected count is fixed at 6 even when fewer slots are filled. The arrival handler is
+    /// The expected count is the number of filled slots among the first 6. The arrival handler is
     /// removed before being added, so a player is never subscribed twice.
     /// </summary>
     private void MovePlayersToPositions(Vector3[] vrpPositions) {
-        Pr_PlayersCountEvents = 6;
+        Pr_PlayersCountEvents = CountPlayersInTeam();
         Pr_PlayersEventsConfirmed = 0;
         for (int i = 0; i < 6; i++) {
             if (Pr_Team.Pr_CurrentlyPlayingPlayers != null && Pr_Team.Pr_CurrentlyPlayingPlayers.Length - 1 >= i) {
@@ -98,7 +98,7 @@ public class TeamServePositions : EventsBase, I_Team {
 
     /// <summary>
     /// Unsubscribes itself so each move confirms once; the serving-positions event fires after all
-    /// 6 are confirmed.
+    /// moved players are confirmed.
     /// </summary>
     private void OnEventPlayerGotToPosition(PlayerScript vrpPlayer, Vector3 vrpPosition, bool vrpCanceled) {
         vrpPlayer.Pr_Movement.Ev_OnPlayerGotToPosition -= OnEventPlayerGotToPosition;
