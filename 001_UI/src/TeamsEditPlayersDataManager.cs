@@ -54,7 +54,7 @@ public class TeamsEditPlayersDataManager : MonoBehaviour {
 
     private void OnTeamsEditPlayerNameEdited(TeamsEditPlayerEdit vrpScript, string vrpNewName) {
         int vrlPlayerPosition = GetIndexOfSlot(vrpScript);
-        if (vrlPlayerPosition != -1) {
+        if (vrlPlayerPosition != -1 && vrlPlayerPosition < vrcPlayers.Count) {
             // A slot index maps straight to vrcPlayers, which holds only when ReloadData has run
             // for the current team.
             PlayerInfoScript vrlPlayer = vrcPlayers[vrlPlayerPosition];
