@@ -31,9 +31,13 @@ public class TimeScaleIndependentParticleSystem : MonoBehaviour
             if ( vrlParticleSystem != null )
             {
                 // Not restarting keeps the effect continuous; each call advances only by the real
-                // time since the last paused frame.
+                // time since the previous frame.
                 vrlParticleSystem.Simulate( this.vrcDeltaTime, false, false );
             }
+        }
+        else
+        {
+            this.vrcPreviousTimeSinceStartup = Time.realtimeSinceStartup;
         }
     }
 
