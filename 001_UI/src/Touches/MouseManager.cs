@@ -116,6 +116,11 @@ namespace Touches
                     }
                 }
             }
+            else if (Input.GetMouseButtonUp(0))
+            {
+                // Cleared here rather than in OnMouseUp, so the release that ends a drag is not taken for a click.
+                _dragging = false;
+            }
         }
 
         private MouseTouchRequest GetEmptyMouseTouchRequest()
@@ -205,6 +210,12 @@ namespace Touches
         void NonDraggingMouseUpInternalForTeam(Vector3 mousePosition, int teamId)
         {
             var touches = GetTouchesCollider(mousePosition);
+            // A remote click keeps only its own team's targets; the local click also reaches the
+            // block zones, which carry no team id.
+            if (teamId != _multiplayerMatchCache.ChosenTeamId)
+            {
+                touches.RemoveAll(t => t.TeamId != teamId);
+            }
             foreach (var touch in touches)
             {
                 touch?.DebugOnMouseClick();
@@ -222,14 +233,13 @@ namespace Touches
 
         void OnMouseUp()
         {
-            // return if game is paused
+            // A release while paused still ends the drag and frees the held targets, on both sides
+            // in multiplayer, as below.
             if (_gameRules.IsPaused)
             {
-                return;
+                _dragging = false;
             }
 
-            // Cleared before the early branches return, so the next click is not taken for a drag.
-            _dragging = false;
 
 
             if (_multiplayerScene)
