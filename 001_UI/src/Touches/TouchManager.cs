@@ -62,9 +62,8 @@ namespace Touches
         {
             Ray mouseRay = _mainCamera.ScreenPointToRay(touch.position);
 
-            // Starts from the mirrored camera origin and casts straight down, unlike MouseManager,
-            // which uses the origin as is.
-            var hits = Physics.RaycastAll(Revert(mouseRay.origin), Vector3.down, 300f, _layerMask, QueryTriggerInteraction.Collide);
+            // Starts from the camera origin as is and casts straight down, as MouseManager does.
+            var hits = Physics.RaycastAll(mouseRay.origin, Vector3.down, 300f, _layerMask, QueryTriggerInteraction.Collide);
             if (hits != null && hits.Length > 0)
             {
                 foreach (var raycastHit in hits)
