@@ -94,8 +94,9 @@ namespace Tournament
                     groupId = _groups[group];
 
                     List<Team> teamsOnThisGroup = teams.GetRange(i, teamsOnGroup);
-                    teamsToParticipants.Add(new TournamentParticipant(teams[i].TeamId, groupId));
+                    tournamentMatches.AddRange(CreateRandomMatchesForGroup(teamsOnThisGroup, groupId));
                 }
+                teamsToParticipants.Add(new TournamentParticipant(teams[i].TeamId, groupId));
             }
 
             tournamentMatches.Sort();
