@@ -84,7 +84,7 @@ namespace Tournament
                         foreach (TournamentGroupSaved groupStageSaved in tournamentStageSaved.Groups)
                         {
                             //Get Teams combinations
-                            foreach (IEnumerable<int> comb in GetKCombs(groupStageSaved.TeamsInfo.Select(t => t.TeamId), groupStageSaved.TeamsInfo.Count))
+                            foreach (IEnumerable<int> comb in GetKCombs(groupStageSaved.TeamsInfo.Select(t => t.TeamId), 2))
                             {
                                 int firstTeamIdInTheGroup = comb.First();
                                 int secondTeamIdInTheGroup = comb.Last();
@@ -132,9 +132,8 @@ namespace Tournament
         /// <param name="length">Length of the comb in the list</param>
         private static IEnumerable<IEnumerable<T>> GetKCombs<T>(IEnumerable<T> list, int length) where T : IComparable
         {
-            // With length 1 the whole sequence is returned as a single combination, so a group of
-            // one team yields one "pair" whose First and Last are the same team.
-            if (length == 1) return new List<IEnumerable<T>> { list };
+            // With length 1 each element is returned as its own combination.
+            if (length == 1) return list.Select(t => new T[] { t });
             var arr = list as T[] ?? list.ToArray();
             // Builds combinations recursively: each combination of length-1 is extended only with
             // elements greater than its last one, so every combination is in ascending order and
