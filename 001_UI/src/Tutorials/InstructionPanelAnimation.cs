@@ -52,17 +52,17 @@ namespace Tutorials
         {
             if (started)
             {
-                // The panel is enabled at the start of a fade-in and disabled at the start of a
+                // The panel is enabled at the start of a fade-in and disabled at the end of a
                 // fade-out. The exact compares are reliable because only the literals 1f and 0f
                 // are ever assigned.
                 if (_endValue == 1f)
                 {
                     _panelGraphic.gameObject.SetActive(true);
                 }
-                else if (_endValue == 0f)
-                {
-                    _panelGraphic.gameObject.SetActive(false);
-                }
+            }
+            else if (_endValue == 0f)
+            {
+                _panelGraphic.gameObject.SetActive(false);
             }
         }
 
@@ -75,10 +75,11 @@ namespace Tutorials
                 _lerp.Lerping = false;
             }
 
-            // A zero duration just toggles visibility; alpha is left at whatever value it last
-            // had.
+            // A zero duration just toggles visibility and sets alpha to fully opaque.
             if (Mathf.Approximately(animDuration, 0f))
             {
+                GraphicHelper.SetAlpha(_panelGraphic, 1f);
+                GraphicHelper.SetAlpha(_itemsGraphic, 1f);
                 _panelGraphic.gameObject.SetActive(true);
                 return;
             }
