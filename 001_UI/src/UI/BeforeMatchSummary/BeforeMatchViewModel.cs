@@ -113,7 +113,8 @@ namespace UI.BeforeMatchSummary
         {
             // Quick matches have no other fixtures to simulate, so only tournament matches trigger
             // the parallel match.
-            if (_gameSaveManager.CurrentCompetition.Value.CompetitionType == CompetitionType.QuickMatch)
+            if (_gameSaveManager.CurrentCompetition.Value.CompetitionType == CompetitionType.QuickMatch ||
+                _gameSaveManager.CurrentCompetition.Value.CompetitionType == CompetitionType.QuickMatchMultiplayer)
                 return;
 
             _tournamentManager.PlayOtherMatchInTheSameTime();
@@ -194,7 +195,7 @@ namespace UI.BeforeMatchSummary
         {
             var competitionType = _gameSaveManager.CurrentCompetition.Value.CompetitionType;
 
-            if (competitionType == CompetitionType.QuickMatch)
+            if (competitionType == CompetitionType.QuickMatch || competitionType == CompetitionType.QuickMatchMultiplayer)
             {
                 return;
             }
