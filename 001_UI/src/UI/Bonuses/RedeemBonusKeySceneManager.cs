@@ -79,9 +79,12 @@ namespace UI.Bonuses {
                 HowToKey key = LanguagesManager.CurrentLanguage == GameLanguage.ENG
                     ? HowToKey.RedeemEnglish
                     : HowToKey.RedeemGerman;
-                // The fetch is started without being awaited; the coroutine does not wait for the
-                // result.
-                Task.Run(async () => _howToText.text = await HowToTextHolder.Retrieve(key).ConfigureAwait(true)).ConfigureAwait(true);
+                // The coroutine waits for the fetch and sets the text on the main thread.
+                var task = HowToTextHolder.Retrieve(key);
+                yield return new WaitUntil(() => task.IsCompleted);
+                if (!task.IsFaulted && !task.IsCanceled) {
+                    _howToText.text = task.Result;
+                }
                 yield return null;
             }
         }
