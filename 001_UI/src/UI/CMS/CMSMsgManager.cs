@@ -107,14 +107,14 @@ namespace UI.CMS {
             var positiveActionString = eve.SnapShot.Child(CHILD_BUTTON1_ACTION).Value.ToString();
             var positiveButtonAdditionalParameter = "";
 
-            // Only the Android extra is read, on every platform.
-            positiveButtonAdditionalParameter = eve.SnapShot.Child(CHILD_BUTTON1_EXTRA_ANDROID).Value.ToString();
+            // The iOS extra is read on iOS devices, the Android extra on every other platform.
+            positiveButtonAdditionalParameter = eve.SnapShot.Child(Application.platform == RuntimePlatform.IPhonePlayer ? CHILD_BUTTON1_EXTRA_IOS : CHILD_BUTTON1_EXTRA_ANDROID).Value.ToString();
 
             var negative_btn = eve.SnapShot.Child(CHILD_BUTTON2_TEXT).Value.ToString();
             var negativeActionString = eve.SnapShot.Child(CHILD_BUTTON2_ACTION).Value.ToString();
             var negativeButtonAdditionalParameter = "";
 
-            negativeButtonAdditionalParameter = eve.SnapShot.Child(CHILD_BUTTON2_EXTRA_ANDROID).Value.ToString();
+            negativeButtonAdditionalParameter = eve.SnapShot.Child(Application.platform == RuntimePlatform.IPhonePlayer ? CHILD_BUTTON2_EXTRA_IOS : CHILD_BUTTON2_EXTRA_ANDROID).Value.ToString();
 
             // The two-button popup is used when no negative action is set or a negative label
             // exists; only an action without a label falls back to a single button.
