@@ -54,9 +54,10 @@ namespace UI
 				return;
 			}
 			
-			// Removed from the build unless UNITY_ANDROID is defined; the scaler then keeps its
-			// inspector value, and that value is what gets recorded.
+			// Each call is removed from the build unless UNITY_ANDROID or UNITY_IOS respectively is
+			// defined; the scaler then keeps its inspector value, and that value is what gets recorded.
 			OnAndroid(scaler);
+			OnIos(scaler);
 			// Set before publishing so listeners calling GetCanvasScalerType see this canvas's
 			// value.
 			GlobalMatchWidthOrHeightValue = scaler.matchWidthOrHeight;
