@@ -76,8 +76,8 @@ namespace UI.Controls
                 _lerp.Lerping = false;
             }
 
-            // Zero duration hides at once and deactivates without a lerp.
-            if (Mathf.Approximately(animationDuration, 0))
+            // Zero duration, or an object that is not active, hides at once and deactivates without a lerp.
+            if (!gameObject.activeInHierarchy || Mathf.Approximately(animationDuration, 0))
             {
                 _buttonControls.SetAlpha(0);
                 gameObject.SetActive(false);
