@@ -136,7 +136,7 @@ namespace UI.Effects
 
             if (CoreSceneManager.HaveScenesHistory)
             {
-                if (CoreSceneManager.LastSceneName == SceneName.Game)
+                if (CoreSceneManager.LastSceneName == SceneName.Game || CoreSceneManager.LastSceneName == SceneName.GameMultiplayer)
                 {
                     // From a match, the preview is loaded over the current camera and canvas, and
                     // the grid reloads afterwards.
