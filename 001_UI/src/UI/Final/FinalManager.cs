@@ -74,9 +74,9 @@ namespace  UI.Final
 		{
 			var stageSaved = _tournamentManager.TournamentSaved.GetCurrentStage();
 
-			// StageStarted picks the final; a stage that hasn't started shows the third-place
-			// match.
-			_currentMatch = stageSaved.StageStarted ? _tournamentManager.FinalMatch : _tournamentManager.ThirdPlaceMatch;
+			// A completed third-place match picks the final; until then the third-place
+			// match is shown.
+			_currentMatch = _tournamentManager.ThirdPlaceMatch.MatchCompleted ? _tournamentManager.FinalMatch : _tournamentManager.ThirdPlaceMatch;
 		}
 
 		public void SetInitData()
