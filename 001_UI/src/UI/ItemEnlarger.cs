@@ -229,8 +229,8 @@ namespace UI
 
         private bool AreEnlargementParametersCorrect(EnlargementParameters parameters)
         {
-            // Only entries that are tournament-dependent and have a value other than -1 pass.
-            return parameters.IsTournamentDependent && !(parameters.EnlargementValue == -1f);
+            // Only entries that have a value other than -1 pass.
+            return !(parameters.EnlargementValue == -1f);
         }
     }
 }
