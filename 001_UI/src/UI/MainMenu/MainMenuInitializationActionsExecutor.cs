@@ -26,11 +26,13 @@ namespace UI.MainMenu
     public class MainMenuInitializationActionsExecutor : CoreBehaviour
     {
         private IEnumerator<IMainMenuInitializationAction> _actionsQueue;
+        private static readonly HashSet<Type> ExecutedOnceActions = new HashSet<Type>();
 
         protected override void OnAwake()
         {
             base.OnAwake();
             _actionsQueue = God.PrayFor<IList<IMainMenuInitializationAction>>()
+                .Where(i => !i.ExecuteOnlyOnce || !ExecutedOnceActions.Contains(i.GetType()))
                 .OrderBy(i => i.ExecutionOrder).GetEnumerator();
             StartCoroutine(ExecuteActions());
         }
@@ -49,6 +51,10 @@ namespace UI.MainMenu
             if (_actionsQueue.MoveNext())
             {
                 var current = _actionsQueue.Current;
+                if (current.ExecuteOnlyOnce)
+                {
+                    ExecutedOnceActions.Add(current.GetType());
+                }
                 // The handler is attached before Execute so that an action which finishes
                 // synchronously still moves the queue on.
                 current.OnFinalize += OnFinalize;
