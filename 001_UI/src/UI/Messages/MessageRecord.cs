@@ -42,7 +42,15 @@ namespace UI.Messages
                 if (!NewsHolder.SpritesCache.ContainsKey(newMessage.id))
                 {
                     // LoadImage blocks the main thread until the whole download finishes.
-                    NewsHolder.SpritesCache.Add(newMessage.id, LoadImage(newMessage.media));
+                    Sprite loaded = null;
+                    try
+                    {
+                        loaded = LoadImage(newMessage.media);
+                    }
+                    catch (WebException)
+                    {
+                    }
+                    NewsHolder.SpritesCache.Add(newMessage.id, loaded);
                 }
 
                 _image.sprite = NewsHolder.SpritesCache[newMessage.id];
