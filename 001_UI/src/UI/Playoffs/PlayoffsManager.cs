@@ -20,12 +20,12 @@ namespace UI.Playoffs
         
         private List<PromotionPlayoffsTeam> _directPromoTeamsItems;
         private List<PromotionPlayoffsTeam> _playoffsTeamsItems;
+        private bool _tableItemsInitialized;
 
         public bool IsListShown() => _list.activeInHierarchy;
         
         /// <summary>
-        /// Each call runs Init again, which adds another full set of match items under the list
-        /// content.
+        /// Only the first call runs Init, so the match items under the list content are added once.
         /// </summary>
         public void ShowList()
         {
@@ -33,7 +33,11 @@ namespace UI.Playoffs
             
             // The list is activated before Init so its ScrollRect rect height is read from an
             // active object.
-            InitTableItems();
+            if (!_tableItemsInitialized)
+            {
+                InitTableItems();
+                _tableItemsInitialized = true;
+            }
             
             _grid.SetActive(false);
         }
