@@ -83,6 +83,7 @@ namespace UI.Popups
         private void OnTeamScoredSetEvent(object sender, EventArgs arg)
         {
             DontShowInThisSet = false;
+            RememberDecisionInThisSet = false;
         }
 
         [CoreRegisterEventHandler(typeof(AutomaticChangeLiberoInPopupEvent), false)]
