@@ -79,13 +79,19 @@ namespace UI.StartingLineUp
                 .colorProp("color", pantsColorBase)
                 .setEaseType(GoEaseType.SineIn));
 
+            anim5.setOnUpdateHandler(_ => { Color c = pantsColorBase; c.a = _playerPants.color.a; _playerPants.color = c; });
+
             GoTween anim6 = new GoTween(_playerArms, 0.2f, new GoTweenConfig()
                 .colorProp("color", armsColorBase)
                 .setEaseType(GoEaseType.SineIn));
 
+            anim6.setOnUpdateHandler(_ => { Color c = armsColorBase; c.a = _playerArms.color.a; _playerArms.color = c; });
+
             GoTween anim7 = new GoTween(_playerShirt, 0.2f, new GoTweenConfig()
                 .colorProp("color", shirtColorBase)
                 .setEaseType(GoEaseType.SineIn));
+
+            anim7.setOnUpdateHandler(_ => { Color c = shirtColorBase; c.a = _playerShirt.color.a; _playerShirt.color = c; });
 
             GoTween anim8 = new GoTween(_playerBackground, 0.3f, new GoTweenConfig()
                 .colorProp("color", backgroundColorBase)
