@@ -68,11 +68,11 @@ public class WorldChampionship2018Comparer : IComparer<TournamentGroupTeamInfo>
         }
         else if (!Pr_DifferentGroups && vrlMatchDay != null && vrlMatchDay.Pr_MatchCompleted)
         {
-            if (vrlMatchDay.Pr_TeamFirstWon && vrlMatchDay.Pr_TeamFirstId == vrpTeamFirstInfo.Pr_TeamId)
+            if ((vrlMatchDay.Pr_TeamFirstWon ? vrlMatchDay.Pr_TeamFirstId : vrlMatchDay.Pr_TeamSecondId) == vrpTeamFirstInfo.Pr_TeamId)
             {
                 return -1;
             }
-            else if (!vrlMatchDay.Pr_TeamFirstWon && vrlMatchDay.Pr_TeamSecondId == vrpTeamSecondInfo.Pr_TeamId)
+            else if ((vrlMatchDay.Pr_TeamFirstWon ? vrlMatchDay.Pr_TeamFirstId : vrlMatchDay.Pr_TeamSecondId) == vrpTeamSecondInfo.Pr_TeamId)
             {
                 return 1;
             }
