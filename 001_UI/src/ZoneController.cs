@@ -89,12 +89,14 @@ public class ZoneController : MonoBehaviour, I_Team
         int beg                     = (Pr_Team.IsTeamUp == true) ? 9 : 0;
         int end                     = (Pr_Team.IsTeamUp == true) ? 0 : -9;
 
-        // Rows run from the back line toward the net; float steps can add or drop a row if dim
-        // does not divide 9 exactly, overrunning or underfilling the array.
-        for (float j=beg; j>end; j -= dim)
+        // Rows run from the back line toward the net; integer counters give exactly
+        // ZonesCountIn9Meters rows and columns, filling the array.
+        for (int r = 0; r < ZonesCountIn9Meters; r++)
         {
-            for (float i = -4.5f; i < 4.5; i += dim)
+            float j = beg - r * dim;
+            for (int c = 0; c < ZonesCountIn9Meters; c++)
             {
+                float i = -4.5f + c * dim;
                 En_ZoneType type    = En_ZoneType.NORMAL;
                 Vector2 size        = new Vector2(d, d);
                 Vector3 p           = Vector3.zero;
@@ -251,8 +253,15 @@ public class ZoneController : MonoBehaviour, I_Team
 
     void PrepareHeatMap()
     {
-        // A new texture is built on every call, once per frame while DrawHeatMap is set.
-        this.vrcHeatTexture         = new Texture2D(ZonesCountIn9Meters, ZonesCountIn9Meters);
+        // The texture is reused between calls and rebuilt only when the zone count changes.
+        if (this.vrcHeatTexture == null || this.vrcHeatTexture.width != ZonesCountIn9Meters || this.vrcHeatTexture.height != ZonesCountIn9Meters)
+        {
+            if (this.vrcHeatTexture != null)
+            {
+                Destroy(this.vrcHeatTexture);
+            }
+            this.vrcHeatTexture     = new Texture2D(ZonesCountIn9Meters, ZonesCountIn9Meters);
+        }
         int k                       = 0;
 
         // Rows are filled from the top, matching the back-to-net order of zone creation; index k
