@@ -43,6 +43,7 @@ namespace VolleyballChampionshipsMultiCommonTypes {
 
 		public SerializableRigidBody(Rigidbody rigidbody) {
 			//each Rigidbody value is read only once, since every query goes through Unity's native side
+			this = default;
 			UseGravity = rigidbody.useGravity;
 			IsKinematic = rigidbody.isKinematic;
 			FreezeRotation = rigidbody.freezeRotation;
