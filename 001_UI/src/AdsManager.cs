@@ -145,8 +145,8 @@ public class AdsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the chosen provider as an int. With NO_PROVIDER, nothing is shown and the callback
-    /// never fires.
+    /// Returns the chosen provider as an int. With NO_PROVIDER, or a provider no longer ready,
+    /// nothing is shown and the callback gets Failed.
     /// </summary>
     public static int ShowAd(Action<ShowResult> vrpCallback = null)
     {
@@ -160,6 +160,9 @@ public class AdsManager : MonoBehaviour
         switch (vrpCurrentProvider)
         {
             case En_AdsProvider.NO_PROVIDER:
+
+                if (vrpCallback != null)
+                    vrpCallback(ShowResult.Failed);
 
                 break;
 
@@ -243,6 +246,9 @@ public class AdsManager : MonoBehaviour
             return true;
         }
 
+        if (vrpCallback != null)
+            vrpCallback(ShowResult.Failed);
+
         return false;
     }
 
@@ -264,6 +270,9 @@ public class AdsManager : MonoBehaviour
 
             return true;
         }
+
+        if (vrpCallback != null)
+            vrpCallback(ShowResult.Failed);
 
         return false;
     }
