@@ -9,6 +9,11 @@ class AdsKeyProviderFactory
 {
     public static I_AdsKeyProvider GetKeyProvider()
     {
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            return Debug.isDebugBuild ? new AdsIosProviderDebug() : (I_AdsKeyProvider) new AdsIosProvider();
+        }
+
         if (Debug.isDebugBuild)
         {
             return new AdsAndroidProviderDebug();
