@@ -108,17 +108,17 @@ namespace UI.CMS {
             var positiveButtonAdditionalParameter = "";
 
             // The iOS extra is read on iOS devices, the Android extra on every other platform.
-            positiveButtonAdditionalParameter = eve.SnapShot.Child(Application.platform == RuntimePlatform.IPhonePlayer ? CHILD_BUTTON1_EXTRA_IOS : CHILD_BUTTON1_EXTRA_ANDROID).Value.ToString();
+            positiveButtonAdditionalParameter = Convert.ToString(eve.SnapShot.Child(Application.platform == RuntimePlatform.IPhonePlayer ? CHILD_BUTTON1_EXTRA_IOS : CHILD_BUTTON1_EXTRA_ANDROID).Value);
 
-            var negative_btn = eve.SnapShot.Child(CHILD_BUTTON2_TEXT).Value.ToString();
-            var negativeActionString = eve.SnapShot.Child(CHILD_BUTTON2_ACTION).Value.ToString();
+            var negative_btn = Convert.ToString(eve.SnapShot.Child(CHILD_BUTTON2_TEXT).Value);
+            var negativeActionString = Convert.ToString(eve.SnapShot.Child(CHILD_BUTTON2_ACTION).Value);
             var negativeButtonAdditionalParameter = "";
 
-            negativeButtonAdditionalParameter = eve.SnapShot.Child(Application.platform == RuntimePlatform.IPhonePlayer ? CHILD_BUTTON2_EXTRA_IOS : CHILD_BUTTON2_EXTRA_ANDROID).Value.ToString();
+            negativeButtonAdditionalParameter = Convert.ToString(eve.SnapShot.Child(Application.platform == RuntimePlatform.IPhonePlayer ? CHILD_BUTTON2_EXTRA_IOS : CHILD_BUTTON2_EXTRA_ANDROID).Value);
 
-            // The two-button popup is used when no negative action is set or a negative label
-            // exists; only an action without a label falls back to a single button.
-            if (String.IsNullOrEmpty(negativeActionString) || !String.IsNullOrEmpty(negative_btn)) {
+            // The two-button popup is used when a negative label exists; without one the
+            // message gets a single button.
+            if (!String.IsNullOrEmpty(negative_btn)) {
                 // Argument order differs from the single-button call: here the button labels come
                 // before the message.
                 Publish(new ShowPopupEvent(PopupOptions.PositiveNegative, title,positive_btn.ToUpper(),
