@@ -53,6 +53,35 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// An update message with one button (no second button's fields in the database) shows its popup with that
+		/// one button, which opens the store.
+		/// </summary>
+		[Fact]
+		public void OneButtonUpdateMessageShowsItsPopup()
+		{
+			WithTheData(() =>
+			{
+				var l_state = TestServer.Server.State;
+				l_state.RemoteConfig["update_normal"] = "2000000";
+				l_state.RemoteConfig["install_promo"] = "0";
+				foreach (string l_language in new[] { "en", "pl" })
+				{
+					l_state.Database["updates"]["normal"][l_language] = Newtonsoft.Json.Linq.JObject.Parse(
+						"{ 'title': 'Update', 'msg': 'A new version is out.', 'button1_text': 'Get it', 'button1_action': 'open_url', 'button1_extra_android': 'https://store.example/volleyball' }");
+				}
+				MenuWalk.StartToMainMenu();
+				if (MenuWalk.RunUntil(() => MenuWalk.Texts().Any(t => t.StartsWith("Women's teams are here")), 1500))
+				{
+					MenuWalk.Click("positiveButton");
+				}
+				Assert.True(MenuWalk.RunUntil(() => MenuWalk.Texts().Contains("A new version is out.")));
+				Assert.DoesNotContain(Host.SceneObjects.ActiveObjects(), o => o.name == "negativeButton");
+				MenuWalk.Click("positiveButton");
+				Assert.Contains("https://store.example/volleyball", EngineHost.OpenedUrls);
+			});
+		}
+
+		/// <summary>
 		/// J14: Women → the women's Nations Cup → the team screen lists the 32 women's teams; Unlock pays the
 		/// current team's price (its men's team's) in stars and unlocks it.
 		/// </summary>
