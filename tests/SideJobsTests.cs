@@ -329,6 +329,33 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// A post whose picture the server doesn't have (an error status) is still listed, with the posts after it,
+		/// and the loading popup goes.
+		/// </summary>
+		[Fact]
+		public void MessagesListPostsWhosePictureFails()
+		{
+			var l_state = TestServer.Server.State;
+			l_state.Posts = Newtonsoft.Json.Linq.JArray.Parse(@"[
+				{ 'id': 12, 'title': 'Lost picture', 'body': 'Gone', 'media': '{server}media/missing.png', 'category': [ { 'name': 'EN' } ], 'modified': '2026-06-01T09:30:00' },
+				{ 'id': 11, 'title': 'Beach', 'body': 'Sand', 'media': '', 'category': [ { 'name': 'EN' } ], 'modified': '2026-05-01T09:00:00' } ]");
+			try
+			{
+				StartGame();
+				RunUntil(() => Named("amount")?.GetComponent<UnityEngine.UI.Text>().text == "2", 5000);
+				Click("messagesButton");
+				RunUntil(() => Named("loadingPopup") == null, 3000);
+				string[] l_contents = Host.SceneObjects.ActiveObjects().Select(o => o.GetComponent<TMPro.TextMeshProUGUI>()?.text).Where(t => t != null).ToArray();
+				Assert.Equal(new[] { "<b>LOST PICTURE</b>\n\nGone", "<b>BEACH</b>\n\nSand" }, l_contents);
+				Assert.Null(Named("loadingPopup"));
+			}
+			finally
+			{
+				l_state.Posts.Clear();
+			}
+		}
+
+		/// <summary>
 		/// The how-to's pages show their texts in the chosen language; the daily rewards' help panel comes up on
 		/// the first visit only.
 		/// </summary>
