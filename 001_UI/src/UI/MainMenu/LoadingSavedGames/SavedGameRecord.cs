@@ -171,6 +171,11 @@ namespace UI.MainMenu.LoadingSavedGames
 				var playerTeam =_teamsDataManager.GetTeam(teamId);
 				var opponentTeam = _teamsDataManager.GetTeam((int)opponentId);
 
+				if (playerTeam == null || opponentTeam == null)
+				{
+					return _gameTranslator.Translate(saveInfo.CompetitionType.GetCompetitionDisplayTag());
+				}
+
 				return isPolish
 					? playerTeam.PolishName + " - " + opponentTeam.PolishName
 					: playerTeam.EnglishName + " - " + opponentTeam.EnglishName;
