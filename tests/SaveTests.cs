@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Saveable;
 using UnityEngine;
 using Xunit;
@@ -42,6 +43,25 @@ namespace Tests
 			l_loaded = new StoreAssets();
 			l_loaded.InitOffline();
 			Assert.Equal(7, l_loaded.Pr_Stars);
+		}
+
+		/// <summary>
+		/// The team editor's steps in one visit: a player renamed, the team's defaults restored, the
+		/// player renamed again, the editor left. The team's save keeps the second name.
+		/// </summary>
+		[Fact]
+		public void PlayerRenamedAfterTheTeamsDefaultsAreRestoredKeepsTheNewName()
+		{
+			TeamInfo l_team = new TeamsDataManager().GetTeam(1).Init();
+			ContenderInfo l_player = l_team.Contenders.Values.OrderBy(c => c.Id).First();
+			l_player.Name = "First Name";
+			l_team.OnPlayerNameChanged(l_player);
+			l_team.RestoreDefaults();
+			l_player.Name = "Second Name";
+			l_team.OnPlayerNameChanged(l_player);
+			l_team.Saving.Save();
+
+			Assert.Equal("Second Name", l_team.Init().Contenders[l_player.Id].Name);
 		}
 	}
 }
