@@ -22,7 +22,7 @@ namespace UI
         [CoreInject] TournamentManager _tournamentManager;
         /// <summary>
         /// Set when an entry needed the safe-area layout but it was off; the next UseSafeAreaEvent
-        /// then reruns every entry once.
+        /// then reruns the entries that need the safe-area layout once.
         /// </summary>
         private bool _enlargementBlockedBySafeArea;   
         private void Start()
@@ -43,7 +43,9 @@ namespace UI
             {
                 _enlargementBlockedBySafeArea = false;
                 CoreGameEventsManager.Unsubscribe<UseSafeAreaEvent>(OnUseSafeAreaEvent);
-                EnlargeIfPossible();
+                // Only the entries that need the safe-area layout are run again; the others were
+                // applied already, and margin entries add to the offsets.
+                EnlargeIfPossible(true);
             }
         }
         
@@ -60,7 +62,7 @@ namespace UI
             _enlargementObject.EnlargementElementLayout = enlargementElement;
         }
     
-        public void EnlargeIfPossible()
+        public void EnlargeIfPossible(bool onlySafeAreaEntries = false)
         {
             if (_enlargementObjects == null || _enlargementObjects.Count <= 0) 
                 return;
@@ -81,6 +83,8 @@ namespace UI
                 foreach (var enlargementParameters in _enlargementObject.EnlargementParameters)
                 {
                     if (!AreEnlargementParametersCorrect(enlargementParameters)) 
+                        continue;
+                    if (onlySafeAreaEntries && !enlargementParameters.OnlyWhenSafeAreaLayout)
                         continue;
                         
                     PerformEnlargementIfPossible(enlargementParameters);
