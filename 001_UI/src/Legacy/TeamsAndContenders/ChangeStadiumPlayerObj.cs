@@ -106,9 +106,10 @@ namespace Legacy.TeamsAndContenders
             Color newPantsColor = team.GetContenderPantsColor(contenderInfo.Position);
             Color newArmsColor = team.GetContenderArmsColor(contenderInfo.Position);
             Color newShirtColor = team.GetContenderShirtColor(contenderInfo.Position);
-            // The background was faded to transparent in the first phase, so this tween keeps that
-            // colour and does not bring the old one back.
+            // The background was faded to transparent in the first phase; its colour is taken from
+            // there and brought back to full opacity.
             var backgroundColor = PlayerBackground.color; //Gets from prev phase
+            backgroundColor.a = 1;
 
             var changePantsColorAnim = new GoTween(PlayerPants, 0.2f, new GoTweenConfig().colorProp("color", newPantsColor).setEaseType(GoEaseType.SineIn));
             var changeArmsColorAnim = new GoTween(PlayerArms, 0.2f, new GoTweenConfig().colorProp("color", newArmsColor).setEaseType(GoEaseType.SineIn));
