@@ -98,11 +98,10 @@ namespace Legacy.GameScene
 		{
 			int currentSet = _gameRules.PointRules.CurrentSetNumber;
 
-			// From the fifth set on, no column is updated, so the table keeps its last values.
-			if (currentSet >= 5)
+			// A set past the last column has nothing to redraw.
+			if (set >= _headerSet.Length)
 				return;
 
-			// The set must be below the array length; there is no bounds check.
 			PauseTableSet headerSet = _headerSet[set];
 			PauseTableSet firstTeamSet = _firstTeamSet[set];
 			PauseTableSet secondTeamSet = _secondTeamSet[set];
