@@ -76,7 +76,10 @@ namespace Legacy.TeamsAndContenders
                     //wait a while before the bot takes action
                     yield return new WaitForSeconds(Core.Collections.CollectionsExtension.Random.Range(0.5f, 2f));
 
-                    if (team.ChallengeDecision.AcceptJudgeDecision())
+                    var challengesLeft = _gameRules.IsTeamUp(teamId)
+                        ? _challengeInfo.TeamUpChallengesLeft
+                        : _challengeInfo.TeamDownChallengesLeft;
+                    if (team.ChallengeDecision.AcceptJudgeDecision() || challengesLeft <= 0)
                     {
                         OnPointAccepted();
                     }
