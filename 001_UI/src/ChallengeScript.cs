@@ -237,6 +237,7 @@ public class ChallengeScript : EventsBase, I_BaseUI {
         // reopens the extra-challenge popup.
         if (vrpResult != ShowResult.Finished)
         {
+            Pr_ChallengeExperience.HidePopup();
             Pr_ChallengeRulese.OnChallengeNotTaken();
             return;
         }
