@@ -55,7 +55,7 @@ public class CoachTimeSlot {
 
     /// <summary>
     /// Loops until it draws a message whose id differs from vrlWithoutMsgID; a slot whose only
-    /// message has that id never returns, and an empty list throws.
+    /// message has that id returns the first drawn message, and an empty list throws.
     /// </summary>
     public CoachTimeMsg GetRandomTrainerMessage(int vrlWithoutMsgID = -1) {
         int vrlMessagesListCount = Pr_MsgList.Count;
@@ -63,7 +63,7 @@ public class CoachTimeSlot {
         do {
             int vrlRandomMessageId = UnityEngine.Random.Range(0, vrlMessagesListCount);
             vrlRandomMessage = Pr_MsgList[vrlRandomMessageId];
-        } while (vrlWithoutMsgID == vrlRandomMessage.Pr_Id);
+        } while (vrlWithoutMsgID == vrlRandomMessage.Pr_Id && Pr_MsgList.Exists(vrlMsg => vrlMsg.Pr_Id != vrlWithoutMsgID));
         return vrlRandomMessage;
     }
 }
