@@ -224,6 +224,25 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// J6: a call the player challenges with none left offers the extra challenge; an advert that does not
+		/// play declines it and closes the popup, so the declined challenge can no longer be bought.
+		/// </summary>
+		[Fact]
+		public void ExtraChallengeClosesWhenItsAdvertDoesNotPlay()
+		{
+			PlayQuickMatch();
+			MenuWalk.Value(Rules.SavedGame).ChallengeInfo.TeamDownChallengesLeft = 0;
+			Rules.Judge.JudgeInfo.LastJudgeDecision = new GameRulesJudgeEntry(new Vector3(0, 0, -4), JudgeDecision.Out, false, false, false, false, null);
+			Rules.PointRules.AddPointToTeam(Rules.TeamUp.TeamId);
+			Assert.True(MenuWalk.RunUntil(() => Shown("challengeButton")));
+			MenuWalk.Click("challengeButton");
+			Assert.True(Shown("adsButton"));
+			MenuWalk.Click("adsButton");
+			Assert.False(Shown("adsButton") || Shown("challengeFromStarsButton"));
+			Assert.True(MenuWalk.RunUntil(() => Rules.PointRules.PointsInfo.TeamUpPoints == 1 && !Rules.PointRules.PointsInfo.ChallengeTaken));
+		}
+
+		/// <summary>
 		/// J6/J7: a match of a trained team lost from the debug panel opens the summary, which pays the short match's
 		/// defeat stars once; its next button ends the quick match and returns to the menu.
 		/// </summary>
