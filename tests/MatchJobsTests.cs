@@ -243,6 +243,24 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// J6: the computer's team with no challenges left lets a wrong call against it stand.
+		/// </summary>
+		[Fact]
+		public void ComputerWithNoChallengesLeftAcceptsTheCall()
+		{
+			PlayQuickMatch();
+			MenuWalk.Value(Rules.SavedGame).ChallengeInfo.TeamUpChallengesLeft = 0;
+			var l_call = new GameRulesJudgeEntry(new Vector3(0, 0, 4), JudgeDecision.Field, false, false, false, false, null);
+			l_call.DecisionShouldBeMade = JudgeDecision.Out;
+			l_call.SuffererTeam = Rules.TeamUp.TeamId;
+			Rules.Judge.JudgeInfo.LastJudgeDecision = l_call;
+			Rules.PointRules.AddPointToTeam(Rules.TeamDown.TeamId);
+			MenuWalk.Run(5000);
+			Assert.False(Rules.PointRules.PointsInfo.ChallengeTaken);
+			Assert.Equal((1, 0), (Rules.PointRules.PointsInfo.TeamDownPoints, Rules.PointRules.PointsInfo.TeamUpPoints));
+		}
+
+		/// <summary>
 		/// J6/J7: a match of a trained team lost from the debug panel opens the summary, which pays the short match's
 		/// defeat stars once; its next button ends the quick match and returns to the menu.
 		/// </summary>
