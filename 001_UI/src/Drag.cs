@@ -108,8 +108,9 @@ public class Drag : MonoBehaviour {
     }
 
     public void MoveDrag(Vector3 vrpPosition) {
-        // Moves are accepted before a start event too, which moves the state straight to Draging.
-        if (this.Pr_DragState != En_DragState.None && this.Pr_DragState != En_DragState.Draging) {
+        // Moves are accepted after a start and before a start event too, which moves the state
+        // straight to Draging.
+        if (this.Pr_DragState != En_DragState.None && this.Pr_DragState != En_DragState.Started && this.Pr_DragState != En_DragState.Draging) {
             return;
         }
 
