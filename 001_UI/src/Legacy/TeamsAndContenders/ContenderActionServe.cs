@@ -156,8 +156,10 @@ namespace Legacy.TeamsAndContenders
         {
             var result = (ContenderPositionLerpRequestEvent)arg;
 
-            // Matches by team and player id, since every serve action gets every lerp event.
-            if (_contender.TeamId == result.Request.TeamId && _contender.ContenderInfo.Id == result.Request.ContenderId)
+            // Matches by team and player id, since every serve action gets every lerp event. The
+            // owner's own positions come back too; it has already placed its contender.
+            if (_contender.TeamId == result.Request.TeamId && _contender.ContenderInfo.Id == result.Request.ContenderId &&
+                !_contender.IsOurContender)
             {
                 // Received positions are in the other side's mirrored coordinates, so they are
                 // reverted, keeping height.
