@@ -369,8 +369,9 @@ namespace Legacy.TeamsAndContenders
             }
 
             // The strike animation starts this long before the toss ends so the hit meets the ball
-            // at the top. With a time of 0.6 and a strike of 0.25 it starts at 0.35.
-            _timeStartAnimationServe = time - _contender.Strike.TimeStrike;
+            // at the top, kept as a share of the toss as the lerp reports it. With a time of 0.6
+            // and a strike of 0.25 it starts at 0.35 s.
+            _timeStartAnimationServe = (time - _contender.Strike.TimeStrike) / time;
 
             _ballPositionLerp.StartLerp(time);
         }
