@@ -59,6 +59,39 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ADragFollowsTheTouchFromItsStartToItsEnd()
+		{
+			// A touch on a crosshair: began, moved, ended.
+			var l_drag = new GameObject("crosshair").AddComponent<Legacy.TeamsAndContenders.Drag>();
+			var l_states = new List<Legacy.TeamsAndContenders.DragState>();
+			l_drag.DragEvent += (drag, state, position) => l_states.Add(state);
+
+			l_drag.StartDrag();
+			l_drag.MoveDrag(new Vector3(1f, 0f, 3f));
+			l_drag.EndDrag();
+
+			Assert.Equal(new[] { Legacy.TeamsAndContenders.DragState.Started, Legacy.TeamsAndContenders.DragState.Dragging,
+				Legacy.TeamsAndContenders.DragState.Ended }, l_states);
+			Assert.Equal(new Vector3(1f, 0f, 3f), l_drag.transform.position);
+		}
+
+		[Fact]
+		public void TheServeForceMeterRunsOnWithoutAJumpAtItsSecondLine()
+		{
+			// A man's serve: worst time 2.5, best 0.74, a 1 s sweep, the second line from half of it at 1.
+			var l_force = new Legacy.TeamsAndContenders.CrosshairForceFunction();
+			EngineHost.Step(0.1f);
+			l_force.StartForce(new Legacy.TeamsAndContenders.CrosshairForceInitData(0.74f, 2.5f, 1f, true, 0.5f, 1f));
+
+			EngineHost.Step(0.49f);
+			float l_before = l_force.GetCurrentValues().Value;
+			EngineHost.Step(0.02f);
+			float l_after = l_force.GetCurrentValues().Value;
+
+			Assert.True(l_before > l_after && l_before - l_after < 0.1f, l_before + " then " + l_after);
+		}
+
+		[Fact]
 		public void AtAFixedAngleTheSolvedSpeedReachesTheTarget()
 		{
 			var l_from = new Vector3(0f, 1f, 0f);
