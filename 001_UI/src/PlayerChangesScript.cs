@@ -267,9 +267,8 @@ public class PlayerChangesScript : MonoBehaviour, I_BaseUI {
   /// <returns></returns>
   public bool CheckIfCanShowWaitingChangesIndicatorOnPosition(En_PositionInMatch vrpPosition) {
     PlayerChangeDataInfo vrlInfoOnPosition = vrcCurrentPlayerChangeInfo.Find(vrlInfo => vrlInfo.Pr_CurrentPosition == vrpPosition);
-    // A position with no change entry gives null here and throws. Callers should only pass
-    // positions that have an entry.
-    return vrlInfoOnPosition.Pr_IsWaitingForChange;
+    // A position with no change entry gives null here, as in the reverse check above.
+    return vrlInfoOnPosition != null && vrlInfoOnPosition.Pr_IsWaitingForChange;
   }
   #endregion
 
