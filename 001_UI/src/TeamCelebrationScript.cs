@@ -155,6 +155,9 @@ public class TeamCelebrationScript : EventsBase, I_Team
 
         foreach (PlayerScript lPlayer in Pr_Team.Pr_CurrentlyPlayingPlayers)
         {
+            // Empty slots are skipped, as in the other loops.
+            if (lPlayer == null)
+                continue;
             //Remove events
             lPlayer.Pr_Movement.Ev_OnPlayerGotToPosition -= OnEventPlayerIsOnPositionCelebratePoint;
             // Both handlers are removed so a stopped movement cannot later count toward a new
