@@ -953,6 +953,7 @@ public class TeamChangeController : EventsBase, I_Team
         // we should clear the changes if we are viually reseting the changes view
         Pr_ChangeInfo.Pr_PlayersToChanges.Clear();
         Pr_ChangeInfo.Pr_PlayersAfterChanges.Clear();
+        vrcSetFinished = false;
 
         // here we are not using changes ! starting position is very important
         var vrlIdsStartingPlayers = GetPlayersIdStartingMatch(false);
