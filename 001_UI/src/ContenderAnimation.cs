@@ -98,6 +98,7 @@ public class ContenderAnimation : CoreBehaviour
     private Vector3 _lookEndPosition;
     private Vector3 _lookStartPosition;
     private Coroutine _lastDelayedCorountine;
+    private int _delayedCorountineCounter;
 
     [CoreInject] private GameRules _gameRules;
 
@@ -200,8 +201,9 @@ public class ContenderAnimation : CoreBehaviour
         get
         {
             var current = _skeletonAnimation.AnimationState.GetCurrent(0);
-            // A completed one-shot entry is reported as Idle even though it is still on the track.
-            if (!current.IsComplete)
+            // A completed one-shot entry is reported as Idle even though it is still on the track;
+            // a looping one counts as complete after its first cycle and is still playing.
+            if (current.Loop || !current.IsComplete)
             {
                 // Any name not among the named animations, including idles, maps to Idle.
                 return GetAnimationTypeFromName(current.Animation.Name);
@@ -339,11 +341,13 @@ public class ContenderAnimation : CoreBehaviour
     private IEnumerator StartAnimationWithDelay(string animationName, bool loop, float delayTime, float baseTimeScale,
         bool forceReset = false)
     {
+        int corountineId = ++_delayedCorountineCounter;
         yield return new WaitForSeconds(delayTime);
 
-        // Cleared before starting, so ForceStopLastDelayedAnimation does not stop a coroutine that
-        // has already fired.
-        _lastDelayedCorountine = null;
+        // Cleared before starting when this is the latest delayed start, so
+        // ForceStopLastDelayedAnimation does not stop a coroutine that has already fired.
+        if (corountineId == _delayedCorountineCounter)
+            _lastDelayedCorountine = null;
 
         StartAnimation(animationName, loop, baseTimeScale, forceReset);
     }
