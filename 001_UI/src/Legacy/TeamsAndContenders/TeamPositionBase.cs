@@ -326,8 +326,7 @@ namespace Legacy.TeamsAndContenders
 
         public virtual bool HasTwoMiddlePlayers()
         {
-            // Requires every playing slot to be non-null, because GetCurrentPositionNames does not
-            // skip empty slots.
+            // Empty playing slots are skipped by GetCurrentPositionNames, as in the other loops.
             return GetCurrentPositionNames().Count(x => x == ContenderPositionName.MIDDLE) >= 2;
         }
 
@@ -336,6 +335,7 @@ namespace Legacy.TeamsAndContenders
             List<ContenderPositionName> contenders = new List<ContenderPositionName>(6);
             foreach (var c in Team.CurrentlyPlayingPlayers)
             {
+                if (c == null) continue;
                 contenders.Add(c.ContenderInfo.Info.Position);
             }
 
