@@ -640,8 +640,8 @@ namespace Legacy.TeamsAndContenders
             if (Mathf.Approximately(position.x, 0f))
             {
                 // At centre (X ≈ 0), one of the first two is picked at random, since the upper
-                // bound is exclusive for integer ranges. This assumes at least two remain.
-                return sortedContenders[CollectionsExtension.Random.Range(0, 2)];
+                // bound is exclusive for integer ranges, or the only one when just one remains.
+                return sortedContenders[CollectionsExtension.Random.Range(0, Mathf.Min(2, sortedContenders.Count))];
             }
             else if (position.x > 0)
             {
