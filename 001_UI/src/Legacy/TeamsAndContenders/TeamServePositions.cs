@@ -199,9 +199,9 @@ namespace Legacy.TeamsAndContenders
 
         private void MoveContenderToPosition(Vector3[] positions)
         {
-            // The target is always six even when fewer players are on court, so a short roster
-            // never reaches the confirmed count.
-            _contendersCountEvents = 6;
+            // The target is the number of filled slots among the first six, the players moved
+            // below.
+            _contendersCountEvents = _team.CurrentlyPlayingPlayers == null ? 0 : _team.CurrentlyPlayingPlayers.Take(6).Count(c => c != null);
             _contendersEventsConfirmed = 0;
             for (int i = 0; i < 6; i++)
             {
