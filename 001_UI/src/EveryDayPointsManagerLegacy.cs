@@ -168,6 +168,7 @@ public class EveryDayPointsManagerLegacy : Core.CoreBehaviour
         else
         {
             ResetDatesAndRewards(false);
+            OnCheckSequence(today, true);
             if (ShowDebug)
             {
                 Debug.Log("EveryDayPoints - CheckSequenceDays - ktoś się bawi w cofanie czasu");
