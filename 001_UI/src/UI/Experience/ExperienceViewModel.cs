@@ -156,6 +156,10 @@ namespace UI.Experience
             // No change means no flash and no star pulse.
             if (experiencePoints == 0)
             {
+                if (_starsQueue.Count > 0)
+                {
+                    AnimateExperienceValue(_starsQueue.Dequeue());
+                }
                 return;
             }
 
