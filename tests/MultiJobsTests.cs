@@ -57,6 +57,28 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The other player's pause, asked for soon after this one's was resumed early, counts its 30 s down once a second.
+		/// </summary>
+		[Fact]
+		public void ASecondPauseAfterAnEarlyResumeCountsDownOnceASecond()
+		{
+			using MatchServerTests.Player l_other = WalkToPause();
+			MenuWalk.Click("continueButton");
+			Assert.False(l_other.WaitFor<PauseStartStopRequest>(NetworkRequestId.PauseStartStop).Active);
+			Assert.True(MenuWalk.RunUntil(() => Time.timeScale == 1f));
+
+			l_other.Send(new PauseRequest(true, 0, -1), PauseRequest.REQUEST_IDENTIFIER);
+			PauseRequest l_pause = l_other.WaitFor<PauseRequest>(NetworkRequestId.Pause);
+			l_other.Send(new PauseReadyConfirmationRequest(l_pause.PauseId), PauseReadyConfirmationRequest.REQUEST_IDENTIFIER);
+			Assert.True(MenuWalk.RunUntil(() => Time.timeScale == 0f));
+			for (int l_frame = 0; l_frame < 330; l_frame++)
+			{
+				EngineHost.Step();
+			}
+			Assert.Contains("25s", MenuWalk.Texts());
+		}
+
+		/// <summary>
 		/// Save and close in the pause of the networked match (the rules know it is one) closes the connection: the other
 		/// player gets the disconnection, and this one is back in the menu.
 		/// </summary>
