@@ -81,12 +81,12 @@ namespace Legacy.TeamsAndContenders
         /// </summary>
         protected virtual float ModifySpeed(float speed, Vector3 vrpPlaymakerPosition)
         {
-            float distanceFromvrpPlaymakerPosition = Mathf.Abs(vrpPlaymakerPosition.z);
+            float distanceFromPlaymakerPosition = Mathf.Abs(vrpPlaymakerPosition.z);
             
-            if (distanceFromvrpPlaymakerPosition > 2)
+            if (distanceFromPlaymakerPosition > 2)
             {
-                distanceFromvrpPlaymakerPosition -= 2;
-                float removalSpeed = 5 * distanceFromvrpPlaymakerPosition;
+                distanceFromPlaymakerPosition -= 2;
+                float removalSpeed = 5 * distanceFromPlaymakerPosition;
                 speed -= removalSpeed;
 
                 return Mathf.Max(speed, 5);
