@@ -1,125 +1,66 @@
-using System.Collections.Generic;
-using System.Xml.Serialization;
+using System;
 
 /// <summary>
-/// Wraps a team's substitution history for XML save files. The root name matches the old per-change
-/// class so older saves still map onto this type.
+/// Informacje zawierające parametry wyjściowe i wejściowe do zmiany
 /// </summary>
-[XmlRoot("TeamChangePlayerInfo")]
-public class TeamChangeControllerInfo
+[Serializable]
+public class TeamChangePlayerInfo
 {
-    public TeamChangeControllerInfo()
+    public TeamChangePlayerInfo()
     {
-        Pr_PlayersToChanges = new List<TeamChangePlayerInfoNew>(40);
-        Pr_PlayersAfterChanges = new List<TeamChangePlayerInfoNew>(40);
     }
-
-    [XmlArray("PlayersToChange"), XmlArrayItem("TeamChangePlayerInfoNew", typeof(TeamChangePlayerInfoNew))]
-    public List<TeamChangePlayerInfoNew> Pr_PlayersToChanges { get; set; }
-
-    [XmlArray("PlayersAfterChange"), XmlArrayItem("TeamChangePlayerInfoNew", typeof(TeamChangePlayerInfoNew))]
-    public List<TeamChangePlayerInfoNew> Pr_PlayersAfterChanges { get; set; }
-
-    //old saving
-    [XmlElement("AutomaticChange", typeof(TeamChangePlayerInfoNew))]
-    public TeamChangePlayerInfoNew Pr_AutomaticChange { get; set; }
-
 
     /// <summary>
-    /// Works in place: the passed array is overwritten and also returned. For each starting id, the
-    /// latest change that touched that player decides who holds the slot. If that change brought
-    /// the player in, the id stays. If it took them out, the id becomes whoever came in. Example:
-    /// start 7, then changes 7→12 and 12→7; the last match is 12→7, so slot stays 7. Only one hop
-    /// is followed per slot.
+    /// Indeks gracza, który opuszcza boisko
     /// </summary>
-    public long[] GetStartingPlayersUsingChangesHistory(long[] vrpStartingPlayersIds)
-    {
-        for (int i = 0; i < vrpStartingPlayersIds.Length; i++)
-        {
-            var startingPlayer = vrpStartingPlayersIds[i];
+    public int Pr_PlayerOut { get; set; }
 
+    /// <summary>
+    /// Indeks gracza, który wchodzi na boisko
+    /// </summary>
+    public int Pr_PlayerIn { get; set; }
 
-            var lastChange = Pr_PlayersAfterChanges.FindLast(vrlChange => vrlChange.Pr_PlayerIn == startingPlayer || vrlChange.Pr_PlayerOut == startingPlayer);
-
-            //either was playerIn in last change or there wasn't any change done
-            if (lastChange != null)
-            {
-                vrpStartingPlayersIds[i] = lastChange.Pr_PlayerIn == startingPlayer ? startingPlayer : lastChange.Pr_PlayerIn;
-            }
-        }
-
-        return vrpStartingPlayersIds;
-    }
-}
-[XmlRoot("TeamChangePlayerInfoNew")]
-public class TeamChangePlayerInfoNew
-{
-    public TeamChangePlayerInfoNew()
-    {
-    }
-
-    [XmlElement("PlayerOutId")]
-    public long Pr_PlayerOut { get; set; }
-
-    [XmlElement("PlayerInId")]
-    public long Pr_PlayerIn { get; set; }
-
-    [XmlElement("LiberoChange")]
+    /// <summary>
+    /// Zamiana z libero
+    /// </summary>
     public bool Pr_LiberoChange { get; set; }
 
-    [XmlElement("AutomaticChange")]
+    /// <summary>
+    /// Czy automatyczna zmiana, czy dozwolona przez trenera
+    /// </summary>
     public bool Pr_AutomaticChange { get; set; }
 
-    [XmlElement("AutomaticLiberoToField")]
+    /// <summary>
+    /// Czy zamiana z linii tylnej, na sygnał dozwolony
+    /// </summary>
     public bool Pr_AutomaticLiberoToField { get; set; }
 
-    [XmlElement("ChangeCantBeMade")]
+    /// <summary>
+    /// Zmiana nie może zostać dokonana
+    /// </summary>
     public bool Pr_ChangeCantBeMade { get; set; }
 
     /// <summary>
-    /// Orders manual changes before automatic ones: -1 when only the second is automatic, 1 when
-    /// only this one is, 0 when both flags agree.
+    /// zwraca 1 jak pierwszy jest automatyczny
+    /// -1 jak drugi jest automatyczny
+    /// 0 jak oba tej samej kategorii
     /// </summary>
-    public int CompareChanges(TeamChangePlayerInfoNew vrpSecond)
+    /// <param name="vrpSecond"></param>
+    /// <returns></returns>
+    public int CompareChanges(TeamChangePlayerInfo vrpSecond)
     {
         if (Pr_AutomaticChange == vrpSecond.Pr_AutomaticChange)
-        {
             return 0;
-        }
 
-        if (!Pr_AutomaticChange)
-        {
-            return -1;
-        }
-
-        return 1;
+        return Pr_AutomaticChange ? 1 : -1;
     }
-
     /// <summary>
-    /// True when both changes involve the same two players in either direction, so 5 out/9 in
-    /// matches 9 out/5 in.
+    /// True when both changes involve the same two players in either direction, so A-for-B matches
+    /// B-for-A. The libero and automatic flags are not compared.
     /// </summary>
-    public bool IsSimilarChange(TeamChangePlayerInfoNew vrpSecond)
+    public bool IsSimilarChange(TeamChangePlayerInfo vrpSecond)
     {
-        return
-            (Pr_PlayerOut == vrpSecond.Pr_PlayerIn || Pr_PlayerOut == vrpSecond.Pr_PlayerOut)
+        return (Pr_PlayerOut == vrpSecond.Pr_PlayerIn || Pr_PlayerOut == vrpSecond.Pr_PlayerOut)
             && (Pr_PlayerIn == vrpSecond.Pr_PlayerIn || Pr_PlayerIn == vrpSecond.Pr_PlayerOut);
-    }
-
-    /// <summary>
-    /// Copies every field of an old-format change into the current type. Ids and flags are carried
-    /// over unchanged.
-    /// </summary>
-    public static TeamChangePlayerInfoNew Convert(TeamChangePlayerInfo vrpOld)
-    {
-        var lrcToReturn = new TeamChangePlayerInfoNew();
-        lrcToReturn.Pr_AutomaticChange = vrpOld.Pr_AutomaticChange;
-        lrcToReturn.Pr_AutomaticLiberoToField = vrpOld.Pr_AutomaticLiberoToField;
-        lrcToReturn.Pr_ChangeCantBeMade = vrpOld.Pr_ChangeCantBeMade;
-        lrcToReturn.Pr_LiberoChange = vrpOld.Pr_LiberoChange;
-        lrcToReturn.Pr_PlayerIn = vrpOld.Pr_PlayerIn;
-        lrcToReturn.Pr_PlayerOut = vrpOld.Pr_PlayerOut;
-
-        return lrcToReturn;
     }
 }
