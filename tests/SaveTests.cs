@@ -37,8 +37,7 @@ namespace Tests
 			l_loaded.InitOffline();
 			Assert.Equal(123456, l_loaded.Pr_Stars);
 
-			// The binary save opens the file without truncating it, so this shorter save leaves
-			// the old file's tail behind; the read must stop at the end of the new record.
+			// This shorter save replaces the longer older file; the read gives the new record.
 			new StoreAssets().AddStars(7, false);
 			l_loaded = new StoreAssets();
 			l_loaded.InitOffline();
