@@ -1,16 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using BallPhysics;
-using Core.DI;
-using Gender;
-using Host;
-using Legacy.TeamsAndContenders;
-using Rules;
-using Saveable;
-using TeamsAndContenders;
-using UI;
 using UnityEngine;
 using Xunit;
 
@@ -40,48 +29,6 @@ namespace Tests
 				}
 			}
 			return new Vector3(float.NaN, float.NaN, float.NaN);
-		}
-
-		/// <summary>
-		/// Points won on the other team's serve rotate the team once each: after two it stands in
-		/// its third position set, which names itself Pos3, and the libero's automatic change is
-		/// offered on that set's FR and BL.
-		/// </summary>
-		[Fact]
-		public void TeamRotatedTwiceStandsInItsThirdPositionSet()
-		{
-			string l_folder = Path.Combine(Path.GetTempPath(), "GameplayTests-" + Guid.NewGuid().ToString("N"));
-			EngineHost.DataFolder = l_folder;
-			GameSaver.InitializePersistentDataPath();
-			SceneObjects.Install();
-			God.Create();
-			try
-			{
-				CoreSceneManager.AddParam("currentGender", GenderType.MEN);
-				God.PrayFor<GameSaveManager>().OnGenderSelected(Match.MatchType.QuickMatch, GenderType.MEN, 0, false);
-				God.PrayFor<GameSaveManager>().CurrentGame = null;
-				new SceneChangeEvent(SceneName.Game).Publish();
-				Assert.True(EngineHost.RunUntil(() => CoreSceneManager.IsCurrentScene("Game"), 20));
-				EngineHost.RunFrames(3);
-				GameRules l_rules = God.PrayFor<GameRules>();
-				TeamScript l_team = null;
-				for (int i = 0; i < 12 && l_team == null; i++)
-				{
-					l_rules.PointRules.AddPointToTeam(i % 2 == 0 ? l_rules.TeamUp.TeamId : l_rules.TeamDown.TeamId);
-					EngineHost.RunFrames(400, 0.02f);
-					l_team = new[] { l_rules.TeamDown, l_rules.TeamUp }.FirstOrDefault(t => t.Positions.PositionInfo.CurrentPositionIndex == 2);
-				}
-				Assert.NotNull(l_team);
-				Assert.Equal(TeamPosition.Pos3, l_team.Positions.PositionInfo.CurrentPosition);
-				Assert.Equal(new[] { PositionInMatch.FR, PositionInMatch.BL }, l_team.Change.GetAutomaticChangesPositions());
-			}
-			finally
-			{
-				EngineHost.Reset();
-				EngineHost.SceneLoading = null;
-				if (Directory.Exists(l_folder))
-					Directory.Delete(l_folder, true);
-			}
 		}
 
 		[Fact]

@@ -5,10 +5,12 @@ using Core.InternalCommunication;
 using System.Linq;
 using Host;
 using Legacy.GameScene;
+using Legacy.TeamsAndContenders;
 using Gender;
 using Match;
 using Rules;
 using Saveable;
+using TeamsAndContenders;
 using UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -221,6 +223,27 @@ namespace Tests
 			MenuWalk.Click("playerR6");
 			Assert.True(MenuWalk.RunUntil(() => Shown("positiveButton")));
 			Assert.Single(Rules.TeamDown.TeamInfo.ChangesInfo.PlayersToChanges);
+		}
+
+		/// <summary>
+		/// Points won on the other team's serve rotate the team once each: after two it stands in
+		/// its third position set, which names itself Pos3, and the libero's automatic change is
+		/// offered on that set's FR and BL.
+		/// </summary>
+		[Fact]
+		public void TeamRotatedTwiceStandsInItsThirdPositionSet()
+		{
+			GameRules l_rules = StartMatch();
+			TeamScript l_team = null;
+			for (int i = 0; i < 12 && l_team == null; i++)
+			{
+				l_rules.PointRules.AddPointToTeam(i % 2 == 0 ? l_rules.TeamUp.TeamId : l_rules.TeamDown.TeamId);
+				EngineHost.RunFrames(400, 0.02f);
+				l_team = new[] { l_rules.TeamDown, l_rules.TeamUp }.FirstOrDefault(t => t.Positions.PositionInfo.CurrentPositionIndex == 2);
+			}
+			Assert.NotNull(l_team);
+			Assert.Equal(TeamPosition.Pos3, l_team.Positions.PositionInfo.CurrentPosition);
+			Assert.Equal(new[] { PositionInMatch.FR, PositionInMatch.BL }, l_team.Change.GetAutomaticChangesPositions());
 		}
 
 		/// <summary>
