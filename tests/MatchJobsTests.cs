@@ -141,7 +141,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J6: a women's match loads with both teams, the serve phase begins and the match is saved; save and leave
+		/// A women's match loads with both teams, the serve phase begins and the match is saved; save and leave
 		/// from the pause menu goes to the menu, and after a restart the match resumes from its save slot, its ball
 		/// awake when the saved match loads.
 		/// </summary>
@@ -179,7 +179,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J6: the device's back key pauses and the pause menu resumes, the debug panel at three times the speed; the
+		/// The device's back key pauses and the pause menu resumes, the debug panel at three times the speed; the
 		/// coach-time button asks for the player's time-out (it waits for the next break: the pause shows the overlay
 		/// and the time-outs left) and with none left says so; a substitution picked on the panel is queued in
 		/// the saved line-up, and the second libero, who may not come on, gets the warning instead.
@@ -247,7 +247,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J6: a call the player challenges with none left offers the extra challenge; an advert that does not
+		/// A call the player challenges with none left offers the extra challenge; an advert that does not
 		/// play declines it and closes the popup, so the declined challenge can no longer be bought.
 		/// </summary>
 		[Fact]
@@ -266,7 +266,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J6: the computer's team with no challenges left lets a wrong call against it stand.
+		/// The computer's team with no challenges left lets a wrong call against it stand.
 		/// </summary>
 		[Fact]
 		public void ComputerWithNoChallengesLeftAcceptsTheCall()
@@ -284,7 +284,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J6/J7: a match of a trained team lost from the debug panel opens the summary, which pays the short match's
+		/// A match of a trained team lost from the debug panel opens the summary, which pays the short match's
 		/// defeat stars once; its next button ends the quick match and returns to the menu.
 		/// </summary>
 		[Fact]
@@ -308,7 +308,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J7: after a 3:0 win the summary shows each set's score, and the stats lead to the individual stats
+		/// After a 3:0 win the summary shows each set's score, and the stats lead to the individual stats
 		/// of the left and the right team, each listing its players.
 		/// </summary>
 		[Fact]

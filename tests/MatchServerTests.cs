@@ -19,7 +19,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Multiplayer quick match (J9) against the match server stand-in, whose address comes from the web service's
+    /// Multiplayer quick match against the match server stand-in, whose address comes from the web service's
     /// game/servers. The game joins through its CoreNetworkClientWorker and handlers; the other player talks through the
     /// game's own ClientNetworkLayer.Types.NetworkClient (internal, so made by reflection), sending and reading what
     /// ConfirmationRequestHandler and the waiting room send and read.

@@ -192,7 +192,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J1: from the main menu the player switches the language, turns the sound off, opens the Facebook page and
+		/// From the main menu the player switches the language, turns the sound off, opens the Facebook page and
 		/// the privacy policy, and quits after saying yes to the exit question.
 		/// </summary>
 		[Fact]
@@ -220,7 +220,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J1: the back key asks first; answering no keeps the game running on the main menu.
+		/// The back key asks first; answering no keeps the game running on the main menu.
 		/// </summary>
 		[Fact]
 		public void BackOnTheMainMenuQuitsOnlyAfterYes()
@@ -237,7 +237,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J2: news the player has not seen comes up once in a popup; closing it ends the step, and the version is
+		/// News the player has not seen comes up once in a popup; closing it ends the step, and the version is
 		/// remembered, so the next start asks for newer news only.
 		/// </summary>
 		[Fact]
@@ -271,7 +271,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J2: a normal-update version from remote config at or above the game's brings the CMS message from the
+		/// A normal-update version from remote config at or above the game's brings the CMS message from the
 		/// database up at the start; its first button does what the message says (here: opens the store page).
 		/// </summary>
 		[Fact]

@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J9: the online quick match from the main menu. The game is one client (the start's container and scenes); the
+	/// The online quick match from the main menu. The game is one client (the start's container and scenes); the
 	/// other player is a raw 002-protocol client (MatchServerTests.Player), as the container is one per process. The
 	/// match server stand-in is published at the web service, as a match server publishes itself.
 	/// </summary>

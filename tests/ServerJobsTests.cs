@@ -27,7 +27,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J2: with the stand-in's data, the start shows the install promo from the database (its stars paid on
+		/// With the stand-in's data, the start shows the install promo from the database (its stars paid on
 		/// Collect) and the banner whose tap opens the ad's address.
 		/// </summary>
 		[Fact]
@@ -82,7 +82,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J14: Women → the women's Nations Cup → the team screen lists the 32 women's teams; Unlock pays the
+		/// Women → the women's Nations Cup → the team screen lists the 32 women's teams; Unlock pays the
 		/// current team's price (its men's team's) in stars and unlocks it.
 		/// </summary>
 		[Fact]

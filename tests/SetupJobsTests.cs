@@ -26,7 +26,7 @@ namespace Tests
 		private static GameSaveCompetitionInfo Competition => MenuWalk.Value(Saves.CurrentCompetition);
 
 		/// <summary>
-		/// J3: a new tournament from an empty slot: men, the European Championship, normal, short sets, the first
+		/// A new tournament from an empty slot: men, the European Championship, normal, short sets, the first
 		/// team (unlocked with stars), the official draw; the tournament's table opens and the save holds the choices;
 		/// its back leads to the main menu.
 		/// </summary>
@@ -55,7 +55,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J3: resuming a slot whose tournament has its difficulty but no match length goes straight to the match
+		/// Resuming a slot whose tournament has its difficulty but no match length goes straight to the match
 		/// length screen; a click's exception on the team screen is logged.
 		/// </summary>
 		[Fact]
@@ -91,7 +91,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J4: a quick match: men, hard, medium sets, the player's team, then (after the hint) the opponent; both are
+		/// A quick match: men, hard, medium sets, the player's team, then (after the hint) the opponent; both are
 		/// bought with stars, and the pre-match screen opens with the two teams.
 		/// </summary>
 		[Fact]
@@ -123,7 +123,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J5: from the pre-match screen the player buys a training (20 stars), stops the running stars, and one
+		/// From the pre-match screen the player buys a training (20 stars), stops the running stars, and one
 		/// skill of his team goes up by one; the match save keeps it.
 		/// </summary>
 		[Fact]
@@ -147,7 +147,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J5: with every skill at 6 no training is sold (the completed message shows instead), and with too few
+		/// With every skill at 6 no training is sold (the completed message shows instead), and with too few
 		/// stars none is sold either; no star is taken in both cases.
 		/// </summary>
 		[Fact]
@@ -175,7 +175,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J5: the ball, effect and stadium screens list one entry per product of the catalogue; a locked ball is
+		/// The ball, effect and stadium screens list one entry per product of the catalogue; a locked ball is
 		/// refused with too few stars and bought with enough, a locked effect and a locked stadium are bought from
 		/// their previews, and the pre-match screen shows the choices, which the saves keep.
 		/// </summary>
@@ -241,7 +241,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J5: the line-up shows the court, reserve and out-of-line slots; a court player is swapped with a bench
+		/// The line-up shows the court, reserve and out-of-line slots; a court player is swapped with a bench
 		/// player of his position through the popup (the back key first closes the popup without a swap), and the match
 		/// save keeps the new positions.
 		/// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J8, the tournament's progress between matches: the player's result is recorded, the other matches are
+	/// The tournament's progress between matches: the player's result is recorded, the other matches are
 	/// simulated, the group standings sorted, and the next screen chosen per competition and phase
 	/// (Tournament.TournamentManager, as the TimeTable, Playoffs and AfterMatchSummary screens call it).
 	/// </summary>
@@ -195,7 +195,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// J8: a tournament of each format (groups, bracket, a women's one), set up from the menu, is carried match
+		/// A tournament of each format (groups, bracket, a women's one), set up from the menu, is carried match
 		/// after match through its screens to the victory screen: each of the player's matches is won from the
 		/// development build's debug panel, the others are simulated as the screens' green buttons go on; the bracket
 		/// names its 32 teams.
