@@ -94,18 +94,17 @@ public abstract class TeamGamePlayController : EventsBase, I_TeamGamePlayControl
     }
 
     /// <summary>
-    /// Pr_Team is cleared before Reset runs, yet Reset reads Pr_Team.IsTeamUp for the crosshairs,
-    /// so this order needs a team still set.
+    /// Reset runs before Pr_Team is cleared, as it reads Pr_Team.IsTeamUp for the crosshairs.
     /// </summary>
     public virtual void DeInitController()
     {
         this.DeInitPlayControllers();
         this.DeInitPlayers();
 
+        Reset();
+
         Pr_Team = null;
         Pr_RulesInfo = null;
-
-        Reset();
     }
 
     protected virtual void InitPlayControllers(GameRulesMatchDifficultyValues vrpDifficulty, TeamStrengthInfo vrpStrength)

@@ -332,11 +332,11 @@ public class TeamGamePlayTrajectoryDistances
                 float vrlTimeToPostion = vrlDistanceInfo.Pr_Trajectory.GetLeftTimeToPosition();
                 float vrlTimeLeftForPlayer = vrlTimeToPostion - vrlInfoData.Pr_TimeToPosition;
 
-                // BEST means the player arrives with time to spare, but the spare time is less
-                // than the flight time minus 0.7 s. Example: with 2 s of flight left and a 0.5 s
-                // run, 1.5 s is left, which is above 1.3, so the result is NORMAL. With a 1 s run,
-                // 1.0 s is left, so the result is BEST.
-                if(vrlTimeLeftForPlayer > 0 && vrlTimeLeftForPlayer < vrlTimeToPostion - 0.7f)
+                // BEST means the player's run is shorter than the flight time minus 0.7 s, so more
+                // than 0.7 s is left to spare. Example: with 2 s of flight left and a 0.5 s run,
+                // 1.5 s is left, so the result is BEST. With a 1.5 s run, 0.5 s is left, so the
+                // result is NORMAL.
+                if(vrlTimeLeftForPlayer > 0 && vrlInfoData.Pr_TimeToPosition < vrlTimeToPostion - 0.7f)
                 {
                     vrlInfoData.Pr_TimePriority = En_SelectRecivingPlayerTimePriority.BEST;
                 }

@@ -39,6 +39,7 @@ public class TimeTableSceneManager : MonoBehaviour
     {
         TimeTableManager.Init();
         SetTopBarTitle();
+        InitBackBtn();
         RefreshPlayButton();
 
         // On the first frame the layout is not built yet, so this scroll is deferred to the end of

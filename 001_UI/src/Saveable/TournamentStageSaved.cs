@@ -130,7 +130,7 @@ namespace Saveable
 
             if (ContainsMatches)
             {
-                lostCount = Matches.FindAll(m => !m.IsTheWinner(teamId)).Count;
+                lostCount = Matches.FindAll(m => m.MatchCompleted && m.IsTeamInvolved(teamId) && !m.IsTheWinner(teamId)).Count;
             }
 
             if (ContainsGroups)

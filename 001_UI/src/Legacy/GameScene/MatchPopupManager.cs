@@ -58,6 +58,7 @@ namespace Legacy.GameScene
         private void OnTeamWonMatchPreviousEvent(object sender, System.EventArgs arg)
         {
             TeamWonMatchPreviousEvent convertedArg = (TeamWonMatchPreviousEvent) arg;
+            _gameRulesPoints = convertedArg.Points;
             // If the point popup is still showing, the match popup waits 2 seconds so the two do
             // not overlap.
             if (_pointPopupObj.activeSelf)
@@ -68,7 +69,6 @@ namespace Legacy.GameScene
             {
                 ShowMatchFinishedPopup(_gameRulesPoints);
             }
-            _gameRulesPoints = convertedArg.Points;
         }
 
         [CoreRegisterEventHandler(typeof(GameTeamScoredSetPreviousEvent), false)]

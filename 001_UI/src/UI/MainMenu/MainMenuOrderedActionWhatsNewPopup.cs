@@ -57,8 +57,8 @@ namespace UI.MainMenu
                 WebServiceResponse<WhatsNewResponse> webResponse =
                     await _webServiceProvider.GetsNews(GetRequest()).ConfigureAwait(true);
 
-                // A failed response, or a status other than AvailableNews, ends the step without calling
-                // OnFinalize. Only the exception path and the pop-up do.
+                // A failed response, or a status other than AvailableNews, ends the step below; the
+                // pop-up ends it when it is closed.
                 if (webResponse.IsSuccessful)
                 {
                     if (webResponse.Value.Status == WhatsNewStatus.AvailableNews)
@@ -73,6 +73,7 @@ namespace UI.MainMenu
                         "There is no news available. News response status: " + webResponse.Value.Status.ToString(),
                         Development.Logging.LogLevel.DevelopmentInfo);
                 }
+                OnFinalize?.Invoke();
             }
             catch (Exception e)
             {

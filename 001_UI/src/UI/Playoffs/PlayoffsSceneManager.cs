@@ -195,7 +195,7 @@ namespace UI.Playoffs
                         // The global lock blocks further input while the scene change is pending.
                         _globalLock.SetActive(true);
                         CreateNewMatch();
-                        this.Publish(new SceneChangeEvent(SceneName.Playoffs));
+                        this.Publish(new SceneChangeEvent(SceneName.BeforeMatchSummary));
                         
                         return;
                     }

@@ -40,12 +40,15 @@ namespace ClientNetworkLayer.Requests.Handlers
             // in the same order get the same values.
             CollectionsExtension.Random.AssignSeed(_multiplayerMatchCache.CurrentMatch.Seed);
 
-            // Save data is filled from the current competition before any scene change is
-            // requested.
-            _gameSaveManager.CurrentGame.Value.FillDataFromCompetition(_gameSaveManager.CurrentCompetition.Value);
-            // Published immediately on the handling thread, so it comes before the queued switch
-            // to the multiplayer scene.
-            CoreGameEventsManager.Publish(this, new SceneChangeEvent(SceneName.Game));
+            MainThreadActionsQueue.Enqueue(() =>
+            {
+                // Save data is filled from the current competition before any scene change is
+                // requested.
+                _gameSaveManager.CurrentGame.Value.FillDataFromCompetition(_gameSaveManager.CurrentCompetition.Value);
+                // Queued first on the main thread, so it comes before the switch to the
+                // multiplayer scene.
+                CoreGameEventsManager.Publish(this, new SceneChangeEvent(SceneName.Game));
+            });
 
             MainThreadActionsQueue.Enqueue(() =>
             {
