@@ -238,7 +238,7 @@ namespace Tests
 
 		/// <summary>
 		/// News the player has not seen comes up once in a popup; closing it ends the step, and the version is
-		/// remembered, so the next start asks for newer news only.
+		/// remembered, so the next start asks for newer news only and, with none, ends the step at once.
 		/// </summary>
 		[Fact]
 		public void WhatsNewShowsUnseenNewsOnce()
@@ -259,8 +259,10 @@ namespace Tests
 				Assert.True(l_finalized);
 
 				var l_again = new MainMenuOrderedActionWhatsNewPopup(God.PrayFor<VolleyballChampionshipsMultiWebServiceProvider.WebServiceProvider>());
+				bool l_againFinalized = false;
+				l_again.OnFinalize += () => l_againFinalized = true;
 				l_again.Execute();
-				MenuWalk.Run(1000);
+				Assert.True(MenuWalk.RunUntil(() => l_againFinalized));
 				Assert.DoesNotContain("Beach courts are here", MenuWalk.Texts());
 			}
 			finally

@@ -67,9 +67,10 @@ namespace Tests
 
 		/// <summary>
 		/// The TimeTable's green button until the stage is over: the player's matches are played with the
-		/// given outcome, the others simulated; then the next stage is filled as the screen does.
+		/// given outcome, the others simulated; then the next stage is filled as the screen does. A group position
+		/// given puts the player there in the final standings.
 		/// </summary>
-		private void PlayStage(int playerTeamId, bool playerWins)
+		private void PlayStage(int playerTeamId, bool playerWins, int playerPosition = -1)
 		{
 			var l_stage = m_tournament.TournamentSaved.GetCurrentStage();
 			while (!l_stage.CheckIfStageCompleted())
@@ -78,6 +79,13 @@ namespace Tests
 				{
 					PlayerPlays(playerTeamId, playerWins);
 				}
+			}
+			if (playerPosition >= 0)
+			{
+				var l_group = l_stage.GetGroupContainsTeam(playerTeamId);
+				var l_player = l_group.GetGroupTeamInfoByTeamId(playerTeamId);
+				l_group.TeamsInfo.First(t => t.PosEnding == playerPosition).PosEnding = l_player.PosEnding;
+				l_player.PosEnding = playerPosition;
 			}
 			m_tournament.FillWithTeamsForNextStage(m_tournament.TournamentData.GetNextStageId(l_stage.StageId));
 		}
@@ -137,6 +145,30 @@ namespace Tests
 
 			var l_order = l_group.GroupTeamsInfoSortedByPosEnding.Select(t => t.TeamId).ToList();
 			Assert.Equal(new[] { l_match.SecondTeamId, l_match.FirstTeamId }, l_order.Take(2));
+		}
+
+		/// <summary>
+		/// The player second in the group plays in the playoffs, whose unplayed matches are no losses: the
+		/// Playoffs screen's green button shows the list, plays the matches before theirs, then opens the pre-match
+		/// screen for their match.
+		/// </summary>
+		[Fact]
+		public void PlayerSecondInTheGroupGoesFromThePlayoffsScreenToTheirMatch()
+		{
+			StartTheGame();
+			int l_player = SetUp(CompetitionType.CEV, GenderType.MEN);
+			PlayStage(l_player, true, 1);
+			Assert.Equal(0, m_tournament.TournamentSaved.GetMatchesLostByTeam(l_player));
+
+			Core.InternalCommunication.CoreGameEventsManager.Publish(null, new SceneChangeEvent(SceneName.Playoffs));
+			Assert.True(RunUntilScene(SceneName.Playoffs));
+			for (int l_press = 0; l_press < 6 && MenuWalk.Scene == SceneName.Playoffs.ToString(); l_press++)
+			{
+				UnityEngine.EngineHost.RunFrames(5);
+				UnityEngine.EngineHost.Click(Host.SceneObjects.ActiveObjects().Last(o => o.name == "greenButton" && o.GetComponent<UnityEngine.UI.Selectable>() != null));
+				UnityEngine.EngineHost.RunFrames(20);
+			}
+			Assert.Equal(SceneName.BeforeMatchSummary.ToString(), MenuWalk.Scene);
 		}
 
 		[Fact]
